@@ -1,0 +1,19 @@
+using System;
+using System.Runtime.InteropServices;
+
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+internal static class ArrayChecks
+{
+	/// <summary>
+	/// Throws on null instead of returning false, so null and empty stay distinct.
+	/// </summary>
+	internal static bool HasElements<T>(T[] array)
+	{
+		bool flag = array == null;
+		if (flag)
+		{
+			throw new ArgumentNullException();
+		}
+		return array.Length != 0;
+	}
+}

@@ -1,0 +1,151 @@
+namespace FirstFloor.XamlSpy
+{
+    using System;
+    using System.Globalization;
+    using Windows.ApplicationModel;
+    using Windows.UI.Xaml;
+
+    /// <summary>
+    /// Connects to the remote inspector. It stops when the app suspends and starts again when it
+    /// resumes.
+    /// </summary>
+    public class XamlSpyService
+    {
+        private DispatcherTimer timer;
+        private string remoteAddress;
+        private int remotePort;
+        private string password;
+
+        /// <summary>
+        /// Defaults are port 4530 and a fixed address. The timer retries the start every 250 ms
+        /// until a window dispatcher exists.
+        /// </summary>
+        private XamlSpyService()
+        {
+            this.RemoteAddress = StringDecoder.a(-1650828183);
+            this.RemotePort = 4530;
+            this.timer = new DispatcherTimer();
+            this.timer.Interval = TimeSpan.FromMilliseconds(250);
+            this.timer.Tick += this.OnTimerTicked;
+        }
+
+        public XamlSpyService(Application application) : this()
+        {
+            if (application == null)
+            {
+                throw new ArgumentNullException(StringDecoder.a(-1650826390));
+            }
+
+            // The handlers are never removed, so the Application keeps this service alive for its
+            // lifetime.
+            application.Resuming += OnApplicationResuming;
+            application.Suspending += OnApplicationSuspending;
+        }
+
+        public string RemoteAddress
+        {
+            get { return this.remoteAddress; }
+            set { this.remoteAddress = value; }
+        }
+
+        public int RemotePort
+        {
+            get { return this.remotePort; }
+            set { this.remotePort = value; }
+        }
+
+        public string Password
+        {
+            get { return this.password; }
+            set { this.password = value; }
+        }
+
+        private void OnApplicationResuming(object source, object e)
+        {
+            this.StartService();
+        }
+
+        private void OnApplicationSuspending(object source, SuspendingEventArgs e)
+        {
+            this.StopService();
+        }
+
+        public void StartService()
+        {
+            this.StartService2();
+        }
+
+        private void StartService2()
+        {
+            // Early in startup there may be no window yet. Creation is deferred, and each tick
+            // stops the timer and checks again, so only one retry is pending at a time.
+            if ((Window.Current == null) || (Window.Current.Dispatcher == null))
+            {
+                this.timer.Start();
+            }
+            else
+            {
+                this.CreateService();
+            }
+        }
+
+        private void OnTimerTicked(object sender, object e)
+        {
+            this.timer.Stop();
+            this.StartService2();
+        }
+
+        public void StopService()
+        {
+            ob.vc().b();
+        }
+
+        private void CreateService()
+        {
+            if (sa.wb())
+            {
+                return;
+            }
+
+            GridHost.uc().ty().a();
+            GridHost.uc().tz().c();
+
+            // Returns when ob.vc().uy() is true, so the connection attempt below is skipped.
+            if (ob.vc().uy())
+            {
+                return;
+            }
+
+            try
+            {
+                string host = this.remoteAddress;
+                int port = this.remotePort;
+                string pass = this.password;
+
+                // Values from nb.un(), when present, replace all three configured values,
+                // including a null host.
+                var info = nb.un();
+                if (info != null)
+                {
+                    host = info.a();
+                    port = info.um();
+                    pass = info.b();
+                }
+
+                // With no host there is nothing to connect to, so a message is reported instead.
+                if (host != null)
+                {
+                    ob.vc().a(host, port, pass);
+                }
+                else
+                {
+                    GridHost.uc().ty().a(StringDecoder.a(-1650826401), true);
+                }
+            }
+            catch (Exception ex)
+            {
+                GridHost.uc().ty().a(String.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650826330), ex.Message), true);
+            }
+        }
+    }
+}

@@ -1,0 +1,204 @@
+using FirstFloor.XamlSpy.Threading;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Windows.Storage;
+
+namespace FirstFloor.XamlSpy.Services
+{
+    public class StorageService:RpcService
+    {
+        public StorageService()
+            : base("storage")
+        {
+        }
+
+        private event EventHandler<StorageEventArgs> FileSystemCreated;
+        private event EventHandler<StorageEventArgs> FileSystemDeleted;
+        private event EventHandler<StorageEventArgs> FileSystemRenamed;
+
+        internal void AddCreatedHandler(EventHandler<StorageEventArgs> handler)
+        {
+            FileSystemCreated += handler;
+        }
+
+        internal void RemoveCreatedHandler(EventHandler<StorageEventArgs> handler)
+        {
+            FileSystemCreated -= handler;
+        }
+
+        internal void AddRenamedHandler(EventHandler<StorageEventArgs> handler)
+        {
+            FileSystemRenamed += handler;
+        }
+
+        internal void RemoveRenamedHandler(EventHandler<StorageEventArgs> handler)
+        {
+            FileSystemRenamed -= handler;
+        }
+
+        internal void AddDeletedHandler(EventHandler<StorageEventArgs> handler)
+        {
+            FileSystemDeleted += handler;
+        }
+
+        internal void RemoveDeletedHandler(EventHandler<StorageEventArgs> handler)
+        {
+            FileSystemDeleted -= handler;
+        }
+
+        private void RaiseFileSystemCreated(int storeType, String path)
+        {
+            if (FileSystemCreated != null)
+                FileSystemCreated(this, new StorageEventArgs(storeType, path));
+        }
+
+        private void RaiseFileSystemDeleted(int storeType, String path)
+        {
+            if (FileSystemDeleted != null)
+                FileSystemDeleted(this, new StorageEventArgs(storeType, path));
+        }
+
+        private void RaiseFileSystemRenamed(int storeType, String path)
+        {
+            if (FileSystemRenamed != null)
+                FileSystemRenamed(this, new StorageEventArgs(storeType, path));
+        }
+        
+        public VirtualFileSystemInfo[] GetStorageFileSystems()
+        {
+            return GetAvailableStorageStores().ToArray();
+        }
+
+        public async Task<object> GetFolderOrFile(int storeType, string path)
+        {
+            var entry = await FileEntryLoader.GetFileSystemEntry(FileEntryLoader.GetRootFolder(storeType), path);
+            if (entry == null)
+                throw new FileNotFoundException(path);
+            return entry;
+        }
+
+        public async Task<object> GetFoldersAndFiles(int storeType, string path)
+        {
+            var root = FileEntryLoader.GetRootFolder(storeType);
+            var folder = await FileEntryLoader.NavigateToFolder(root, path);
+            var container = await FileEntryLoader.GetFileSystemEntries(root, folder);
+            return container;
+        }
+
+        public async Task<object> GetAllFoldersAndFiles(int storeType, string path)
+        {
+            var root = FileEntryLoader.GetRootFolder(storeType);
+            var folder = await FileEntryLoader.NavigateToFolder(root, path);
+            var container = await FileEntryLoader.GetExtendedFileSystemEntries(root, folder);
+            return container;
+        }
+
+        public async Task<object> Search(int storeType, SearchQuery query)
+        {
+            return await FileEntryLoader.Search(FileEntryLoader.GetRootFolder(storeType), query);
+        }
+
+        public async Task<object> ReadFilePage(int storeType, string path, int pageIndex, int pageSize)
+        {
+            var file = await FileEntryLoader.NavigateToFile(FileEntryLoader.GetRootFolder(storeType), path);
+            return await FileEntryLoader.ReadFilePage(file, pageIndex, pageSize);
+        }
+
+        public async Task<object> WriteFilePage(int storeType, string path, byte []page, PathCollisionOption option)
+        {
+            var fileHandle=await FileHandle.CreateFileHandle(path, FileAccessMode.ReadWrite);
+            await fileHandle.FileStream.WriteAsync(page, 0, page.Length);
+            fileHandle.FileStream.Flush();
+            return page.Length;
+        }
+
+        public async Task<object> CreateFolder(int storeType, string path, PathCollisionOption option)
+        {
+            var folder = FileEntryLoader.GetRootFolder(storeType);
+            var parent = Path.GetDirectoryName(path);
+            var name = Path.GetFileName(path);
+            var p = await FileEntryLoader.GetFolder(folder, parent);
+            var newfolder = await p.CreateFolderAsync(name, option);
+            var result = await FileEntryLoader.GetFileSystemEntry(folder, newfolder);
+            return result;
+        }
+
+        public async Task<object> RenameFolderOrFile(int storeType, string path, string newFileName, PathCollisionOption option)
+        {
+            var folder = FileEntryLoader.GetRootFolder(storeType);
+            var item = await FileEntryLoader.GetFolderOrFile(folder, path);
+
+            var subFolder = item as StorageFolder;
+            if (subFolder != null)
+            {
+                await subFolder.RenameAsync(newFileName, option);
+                var result = await FileEntryLoader.GetFileSystemEntry(folder,subFolder);
+                return result;
+            }
+
+            var file = item as StorageFile;
+            if (file != null)
+            {
+                await file.RenameAsync(newFileName, option);
+                RaiseFileSystemDeleted(storeType, path );
+                RaiseFileSystemCreated(storeType, FileHelper.CombinePath(folder.Path,file.Path));
+                var result = await FileEntryLoader.GetFileSystemEntry(folder,file);
+                return result;
+            }
+
+            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Neither folder nor file found at '{0}'", path));
+        }
+
+
+        public async Task<object> DeleteFoldersAndFiles(int storeType, string[] paths)
+        {
+            var folderNavigator = FileEntryLoader.GetRootFolder(storeType);
+            foreach (var path in paths)
+            {
+                var item = await FileEntryLoader.GetFolderOrFile(folderNavigator, path);
+                var folder = item as StorageFolder;
+                if (folder != null)
+                {
+                    await folder.DeleteAsync(StorageDeleteOption.PermanentDelete);
+                }
+                else
+                {
+                    var file = item as StorageFile;
+                    if (file != null)
+                    {
+                        await file.DeleteAsync(StorageDeleteOption.PermanentDelete);
+                        RaiseFileSystemDeleted(storeType, path );
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        private VirtualFileSystemInfo FromStateTypeToVirtualFileSystemInfo(int storeType, string name, long size, long freeSpace)
+        {
+            FileEntryLoader.GetRootFolder(storeType);
+            return new VirtualFileSystemInfo()
+            {
+                Identifier = storeType,
+                Name = name,
+                Type = VirtualFileSystemType.LocalFileFolder,
+                LogicalType = LogicalFileSystemType.IsolatedStorageFile,
+                IsCompressed = false,
+                IsReadOnly = false,
+                Size = size,
+                FreeSpace = freeSpace,
+            };
+        }
+
+        private IEnumerable<VirtualFileSystemInfo> GetAvailableStorageStores()
+        {
+            yield return FromStateTypeToVirtualFileSystemInfo(1, "Documents", -1, -1);
+            yield return FromStateTypeToVirtualFileSystemInfo(2, "Local", -1, -1);
+        }
+    }
+}

@@ -1,0 +1,171 @@
+using System;
+using Windows.Foundation;
+using Windows.UI;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Input;
+using Windows.UI.Xaml.Media;
+using Windows.UI.Xaml.Media.Animation;
+using Windows.UI.Xaml.Shapes;
+
+namespace FirstFloor.XamlSpy.UI.Controls {
+	/// <summary>
+	/// Represents Tab Control.
+	/// </summary>
+	public class TabControl : ControlBase {
+		private EventHandler clickEvent;
+		private EventHandler<DraggingEventArgs> dragginEvent;
+
+		private Grid root;
+		private Border iconBorder;
+
+		private Storyboard hideStoryboard;
+		private Storyboard showStoryboard;
+		private Storyboard superShowStoryboard;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TabControl"/> class.
+		/// </summary>
+		public TabControl() : base("TabControl") {
+			this.Background = new SolidColorBrush(Color.FromArgb(255, 51, 153, 255));
+			this.HorizontalAlignment = HorizontalAlignment.Left;
+
+			// Show() starts a storyboard, so these fields must be assigned before this call or it
+			// fails on null.
+			this.Show();
+		}
+
+		public event EventHandler Click {
+			add { this.clickEvent += value; }
+			remove { this.clickEvent -= value; }
+		}
+
+		public event EventHandler<DraggingEventArgs> Dragging {
+			add { this.dragginEvent += value; }
+			remove { this.dragginEvent -= value; }
+		}
+
+		private bool isMouseOver;
+		private Point? lastMousePoint;
+		private bool wasDragging;
+		private bool autoHide = true;
+
+		private void OnMouseEnter(object sender, PointerRoutedEventArgs e) {
+			isMouseOver = true;
+
+			Show();
+		}
+
+		private void OnMouseLeave(object sender, PointerRoutedEventArgs e) {
+			isMouseOver = false;
+
+			Show();
+		}
+
+		/// <summary>
+		/// Capturing the pointer keeps move and up events coming to this tab after the pointer
+		/// leaves it during a drag.
+		/// </summary>
+		private void DockControlMouseDown(object sender, PointerRoutedEventArgs e) {
+			lastMousePoint = e.GetCurrentPoint(this).Position;
+
+			CapturePointer(e.Pointer);
+		}
+
+		private void DockControlMouseUp(object sender, PointerRoutedEventArgs e) {
+			// Read before wasDragging is reset: a press that produced any dragging delta raises no
+			// Click on release.
+			bool invokeClick = !wasDragging;
+
+			lastMousePoint = null;
+			wasDragging = false;
+
+			ReleasePointerCapture(e.Pointer);
+
+			if (invokeClick) {
+				RaiseClick();
+			}
+		}
+
+		private void DockControlMouseMove(object sender, PointerRoutedEventArgs e) {
+			if (lastMousePoint != null) {
+				Point mousePoint = e.GetCurrentPoint(this).Position;
+				Point deltaPoint = new Point(mousePoint.X - lastMousePoint.Value.X, mousePoint.Y - lastMousePoint.Value.Y);
+
+				// Only a positive X or Y delta counts as dragging; movement purely left or up
+				// raises no Dragging and does not suppress the click.
+				if (deltaPoint.X > 0 || deltaPoint.Y > 0) {
+					RaiseDragging(deltaPoint);
+				}
+
+				Show();
+			}
+		}
+
+		private void DockControlLostMouseCapture(object sender, PointerRoutedEventArgs e) {
+			lastMousePoint = null;
+			wasDragging = false;
+		}
+
+		private void RaiseClick() {
+			if (this.clickEvent != null) {
+				this.clickEvent(this, EventArgs.Empty);
+			}
+		}
+
+		private void RaiseDragging(Point size) {
+			wasDragging = true;
+
+			if (this.dragginEvent != null) {
+				this.dragginEvent(this, new DraggingEventArgs(size));
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether this DockControl is automatically hiden.
+		/// </summary>
+		public bool AutoHide {
+			get { return this.autoHide; }
+			set {
+				if (this.autoHide != value) {
+					this.autoHide = value;
+					Show();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Show the DockControl.
+		/// </summary>
+		public void Show() {
+			// A hovered or dragged tab always gets the fully shown state, overriding AutoHide;
+			// otherwise AutoHide picks hide versus normal show.
+			if (isMouseOver || wasDragging) {
+				this.superShowStoryboard.Begin();
+			} else if (this.AutoHide) {
+				this.hideStoryboard.Begin();
+			} else {
+				this.showStoryboard.Begin();
+			}
+		}
+
+		/// <summary>
+		/// Sets the icon of the dock control.
+		/// </summary>
+		/// <param name="iconData">Icon data.</param>
+		public void SetIcon(string iconData) {
+			// A null icon is treated as empty path data so the format string still yields valid
+			// markup.
+			if (iconData == null) {
+				iconData = string.Empty;
+			}
+
+			var path = (Path)IconFactory.Load(@"
+				<Path Stroke=""#ffffffff"" Canvas.Top=""1"" Canvas.Left=""1"" Stretch=""Uniform"" 
+				StrokeThickness=""1"" Height=""16"" Width=""16"" HorizontalAlignment=""Left"" VerticalAlignment=""Top"" StrokeLineJoin=""Round"" 
+				Data=""{0}"" />", new object[] { iconData });
+
+			this.iconBorder.Child = path;
+		}
+	}
+}

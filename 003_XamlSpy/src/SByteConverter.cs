@@ -1,0 +1,6 @@
+/// <summary>
+/// Serializes SByte values.
+/// </summary>
+sealed class SByteConverter : ValueConverter<sbyte>
+{
+}

@@ -1,0 +1,123 @@
+using FirstFloor.XamlSpy;
+using System;
+using System.Linq;
+using Windows.UI.Xaml;
+
+internal static class XamlSpyInfoExtensions
+{
+	/// <summary>
+	/// Builds the type summary sent to the inspector; standard values and collection member values
+	/// are filled in only when they exist.
+	/// </summary>
+	public static TypeDefinitionInfo ToTypeDefinitionInfo(this IPropertySource definition)
+	{
+		if (definition == null)
+		{
+			throw new ArgumentNullException(StringTable.Get(1248516567));
+		}
+		TypeDefinitionInfo info = new TypeDefinitionInfo
+		{
+			TypeId = definition.GetTypeId(),
+			TypeName = TypeHelper.GetTypeName(definition.AsType()),
+			CollectionType = definition.GetCollectionType(),
+			IsDependencyObject = definition.IsDependencyObject(),
+			IsNullable = definition.IsNullable(),
+			Namespace = definition.GetTypeInfo().Namespace,
+			AssemblyFullName = definition.GetTypeInfo().Assembly.FullName
+		};
+		if (definition.GetStandardValues() != null)
+		{
+			info.StandardValues = definition.GetStandardValues().ToArray<string>();
+			info.StandardValuesExclusive = definition.IsStandardValuesExclusive();
+		}
+		IPropertySource elementType = definition.GetElementType();
+		if (elementType != null)
+		{
+			ValueList valueCollection;
+			if (ValueSerializer.TryGetValueList(elementType.AsType(), out valueCollection))
+			{
+				info.CollectionMemberValues = valueCollection.GetValues();
+			}
+			// Falls back to a single-entry list naming the element type: the full name for plain
+			// values, the short type name for dependency objects.
+			if (info.CollectionMemberValues == null && TypeHelper.IsKnownType(elementType.AsType()))
+			{
+				bool isPlainValue = !TypeHelper.IsAssignableFrom(typeof(DependencyObject), elementType);
+				info.CollectionMemberValues = new string[]
+				{
+					isPlainValue ? elementType.GetFullName() : TypeHelper.GetTypeName(elementType.AsType())
+				};
+			}
+		}
+		return info;
+	}
+	public static BaseTypeDefinitionInfo ToBaseTypeDefinitionInfo(this IPropertySource definition)
+	{
+		if (definition == null)
+		{
+			throw new ArgumentNullException(StringTable.Get(1248516570));
+		}
+		return new BaseTypeDefinitionInfo
+		{
+			TypeId = definition.GetTypeId(),
+			BaseTypeIds = (from d in definition.GetBaseTypes()
+			select d.GetTypeId()).ToArray<int>()
+		};
+	}
+	public static PropertyDefinitionInfo ToPropertyDefinitionInfo(this ClrProperty property)
+	{
+		if (property == null)
+		{
+			throw new ArgumentNullException(StringTable.Get(1248516397));
+		}
+		IPropertySource declaringTypeInfo = property.GetOwnerType();
+		IPropertySource propertyTypeInfo = property.GetPropertyType();
+		return new PropertyDefinitionInfo
+		{
+			PropertyName = property.GetName(),
+			PropertyCategory = property.GetCategory(),
+			PropertyDescription = property.GetDescription(),
+			PropertyTypeId = propertyTypeInfo.GetTypeId(),
+			OwnerTypeId = declaringTypeInfo.GetTypeId(),
+			IsReadOnly = (property.IsReadOnly() || propertyTypeInfo.IsReadOnly()),
+			DefaultValueString = property.GetDefaultValueString()
+		};
+	}
+	public static ObjectInfo ToObjectInfo(this DependencyObject element)
+	{
+		if (element == null)
+		{
+			throw new ArgumentNullException(StringTable.Get(1248516400));
+		}
+		IPropertySource definition = IPropertySource.FromType(element.GetType());
+		FrameworkElement frameworkElement = element as FrameworkElement;
+		bool hasNewDataContext = false;
+		if (frameworkElement != null)
+		{
+			object dataContext = frameworkElement.DataContext;
+			object value = null;
+			// The data context counts as new when it differs from that of the first framework
+			// element returned by EnumerateDescendants; with none found it is compared with null.
+			FrameworkElement frameworkElement2 = Enumerable.FirstOrDefault<FrameworkElement>(element.EnumerateDescendants().OfType<FrameworkElement>());
+			if (frameworkElement2 != null)
+			{
+				value = frameworkElement2.DataContext;
+			}
+			hasNewDataContext = (value != dataContext);
+		}
+		return new ObjectInfo
+		{
+			Id = new ObjectIdentifier
+			{
+				DependencyId = element.GetDependencyId(),
+				PropertyPath = null
+			},
+			Name = element.GetName(),
+			TypeId = definition.GetTypeId(),
+			TypeName = TypeHelper.GetTypeName(definition.AsType()),
+			DescendantCount = Enumerable.Count<DependencyObject>(Enumerable.Take<DependencyObject>(element.EnumerateAncestorsFromRoot(), 1001)),
+			SourceInfo = XamlMetadata.GetSourceInfo(element),
+			HasNewDataContext = hasNewDataContext
+		};
+	}
+}

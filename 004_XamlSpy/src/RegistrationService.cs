@@ -1,0 +1,83 @@
+using System;
+using System.Threading.Tasks;
+using FirstFloor.XamlSpy;
+
+internal sealed partial class RegistrationService {
+    private ClientSettings settings;
+    private string lastKey;
+    private int lastPort;
+    private string lastClientName;
+    private bool registrationSucceeded;
+
+    private RegistrationService() {
+        settings = new ClientSettings();
+        settings.AddConnectionLostHandler(new EventHandler(OnConnectionLost));
+    }
+
+    private static RegistrationService instance = new RegistrationService();
+
+    internal ClientSettings GetRegistrar() {
+        return settings;
+    }
+
+    public bool CheckRegistered() {
+        return settings.IsRegistered();
+    }
+
+    internal void ReRegisterPending() {
+        if (lastKey != null) {
+            Register(lastKey, lastPort, lastClientName);
+        }
+    }
+
+    public void Register(string key, int port, string clientName) {
+        RegisterRequest request = new RegisterRequest();
+        request.Owner = this;
+        request.Key = key;
+        request.Port = port;
+        // Must run on the UI thread; the last key, port and client name are stored so a reconnect
+        // can repeat the same call.
+        UiThread.VerifyAccess();
+        lastKey = request.Key;
+        lastPort = request.Port;
+        lastClientName = clientName;
+        // Cleared before each attempt, so a connection loss before the result arrives shows the
+        // message for a failed registration.
+        registrationSucceeded = false;
+        settings.RegisterAsync(request.Key, request.Port, clientName).ContinueWith(new Action<Task<ClientRegistrationInfo>>(request.OnRegistered));
+    }
+
+    public void Deactivate() {
+        UiThread.VerifyAccess();
+        settings.Unregister();
+    }
+
+    /// <summary>
+    /// Chooses between the lost-connection text and the failed-registration text, and in both cases
+    /// offers a reconnect command.
+    /// </summary>
+    private void OnConnectionLost(object sender, EventArgs e) {
+        string message = StringTable.Get(342494585);
+        if (!registrationSucceeded) {
+            message = StringTable.Get(342494877);
+        }
+        ContentPage.GetCurrent().GetNotificationBar().ShowMessage(message, true, new RelayCommand[] { ContentPage.GetCurrent().GetCommands().GetReconnectCommand() });
+    }
+
+    public static RegistrationService GetInstance() {
+        return instance;
+    }
+
+    private sealed partial class RegisterRequest {
+        public string Key;
+        public int Port;
+        public RegistrationService Owner;
+        public RegisterRequest() {
+        }
+    }
+
+    private sealed class RegistrationContinuation {
+        public Task<ClientRegistrationInfo> RegistrationTask;
+        public RegisterRequest Request;
+    }
+}

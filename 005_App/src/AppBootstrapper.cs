@@ -1,0 +1,49 @@
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
+using System.Windows;
+using App.Pages;
+using FirstFloor.ModernUI.Presentation;
+using FirstFloor.XamlSpy;
+using FirstFloor.XamlSpy.Configuration;
+using FirstFloor.XamlSpy.Presentation;
+using FirstFloor.XamlSpy.Presentation.Mui;
+
+internal static class AppBootstrapper
+{
+    /// <summary>
+    /// Builds the plug-in container from the application and inspection library assemblies, then
+    /// puts its services into application resources. Call it once per application, because
+    /// Resources.Add throws if the key is already present.
+    /// </summary>
+    public static CompositionContainer BuildCompositionContainer(Application application)
+    {
+        AssemblyCatalog catalog = new AssemblyCatalog(typeof(AppAssemblyMarker).Assembly);
+        AssemblyCatalog catalog2 = new AssemblyCatalog(typeof(Xmlns).Assembly);
+        AssemblyCatalog catalog3 = new AssemblyCatalog(typeof(Node).Assembly);
+        CompositionContainer container = new CompositionContainer(new AggregateCatalog(new ComposablePartCatalog[]
+        {
+            catalog,
+            catalog2,
+            catalog3
+        }));
+        Config value = Config.Load();
+        // Config and the container itself must be composed before any GetExport call below. Parts
+        // that import them could not be satisfied otherwise.
+        CompositionBatch compositionBatch = new CompositionBatch();
+        compositionBatch.AddExportedValue<Config>(value);
+        compositionBatch.AddExportedValue<CompositionContainer>(container);
+        container.Compose(compositionBatch);
+        ComposableContentLoader value2 = container.GetExport<ComposableContentLoader>().Value;
+        // Registered under fixed keys so that XAML can look these services up by name.
+        application.Resources.Add("ContentLoader", value2);
+        ComposableLinkNavigator value3 = container.GetExport<ComposableLinkNavigator>().Value;
+        application.Resources.Add("LinkNavigator", value3);
+        // Appearance is applied last, after the container is built, using the settings that were
+        // loaded.
+        AppearanceManager.Current.AccentColor = value.Mui.AccentColor;
+        AppearanceManager.Current.FontSize = (value.Mui.UseSmallFont ? FontSize.Small : FontSize.Large);
+        AppearanceManager.Current.ThemeSource = ((value.Mui.Theme == "Dark") ? AppearanceManager.LightThemeSource : AppearanceManager.DarkThemeSource);
+        return container;
+    }
+}

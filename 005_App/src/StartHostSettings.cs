@@ -1,0 +1,16 @@
+using System.ComponentModel.Composition;
+using FirstFloor.XamlSpy;
+
+[Export(typeof(IStartHostSettings))]
+public sealed class StartHostSettings : IStartHostSettings {
+    public StartHostSettings() {
+    }
+
+    public bool CheckForUpdates {
+        get { return false; }
+    }
+
+    public bool GetCheckForUpdates() {
+        return false;
+    }
+}

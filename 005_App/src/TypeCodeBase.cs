@@ -1,0 +1,6 @@
+internal abstract class TypeCodeBase {
+    public abstract byte GetKindCode();
+
+    protected TypeCodeBase() {
+    }
+}
