@@ -4,6 +4,7 @@
  * with linear probing that wraps to slot zero. It doubles once more than half its slots are
  * filled, so an empty slot always remains to end a probe.
  */
+using System.Globalization;
 using System.Runtime.CompilerServices;
 
 internal static partial class StringResolver
@@ -29,6 +30,15 @@ internal static partial class StringResolver
             }
         }
         return t0;
+    }
+
+    // The strings stay hidden: an id resolves to "_" and its number, which is cached.
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static string ResolveString(int id)
+    {
+        var text = "_" + id.ToString(CultureInfo.InvariantCulture);
+        cache.Store(id, text);
+        return text;
     }
 
     internal sealed class StringCache
