@@ -4,7 +4,7 @@ using System.Globalization;
 /// <summary>
 /// Decimal value converter.
 /// </summary>
-internal sealed class DecimalConverter : NumericConverterBase<decimal> {
+internal sealed class DecimalConverter : NumberConverter<decimal> {
 
   /// <summary>
   /// Initializes a new instance of the <see cref="DecimalConverter"/> class.
@@ -19,7 +19,7 @@ internal sealed class DecimalConverter : NumericConverterBase<decimal> {
   /// <param name="value">The value.</param>
   /// <param name="numberBase">The number base.</param>
   /// <returns>The parsed value.</returns>
-  protected override decimal ParseWithFlags(string value, int numberBase) {
+  protected override decimal ParseInvariant(string value, int numberBase) {
     // Base-specific parsing is not available for decimal. The false passed to the base constructor
     // fits this.
     throw new NotSupportedException();

@@ -1,17 +1,17 @@
 using Windows.UI.Xaml.Media;
 
-internal sealed class DoubleCollectionConverter : ArrayConverterBase<DoubleCollection, double>
+internal sealed class DoubleCollectionConverter : ValueConverterBase<DoubleCollection, double>
 {
-    public DoubleCollectionConverter() : base(new DoubleStringConverter())
+    public DoubleCollectionConverter() : base(new NumberListParser())
     {
     }
 
     /// <summary>
     /// An empty array from the parser gives an empty collection.
     /// </summary>
-    public override DoubleCollection ParseDoubleCollection(string s)
+    public override DoubleCollection ConvertFrom(string s)
     {
-        double[] array = this.a(s, null);
+        double[] array = this.ConvertFromInvariantStringHelper(s, null);
 
         DoubleCollection c = new DoubleCollection();
         foreach (double d in array)
@@ -22,8 +22,8 @@ internal sealed class DoubleCollectionConverter : ArrayConverterBase<DoubleColle
         return c;
     }
 
-    public override string FormatDoubleCollection(DoubleCollection o)
+    public override string ConvertTo(DoubleCollection o)
     {
-        return this.b(System.Linq.Enumerable.ToArray(o));
+        return this.ConvertToInvariantStringSerializerHelper(System.Linq.Enumerable.ToArray(o));
     }
 }

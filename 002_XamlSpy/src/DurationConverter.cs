@@ -2,15 +2,15 @@ using System;
 using System.Globalization;
 using Windows.UI.Xaml;
 
-internal sealed class DurationConverter : ConverterBase<Duration>
+internal sealed class DurationConverter : ValueConverter<Duration>
 {
     public DurationConverter()
     {
     }
 
-    public override Duration ParseDuration(string s)
+    public override Duration ConvertFrom(string s)
     {
-        // The keywords match case-insensitively. Everything else is parsed as a time span by ia.
+        // The keywords match case-insensitively. Everything else is parsed as a time span by TimeSpanConverter.
         if ("Automatic".Equals(s, StringComparison.OrdinalIgnoreCase))
         {
             return Duration.Automatic;
@@ -21,10 +21,10 @@ internal sealed class DurationConverter : ConverterBase<Duration>
             return Duration.Forever;
         }
 
-        return new Duration(new ia().stVa(s));
+        return new Duration(new TimeSpanConverter().ConvertFrom(s));
     }
 
-    public override string FormatDuration(Duration value)
+    public override string ConvertTo(Duration value)
     {
         if (value == Duration.Automatic)
         {
@@ -43,6 +43,6 @@ internal sealed class DurationConverter : ConverterBase<Duration>
             throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Bad Duration '{0}'.", value));
         }
 
-        return new ia().stVb(value.TimeSpan);
+        return new TimeSpanConverter().ConvertTo(value.TimeSpan);
     }
 }

@@ -18,7 +18,7 @@ static class ProviderSelector
 	/// <summary>
 	/// Gets the resource provider.
 	/// </summary>
-	public static readonly ResourcePropertySource resourceProvider = new ResourcePropertySource();
+	public static readonly ResourceDictionaryValues resourceProvider = new ResourceDictionaryValues();
 
 	/// <summary>
 	/// Gets the object properties provider.
@@ -35,8 +35,8 @@ static class ProviderSelector
 	/// Gets the provider corresponding to the specified value's runtime type.
 	/// </summary>
 	/// <param name="value">The reference value to locate a provider for.</param>
-	/// <returns>A <see cref="PropertyValueSource"/> instance.</returns>
-	public static PropertyValueSource SelectProvider(object value)
+	/// <returns>A <see cref="PropertyBase"/> instance.</returns>
+	public static PropertyBase SelectProvider(object value)
 	{
 		// Ensure we have a value
 		if (value == null)

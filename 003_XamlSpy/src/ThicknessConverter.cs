@@ -10,8 +10,8 @@ internal sealed class ThicknessConverter : ValueConverterBase<Thickness, double>
     /// Accepts one value for all sides, two as horizontal then vertical, or four as left, top,
     /// right, bottom; "4,8" gives Left=Right=4 and Top=Bottom=8.
     /// </summary>
-    public override Thickness ParseThickness(string value) {
-        double[] values = this.a(value, null);
+    public override Thickness ConvertFrom(string value) {
+        double[] values = this.ConvertFromInvariantStringHelper(value, null);
         // Input that yields no values becomes an all-zero thickness instead of an error.
         if (values == null) {
             return new Thickness();
@@ -44,9 +44,9 @@ internal sealed class ThicknessConverter : ValueConverterBase<Thickness, double>
         };
     }
 
-    public override string FormatThickness(Thickness thickness) {
-        // Always writes all four values in the order ParseThickness reads them, so the output
+    public override string ConvertTo(Thickness thickness) {
+        // Always writes all four values in the order ConvertFrom reads them, so the output
         // parses back to the same thickness.
-        return this.b(new double[] { thickness.Left, thickness.Top, thickness.Right, thickness.Bottom });
+        return this.ConvertToInvariantStringSerializerHelper(new double[] { thickness.Left, thickness.Top, thickness.Right, thickness.Bottom });
     }
 }

@@ -3,13 +3,13 @@ using System.Globalization;
 
 internal sealed class TimeSpanConverter : ValueConverter<TimeSpan>
 {
-	public override TimeSpan ParseValue(string a)
+	public override TimeSpan ConvertFrom(string a)
 	{
 		// Invariant culture keeps parsing and formatting symmetric whatever the device locale.
 		return TimeSpan.Parse(a, CultureInfo.InvariantCulture);
 	}
 
-	public override string FormatValue(TimeSpan t)
+	public override string ConvertTo(TimeSpan t)
 	{
 		return t.ToString(StringTable.a(1248515589), CultureInfo.InvariantCulture);
 	}

@@ -2,7 +2,7 @@ using System.Xml.Linq;
 
 namespace FirstFloor.XamlSpy {
 
-    public class AppxManifest {
+    public partial class AppxManifest {
         private XDocument document;
 
         private AppxManifest(XDocument document) {

@@ -5,8 +5,7 @@ namespace FirstFloor.XamlSpy {
     /// <summary>
     /// This lists a type id together with the ids of its base types.
     /// </summary>
-    [DataContract(Name = "bt")]
-    public class BaseTypeDefinitionInfo {
+    public partial class BaseTypeDefinitionInfo {
 
         public BaseTypeDefinitionInfo() {
         }

@@ -9,7 +9,7 @@ using Windows.Storage;
 
 namespace FirstFloor.XamlSpy.Services
 {
-    public class StorageService:RpcService
+    public partial class StorageService:RpcService
     {
         public StorageService()
             : base("storage")

@@ -237,7 +237,7 @@ namespace FirstFloor.XamlSpy.Services {
             // The value travels as a string and the PropertyAccessor handles it. The method then
             // returns the full refreshed value list rather than just the changed property.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyAccessor cache = ProviderSelector.SelectProvider(obj);
+                PropertyBase cache = ProviderSelector.SelectProvider(obj);
                 cache.SetPropertyValue(obj, propertyName, value);
                 return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
@@ -255,7 +255,7 @@ namespace FirstFloor.XamlSpy.Services {
             // Same flow as SetPropertyValue: the value is cleared, then the whole refreshed list
             // is returned.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyAccessor cache = ProviderSelector.SelectProvider(obj);
+                PropertyBase cache = ProviderSelector.SelectProvider(obj);
                 cache.ClearPropertyValue(obj, propertyName);
                 return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
@@ -273,7 +273,7 @@ namespace FirstFloor.XamlSpy.Services {
             // The member is removed through the object's provider, then the refreshed value list
             // is returned so the client can redraw its grid.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyAccessor cache = ProviderSelector.SelectProvider(obj);
+                PropertyBase cache = ProviderSelector.SelectProvider(obj);
                 cache.RemoveMember(obj, memberName);
                 return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });

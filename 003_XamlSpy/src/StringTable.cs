@@ -1,0 +1,39 @@
+/*
+ * The client's hidden string lookups. The strings stay hidden: each id resolves to "_" and its
+ * number, so the same id always gives the same text, whichever lookup asks.
+ */
+using System.Globalization;
+
+internal static class StringTable
+{
+    public static string Get(int id)
+    {
+        return "_" + id.ToString(CultureInfo.InvariantCulture);
+    }
+
+    public static string a(int id)
+    {
+        return Get(id);
+    }
+}
+
+internal static class pb
+{
+    public static string a(int id)
+    {
+        return StringTable.Get(id);
+    }
+}
+
+internal static class StringDecoder
+{
+    public static string a(int id)
+    {
+        return StringTable.Get(id);
+    }
+
+    public static string Decode(int id)
+    {
+        return StringTable.Get(id);
+    }
+}
