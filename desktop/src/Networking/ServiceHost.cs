@@ -30,7 +30,8 @@ internal sealed class ServiceHost : IRpcServiceProvider
 
     /// <summary>
     /// Creates and adds every concrete RpcService of the assembly that has a public parameterless
-    /// constructor and whose type is not there yet.
+    /// constructor and whose type is not there yet. A service that can't be created on this
+    /// platform is left out; the others are still served.
     /// </summary>
     public void Register(Assembly assembly)
     {
@@ -43,7 +44,14 @@ internal sealed class ServiceHost : IRpcServiceProvider
                     continue;
                 }
             }
-            Register((RpcService)Activator.CreateInstance(type));
+            RpcService service;
+            try {
+                service = (RpcService)Activator.CreateInstance(type);
+            }
+            catch (TargetInvocationException) {
+                continue;
+            }
+            Register(service);
         }
     }
 

@@ -42,7 +42,7 @@ namespace FirstFloor.XamlSpy
         /// </summary>
         static void SpyServiceSettingsProperty_PropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (sa.wb())
+            if (Windows.ApplicationModel.DesignMode.DesignModeEnabled)
             {
                 return;
             }
@@ -54,16 +54,16 @@ namespace FirstFloor.XamlSpy
                 new Application();
             }
 
-            Ma info;
+            ClientRecord info;
             // If parsing fails, nothing starts and spyService stays null, so a later valid value
             // can still start it.
-            if ((spyService == null) && Ma.a((string)e.NewValue, out info))
+            if ((spyService == null) && ClientRecord.TryParse((string)e.NewValue, out info))
             {
                 spyService = new XamlSpyService(Application.Current)
                 {
-                    RemoteAddress = info.a(),
-                    RemotePort = info.re(),
-                    Password = info.b()
+                    RemoteAddress = info.GetAddress(),
+                    RemotePort = info.GetPort(),
+                    Password = info.GetName()
                 };
                 spyService.StartService();
             }

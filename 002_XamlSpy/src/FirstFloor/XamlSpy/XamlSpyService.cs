@@ -97,12 +97,12 @@ namespace FirstFloor.XamlSpy
 
         public void StopService()
         {
-            ob.vc().b();
+            ServiceContainer.GetInstance().Deactivate();
         }
 
         private void CreateService()
         {
-            if (sa.wb())
+            if (Windows.ApplicationModel.DesignMode.DesignModeEnabled)
             {
                 return;
             }
@@ -110,8 +110,8 @@ namespace FirstFloor.XamlSpy
             GridHost.uc().ty().a();
             GridHost.uc().tz().c();
 
-            // Returns when ob.vc().uy() is true, so the connection attempt below is skipped.
-            if (ob.vc().uy())
+            // Returns when already registered, so the connection attempt below is skipped.
+            if (ServiceContainer.GetInstance().IsRegistered())
             {
                 return;
             }
@@ -122,20 +122,20 @@ namespace FirstFloor.XamlSpy
                 int port = this.remotePort;
                 string pass = this.password;
 
-                // Values from nb.un(), when present, replace all three configured values,
+                // Values from the command line, when present, replace all three configured values,
                 // including a null host.
-                var info = nb.un();
+                var info = AppHost.TryGetFromCommandLine();
                 if (info != null)
                 {
-                    host = info.a();
-                    port = info.um();
-                    pass = info.b();
+                    host = info.GetAddress();
+                    port = info.GetPort();
+                    pass = info.GetPassword();
                 }
 
                 // With no host there is nothing to connect to, so a message is reported instead.
                 if (host != null)
                 {
-                    ob.vc().a(host, port, pass);
+                    ServiceContainer.GetInstance().Register(host, port, pass);
                 }
                 else
                 {

@@ -55,9 +55,9 @@ namespace FirstFloor.XamlSpy.Services {
 		/// <param name="path">File or folder path.</param>
 		/// <returns>FileSystemEntryInfo.</returns>
 		public async Task<object> GetFolderOrFile(string path) {
-			// Every path lookup in this service passes the same folder selector 3 to GetFolder, so
+			// Every path lookup in this service passes the same folder selector 3 to GetRootFolder, so
 			// paths resolve against one common root.
-			var itemInfo = await FileEntryLoader.GetInfo(FileEntryLoader.GetFolder(3), path); 
+			var itemInfo = await FileEntryLoader.GetFileSystemEntry(FileEntryLoader.GetRootFolder(3), path); 
 			// A null result means nothing exists at the path; it is reported to the caller as
 			// FileNotFoundException carrying the requested path.
 			if (itemInfo == null) {
@@ -73,9 +73,9 @@ namespace FirstFloor.XamlSpy.Services {
 		public async Task<object> GetFoldersAndFiles(string path) {
 			// The root is passed along with the subfolder so the returned entries can be described
 			// relative to it.
-			var folder = FileEntryLoader.GetFolder(3);
-			var subfolder = await FileEntryLoader.GetSubFolder(folder, path);
-			return await FileEntryLoader.GetFoldersAndFilesInfo(folder, subfolder);
+			var folder = FileEntryLoader.GetRootFolder(3);
+			var subfolder = await FileEntryLoader.NavigateToFolder(folder, path);
+			return await FileEntryLoader.GetFileSystemEntries(folder, subfolder);
 		}
 		/// <summary>
 		/// Async. Returns all files and folders in the specified folder including files and folders in all subfolders.
@@ -85,9 +85,9 @@ namespace FirstFloor.XamlSpy.Services {
 		public async Task<object> GetAllFoldersAndFiles(string path) {
 			// Same as GetFoldersAndFiles, except the listing recurses through every subfolder, so
 			// cost grows with the whole tree.
-			var folder = FileEntryLoader.GetFolder(3);
-			var subfolder = await FileEntryLoader.GetSubFolder(folder, path);
-			return await FileEntryLoader.GetAllFoldersAndFilesInfo(folder, subfolder);
+			var folder = FileEntryLoader.GetRootFolder(3);
+			var subfolder = await FileEntryLoader.NavigateToFolder(folder, path);
+			return await FileEntryLoader.GetExtendedFileSystemEntries(folder, subfolder);
 		}
 
 		/// <summary>
@@ -97,7 +97,7 @@ namespace FirstFloor.XamlSpy.Services {
 		/// <returns>FileSystemEntryInfo[].</returns>
 		public async Task<object> Search(SearchQuery query) {
 			// Search starts from the installed package location directly instead of the folder
-			// from GetFolder(3).
+			// from GetRootFolder(3).
 			var folder = Windows.ApplicationModel.Package.Current.InstalledLocation;
 			return await FileEntryLoader.Search(folder, query);
 		}
@@ -111,9 +111,9 @@ namespace FirstFloor.XamlSpy.Services {
 		public async Task<object> ReadFilePage(string path, int pageIndex, int pageSize) {
 			// Page size and index are passed through unchecked; FileEntryLoader decides what zero,
 			// negative or past-the-end values return.
-			var folder = FileEntryLoader.GetFolder(3);
-			var file = await FileEntryLoader.GetFile(folder, path);
-			return await FileEntryLoader.GetFilePage(file, pageIndex, pageSize);
+			var folder = FileEntryLoader.GetRootFolder(3);
+			var file = await FileEntryLoader.NavigateToFile(folder, path);
+			return await FileEntryLoader.ReadFilePage(file, pageIndex, pageSize);
 		}
 		#endregion
 	}

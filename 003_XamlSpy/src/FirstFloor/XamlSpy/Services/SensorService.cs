@@ -26,7 +26,7 @@ namespace FirstFloor.XamlSpy.Services {
 		#region Constructors
 
 		public SensorService()
-			: base(C.Namespace)
+			: base("SensorService")
 		{
             // Each sensor is set up in its own try block, so a failure on one leaves the others
             // working. A sensor that is absent or throws stays null and is skipped everywhere
@@ -176,7 +176,7 @@ namespace FirstFloor.XamlSpy.Services {
             }
 
 			var main = ServiceContainer.GetInstance().GetClientContext();
-            var remoteReceivers = main.SendTo(targetTypes, C.Namespace, A.DoOnReadingReceived, main.GetWorkingService(), reading);
+            var remoteReceivers = main.SendTo(targetTypes, "SensorService", "SensorReadingUpdated", main.GetClientId(), reading);
             // Replaces the listener list with the clients the send actually reached, so clients
             // that failed to receive drop out. A client that registers while the send is in flight
             // is lost here, because it is overwritten by the older snapshot.

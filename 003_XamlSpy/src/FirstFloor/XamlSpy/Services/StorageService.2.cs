@@ -18,19 +18,19 @@ namespace FirstFloor.XamlSpy.Services
     {
         private IEnumerable<VirtualFileSystemInfo> EnumerateFileSystems()
         {
-            yield return CreateStorageInfo(0, "Local Storage", long.MaxValue, long.MaxValue);
-            yield return CreateStorageInfo(4, "Temporary Storage", long.MaxValue, long.MaxValue);
+            yield return FromStateTypeToVirtualFileSystemInfo(0, "Local Storage", long.MaxValue, long.MaxValue);
+            yield return FromStateTypeToVirtualFileSystemInfo(4, "Temporary Storage", long.MaxValue, long.MaxValue);
             // RoamingStorageQuota is in kilobytes, so multiplying by 1024 gives bytes. The other
             // stores pass long.MaxValue for both limits.
-            yield return CreateStorageInfo(1, "Roaming Storage", (long)Windows.Storage.ApplicationData.Current.RoamingStorageQuota * 1024, 0);
-            yield return CreateStorageInfo(2, "Installed File Storage", long.MaxValue, long.MaxValue);
+            yield return FromStateTypeToVirtualFileSystemInfo(1, "Roaming Storage", (long)Windows.Storage.ApplicationData.Current.RoamingStorageQuota * 1024, 0);
+            yield return FromStateTypeToVirtualFileSystemInfo(2, "Installed File Storage", long.MaxValue, long.MaxValue);
         }
 
         public async Task<object> WriteFile(int storeType, string path, CreationCollisionOption option, byte[] data)
         {
-            var root = FileEntryLoader.a(storeType);
+            var root = FileEntryLoader.GetRootFolder(storeType);
             var directory = Path.GetDirectoryName(path);
-            var folder = await FileEntryLoader.a(root, directory);
+            var folder = await FileEntryLoader.GetFolder(root, directory);
             // The check uses the resolved folder path, so a directory part that resolves outside
             // the store root is refused before any file is created.
             if (!IsWithinRoot(root.Path, folder.Path))
@@ -49,14 +49,14 @@ namespace FirstFloor.XamlSpy.Services
                 stream.Write(data, 0, data.Length);
             }
 
-            var relativePath = FileHelper.a(root.Path, file.Path);
+            var relativePath = FileHelper.GetRelativePath(root.Path, file.Path);
             if (created)
             {
-                RaiseCreated(storeType, relativePath);
+                RaiseFileSystemCreated(storeType, relativePath);
             }
             else
             {
-                RaiseRenamed(storeType, relativePath);
+                RaiseFileSystemRenamed(storeType, relativePath);
             }
             return relativePath;
         }

@@ -110,9 +110,12 @@ namespace FirstFloor.XamlSpy.Services
 
         public async Task<object> WriteFilePage(int storeType, string path, byte []page, PathCollisionOption option)
         {
-            var fileHandle=await FileHandle.CreateFileHandle(path, FileAccessMode.ReadWrite);
-            await fileHandle.FileStream.WriteAsync(page, 0, page.Length);
-            fileHandle.FileStream.Flush();
+            // The page is appended to the file at path within the store.
+            using (var fileHandle=await FileHandle.CreateFileHandle(FileHelper.CombinePath(FileEntryLoader.GetRootFolder(storeType).Path, path), FileAccessMode.ReadWrite))
+            {
+                await fileHandle.FileStream.WriteAsync(page, 0, page.Length);
+                fileHandle.FileStream.Flush();
+            }
             return page.Length;
         }
 
@@ -122,7 +125,7 @@ namespace FirstFloor.XamlSpy.Services
             var parent = Path.GetDirectoryName(path);
             var name = Path.GetFileName(path);
             var p = await FileEntryLoader.GetFolder(folder, parent);
-            var newfolder = await p.CreateFolderAsync(name, option);
+            var newfolder = await p.CreateFolderAsync(name, (CreationCollisionOption)option);
             var result = await FileEntryLoader.GetFileSystemEntry(folder, newfolder);
             return result;
         }
@@ -135,7 +138,7 @@ namespace FirstFloor.XamlSpy.Services
             var subFolder = item as StorageFolder;
             if (subFolder != null)
             {
-                await subFolder.RenameAsync(newFileName, option);
+                await subFolder.RenameAsync(newFileName, (NameCollisionOption)option);
                 var result = await FileEntryLoader.GetFileSystemEntry(folder,subFolder);
                 return result;
             }
@@ -143,7 +146,7 @@ namespace FirstFloor.XamlSpy.Services
             var file = item as StorageFile;
             if (file != null)
             {
-                await file.RenameAsync(newFileName, option);
+                await file.RenameAsync(newFileName, (NameCollisionOption)option);
                 RaiseFileSystemDeleted(storeType, path );
                 RaiseFileSystemCreated(storeType, FileHelper.CombinePath(folder.Path,file.Path));
                 var result = await FileEntryLoader.GetFileSystemEntry(folder,file);

@@ -140,7 +140,7 @@ namespace FirstFloor.XamlSpy.Services {
                 // TreeEnumerables.EnumerateVisualChildren and GetDependencyId produce for the
                 // element to the Explorer client.
                 ClientContext channel = ServiceContainer.GetInstance().GetClientContext();
-                channel.InvokeClient(ClientType.Explorer, "1248513951", "1248514017", new object[] { channel.GetMonitorId(), ancestorIds });
+                channel.InvokeClient(ClientType.Explorer, "1248513951", "1248514017", new object[] { channel.GetClientId(), ancestorIds });
             }
         }
 

@@ -2,13 +2,13 @@ using System;
 using FirstFloor.XamlSpy;
 using Windows.Devices.Sensors;
 
-internal static class SensorReadingExtensions
+internal static class ReadingConverter
 {
     /// <summary>
     /// Values are rounded to 3 decimals so small sensor noise does not change the reported text. A
     /// null reading gives null.
     /// </summary>
-    public static AccelerometerReadingInfo ToAccelerometerInfo(this AccelerometerReading reading)
+    public static AccelerometerReadingInfo ToInfo(this AccelerometerReading reading)
     {
         if (reading == null)
         {
@@ -24,7 +24,7 @@ internal static class SensorReadingExtensions
         };
     }
 
-    public static CompassReadingInfo ToCompassInfo(this CompassReading reading)
+    public static CompassReadingInfo ToInfo(this CompassReading reading)
     {
         if (reading == null)
         {
@@ -39,7 +39,7 @@ internal static class SensorReadingExtensions
         };
     }
 
-    public static GyrometerReadingInfo ToGyrometerInfo(this GyrometerReading reading)
+    public static GyrometerReadingInfo ToInfo(this GyrometerReading reading)
     {
         if (reading == null)
         {
@@ -55,7 +55,7 @@ internal static class SensorReadingExtensions
         };
     }
 
-    public static InclinometerReadingInfo ToInclinometerInfo(this InclinometerReading reading)
+    public static InclinometerReadingInfo ToInfo(this InclinometerReading reading)
     {
         if (reading == null)
         {
@@ -71,7 +71,7 @@ internal static class SensorReadingExtensions
         };
     }
 
-    public static OrientationSensorReadingInfo ToOrientationSensorInfo(this OrientationSensorReading reading)
+    public static OrientationSensorReadingInfo ToInfo(this OrientationSensorReading reading)
     {
         if (reading == null)
         {
@@ -97,7 +97,7 @@ internal static class SensorReadingExtensions
         };
     }
 
-    public static LightSensorReadingInfo ToLightSensorInfo(this LightSensorReading reading)
+    public static LightSensorReadingInfo ToInfo(this LightSensorReading reading)
     {
         if (reading == null)
         {
@@ -115,7 +115,7 @@ internal static class SensorReadingExtensions
     /// This takes the sensor, not a reading, because simple orientation has no reading object here.
     /// The timestamp is the local time of the call.
     /// </summary>
-    public static SimpleOrientationSensorReadingInfo ToSimpleOrientationSensorInfo(this SimpleOrientationSensor sensor)
+    public static SimpleOrientationSensorReadingInfo ToInfo(this SimpleOrientationSensor sensor)
     {
         if (sensor == null)
         {
