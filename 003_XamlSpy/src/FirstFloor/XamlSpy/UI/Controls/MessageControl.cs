@@ -32,7 +32,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 
         public MessageControl()
             : base("MessageControl") {
-            this.Background = HostedElementBase.hs;
+            this.Background = HostedElementBase.DarkBrush;
             this.Foreground = new SolidColorBrush(Colors.White);
         }
 

@@ -28,6 +28,14 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 		/// </summary>
 		public static readonly DependencyProperty MarkersProperty = DependencyProperty.Register("Markers", typeof(ObservableCollection<RulerMarker>), typeof(RulerControl), new PropertyMetadata(null, OnMarkersChanged));
 
+		/// <summary>
+		/// Starts with an empty marker list and redraws ticks and markers whenever its size changes.
+		/// </summary>
+		public RulerControl() : base("RulerControl") {
+			this.Markers = new ObservableCollection<RulerMarker>();
+			this.SizeChanged += ComponentWithBindingSizeChanged;
+		}
+
 		public Dock Dock {
 			get { return (Dock)GetValue(DockProperty); }
 			set { SetValue(DockProperty, value); }
@@ -96,13 +104,13 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 			var placeholder = new Grid { DataContext = marker, Width = 48 };
 			placeholder.Children.Add(innerBorder);
 
-			placeholder.SetBinding(UIElement.VisibilityProperty, new Binding { Path = new PropertyPath("IsEnabled") });
+			placeholder.SetBinding(UIElement.VisibilityProperty, new Binding { Path = new PropertyPath("TextVisibility") });
 
-			innerBorder.SetBinding(Border.BackgroundProperty, new Binding { Path = new PropertyPath("Color"), Converter = new ColorToBrushConverter() });
-			innerBorder.SetBinding(HorizontalAlignmentProperty, new Binding { Path = new PropertyPath("HorizontalAlignment") });
+			innerBorder.SetBinding(Border.BackgroundProperty, new Binding { Path = new PropertyPath("Background"), Converter = new ColorToBrushConverter() });
+			innerBorder.SetBinding(HorizontalAlignmentProperty, new Binding { Path = new PropertyPath("TextAlignment") });
 
 			textBlock.SetBinding(TextBlock.TextProperty, new Binding { Path = new PropertyPath("Text") });
-			textBlock.SetBinding(TextBlock.ForegroundProperty, new Binding { Path = new PropertyPath("TextColor"), Converter = new ColorToBrushConverter() });
+			textBlock.SetBinding(TextBlock.ForegroundProperty, new Binding { Path = new PropertyPath("Foreground"), Converter = new ColorToBrushConverter() });
 
 			// A marker is laid out along the ruler's axis: Left and Right rotate it to run
 			// vertically, and Top and Bottom keep it horizontal, all snapped through
@@ -177,8 +185,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 			var positionOffsetBinding = new Binding { Path = new PropertyPath("Position"), Converter = new SnapToGridConverter() };
 			var line = new Line { StrokeThickness = 1, DataContext = marker };
 
-			line.SetBinding(UIElement.VisibilityProperty, new Binding { Path = new PropertyPath("Visibility") });
-			line.SetBinding(Shape.StrokeProperty, new Binding { Path = new PropertyPath("Color"), Converter = new ColorToBrushConverter() });
+			line.SetBinding(UIElement.VisibilityProperty, new Binding { Path = new PropertyPath("LineVisibility") });
+			line.SetBinding(Shape.StrokeProperty, new Binding { Path = new PropertyPath("Background"), Converter = new ColorToBrushConverter() });
 
 			if (this.Dock == Dock.Left) {
 				line.X1 = 0;
@@ -218,7 +226,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 
 				Canvas.SetZIndex(markerLine, 1);
 
-				markerLine.SetBinding(Shape.StrokeProperty, new Binding { Path = new PropertyPath("Color"), Converter = new ColorToBrushConverter() });
+				markerLine.SetBinding(Shape.StrokeProperty, new Binding { Path = new PropertyPath("Background"), Converter = new ColorToBrushConverter() });
 
 				if (this.Dock == Dock.Left || this.Dock == Dock.Right) {
 					if (this.Dock == Dock.Left) {
@@ -232,7 +240,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 					}
 
 					markerLine.SetBinding(Line.Y1Property, new Binding { Path = new PropertyPath("Position"), Converter = new SnapToGridConverter() });
-					markerLine.SetBinding(Line.Y2Property, new Binding { Path = new PropertyPath("LinkedMarkerPosition"), Converter = new SnapToGridConverter() });
+					markerLine.SetBinding(Line.Y2Property, new Binding { Path = new PropertyPath("LinkedMarker.Position"), Converter = new SnapToGridConverter() });
 				}else {
 					if (this.Dock == Dock.Top) {
 						markerLine.Y1 = 16 - LinkedMarkerSize / 2d;
@@ -243,7 +251,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 					}
 
 					markerLine.SetBinding(Line.X1Property, new Binding { Path = new PropertyPath("Position"), Converter = new SnapToGridConverter() });
-					markerLine.SetBinding(Line.X2Property, new Binding { Path = new PropertyPath("LinkedMarkerPosition"), Converter = new SnapToGridConverter() });
+					markerLine.SetBinding(Line.X2Property, new Binding { Path = new PropertyPath("LinkedMarker.Position"), Converter = new SnapToGridConverter() });
 				}
 
 				this.linePanelTop.Children.Add(markerLine);

@@ -30,8 +30,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 			this.Background = new SolidColorBrush(Color.FromArgb(255, 51, 153, 255));
 			this.HorizontalAlignment = HorizontalAlignment.Left;
 
-			// Show() starts a storyboard, so these fields must be assigned before this call or it
-			// fails on null.
+			// The base constructor applied the template, so the storyboards Show() starts are set.
 			this.Show();
 		}
 
@@ -43,6 +42,30 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 		public event EventHandler<DraggingEventArgs> Dragging {
 			add { this.dragginEvent += value; }
 			remove { this.dragginEvent -= value; }
+		}
+
+		/// <summary>
+		/// The template holds a Grid "panel" with the storyboards "None" (shown), "Good" (auto-hidden)
+		/// and "Hover" in its resources, and a Border "iconBorder" for the icon. The pointer handlers
+		/// are wired here, once.
+		/// </summary>
+		protected override void OnApplyTemplate() {
+			if (this.root != null) {
+				throw new InvalidOperationException();
+			}
+
+			this.root = (Grid)GetTemplateChild("panel");
+			this.iconBorder = (Border)GetTemplateChild("iconBorder");
+			this.showStoryboard = (Storyboard)this.root.Resources["None"];
+			this.hideStoryboard = (Storyboard)this.root.Resources["Good"];
+			this.superShowStoryboard = (Storyboard)this.root.Resources["Hover"];
+
+			this.PointerEntered += OnMouseEnter;
+			this.PointerExited += OnMouseLeave;
+			this.PointerPressed += DockControlMouseDown;
+			this.PointerReleased += DockControlMouseUp;
+			this.PointerMoved += DockControlMouseMove;
+			this.PointerCaptureLost += DockControlLostMouseCapture;
 		}
 
 		private bool isMouseOver;
@@ -160,7 +183,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 				iconData = string.Empty;
 			}
 
-			var path = (Path)IconFactory.Load(@"
+			var path = (Path)IconFactory.LoadXaml(@"
 				<Path Stroke=""#ffffffff"" Canvas.Top=""1"" Canvas.Left=""1"" Stretch=""Uniform"" 
 				StrokeThickness=""1"" Height=""16"" Width=""16"" HorizontalAlignment=""Left"" VerticalAlignment=""Top"" StrokeLineJoin=""Round"" 
 				Data=""{0}"" />", new object[] { iconData });
