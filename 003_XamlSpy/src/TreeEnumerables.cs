@@ -75,7 +75,7 @@ internal static class TreeEnumerables
 		{
 			return popup.IsOpen;
 		}
-		PopupScope scope = PopupScope.FromElement(element);
+		PopupScope scope = PopupScope.GetScope(element);
 		return scope != null && (object)root == (object)scope.GetRootElement();
 	}
 	/// <summary>

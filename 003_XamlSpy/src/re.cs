@@ -12,7 +12,7 @@ static partial class DependencyTreeHelpers
     public static IEnumerable<DependencyObject> EnumerateRoots()
     {
         // Passes false to GetRootAndPopups; nothing is yielded when the scope has no root.
-        var children = PopupScope.tq().GetRootAndPopups(false);
+        var children = PopupScope.GetScope().GetRootAndPopups(false);
 
         foreach (var c in children)
         {
