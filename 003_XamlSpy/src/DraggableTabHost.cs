@@ -19,31 +19,31 @@ internal sealed class DraggableTabHost : HostedElementBase
 
 		control.Click += OnClick;
 		control.Dragging += OnTabDragged;
-		((Windows.UI.Xaml.Controls.Panel)ry()).Children.Add(control);
+		((Windows.UI.Xaml.Controls.Panel)GetContent()).Children.Add(control);
 
-		ry().Visibility = Windows.UI.Xaml.Visibility.Visible;
+		GetContent().Visibility = Windows.UI.Xaml.Visibility.Visible;
 	}
 
 	private void OnClick(object sender, EventArgs e)
 	{
-		TabCommands commands = base.a().tk();
+		TabCommands commands = base.GetScope().GetCommands();
 
 		// Only the first scope shows the single licence-style command when the service condition
 		// is false; all others get the full command list.
-		if (!ServiceContainer.up().un() && base.a() == PopupScope.tq())
+		if (!ServiceContainer.GetInstance().IsRegistered() && base.GetScope() == PopupScope.GetScope())
 		{
-			base.a().to().a(StringTable.a(1248526189), true, new FirstFloor.XamlSpy.RelayCommand[] { commands.j() });
+			base.GetScope().GetMessageHost().Show(StringTable.a(1248526189), true, new FirstFloor.XamlSpy.RelayCommand[] { commands.GetReconnectCommand() });
 			return;
 		}
 
-		base.a().to().a(null, false, new FirstFloor.XamlSpy.RelayCommand[] { commands.e(), commands.d(), commands.b(), commands.c() });
+		base.GetScope().GetMessageHost().Show(null, false, new FirstFloor.XamlSpy.RelayCommand[] { commands.GetSelectCommand(), commands.GetRulersCommand(), commands.GetGuidesCommand(), commands.GetClearCommand() });
 	}
 
 	private void OnTabDragged(object o, FirstFloor.XamlSpy.UI.Controls.DraggingEventArgs e)
 	{
 		// The range from maxX to minX is the one tab-width just left of the screen centre; a drop
 		// inside it snaps the tab back to the centre.
-		var maxX = rz().Width / 2 - control.ActualWidth;
+		var maxX = GetSize().Width / 2 - control.ActualWidth;
 		var minX = maxX + control.ActualWidth;
 
 		transform.X += e.Delta.X;
@@ -64,7 +64,7 @@ internal sealed class DraggableTabHost : HostedElementBase
 
 	protected override void RefreshIfShown()
 	{
-		if (sb())
+		if (IsActive())
 		{
 			Show();
 		}
@@ -76,11 +76,11 @@ internal sealed class DraggableTabHost : HostedElementBase
 		{
 			// A moved tab is kept fully on screen; otherwise it is centred and rounded to a whole
 			// pixel.
-			transform.X = Math.Max(0, Math.Min(rz().Width - control.ActualWidth, transform.X));
+			transform.X = Math.Max(0, Math.Min(GetSize().Width - control.ActualWidth, transform.X));
 		}
 		else
 		{
-			transform.X = Math.Round(rz().Width / 2 - control.ActualWidth / 2);
+			transform.X = Math.Round(GetSize().Width / 2 - control.ActualWidth / 2);
 		}
 	}
 
@@ -111,7 +111,7 @@ internal sealed class DraggableTabHost : HostedElementBase
 
 	public void ResetStyle()
 	{
-		control.Background = HostedElementBase.hs;
+		control.Background = HostedElementBase.DarkBrush;
 		control.SetIcon(StringTable.a(1248522703));
 		SetAutoHide(true);
 	}

@@ -75,7 +75,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         }
         else
         {
-            this.xamlVisualsLastRendered = PopupScope.tq().tl().GetMarkup();
+            this.xamlVisualsLastRendered = PopupScope.GetScope().GetGuides().GetMarkup();
         }
 
         // Bitmap caching lets the many shapes be composed once rather than re-rendered on every
@@ -86,7 +86,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             IsHitTestVisible = false,
             CacheMode = new BitmapCache()
         };
-        ((Panel)this.ry()).Children.Add(this.visualsHolder);
+        ((Panel)this.GetContent()).Children.Add(this.visualsHolder);
     }
 
     private static string GetDefaultVisualsXml()
@@ -132,14 +132,14 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             {
                 // Only the preview pushes its markup to the other designed views; the views it
                 // updates are not previews, so they do not push further.
-                foreach (var designedView in PopupScope.tr())
+                foreach (var designedView in PopupScope.GetScopes())
                 {
                     // Skips the view this overlay belongs to, which has already been redrawn
                     // above.
-                    if (designedView != base.a())
+                    if (designedView != base.GetScope())
                     {
-                        designedView.tl().SetMarkup(value);
-                        designedView.tl().a(true);
+                        designedView.GetGuides().SetMarkup(value);
+                        designedView.GetGuides().SetIsActive(true);
                     }
                 }
             }
@@ -161,7 +161,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         // The old visuals are always cleared, so a failed or skipped redraw leaves an empty
         // overlay rather than stale guides.
         this.visualsHolder.Children.Clear();
-        if (this.needsRedraw && !string.IsNullOrEmpty(this.xamlVisualsLastRendered) && this.sb())
+        if (this.needsRedraw && !string.IsNullOrEmpty(this.xamlVisualsLastRendered) && this.IsActive())
         {
             try
             {
@@ -182,7 +182,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
 
     private void RedrawDesign()
     {
-        this.drawingBounds = new Rect(0d, 0d, this.rz().Width, this.rz().Height);
+        this.drawingBounds = new Rect(0d, 0d, this.GetSize().Width, this.GetSize().Height);
 
         // Always null here, so only elements with no target list, or with the catch-all target,
         // are drawn.

@@ -46,9 +46,9 @@ sealed class MessageHost : HostedElementBase
 			if (isWarning)
 			{
 				this.GetScope().GetNotificationTab().SetIsActive(true);
-				this.GetScope().GetNotificationTab().SetAttentionBrush(WarningBrush);
-				this.GetScope().GetNotificationTab().SetHeader(StringTable.Get(1248525992));
-				this.GetScope().GetNotificationTab().SetIsEnabled(false);
+				this.GetScope().GetNotificationTab().SetBackground(WarningBrush);
+				this.GetScope().GetNotificationTab().SetIcon(StringTable.Get(1248525992));
+				this.GetScope().GetNotificationTab().SetAutoHide(false);
 			}
 		});
 	}

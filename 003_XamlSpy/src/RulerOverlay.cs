@@ -27,7 +27,7 @@ internal sealed class RulerOverlay:HostedElementBase{
 		// Markers exist only after CreateLayout has run, and Rebuild runs it only when this same
 		// check passes, so returning here keeps the fields from being read while they are still
 		// null.
-		if(!this.sb())return;
+		if(!this.IsActive())return;
 		this.pointerXMarker.Position=position.X;
 		this.pointerXMarker.Text=position.X.ToString(pb.a(1248513823),CultureInfo.InvariantCulture);
 		this.pointerYMarker.Position=position.Y;
@@ -35,7 +35,7 @@ internal sealed class RulerOverlay:HostedElementBase{
 		// With no element, only the pointer markers move and the edge markers keep their last
 		// values.
 		if(element!=null){
-			Rect bounds;base.a().tn().a(element,out bounds);
+			Rect bounds;base.GetScope().GetAdorner().ComputeSelectionPoints(element,out bounds);
 			this.leftMarker.Position=bounds.Left;
 			this.leftMarker.Text=bounds.Left.ToString(CultureInfo.InvariantCulture);
 			this.topMarker.Position=bounds.Top;
@@ -60,9 +60,9 @@ internal sealed class RulerOverlay:HostedElementBase{
 	protected override void OnAttached() { this.Rebuild(); }
 
 	void Rebuild(){
-		((Panel)this.ry()).Children.Clear();
-		if(this.sb())
-			((Panel)this.ry()).Children.Add(this.CreateLayout());
+		((Panel)this.GetContent()).Children.Clear();
+		if(this.IsActive())
+			((Panel)this.GetContent()).Children.Add(this.CreateLayout());
 	}
 
 	Grid CreateLayout(){
@@ -149,7 +149,7 @@ internal sealed class RulerOverlay:HostedElementBase{
 	}
 
 	RulerControl CreateRuler(Dock dock,Panel backgroundPanel,Panel rulerPanel){
-		Size size=base.a().tg();
+		Size size=base.GetScope().GetSize();
 		RulerControl ruler=new RulerControl();
 		ruler.FontFamily=new FontFamily(pb.a(1248514970));
 		ruler.FontSize=9;

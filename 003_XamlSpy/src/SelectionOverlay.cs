@@ -26,6 +26,8 @@ internal sealed class SelectionOverlay : HostedElementBase
 	public SelectionOverlay(PopupScope scope) : base(scope)
 	{
 		args = new BindingAttacher();
+		// A changed property of the selected element, such as its name, redraws the highlight.
+		args.Changed += delegate { Refresh(); };
 
 		canvas = new Windows.UI.Xaml.Controls.Canvas();
 		// The canvas ignores hit tests until selection mode is switched on, so the app underneath
@@ -37,9 +39,9 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 		canvas.PointerPressed += OverlayOnPointerPressed;
 		canvas.PointerMoved += OverlayOnPointerMoved;
-		((Windows.UI.Xaml.Controls.Panel)ry()).Children.Add(canvas);
+		((Windows.UI.Xaml.Controls.Panel)GetContent()).Children.Add(canvas);
 
-		base.a(true);
+		base.SetIsActive(true);
 	}
 
 	private FirstFloor.XamlSpy.Services.UIService UIService
@@ -48,7 +50,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 		{
 			if (uiService == null)
 			{
-				uiService = ServiceContainer.up().a().wk().GetService<FirstFloor.XamlSpy.Services.UIService>();
+				uiService = ServiceContainer.GetInstance().GetClientContext().GetServices().GetService<FirstFloor.XamlSpy.Services.UIService>();
 			}
 
 			return uiService;
@@ -96,9 +98,9 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// </summary>
 	private System.Collections.Generic.IEnumerable<Windows.UI.Xaml.UIElement> CreatePopupOrder()
 	{
-		return base.a().tv(true)
-			.Select(ui => new ElementPopupPair<Windows.UI.Xaml.UIElement, Windows.UI.Xaml.Controls.Primitives.Popup>(ui, ui as Windows.UI.Xaml.Controls.Primitives.Popup))
-			.Select(ui => ui.b() != null ? ui.b().Child : ui.a()).Reverse();
+		return base.GetScope().GetRootAndPopups(true)
+			.Select(ui => new Pair<Windows.UI.Xaml.UIElement, Windows.UI.Xaml.Controls.Primitives.Popup>(ui, ui as Windows.UI.Xaml.Controls.Primitives.Popup))
+			.Select(ui => ui.Item2() != null ? ui.Item2().Child : ui.Item1()).Reverse();
 	}
 
 	/// <summary>
@@ -131,12 +133,12 @@ internal sealed class SelectionOverlay : HostedElementBase
 		{
 			canvas.IsHitTestVisible = false;
 			canvas.Background = new Windows.UI.Xaml.Media.SolidColorBrush(Windows.UI.Colors.Transparent);
-			base.a().tp().ResetStyle();
+			base.GetScope().GetNotificationTab().ResetStyle();
 			return;
 		}
 
-		base.a().tp().SetAutoHide(false);
-		base.a().tp().SetIcon(StringTable.a(1248512965));
+		base.GetScope().GetNotificationTab().SetAutoHide(false);
+		base.GetScope().GetNotificationTab().SetIcon(StringTable.a(1248512965));
 		canvas.IsHitTestVisible = true;
 	}
 
@@ -145,7 +147,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 		var e = ElementFromPoint(p);
 		if (e != null)
 		{
-			this.UIService.a(base.a(), e, true);
+			this.UIService.SetCurrentSelection(base.GetScope(), e, true);
 		}
 	}
 
@@ -181,12 +183,12 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// </summary>
 	private void OnLayoutUpdated(object sender, object e)
 	{
-		if (!sb())
+		if (!IsActive())
 		{
 			return;
 		}
 
-		var t = this.SelectedElement();
+		var t = this.GetSelected();
 
 		if (t != null && TreeEnumerables.IsPopupOpen(t) && this.rectangle != null)
 		{
@@ -202,7 +204,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 		}
 	}
 
-	public Windows.UI.Xaml.FrameworkElement SelectedElement()
+	public Windows.UI.Xaml.FrameworkElement GetSelected()
 	{
 		return this.wr != null && this.wr.IsAlive ? (Windows.UI.Xaml.FrameworkElement)this.wr.Target : null;
 	}
@@ -211,9 +213,9 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// Selecting an element here clears the selection in every other popup scope, so at most one
 	/// scope shows a selection.
 	/// </summary>
-	public void SetSelectedElement(Windows.UI.Xaml.FrameworkElement v)
+	public void SetSelected(Windows.UI.Xaml.FrameworkElement v)
 	{
-		if (this.SelectedElement() == v)
+		if (this.GetSelected() == v)
 		{
 			return;
 		}
@@ -221,11 +223,11 @@ internal sealed class SelectionOverlay : HostedElementBase
 		if (v != null)
 		{
 			this.wr = new WeakReference(v);
-			foreach (var scope in PopupScope.tr())
+			foreach (var scope in PopupScope.GetScopes())
 			{
-				if (scope != base.a())
+				if (scope != base.GetScope())
 				{
-					scope.tn().SetSelectedElement(null);
+					scope.GetAdorner().SetSelected(null);
 				}
 			}
 		}
@@ -234,13 +236,15 @@ internal sealed class SelectionOverlay : HostedElementBase
 			this.wr = null;
 		}
 
+		args.AttachTo(v);
+
 		// Runs even when the selection is cleared, which empties the canvas.
 		UpdateLayout(v);
 	}
 
 	public void Refresh()
 	{
-		var t = SelectedElement();
+		var t = GetSelected();
 
 		if (t != null)
 		{
@@ -266,9 +270,9 @@ internal sealed class SelectionOverlay : HostedElementBase
 	{
 		canvas.Children.Clear();
 
-		if (sb() && c != null)
+		if (IsActive() && c != null)
 		{
-			FirstFloor.XamlSpy.SelectionSettings settings = this.UIService.a();
+			FirstFloor.XamlSpy.SelectionSettings settings = this.UIService.GetSelectionSettings();
 
 			Windows.Foundation.Rect r;
 			rectangle = CreatePolygon(c, settings, out r);
@@ -284,9 +288,9 @@ internal sealed class SelectionOverlay : HostedElementBase
 				}
 
 				SourceLocation location;
-				if (SourceLocation.a(source, out location))
+				if (SourceLocation.TryParse(source, out location))
 				{
-					text = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248526097), text, location.b(), location.qk());
+					text = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248526097), text, location.GetFileName(), location.GetLineNumber());
 				}
 
 				var textBlock = new Windows.UI.Xaml.Controls.TextBlock
@@ -312,7 +316,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 				// If it would run off the bottom, it goes 25 pixels above the outline instead,
 				// clamped to the top edge.
-				if (y + height > rz().Height)
+				if (y + height > GetSize().Height)
 				{
 					lineY = r.Top;
 					y = Math.Max(0, r.Top - 25 - height);
@@ -320,7 +324,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 				// If it would run off the right, it moves to the left of the outline; the line
 				// then starts at the left edge when the label centre lies left of it.
-				if (x + width > rz().Width)
+				if (x + width > GetSize().Width)
 				{
 					x = Math.Max(0, r.Left - width);
 					if (x + width / 2 < r.Left)
@@ -406,7 +410,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 			e = (Windows.UI.Xaml.FrameworkElement)popup.Child;
 		}
 
-		if (!TreeEnumerables.IsPopupOpen(e) || base.a().tt() == null)
+		if (!TreeEnumerables.IsPopupOpen(e) || base.GetScope().GetRootElement() == null)
 		{
 			r = new Windows.Foundation.Rect();
 
@@ -420,7 +424,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 		try
 		{
-			var root = base.a().tt();
+			var root = base.GetScope().GetRootElement();
 			var s = e.TransformToVisual(root);
 			foreach (Windows.Foundation.Point z in GetElementPoints(e))
 			{

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 
 static class XmlValueReader
 {
     public static IEnumerable<string> ReadValues(string xml)
     {
-        // XmlReader.Create treats this string as a URI to load, not as XML text.
-        using (var xmlreader = XmlReader.Create(xml))
+        using (var xmlreader = XmlReader.Create(new StringReader(xml)))
         {
             while(xmlreader.Read())
             {

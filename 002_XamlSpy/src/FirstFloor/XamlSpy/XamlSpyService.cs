@@ -107,8 +107,8 @@ namespace FirstFloor.XamlSpy
                 return;
             }
 
-            GridHost.uc().ty().a();
-            GridHost.uc().tz().c();
+            PopupScope.GetScope().GetMessageHost().Hide();
+            PopupScope.GetScope().GetNotificationTab().ResetStyle();
 
             // Returns when ob.vc().uy() is true, so the connection attempt below is skipped.
             if (ob.vc().uy())
@@ -139,12 +139,12 @@ namespace FirstFloor.XamlSpy
                 }
                 else
                 {
-                    GridHost.uc().ty().a(StringDecoder.a(-1650826401), true);
+                    PopupScope.GetScope().GetMessageHost().Show(StringDecoder.a(-1650826401), true, new RelayCommand[0]);
                 }
             }
             catch (Exception ex)
             {
-                GridHost.uc().ty().a(String.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650826330), ex.Message), true);
+                PopupScope.GetScope().GetMessageHost().Show(String.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650826330), ex.Message), true, new RelayCommand[0]);
             }
         }
     }

@@ -31,7 +31,7 @@ namespace FirstFloor.XamlSpy.UI
             this.StretchLine = stretchLine;
             this.Embed = embed;
             this.Background = RulerOverlay.HighlightColor;
-            this.Foreground = RulerOverlay.DarkColor;
+            this.Foreground = RulerOverlay.BackdropColor;
             this.TextAlignment = HorizontalAlignment.Center;
             this.TextVisibility = Visibility.Visible;
         }

@@ -65,7 +65,7 @@ namespace FirstFloor.XamlSpy.Services {
                        {
                            Animate = false,
                            BorderThickness = SelectionBorderThickness.Thick,
-                           Color = 0xFF0000,
+                           Color = unchecked((int)0xFFFF0000),
                            Fill = false,
                            SelectTemplatedParent = false,
                            ShowTooltip = true
@@ -158,7 +158,7 @@ namespace FirstFloor.XamlSpy.Services {
             var scopes = PopupScope.GetScopes();
             foreach (var scope in scopes)
             {
-                scope.GetAdorner().UpdateDecoratorStyle();
+                scope.GetAdorner().Refresh();
             }
         }
 
