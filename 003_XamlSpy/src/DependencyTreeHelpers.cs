@@ -19,9 +19,10 @@ static partial class DependencyTreeHelpers
 	static readonly Dictionary<Guid, WeakReference> objects = new Dictionary<Guid, WeakReference>();
 
 	/// <summary>
-	/// Holds a RelativeSource TemplatedParent binding while FindTemplatedParent reads it.
+	/// Holds a RelativeSource TemplatedParent binding while FindTemplatedParent reads it; registered
+	/// on first use, on the UI thread.
 	/// </summary>
-	static readonly DependencyProperty TemplatedParentProperty = DependencyProperty.RegisterAttached("TemplatedParent", typeof(object), typeof(DependencyTreeHelpers), new PropertyMetadata(null));
+	static DependencyProperty templatedParentProperty;
 
 	/// <summary>
 	/// The same object always gets the same id; the registry holds objects weakly.
@@ -94,9 +95,11 @@ static partial class DependencyTreeHelpers
 	/// </summary>
 	public static DependencyObject FindTemplatedParent(FrameworkElement element)
 	{
-		element.SetBinding(TemplatedParentProperty, new Binding { RelativeSource = new RelativeSource { Mode = RelativeSourceMode.TemplatedParent } });
-		var templatedParent = element.GetValue(TemplatedParentProperty) as DependencyObject;
-		element.ClearValue(TemplatedParentProperty);
+		if (templatedParentProperty == null)
+			templatedParentProperty = DependencyProperty.RegisterAttached("TemplatedParent", typeof(object), typeof(DependencyTreeHelpers), new PropertyMetadata(null));
+		element.SetBinding(templatedParentProperty, new Binding { RelativeSource = new RelativeSource { Mode = RelativeSourceMode.TemplatedParent } });
+		var templatedParent = element.GetValue(templatedParentProperty) as DependencyObject;
+		element.ClearValue(templatedParentProperty);
 		return templatedParent;
 	}
 
