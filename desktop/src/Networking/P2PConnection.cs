@@ -2,8 +2,9 @@
  * One TCP link between two ends of the inspection protocol (an app client and the desktop tool, or
  * two clients through the tool). Both ends send RpcRequest and RpcResponse messages framed by
  * ObjectSerializer: requests are matched to their responses by RequestId, and incoming requests
- * are served from the services of the IRpcServiceProvider through ServiceHost. The same file is
- * compiled into each client and into the desktop library.
+ * are served from the services of the IRpcServiceProvider through ServiceHost, on the
+ * synchronization context the connection was created on (the UI thread, in an app), else on the
+ * thread pool. The same file is compiled into each client and into the desktop library.
  */
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ internal sealed class P2PConnection
     private readonly ObjectSerializer serializer = new ObjectSerializer();
     private readonly Dictionary<long, TaskCompletionSource<object>> pending = new Dictionary<long, TaskCompletionSource<object>>();
     private readonly object syncRoot = new object();
+    private readonly SynchronizationContext serveContext = SynchronizationContext.Current;
     private TcpClient client;
     private Stream stream;
     private long lastRequestId;
@@ -203,7 +205,12 @@ internal sealed class P2PConnection
         }
         var request = message as RpcRequest;
         if (request != null) {
-            Task.Run(() => ServeAsync(request));
+            if (serveContext != null) {
+                serveContext.Post(state => ServeAsync(request), null);
+            }
+            else {
+                Task.Run(() => ServeAsync(request));
+            }
         }
     }
 
