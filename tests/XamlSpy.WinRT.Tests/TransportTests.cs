@@ -156,4 +156,21 @@ public class TransportTests
         Assert.Equal(new[] { "a.txt", "b\\c.txt" }, copy.Args[1]);
         Assert.IsType<ObjectInfo[]>(Assert.IsType<RpcResponse>(received[1]).Result);
     }
+
+    [Fact]
+    public void EveryContractOfTheClientCrossesTheWire()
+    {
+        var serializer = new ObjectSerializer();
+        var contracts = typeof(ClientInfo).Assembly.GetExportedTypes()
+            .Where(t => t.IsDefined(typeof(System.Runtime.Serialization.DataContractAttribute), false) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+            .ToList();
+        Assert.Contains(typeof(FileSystemEntry), contracts);
+        foreach (var type in contracts) {
+            object copy = null;
+            var items = Array.CreateInstance(type, 1);
+            items.SetValue(Activator.CreateInstance(type), 0);
+            serializer.ReadChunks(serializer.Serialize(new RpcResponse { Result = items }), new ChunkState(), (message, length) => copy = ((RpcResponse)message).Result);
+            Assert.Equal(type.MakeArrayType(), copy.GetType());
+        }
+    }
 }
