@@ -37,4 +37,13 @@ sealed class BindingDescriber : global::ValueConverter<global::Windows.UI.Xaml.D
 
         yield break;
     }
+
+    /// <summary>
+    /// Describes a binding in markup form, e.g. "{Binding Path=Name, Mode=TwoWay}".
+    /// </summary>
+    public override string ConvertTo(global::Windows.UI.Xaml.Data.Binding binding)
+    {
+        var settings = System.Linq.Enumerable.Select(GetBindingSettings(binding), s => s.Key + "=" + s.Value);
+        return "{Binding " + string.Join(", ", settings) + "}";
+    }
 }

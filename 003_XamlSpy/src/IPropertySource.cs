@@ -1,11 +1,172 @@
 /*
  * Follows a chain of sources through rc(). GetBaseSources yields only the later sources and leaves
  * out this one. GetAllProperties yields rf() of this source first, then of each later source.
+ * One source stands for one type: FromType hands out the same source for a type every time and
+ * gives it a type id that FromTypeId resolves again (the client speaks in type ids).
  */
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using FirstFloor.XamlSpy;
+using Windows.UI.Xaml;
 
 internal sealed partial class IPropertySource
 {
+    private static readonly Dictionary<Type, IPropertySource> sourcesByType = new Dictionary<Type, IPropertySource>();
+    private static readonly List<IPropertySource> sourcesById = new List<IPropertySource>();
+
+    private readonly Type type;
+    private readonly int typeId;
+    private ClrProperty[] declaredProperties;
+
+    private IPropertySource(Type type, int typeId)
+    {
+        this.type = type;
+        this.typeId = typeId;
+    }
+
+    public static IPropertySource FromType(Type type)
+    {
+        if (type == null)
+        {
+            throw new ArgumentNullException("type");
+        }
+        lock (sourcesByType)
+        {
+            IPropertySource source;
+            if (!sourcesByType.TryGetValue(type, out source))
+            {
+                // Ids start at 1 and follow the order in which types are first seen.
+                source = new IPropertySource(type, sourcesById.Count + 1);
+                sourcesById.Add(source);
+                sourcesByType.Add(type, source);
+            }
+            return source;
+        }
+    }
+
+    public static IPropertySource FromTypeId(int typeId)
+    {
+        lock (sourcesByType)
+        {
+            if (typeId < 1 || typeId > sourcesById.Count)
+            {
+                throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Unknown type id {0}.", typeId), "typeId");
+            }
+            return sourcesById[typeId - 1];
+        }
+    }
+
+    public Type AsType()
+    {
+        return this.type;
+    }
+
+    /// <summary>
+    /// The type values have at run time: the underlying type of a Nullable, else the type itself.
+    /// </summary>
+    public Type GetRuntimeType()
+    {
+        return Nullable.GetUnderlyingType(this.type) ?? this.type;
+    }
+
+    public TypeInfo GetTypeInfo()
+    {
+        return this.type.GetTypeInfo();
+    }
+
+    public int GetTypeId()
+    {
+        return this.typeId;
+    }
+
+    public string GetFullName()
+    {
+        return this.type.FullName ?? this.type.Name;
+    }
+
+    /// <summary>
+    /// The source of the base type; null at the root of the hierarchy.
+    /// </summary>
+    public IPropertySource rc()
+    {
+        var baseType = this.GetTypeInfo().BaseType;
+        return baseType == null ? null : FromType(baseType);
+    }
+
+    /// <summary>
+    /// The properties this type declares, attached ones included and excluded ones left out.
+    /// </summary>
+    public IEnumerable<ClrProperty> rf()
+    {
+        if (this.declaredProperties == null)
+        {
+            var typeInfo = this.GetTypeInfo();
+            var fromProperties = typeInfo.DeclaredProperties
+                .Where(p => p.GetMethod != null && p.GetMethod.IsPublic && (!p.GetMethod.IsStatic || p.PropertyType == typeof(DependencyProperty)))
+                .Select(ClrProperty.CreateFromProperty);
+            var fromFields = typeInfo.DeclaredFields
+                .Where(f => f.IsPublic && f.IsStatic && f.FieldType == typeof(DependencyProperty))
+                .Select(ClrProperty.CreateFromField);
+            this.declaredProperties = fromProperties.Concat(fromFields).Where(p => p != null && !p.IsExcluded()).ToArray();
+        }
+        return this.declaredProperties;
+    }
+
+    public CollectionType GetCollectionType()
+    {
+        return ProviderSelector.GetCollectionType(this);
+    }
+
+    /// <summary>
+    /// The item type of a collection type; null for any other type.
+    /// </summary>
+    public IPropertySource GetElementType()
+    {
+        if (this.GetCollectionType() == CollectionType.None)
+        {
+            return null;
+        }
+        var enumerable = this.GetTypeInfo().ImplementedInterfaces
+            .FirstOrDefault(t => t.GetTypeInfo().IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+        return enumerable == null ? null : FromType(enumerable.GenericTypeArguments[0]);
+    }
+
+    public IEnumerable<string> GetStandardValues()
+    {
+        IStandardValuesProvider converter;
+        return ConverterRegistry.TryGetConverter(this.GetRuntimeType(), out converter) ? converter.GetStandardValues() : null;
+    }
+
+    public bool IsStandardValuesExclusive()
+    {
+        IStandardValuesProvider converter;
+        return ConverterRegistry.TryGetConverter(this.GetRuntimeType(), out converter) && converter.IsStandardValuesExclusive();
+    }
+
+    public bool IsDependencyObject()
+    {
+        return typeof(DependencyObject).GetTypeInfo().IsAssignableFrom(this.GetTypeInfo());
+    }
+
+    public bool IsNullable()
+    {
+        return !this.GetTypeInfo().IsValueType || Nullable.GetUnderlyingType(this.type) != null;
+    }
+
+    /// <summary>
+    /// A type is read-only when no text can set it: it has no converter, is not a dependency
+    /// object, cannot be created from markup and is not object.
+    /// </summary>
+    public bool IsReadOnly()
+    {
+        IStandardValuesProvider converter;
+        return this.type != typeof(object) && !this.IsDependencyObject() && !TypeHelper.IsKnownType(this.GetRuntimeType())
+            && !ConverterRegistry.TryGetConverter(this.GetRuntimeType(), out converter);
+    }
+
     public IEnumerable<IPropertySource> GetBaseSources()
     {
         for (var source = rc(); source != null; source = source.rc())

@@ -2,7 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using FirstFloor.XamlSpy;
 using Windows.UI.Xaml;
+using Windows.UI.Xaml.Automation;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Data;
+using Windows.UI.Xaml.Documents;
+using Windows.UI.Xaml.Media.Animation;
 
 /// <summary>
 /// Provides the properties of arbitrary objects.
@@ -41,7 +48,7 @@ sealed partial class ObjectPropertyProvider : PropertyBase
 	public override string GetDefaultPropertyName(object target)
 	{
 		// Determine the content property of the object
-		var content = IPropertySource.FromType(target.GetType()).GetProperties().FirstOrDefault(p => p.IsContentProperty());
+		var content = IPropertySource.FromType(target.GetType()).GetAllProperties().FirstOrDefault(p => p.IsContent());
 		// Objects without a content property yield null rather than an exception.
 		if (content != null)
 			return content.GetName();
@@ -129,5 +136,88 @@ sealed partial class ObjectPropertyProvider : PropertyBase
 
 		// Never null; a missing property ends in the exception above.
 		return prop;
+	}
+
+	/// <summary>
+	/// Lists the readable properties with their values and where each value comes from (ported
+	/// from 004 PropertyValueCollector). Values equal to the default and not set locally are left
+	/// out; includeAttached adds the well known attached properties of a UI element.
+	/// </summary>
+	public override IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier id, object target, bool includeAttached)
+	{
+		IEnumerable<ClrProperty> properties = TypeHelper.GetProperties(target.GetType(), true);
+		if (includeAttached && target is UIElement)
+			properties = properties.Concat(GetWellKnownAttachedProperties());
+		// A property found both on the type and among the attached ones is reported once.
+		foreach (var property in properties.GroupBy(p => p.GetName()).Select(g => g.First()))
+		{
+			object value = null;
+			try
+			{
+				value = property.GetValue(target);
+			}
+			catch (Exception)
+			{
+				// A getter that throws is not fatal: the value stays null.
+			}
+			object localValue = null;
+			var dependencyObject = target as DependencyObject;
+			var dp = property.GetDependencyProperty();
+			// Local values of Storyboard attached properties are read on Timelines only.
+			if (dependencyObject != null && dp != null && !(property.IsAttached() && property.GetOwnerType().AsType() == typeof(Storyboard) && !(dependencyObject is Timeline)))
+			{
+				try
+				{
+					localValue = dependencyObject.ReadLocalValue(dp);
+				}
+				catch (Exception)
+				{
+					// No local value can be read: the source stays unknown.
+				}
+			}
+			bool hasLocalValue = localValue != null && localValue != DependencyProperty.UnsetValue;
+			PropertyValue result;
+			if (!PropertyBase.TryCreatePropertyValue(id, property.GetName(), value, property.GetDefaultValueString(), hasLocalValue, out result))
+				continue;
+			if (dp != null)
+			{
+				var expression = localValue as BindingExpression;
+				if (expression != null)
+				{
+					result.Source = PropertyValueSource.LocalBinding;
+					result.SourceDescription = new BindingDescriber().ConvertTo(expression.ParentBinding);
+				}
+				else if (localValue == DependencyProperty.UnsetValue)
+				{
+					if (value != null && property.HasDefaultValue() && !value.Equals(property.GetDefaultValue()))
+						result.Source = PropertyValueSource.Inherited;
+				}
+				else if (localValue != null)
+				{
+					result.Source = PropertyValueSource.Local;
+				}
+			}
+			yield return result;
+		}
+	}
+
+	/// <summary>
+	/// The attached properties of the types whose attached properties are useful on any element.
+	/// </summary>
+	public ClrProperty[] GetWellKnownAttachedProperties()
+	{
+		var types = new[] { typeof(AutomationProperties), typeof(Canvas), typeof(Grid), typeof(ToolTipService), typeof(Typography) };
+		return types.SelectMany(TypeHelper.GetProperties).ToArray();
+	}
+
+	/// <summary>
+	/// The dependency object types of the XAML framework and of the application.
+	/// </summary>
+	IEnumerable<Type> GetExportedTypes()
+	{
+		var assemblies = new List<Assembly> { typeof(DependencyObject).GetTypeInfo().Assembly };
+		if (Application.Current != null && !assemblies.Contains(Application.Current.GetType().GetTypeInfo().Assembly))
+			assemblies.Add(Application.Current.GetType().GetTypeInfo().Assembly);
+		return assemblies.SelectMany(a => a.ExportedTypes).Where(t => t.GetTypeInfo().IsSubclassOf(typeof(DependencyObject)));
 	}
 }

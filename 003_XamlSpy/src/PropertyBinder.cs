@@ -23,15 +23,15 @@ internal sealed class PropertyBinder
             throw new ArgumentNullException(StringTable.a(1248517203));
         }
 
-        this.targetType = IPropertySource.a(type);
+        this.targetType = IPropertySource.FromType(type);
     }
 
     public void AddEntry(string propertyName, string propertyValue, bool usingAttribute)
     {
         var entry = new PropertyEntry();
-        entry.a(propertyName);
-        entry.b(propertyValue);
-        entry.a(usingAttribute);
+        entry.SetName(propertyName);
+        entry.SetValue(propertyValue);
+        entry.SetIsAttribute(usingAttribute);
 
         this.AppendEntry(entry);
     }
@@ -52,8 +52,8 @@ internal sealed class PropertyBinder
         var settings = new XmlWriterSettings { NamespaceHandling = NamespaceHandling.OmitDuplicates, OmitXmlDeclaration = true };
         using (var xmlWriter = XmlWriter.Create(markupBuilder, settings))
         {
-            var elementName = targetType.qz().Name;
-            var elementNamespace = XmlNameResolver.a(targetType.qz());
+            var elementName = targetType.AsType().Name;
+            var elementNamespace = XmlNameResolver.GetXmlNamespace(targetType.AsType());
 
             var prefix = StringTable.a(1248517545);
             // Objects in the default namespace are written without a prefix; any other namespace
@@ -75,50 +75,50 @@ internal sealed class PropertyBinder
 
             foreach (var element in _members)
             {
-                if (element.b() == null)
+                if (element.GetValue() == null)
                 {
                     continue;
                 }
 
                 // An entry with no name is default content and is written raw inside the element.
-                if (element.a() == null)
+                if (element.GetName() == null)
                 {
-                    xmlWriter.WriteRaw(element.b());
+                    xmlWriter.WriteRaw(element.GetValue());
                     continue;
                 }
 
                 // A dotted name is an attached property, whose namespace comes from the type that
                 // owns it; an unknown one fails the whole build.
-                var isQualified = !(element.a().IndexOf('.') == -1);
+                var isQualified = !(element.GetName().IndexOf('.') == -1);
                 var propertyNamespace = (string)null;
                 if (isQualified)
                 {
                     var property = ProviderSelector.objectProvider.GetAllProperties()
-                                                  .FirstOrDefault(candidate => candidate.a() == element.a());
+                                                  .FirstOrDefault(candidate => candidate.GetName() == element.GetName());
                     if (property == null)
                     {
-                        throw new ArgumentException(StringTable.a(1248517569), element.a());
+                        throw new ArgumentException(StringTable.a(1248517569), element.GetName());
                     }
 
-                    propertyNamespace = XmlNameResolver.a(property.xc().qz());
+                    propertyNamespace = XmlNameResolver.GetXmlNamespace(property.GetOwnerType().AsType());
                 }
 
-                if (element.tz())
+                if (element.IsAttribute())
                 {
-                    xmlWriter.WriteAttributeString(element.a(), propertyNamespace, element.b());
+                    xmlWriter.WriteAttributeString(element.GetName(), propertyNamespace, element.GetValue());
                     continue;
                 }
 
                 // Element syntax for an ordinary property is Type.Property; an attached name is
                 // already in that form and is used as is.
-                var propertyElementName = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248514304), elementName, element.a());
+                var propertyElementName = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248514304), elementName, element.GetName());
                 if (isQualified)
                 {
-                    propertyElementName = element.a();
+                    propertyElementName = element.GetName();
                 }
 
                 xmlWriter.WriteStartElement(propertyElementName, propertyNamespace);
-                xmlWriter.WriteRaw(element.b());
+                xmlWriter.WriteRaw(element.GetValue());
                 xmlWriter.WriteEndElement();
             }
 
@@ -137,13 +137,13 @@ internal sealed class PropertyBinder
         }
 
         // An exact type match is required; a subclass instance is rejected.
-        if (xamlObject.GetType() != targetType.qz())
+        if (xamlObject.GetType() != targetType.AsType())
         {
             throw new ArgumentException(
                 string.Format(
                     CultureInfo.InvariantCulture,
                     StringTable.a(1248517439),
-                    this.targetType.rb()));
+                    this.targetType.GetFullName()));
         }
 
         var createdContent = BuildMarkup();
@@ -151,7 +151,7 @@ internal sealed class PropertyBinder
 
         foreach (var propertySetter in _members)
         {
-            var propertyName = propertySetter.a();
+            var propertyName = propertySetter.GetName();
             if (propertyName == null)
             {
                 // A nameless entry targets the object's default content property.
@@ -167,28 +167,28 @@ internal sealed class PropertyBinder
             }
 
             var dependencyCreatedContent = createdContent as DependencyObject;
-            if (targetElement.xb() != null && dependencyCreatedContent != null)
+            if (targetElement.GetDependencyProperty() != null && dependencyCreatedContent != null)
             {
                 var dependencyXamlObject = (DependencyObject)xamlObject;
                 // A null value clears the local value; entries with null values were left out of
                 // the markup, so nothing is read back for them.
-                if (propertySetter.b() == null)
+                if (propertySetter.GetValue() == null)
                 {
-                    dependencyXamlObject.ClearValue(targetElement.xb());
+                    dependencyXamlObject.ClearValue(targetElement.GetDependencyProperty());
                 }
                 else
                 {
-                    var visualValue = dependencyCreatedContent.ReadLocalValue(targetElement.xb());
+                    var visualValue = dependencyCreatedContent.ReadLocalValue(targetElement.GetDependencyProperty());
                     // The value is cleared from the built object before being set on the target,
                     // since a value such as an element may belong to only one parent.
-                    dependencyCreatedContent.ClearValue(targetElement.xb());
-                    dependencyXamlObject.SetValue(targetElement.xb(), visualValue);
+                    dependencyCreatedContent.ClearValue(targetElement.GetDependencyProperty());
+                    dependencyXamlObject.SetValue(targetElement.GetDependencyProperty(), visualValue);
                 }
             }
-            else if (targetElement.wx() != null)
+            else if (targetElement.GetClrProperty() != null)
             {
-                var propertyValue = targetElement.wx().GetValue(createdContent);
-                targetElement.wx().SetValue(xamlObject, propertyValue);
+                var propertyValue = targetElement.GetClrProperty().GetValue(createdContent);
+                targetElement.GetClrProperty().SetValue(xamlObject, propertyValue);
             }
             else
             {

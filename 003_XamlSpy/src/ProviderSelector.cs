@@ -44,6 +44,8 @@ static class ProviderSelector
 
 		if (value is Windows.UI.Xaml.Style)
 			return styleProvider;
+		if (value is Windows.UI.Xaml.ResourceDictionary)
+			return resourceProvider;
 		// A Style is checked first, so it always goes to the style provider even if it enumerates.
 		if (value is IEnumerable && IPropertySource.FromType(value.GetType()).GetCollectionType() != CollectionType.None)
 			return collectionProvider;

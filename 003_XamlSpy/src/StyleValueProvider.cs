@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using FirstFloor.XamlSpy;
 using Windows.UI.Xaml;
 
 /// <summary>
@@ -69,7 +71,7 @@ sealed partial class StyleValueProvider : PropertyBase
 			if (!PropertyBase.TryGetPropertyName(name, out propertyName))
 				throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "A binding path must be specified for '{0}'.", name));
 			// Locate the dependency property of the specified reference type
-			var prop = source.GetProperties().Where(item => item.GetName() == propertyName)
+			var prop = source.GetAllProperties().Where(item => item.GetName() == propertyName)
 				.Select(item => item.GetDependencyProperty()).FirstOrDefault();
 			if (prop == null)
 				throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "A property with the name '{0}' could not be located on the reference type.", name));
@@ -80,6 +82,37 @@ sealed partial class StyleValueProvider : PropertyBase
 				throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "A setter with the property name '{0}' could not be located on the current style.", name));
 			// The raw setter value is returned without conversion.
 			return setter.Value;
+		}
+	}
+
+	/// <summary>
+	/// Lists the base style, the target type's full name, the key in the application resources and
+	/// one entry per setter, each only when the style has it (ported from 004 StyleInspector).
+	/// Setter entries are named by the bracketed property name that GetValue reads back.
+	/// </summary>
+	public override IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier id, object target, bool includeAttached)
+	{
+		var style = this.GetStyle(target);
+		if (style.BasedOn != null)
+			yield return new PropertyValue { PropertyName = StringTable.Get(1248516236), Value = PropertyBase.CreateObjectInfo(typeof(Windows.UI.Xaml.Style), id, StringTable.Get(1248516236)) };
+		if (style.TargetType != null)
+			yield return new PropertyValue { PropertyName = StringTable.Get(1248516242), Value = style.TargetType.FullName };
+		var key = GetStyleName(Application.Current.Resources, style);
+		if (key != null)
+			yield return new PropertyValue { PropertyName = StringTable.Get(1248516323), Value = key };
+		if (style.TargetType == null)
+			yield break;
+		var properties = IPropertySource.FromType(style.TargetType).GetAllProperties().ToArray();
+		foreach (var setter in style.Setters.OfType<Windows.UI.Xaml.Setter>())
+		{
+			// Setters whose property the target type does not know give no entry.
+			var name = properties.Where(p => p.GetDependencyProperty() != null && p.GetDependencyProperty() == setter.Property).Select(p => p.GetName()).FirstOrDefault();
+			if (name == null)
+				continue;
+			name = PropertyBase.FormatKey(name);
+			PropertyValue value;
+			if (PropertyBase.TryCreatePropertyValue(id, name, setter.Value, null, false, out value))
+				yield return value;
 		}
 	}
 

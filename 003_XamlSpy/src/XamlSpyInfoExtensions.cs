@@ -60,7 +60,7 @@ internal static class XamlSpyInfoExtensions
 		return new BaseTypeDefinitionInfo
 		{
 			TypeId = definition.GetTypeId(),
-			BaseTypeIds = (from d in definition.GetBaseTypes()
+			BaseTypeIds = (from d in definition.GetBaseSources()
 			select d.GetTypeId()).ToArray<int>()
 		};
 	}

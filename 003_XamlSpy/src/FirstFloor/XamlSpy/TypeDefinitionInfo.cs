@@ -25,6 +25,11 @@ namespace FirstFloor.XamlSpy
         private string fullTypeName;
 
         /// <summary>
+        /// Cache behind AssemblyName, filled on first read.
+        /// </summary>
+        private System.Reflection.AssemblyName assemblyName;
+
+        /// <summary>
         /// Create a new <see cref="TypeDefinitionInfo"/> instance.
         /// </summary>
         public TypeDefinitionInfo()

@@ -204,7 +204,7 @@ namespace FirstFloor.XamlSpy.Services {
         {
             // Flattens the properties of all given types into one array in typeIds order, dropping
             // members that are obsolete or for which IsBrowsableAttributeSet is true.
-            return typeIds.SelectMany(s => IPropertySource.FromTypeId(s).GetProperties(), (s, t) => new {
+            return typeIds.SelectMany(s => IPropertySource.FromTypeId(s).GetAllProperties(), (s, t) => new {
                 TypeId = s, MemberInfo = t
             }).Where(s => !s.MemberInfo.IsObsolete() && !s.MemberInfo.IsBrowsableAttributeSet()).Select(s => XamlSpyInfoExtensions.ToPropertyDefinitionInfo(s.MemberInfo)).ToArray();
         }
@@ -238,7 +238,7 @@ namespace FirstFloor.XamlSpy.Services {
             // returns the full refreshed value list rather than just the changed property.
             return this.InvokeOnElement(objectId, delegate(object obj) {
                 PropertyBase cache = ProviderSelector.SelectProvider(obj);
-                cache.SetPropertyValue(obj, propertyName, value);
+                cache.SetValue(obj, propertyName, value);
                 return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
         }
@@ -256,7 +256,7 @@ namespace FirstFloor.XamlSpy.Services {
             // is returned.
             return this.InvokeOnElement(objectId, delegate(object obj) {
                 PropertyBase cache = ProviderSelector.SelectProvider(obj);
-                cache.ClearPropertyValue(obj, propertyName);
+                cache.ClearValue(obj, propertyName);
                 return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
         }
@@ -643,7 +643,7 @@ namespace FirstFloor.XamlSpy.Services {
                             string name = strArray[index];
                             // The provider is chosen again at each step, because each intermediate
                             // value may be a different kind of object.
-                            current = ProviderSelector.SelectProvider(current).GetMemberValue(current, name);
+                            current = ProviderSelector.SelectProvider(current).GetValue(current, name);
                             index++;
                         }
                     }
