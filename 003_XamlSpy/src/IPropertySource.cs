@@ -157,14 +157,12 @@ internal sealed partial class IPropertySource
     }
 
     /// <summary>
-    /// A type is read-only when no text can set it: it has no converter, is not a dependency
-    /// object, cannot be created from markup and is not object.
+    /// A type is read-only when neither a converter nor markup can make a value of it from text:
+    /// an interface or a delegate type.
     /// </summary>
     public bool IsReadOnly()
     {
-        IStandardValuesProvider converter;
-        return this.type != typeof(object) && !this.IsDependencyObject() && !TypeHelper.IsKnownType(this.GetRuntimeType())
-            && !ConverterRegistry.TryGetConverter(this.GetRuntimeType(), out converter);
+        return this.GetTypeInfo().IsInterface || typeof(Delegate).GetTypeInfo().IsAssignableFrom(this.GetTypeInfo());
     }
 
     public IEnumerable<IPropertySource> GetBaseSources()
