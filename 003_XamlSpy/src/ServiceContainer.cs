@@ -92,7 +92,6 @@ internal sealed class ServiceContainer
 
     private void ShowWarning(string message)
     {
-        var reconnect = new RelayCommand(o => ReRegisterPending()) { DisplayName = "Reconnect" };
-        DispatcherHelper.Run(() => PopupScope.GetScope().GetMessageHost().Show(message, true, new[] { reconnect }));
+        DispatcherHelper.Run(() => PopupScope.GetScope().GetMessageHost().Show(message, true, new[] { PopupScope.GetScope().GetCommands().GetReconnectCommand() }));
     }
 }

@@ -10,7 +10,7 @@ using FirstFloor.XamlSpy.Services;
 using Xunit;
 
 // The desktop tool's side of the protocol, as a test peer on 127.0.0.1.
-public sealed class DesktopPeer : IDisposable
+internal sealed class DesktopPeer : IDisposable
 {
     public readonly ServiceHost Host = new ServiceHost();
     public readonly P2PListener Listener;
@@ -31,7 +31,7 @@ public sealed class DesktopPeer : IDisposable
     public void Dispose() => Listener.Stop();
 }
 
-public sealed class DesktopClientService : RpcService
+internal sealed class DesktopClientService : RpcService
 {
     public DesktopPeer Peer;
     public readonly TaskCompletionSource<(ClientInfo Info, string Password, RpcContext Context)> Registered = new TaskCompletionSource<(ClientInfo, string, RpcContext)>();
@@ -58,7 +58,7 @@ public sealed class DesktopClientService : RpcService
     }
 }
 
-public sealed class ExplorerService : RpcService
+internal sealed class ExplorerService : RpcService
 {
     public readonly TaskCompletionSource<(Guid Client, Guid[] Path)> Selection = new TaskCompletionSource<(Guid, Guid[])>();
 
@@ -131,7 +131,7 @@ public class TransportTests
     {
         using var desktop = new DesktopPeer();
         var client = new P2PConnection(new ServiceHost());
-        await Within(client.ConnectAsync("127.0.0.1:" + desktop.Listener.Port));
+        await client.ConnectAsync("127.0.0.1:" + desktop.Listener.Port);
         Assert.Equal(23, await Within(client.InvokeAsync<int>("Explorer", "Count", new[] { "a", "b" }, 3)));
         await Assert.ThrowsAsync<RpcException>(() => Within(client.InvokeAsync<object>("Nowhere", "Count")));
         client.Close();
