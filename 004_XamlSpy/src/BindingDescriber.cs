@@ -11,6 +11,17 @@ using System.Windows.Data;
 using FirstFloor.XamlSpy;
 
 internal sealed class BindingDescriber : ReflectionAccessor<Binding> {
+    /// <summary>
+    /// The binding as markup, e.g. "{Binding Path=Name, Mode=TwoWay}".
+    /// </summary>
+    public override string FormatValue(Binding binding) {
+        var parts = new List<string>();
+        foreach(KeyValuePair<string, string> parameter in GetParameters(binding)) {
+            parts.Add(parameter.Key + "=" + parameter.Value);
+        }
+        return parts.Count == 0 ? "{Binding}" : "{Binding " + String.Join(", ", parts) + "}";
+    }
+
     public override IEnumerable<KeyValuePair<string, string>> GetParameters(Binding binding) {
         if(binding.Path != null && String.IsNullOrEmpty(binding.Path.Path) == false) {
             yield return new KeyValuePair<string, string>("Path", binding.Path.Path);

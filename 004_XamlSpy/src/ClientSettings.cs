@@ -1,7 +1,7 @@
 /*
  * Hosts the phone side of the link with the inspection tool. Initialize builds a ServiceHost, a
  * P2PConnection and a P2PClientService over that host, plus this client's own ClientInfo.
- * RegisterAsync passes an id built from an address and port to connection.agt and finishes through
+ * RegisterAsync passes an id built from an address and port to connection.ConnectAsync and finishes through
  * CompleteRegistration. Each successful ConnectCompleted adds a ConnectedClient to the shared
  * clients list, and that client's connection closing removes it again, while the whole session
  * closing clears the list. Every access to clients happens under syncRoot, and calls to clients
@@ -110,16 +110,16 @@ internal sealed partial class ClientSettings {
     /// it in their constructors; clientInfo is created last.
     /// </summary>
     private void Initialize(FirstFloor.XamlSpy.ClientType clientType) {
-        UiDispatcher.bfd();
+        UiDispatcher.Initialize();
         ServiceHost host = new ServiceHost();
         serviceHost = host;
         connection = new P2PConnection(serviceHost);
-        connection.acd(new System.EventHandler(OnSessionClosed));
+        connection.AddClosed(new System.EventHandler(OnSessionClosed));
         clientService = new FirstFloor.XamlSpy.Services.P2PClientService(serviceHost, this);
         clientService.ConnectCompleted += new System.EventHandler<FirstFloor.XamlSpy.Services.ConnectCompletedEventArgs>(OnConnectCompleted);
-        host.jv((FirstFloor.XamlSpy.Services.RpcService)clientService);
+        host.Register((FirstFloor.XamlSpy.Services.RpcService)clientService);
         System.Reflection.Assembly assembly = base.GetType().Assembly;
-        host.jv(assembly);
+        host.Register(assembly);
         FirstFloor.XamlSpy.Services.StorageService storageService = host.GetService<FirstFloor.XamlSpy.Services.StorageService>();
         // storage stays null when the host returns no StorageService, so any code using storage
         // must allow for null.
@@ -132,7 +132,7 @@ internal sealed partial class ClientSettings {
    private FirstFloor.XamlSpy.ClientInfo CreateClientInfo(FirstFloor.XamlSpy.ClientType clientType) {
        // A fresh Guid per call gives every ClientSettings instance its own ClientId, the value
        // GetClientId returns; XamlSpyVersion below comes from the assembly holding ClientSettings.
-       FirstFloor.XamlSpy.ClientInfo info = new FirstFloor.XamlSpy.ClientInfo() { AutomationId = ContentPage.bfr().bfk(), Name = System.Windows.Deployment.Current.EntryPointType, ClientId = System.Guid.NewGuid(), ClientType = clientType, Platform = FirstFloor.XamlSpy.Platform.WindowsPhone, PlatformVersion = XamlReaderHelper.bgv(), SubPlatform = FirstFloor.XamlSpy.Platform.Silverlight.ToString() };
+       FirstFloor.XamlSpy.ClientInfo info = new FirstFloor.XamlSpy.ClientInfo() { AutomationId = XamlReaderHelper.GetProductId(), Name = System.Windows.Deployment.Current.EntryPointType, ClientId = System.Guid.NewGuid(), ClientType = clientType, Platform = FirstFloor.XamlSpy.Platform.WindowsPhone, PlatformVersion = XamlReaderHelper.GetPlatformVersion(), SubPlatform = FirstFloor.XamlSpy.Platform.Silverlight.ToString() };
        System.Reflection.AssemblyName assemblyName = new System.Reflection.AssemblyName(typeof(ClientSettings).Assembly.FullName);
        info.XamlSpyVersion = assemblyName.Version.ToString();
        return info;
@@ -143,9 +143,9 @@ internal sealed partial class ClientSettings {
         // and raises ClientConnected.
         if (args.Error == null) {
             ConnectedClient client = new ConnectedClient(args.ClientInfo, args.GetConnection());
-            // OnClientConnectionClosed later finds this record by reference through client.bip(),
+            // OnClientConnectionClosed later finds this record by reference through client.GetConnection(),
             // so removal depends on that object identity.
-            args.GetConnection().acd(new System.EventHandler(OnClientConnectionClosed));
+            args.GetConnection().AddClosed(new System.EventHandler(OnClientConnectionClosed));
             lock (syncRoot) {
                 this.clients.Add(client);
             }
@@ -168,7 +168,7 @@ internal sealed partial class ClientSettings {
         lock (syncRoot) {
             // Matches by reference, not equality. A second close for the same connection, or one
             // arriving after OnSessionClosed cleared the list, finds nothing and raises no event.
-            client = this.clients.FirstOrDefault((ConnectedClient candidate) => object.ReferenceEquals(candidate.bip(), sender));
+            client = this.clients.FirstOrDefault((ConnectedClient candidate) => object.ReferenceEquals(candidate.GetConnection(), sender));
             if (client != null) {
                 this.clients.Remove(client);
 	}
@@ -179,11 +179,11 @@ internal sealed partial class ClientSettings {
     }
 
    private void PostDisconnected() {
-       UiDispatcher.wk(() => this.RaiseDisconnected());
+       UiDispatcher.Post(() => this.RaiseDisconnected());
    }
 
    private void PostClientConnected(ConnectedClient client) {
-       UiDispatcher.wk(delegate {
+       UiDispatcher.Post(delegate {
            // The field is read once into a local, so a handler removed on another thread between
            // the null check and the call cannot cause a null invocation.
            System.EventHandler<ClientEventArgs> handler = this.clientConnected;
@@ -194,7 +194,7 @@ internal sealed partial class ClientSettings {
    }
 
    private void PostClientRemoved(ConnectedClient client) {
-       UiDispatcher.wk(delegate {
+       UiDispatcher.Post(delegate {
            System.EventHandler<ClientEventArgs> handler = this.clientRemoved;
            if (handler != null) {
                handler(this, new ClientEventArgs(client));
@@ -203,11 +203,11 @@ internal sealed partial class ClientSettings {
    }
 
    public string GetSessionId() {
-       return connection.bgx();
+       return connection.RemoteEndPoint;
    }
 
    public bool IsSessionOpen() {
-       return connection.agt();
+       return connection.IsConnected;
    }
 
    public System.Guid GetClientId() {
@@ -219,19 +219,20 @@ internal sealed partial class ClientSettings {
    }
 
     public System.Threading.Tasks.Task<FirstFloor.XamlSpy.ClientRegistrationInfo> RegisterAsync(string address, int port, string name) {
-        // Exceptions thrown while building the id or calling connection.agt go into the returned
-        // task rather than out of this method, and connection.bgy() is then called. Otherwise
-        // CompleteRegistration completes the task once agt's task ends, whatever its outcome.
+        // Exceptions thrown while building the id or calling connection.ConnectAsync go into the
+        // returned task rather than out of this method, and connection.Close() is then called.
+        // Otherwise CompleteRegistration completes the task once the connect task ends, whatever
+        // its outcome.
         System.Threading.Tasks.TaskCompletionSource<FirstFloor.XamlSpy.ClientRegistrationInfo> completion = new System.Threading.Tasks.TaskCompletionSource<FirstFloor.XamlSpy.ClientRegistrationInfo>();
         try {
-            string id = IdBuilder.lw(address, port);
-            connection.agt(id).ContinueWith(delegate(System.Threading.Tasks.Task task) {
+            string id = IdBuilder.Build(address, port);
+            connection.ConnectAsync(id).ContinueWith(delegate(System.Threading.Tasks.Task task) {
                 this.CompleteRegistration(task, name, completion);
             });
         }
         catch (System.Exception ex) {
             completion.SetException(ex);
-            connection.bgy();
+            connection.Close();
         }
         return completion.Task;
     }
@@ -239,12 +240,12 @@ internal sealed partial class ClientSettings {
    public void DisconnectAll() {
         lock (syncRoot) {
             // Iterates a copy, so the list may change during the loop without breaking
-            // enumeration; connection.bgy() runs only after every client.
+            // enumeration; connection.Close() runs only after every client.
             foreach (ConnectedClient client in clients.ToArray()) {
-                client.bip().bgy();
+                client.GetConnection().Close();
             }
         }
-        connection.bgy();
+        connection.Close();
    }
 
    /// <summary>Gets all application client connections.</summary>
@@ -270,7 +271,7 @@ internal sealed partial class ClientSettings {
        }
        // With ids {A} and clients A and B, only A matches and the result is [A]. clientIds is
        // enumerated again for every client, so a lazy sequence is re-evaluated each time.
-       return this.InvokeOnMatching(client => clientIds.Contains(client.bmf), target, method, arguments);
+       return this.InvokeOnMatching(client => clientIds.Contains(client.ClientId), target, method, arguments);
    }
 
     ///<summary>Notifies all connected application clients matching the specified predicate.</summary>
@@ -282,12 +283,12 @@ internal sealed partial class ClientSettings {
             matches = this.clients.Where(client => predicate(client)).ToArray();
         }
         foreach (ConnectedClient client in matches) {
-            client.alx<object>(target, method, arguments);
+            client.InvokeAsync<object>(target, method, arguments);
         }
-        // Ids of all matches are returned whatever each call did, because the result of alx is
+        // Ids of all matches are returned whatever each call did, because the result of the call is
         // ignored. With three clients of which two match, two calls are made and two ids are
         // returned.
-        return matches.Select(client => client.bmf).ToArray();
+        return matches.Select(client => client.ClientId).ToArray();
     }
 
    private void RaiseDisconnected() {
@@ -295,4 +296,27 @@ internal sealed partial class ClientSettings {
            this.disconnected(this, System.EventArgs.Empty);
         }
    }
+
+   internal FirstFloor.XamlSpy.ClientInfo GetClientInfo() {
+       return clientInfo;
+   }
+
+    /// <summary>
+    /// Once the link to the desktop tool is open, registers this client with the tool's
+    /// ClientService, passing the password; a refused registration closes the link again.
+    /// </summary>
+    private void CompleteRegistration(System.Threading.Tasks.Task task, string password, System.Threading.Tasks.TaskCompletionSource<FirstFloor.XamlSpy.ClientRegistrationInfo> completion) {
+        if (task.IsFaulted || task.IsCanceled) {
+            completion.SetException(task.Exception != null ? task.Exception.GetBaseException() : new System.Threading.Tasks.TaskCanceledException());
+            return;
+        }
+        connection.InvokeAsync<FirstFloor.XamlSpy.ClientRegistrationInfo>("ClientService", "Register", clientInfo, password).ContinueWith(delegate(System.Threading.Tasks.Task<FirstFloor.XamlSpy.ClientRegistrationInfo> register) {
+            if (register.IsFaulted || register.IsCanceled) {
+                completion.SetException(register.Exception != null ? register.Exception.GetBaseException() : new System.Threading.Tasks.TaskCanceledException());
+                connection.Close();
+            } else {
+                completion.SetResult(register.Result);
+            }
+        });
+    }
 }

@@ -21,4 +21,9 @@ internal abstract partial class DistinctHelper : IDisposable
 			yield return item;
 		}
 	}
+
+	public void Dispose()
+	{
+		GC.SuppressFinalize(this);
+	}
 }

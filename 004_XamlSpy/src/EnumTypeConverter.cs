@@ -52,5 +52,17 @@ internal sealed partial class EnumTypeConverter : ReflectionAccessor<Enum> {
         public static readonly EnumDelegateCache Instance = new EnumDelegateCache();
         public EnumDelegateCache() {
         }
+
+        /// <summary>
+        /// The named values of an enum are its literal fields; the instance field holding the
+        /// value is not one.
+        /// </summary>
+        public bool IsEnumValueField(FieldInfo field) {
+            return field.IsLiteral;
+        }
+
+        public string GetFieldName(FieldInfo field) {
+            return field.Name;
+        }
     }
 }

@@ -46,7 +46,7 @@ internal sealed class GuideOverlay : OverlayBase
             CacheMode = new BitmapCache()
         };
         
-        GetOverlayPanel().Children.Add(this.canvas);
+        GetGrid().Children.Add(this.canvas);
     }
 
     private static string GetFallbackContent()
@@ -88,8 +88,8 @@ internal sealed class GuideOverlay : OverlayBase
             // The headless overlay holds the shared description and pushes each change to every
             // other page's overlay; the owner is skipped because it was just rendered.
             if (this.headless) {
-                foreach (var o in ContentPage.GetPages()) {
-                    if (o != this.GetOwner()) {
+                foreach (var o in ContentPage.EnumerateScopes()) {
+                    if (o != this.GetContext()) {
                         o.GetGuideOverlay().SetXmlText(value);
                         o.GetGuideOverlay().Refresh(true);
                     }

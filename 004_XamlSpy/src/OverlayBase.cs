@@ -79,4 +79,41 @@ internal abstract class OverlayBase {
 
    protected virtual void OnVisibilityUpdated() {
     }
+
+    /// <summary>
+    /// Whether the page has a root visual to draw over.
+    /// </summary>
+    public bool HasRoot() {
+        return context.GetRootVisual() != null;
+    }
+
+    /// <summary>
+    /// The size of the page's root visual.
+    /// </summary>
+    public System.Windows.Size GetRoot() {
+        System.Windows.FrameworkElement root = context.GetRootVisual();
+        return new System.Windows.Size(root.ActualWidth, root.ActualHeight);
+    }
+
+    /// <summary>
+    /// Redraws after the page navigated to (true) or away from (false) its content.
+    /// </summary>
+    public void Refresh(bool navigatedTo) {
+        if (navigatedTo) {
+            this.RefreshOnNavigatedTo();
+        } else {
+            this.RefreshOnNavigatedFrom();
+        }
+    }
+
+    protected virtual void RefreshOnNavigatedTo() {
+        this.OnRefresh();
+    }
+
+    protected virtual void RefreshOnNavigatedFrom() {
+        this.OnRefresh();
+    }
+
+    protected virtual void OnRefresh() {
+    }
 }

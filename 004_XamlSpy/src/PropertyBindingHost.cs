@@ -21,7 +21,7 @@ internal sealed partial class PropertyBindingHost : DependencyObject {
     /// </summary>
     public IEnumerable<DependencyProperty> SetBindings(DependencyObject source) {
         XamlTypeInfo typeInfo = DependencyHelper.GetTypeInfo(source);
-        foreach(PropertyDescriptorInfo descriptor in typeInfo.GetProperties()
+        foreach(PropertyDescriptorInfo descriptor in typeInfo.EnumerateTypeProperties()
             .Where(p => IsSimplePropertyReference(p))) {
             DependencyProperty property = this.CreateProperty(descriptor);
             Binding binding = new Binding {

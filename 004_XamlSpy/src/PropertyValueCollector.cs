@@ -33,7 +33,7 @@ internal sealed class PropertyValueCollector : PropertyValueSerializer {
     }
 
     public override IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier identifier, object obj, bool includeExtra) {
-        IEnumerable<PropertyDescriptorInfo> properties = TypeNameFormatter.GetPropertyDescriptors(obj.GetType(), true);
+        IEnumerable<PropertyDescriptorInfo> properties = TypeNameFormatter.GetProperties(obj.GetType(), true);
         if(includeExtra && obj is UIElement) {
             properties = properties.Concat(ExtraPropertySource.GetProperties());
         }
@@ -57,7 +57,7 @@ internal sealed class PropertyValueCollector : PropertyValueSerializer {
                 // Local values of Storyboard attached properties are not read on objects that are
                 // not Timelines. localValue then stays null, so no source is assigned below.
                 bool skip = property.IsAttached()
-                    && property.GetOwner().GetUnderlyingType() == typeof(Storyboard)
+                    && property.GetOwner().GetClrType() == typeof(Storyboard)
                     && !(dependencyObject is Timeline);
                 if(!skip) {
                     try {
@@ -88,5 +88,35 @@ internal sealed class PropertyValueCollector : PropertyValueSerializer {
             }
             yield return result;
         }
+    }
+
+    /// <summary>
+    /// Sets a property, found by name among the object's own and the extra attached properties,
+    /// to the value converted from text.
+    /// </summary>
+    public override void SetPropertyValue(object target, string name, string value) {
+        PropertyDescriptorInfo property = FindProperty(target, name);
+        property.SetValue(target, ConvertValue(XamlTypeInfo.GetTypeInfo(property.GetPropertyType()), value));
+    }
+
+    /// <summary>
+    /// Clears the local value of the named dependency property.
+    /// </summary>
+    public override void ApplyPropertyValue(object o, string name) {
+        PropertyDescriptorInfo property = FindProperty(o, name);
+        DependencyObject dependencyObject = o as DependencyObject;
+        if(dependencyObject == null || property.GetDependencyProperty() == null) {
+            throw new InvalidOperationException(String.Format(System.Globalization.CultureInfo.InvariantCulture, "Property '{0}' is not a dependency property.", name));
+        }
+        dependencyObject.ClearValue(property.GetDependencyProperty());
+    }
+
+    private static PropertyDescriptorInfo FindProperty(object obj, string name) {
+        PropertyDescriptorInfo property = TypeNameFormatter.GetProperties(obj.GetType(), true).Concat(ExtraPropertySource.GetProperties())
+            .FirstOrDefault(p => p.GetName() == name);
+        if(property == null) {
+            throw new ArgumentException(String.Format(System.Globalization.CultureInfo.InvariantCulture, "Property '{0}' not found.", name));
+        }
+        return property;
     }
 }

@@ -28,6 +28,24 @@ internal abstract class PropertyValueSerializer : SerializerBase
         throw new NotSupportedException();
     }
 
+    public string GetName(object obj)
+    {
+        return GetPropertyText(obj);
+    }
+
+    public void SetProperty(object obj, string propertyName, string value)
+    {
+        SetPropertyValue(obj, propertyName, value);
+    }
+
+    /// <summary>
+    /// Clears the named property, through ApplyPropertyValue.
+    /// </summary>
+    public void ClearProperty(object obj, string propertyName)
+    {
+        ApplyPropertyValue(obj, propertyName);
+    }
+
     /// <summary>
     /// Returns false for null values and for convertible values equal to the default unless
     /// includeAll is set; other objects always succeed as text, a type name or an object
@@ -126,7 +144,7 @@ internal abstract class PropertyValueSerializer : SerializerBase
                 string.Format(CultureInfo.InvariantCulture, "Supplied value type '{0}' is not supported.", o.GetTypeSafeName()));
         }
 
-        if (!converter.ConvertValue(type, out value)) {
+        if (!converter.TryConvertFromString(type, out value)) {
             throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Supplied value '{0}' cannot be converted to a '{1}'.", type, o.GetTypeSafeName()));
         }
 

@@ -20,13 +20,25 @@ internal abstract class ReflectionAccessor<T> : ConverterBase
   /// NotSupportedException unless overridden.
   /// </summary>
   public bool TryParse(string o, out object @as) { @as = default(T); if (o != null) { @as = ParseValue(o); return true; } return false; }
+  /// <summary>
+  /// Whether the type offers a fixed set of values to pick from.
+  /// </summary>
+  public virtual bool HasStandardValues { get { return HasEnumNames; } }
+  /// <summary>
+  /// Name and value pairs that describe a value, such as a binding's settings.
+  /// </summary>
+  public virtual System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>> GetParameters(T o) { return Enumerable.Empty<System.Collections.Generic.KeyValuePair<string, string>>(); }
+  public bool IsValid() { return CanRead; }
+  public bool CanConvert() { return IsExtensible; }
+  public bool TryConvertToString(object value, out string text) { return TryFormat(value, out text); }
+  public bool TryConvertFromString(string text, out object value) { return TryParse(text, out value); }
 
   protected string[] GetStaticPropertyNames(Type o, bool @as)
   {
   // Only public static getters qualify, and when T is object every type matches; with the flag set
   // one extra name from StringTable is appended.
   var by = o.GetProperties().Select(p => new { p = p, m = p.GetGetMethod() }).Where(x => x.m != null && x.m.IsStatic && (x.p.PropertyType == typeof(T) || typeof(T) == typeof(object))).Select(x => x.p.Name).ToArray();
-  if (@as) { Array.Resize(ref by, by.Length + 1); by[by.Length - 1] = StringTable.tk(342505622); }
+  if (@as) { Array.Resize(ref by, by.Length + 1); by[by.Length - 1] = StringTable.Get(342505622); }
   return by;
   }
 
@@ -39,7 +51,7 @@ internal abstract class ReflectionAccessor<T> : ConverterBase
   protected string[] GetStaticFieldNames(Type o, bool @as)
   {
   var by = o.GetFields().Where(f => f.IsStatic && (f.FieldType == typeof(T) || typeof(T) == typeof(object))).Select(f => f.Name).ToArray();
-  if (@as) { Array.Resize(ref by, by.Length + 1); by[by.Length - 1] = StringTable.tk(342505622); }
+  if (@as) { Array.Resize(ref by, by.Length + 1); by[by.Length - 1] = StringTable.Get(342505622); }
   return by;
   }
 

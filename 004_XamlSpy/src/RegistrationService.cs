@@ -11,7 +11,7 @@ internal sealed partial class RegistrationService {
 
     private RegistrationService() {
         settings = new ClientSettings();
-        settings.AddConnectionLostHandler(new EventHandler(OnConnectionLost));
+        settings.AddDisconnected(new EventHandler(OnConnectionLost));
     }
 
     private static RegistrationService instance = new RegistrationService();
@@ -21,7 +21,7 @@ internal sealed partial class RegistrationService {
     }
 
     public bool CheckRegistered() {
-        return settings.IsRegistered();
+        return settings.IsSessionOpen();
     }
 
     internal void ReRegisterPending() {
@@ -49,7 +49,7 @@ internal sealed partial class RegistrationService {
 
     public void Deactivate() {
         UiThread.VerifyAccess();
-        settings.Unregister();
+        settings.DisconnectAll();
     }
 
     /// <summary>
@@ -73,6 +73,25 @@ internal sealed partial class RegistrationService {
         public int Port;
         public RegistrationService Owner;
         public RegisterRequest() {
+        }
+
+        /// <summary>
+        /// On the UI thread: a registration applies the tool's selection settings and clears the
+        /// status; a failure shows the failed-registration message with the reconnect command.
+        /// </summary>
+        public void OnRegistered(Task<ClientRegistrationInfo> task) {
+            UiDispatcher.Post(delegate {
+                if (task.IsFaulted || task.IsCanceled) {
+                    Owner.OnConnectionLost(Owner, EventArgs.Empty);
+                    return;
+                }
+                Owner.registrationSucceeded = true;
+                FirstFloor.XamlSpy.Services.UIService ui = Owner.settings.GetServiceHost().GetService<FirstFloor.XamlSpy.Services.UIService>();
+                if (ui != null) {
+                    ui.SetSelectionSettings(task.Result == null ? null : task.Result.SelectionSettings);
+                }
+                ContentPage.GetCurrent().GetStatus().SetStatus();
+            });
         }
     }
 

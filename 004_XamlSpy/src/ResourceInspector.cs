@@ -17,8 +17,8 @@ internal sealed partial class ResourceInspector : PropertyValueSerializer
 		{
 			yield return new PropertyValue
 			{
-				PropertyName = StringTable.GetString(342505472),
-				Value = CreateObjectInfo(dictionary.MergedDictionaries.GetType(), identifier, StringTable.GetString(342505472))
+				PropertyName = StringTable.Get(342505472),
+				Value = CreateObjectInfo(dictionary.MergedDictionaries.GetType(), identifier, StringTable.Get(342505472))
 			};
 		}
 		var count = 0;

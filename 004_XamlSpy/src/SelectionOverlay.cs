@@ -36,13 +36,13 @@ internal sealed partial class SelectionOverlay : OverlayBase {
         canvas.Background = new SolidColorBrush(Colors.Transparent);
         canvas.MouseLeftButtonDown += OnMouseLeftButtonDown;
         canvas.MouseMove += OnMouseMove;
-        GetOverlayPanel().Children.Add(canvas);
-        SetActive(true);
+        GetGrid().Children.Add(canvas);
+        SetVisible(true);
     }
 
     private UIService GetUIService() {
         if (uiService == null) {
-            uiService = RegistrationService.GetInstance().GetRegistrar().GetServices().GetService<UIService>();
+            uiService = RegistrationService.GetInstance().GetRegistrar().GetServiceHost().GetService<UIService>();
         }
         return uiService;
     }
@@ -77,7 +77,7 @@ internal sealed partial class SelectionOverlay : OverlayBase {
     /// the page beneath it.
     /// </summary>
     private IEnumerable<UIElement> GetRootElements() {
-        return GetPage().GetVisualRoots(true)
+        return GetContext().EnumerateElements(true)
             .Select(DelegateCache.ToPopupSelector ?? (DelegateCache.ToPopupSelector = new Func<UIElement, Pair<UIElement, Popup>>(DelegateCache.Instance.CreatePair)))
             .Select(DelegateCache.ToElementSelector ?? (DelegateCache.ToElementSelector = new Func<Pair<UIElement, Popup>, UIElement>(DelegateCache.Instance.GetElement)))
             .Reverse();
@@ -108,18 +108,18 @@ internal sealed partial class SelectionOverlay : OverlayBase {
         if (!selecting) {
             canvas.IsHitTestVisible = false;
             canvas.Background = new SolidColorBrush(Colors.Transparent);
-            GetPage().GetHintPresenter().HideHint();
+            GetContext().GetHintPresenter().HideHint();
             return;
         }
-        GetPage().GetHintPresenter().SetExpanded(false);
-        GetPage().GetHintPresenter().ShowHint(StringTable.Get(342499124));
+        GetContext().GetHintPresenter().SetExpanded(false);
+        GetContext().GetHintPresenter().ShowHint(StringTable.Get(342499124));
         canvas.IsHitTestVisible = true;
     }
 
     private void SelectElementAt(Point position) {
         FrameworkElement element = FindElementAt(position);
         if (element != null) {
-            GetUIService().SelectElement(GetPage(), element, true);
+            GetUIService().SelectElement(GetContext(), element, true);
         }
     }
 
@@ -147,7 +147,7 @@ internal sealed partial class SelectionOverlay : OverlayBase {
     /// passes that move nothing cost no rebuild.
     /// </summary>
     private void OnLayoutUpdated(object sender, EventArgs e) {
-        if (!IsActive()) {
+        if (!IsVisible()) {
             return;
         }
         FrameworkElement target = GetTargetElement();
@@ -177,8 +177,8 @@ internal sealed partial class SelectionOverlay : OverlayBase {
         }
         if (element != null) {
             targetReference = new WeakReference(element);
-            foreach (ContentPage page in ContentPage.GetAllPages()) {
-                if (page != GetPage()) {
+            foreach (ContentPage page in ContentPage.EnumerateScopes()) {
+                if (page != GetContext()) {
                     page.GetSelectionOverlay().SetTargetElement(null);
                 }
             }
@@ -208,7 +208,7 @@ internal sealed partial class SelectionOverlay : OverlayBase {
     /// </summary>
     private void DrawOverlay(FrameworkElement element) {
         canvas.Children.Clear();
-        if (IsActive() && element != null) {
+        if (IsVisible() && element != null) {
             SelectionSettings settings = GetUIService().GetSelectionSettings();
             Rect bounds;
             selectionPolygon = CreateSelectionPolygon(element, settings, out bounds);
@@ -243,14 +243,14 @@ internal sealed partial class SelectionOverlay : OverlayBase {
                 double anchorY = bounds.Bottom;
                 // If the label would run past the bottom of the overlay it moves 25 pixels above
                 // the selection, clamped to 0, and the connector starts at the top edge.
-                if (labelY + labelHeight > GetOverlaySize().Height) {
+                if (labelY + labelHeight > GetSize().Height) {
                     anchorY = bounds.Top;
                     labelY = Math.Max(0d, bounds.Top - 25d - labelHeight);
                 }
                 // If it would run past the right edge it moves to the left of the selection; when
                 // its centre then lies left of the selection, the connector starts at the left
                 // edge.
-                if (labelX + labelWidth > GetOverlaySize().Width) {
+                if (labelX + labelWidth > GetSize().Width) {
                     labelX = Math.Max(0d, bounds.Left - labelWidth);
                     if (labelX + labelWidth / 2d < bounds.Left) {
                         anchorX = bounds.Left;
@@ -314,7 +314,7 @@ internal sealed partial class SelectionOverlay : OverlayBase {
         }
         // An element outside the visual tree or a page without a root yields no points and an
         // empty rectangle.
-        if (!DependencyHelper.IsInVisualTree(element) || GetPage().GetRootVisual() == null) {
+        if (!DependencyHelper.IsInVisualTree(element) || GetContext().GetRootVisual() == null) {
             bounds = default(Rect);
             return points;
         }
@@ -323,7 +323,7 @@ internal sealed partial class SelectionOverlay : OverlayBase {
         double minY = double.MaxValue;
         double maxY = double.MinValue;
         try {
-            FrameworkElement root = GetPage().GetRootVisual();
+            FrameworkElement root = GetContext().GetRootVisual();
             GeneralTransform transform = element.TransformToVisual(root);
             foreach (Point point in GetBoundingPoints(element)) {
                 Point transformed = transform.Transform(point);
@@ -447,11 +447,29 @@ internal sealed partial class SelectionOverlay : OverlayBase {
         public static readonly DelegateCache Instance = new DelegateCache();
         public DelegateCache() {
         }
+
+        public Pair<UIElement, Popup> CreatePair(UIElement element) {
+            return new Pair<UIElement, Popup>(element, element as Popup);
+        }
+
+        /// <summary>
+        /// A popup is hit-tested through its child, since the popup itself has no area.
+        /// </summary>
+        public UIElement GetElement(Pair<UIElement, Popup> pair) {
+            return pair.Item2() != null ? pair.Item2().Child : pair.Item1();
+        }
     }
 
     private sealed partial class HitTestState {
         public UIElement Element;
         public HitTestState() {
+        }
+
+        /// <summary>
+        /// Hit-testable framework elements can be selected.
+        /// </summary>
+        public bool IsSelectable(UIElement element) {
+            return element is FrameworkElement && element.IsHitTestVisible;
         }
     }
 }

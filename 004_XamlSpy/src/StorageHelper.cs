@@ -32,23 +32,23 @@ internal static class StorageHelper
 		{
 			return Package.Current.InstalledLocation;
 		}
-		throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringTable.tk(342502804), location));
+		throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringTable.Get(342502804), location));
 	}
 
 	public static async Task<FileSystemEntry> GetFolderEntry(StorageFolder rootFolder, StorageFolder folder)
 	{
 		if (rootFolder == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502479));
+			throw new ArgumentNullException(StringTable.Get(342502479));
 		}
 		if (folder == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502494));
+			throw new ArgumentNullException(StringTable.Get(342502494));
 		}
 		BasicProperties basicProperties = await folder.GetBasicPropertiesAsync();
 		return new FileSystemEntry
 		{
-			Path = SearchTextHelper.akz(rootFolder.Path, folder.Path),
+			Path = SearchTextHelper.GetRelativePath(rootFolder.Path, folder.Path),
 			IsFile = false,
 			Size = -1L,
 			ContentType = null,
@@ -61,23 +61,23 @@ internal static class StorageHelper
 	{
 		if (rootFolder == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502479));
+			throw new ArgumentNullException(StringTable.Get(342502479));
 		}
 		if (file == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502509));
+			throw new ArgumentNullException(StringTable.Get(342502509));
 		}
 		string contentType;
 		// The stream is read only to find the content type, and it is closed before the properties
 		// are fetched.
 		using (Stream stream = await file.OpenStreamForReadAsync())
 		{
-			contentType = SearchTextHelper.akz(stream);
+			contentType = SearchTextHelper.GetMimeType(file.Name, () => stream);
 		}
 		BasicProperties basicProperties = await file.GetBasicPropertiesAsync();
 		return new FileSystemEntry
 		{
-			Path = SearchTextHelper.akz(rootFolder.Path, file.Path),
+			Path = SearchTextHelper.GetRelativePath(rootFolder.Path, file.Path),
 			IsFile = true,
 			Size = (long)basicProperties.Size,
 			ContentType = contentType,
@@ -90,7 +90,7 @@ internal static class StorageHelper
 	{
 		if (folder == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502494));
+			throw new ArgumentNullException(StringTable.Get(342502494));
 		}
 		List<FileSystemEntry> ret = new List<FileSystemEntry>();
 		// Subfolders are listed before files. Each path is relative to baseFolder.
@@ -112,7 +112,7 @@ internal static class StorageHelper
 		{
 			if (Path.IsPathRooted(path))
 			{
-				throw new ArgumentException(ErrorMessages.qd());
+				throw new ArgumentException(ErrorMessages.Text01());
 			}
 			string[] array = path.Split(new char[]
 			{
@@ -143,7 +143,7 @@ internal static class StorageHelper
 		{
 			if (Path.IsPathRooted(relativePath))
 			{
-				throw new ArgumentException(ErrorMessages.qd());
+				throw new ArgumentException(ErrorMessages.Text01());
 			}
 			// Leading and repeated separators are removed first, so Combine cannot be handed a
 			// rooted path.
@@ -157,7 +157,7 @@ internal static class StorageHelper
 		StorageFile result;
 		if (Path.IsPathRooted(relativePath))
 		{
-			throw new ArgumentException(ErrorMessages.qd());
+			throw new ArgumentException(ErrorMessages.Text01());
 		}
 		result = await StorageFile.GetFileFromPathAsync(Path.Combine(folder.Path, StorageHelper.NormalizeRelativePath(relativePath)));
 		return result;
@@ -187,7 +187,7 @@ internal static class StorageHelper
 			{
 				if (parts.Count == 0)
 				{
-					throw new ArgumentException(ErrorMessages.qd());
+					throw new ArgumentException(ErrorMessages.Text01());
 				}
 				parts.RemoveAt(parts.Count - 1);
 			}
@@ -248,11 +248,11 @@ internal static class StorageHelper
 	{
 		if (rootFolder == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502518));
+			throw new ArgumentNullException(StringTable.Get(342502518));
 		}
 		if (startFolder == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502494));
+			throw new ArgumentNullException(StringTable.Get(342502494));
 		}
 		List<FileSystemEntryInfo> list = new List<FileSystemEntryInfo>();
 		Queue<StorageFolder> queue = new Queue<StorageFolder>();
@@ -268,7 +268,7 @@ internal static class StorageHelper
 				queue.Enqueue(subFolder);
 				list.Add(new FileSystemEntryInfo
 				{
-					Path = SearchTextHelper.akz(rootFolder.Path, subFolder.Path),
+					Path = SearchTextHelper.GetRelativePath(rootFolder.Path, subFolder.Path),
 					IsFile = false
 				});
 			}
@@ -276,7 +276,7 @@ internal static class StorageHelper
 			{
 				list.Add(new FileSystemEntryInfo
 				{
-					Path = SearchTextHelper.akz(rootFolder.Path, file.Path),
+					Path = SearchTextHelper.GetRelativePath(rootFolder.Path, file.Path),
 					IsFile = true
 				});
 			}
@@ -292,13 +292,13 @@ internal static class StorageHelper
 	{
 		if (folder == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502494));
+			throw new ArgumentNullException(StringTable.Get(342502494));
 		}
 		if (query == null)
 		{
-			throw new ArgumentNullException(StringTable.tk(342502792));
+			throw new ArgumentNullException(StringTable.Get(342502792));
 		}
-		string applicationSearchFilter = SearchTextHelper.akz(query.SearchTerm);
+		string applicationSearchFilter = SearchTextHelper.GetStorageSearchTerm(query.SearchTerm);
 		QueryOptions queryOptions = new QueryOptions(CommonFileQuery.DefaultQuery, null);
 		// A deep query searches every subfolder, not just the direct children.
 		queryOptions.FolderDepth = FolderDepth.Deep;

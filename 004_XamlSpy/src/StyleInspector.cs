@@ -18,15 +18,15 @@ internal sealed partial class StyleInspector : PropertyValueSerializer
 		{
 			yield return new PropertyValue
 			{
-				PropertyName = StringTable.GetString(342503583),
-				Value = CreateObjectInfo(typeof(Style), identifier, StringTable.GetString(342503583))
+				PropertyName = StringTable.Get(342503583),
+				Value = CreateObjectInfo(typeof(Style), identifier, StringTable.Get(342503583))
 			};
 		}
 		if (style.TargetType != null)
 		{
 			yield return new PropertyValue
 			{
-				PropertyName = StringTable.GetString(342503597),
+				PropertyName = StringTable.Get(342503597),
 				Value = style.TargetType.FullName
 			};
 		}
@@ -37,7 +37,7 @@ internal sealed partial class StyleInspector : PropertyValueSerializer
 		{
 			yield return new PropertyValue
 			{
-				PropertyName = StringTable.GetString(342503612),
+				PropertyName = StringTable.Get(342503612),
 				Value = key
 			};
 		}
@@ -47,15 +47,15 @@ internal sealed partial class StyleInspector : PropertyValueSerializer
 			// The setter's dependency property is matched against the full property list of the
 			// target type's info; setters with no matching property are skipped and yield no
 			// entry.
-			var name = typeInfo.GetAllProperties()
-				.Where(property => property.DependencyProperty == setter.Property)
-				.Select(property => property.Name)
+			var name = typeInfo.EnumerateTypeProperties()
+				.Where(property => property.GetDependencyProperty() == setter.Property)
+				.Select(property => property.GetName())
 				.FirstOrDefault();
 			if (name == null)
 			{
 				continue;
 			}
-			name = string.Format(CultureInfo.InvariantCulture, StringTable.GetString(342505464), name);
+			name = string.Format(CultureInfo.InvariantCulture, StringTable.Get(342505464), name);
 			PropertyValue propertyValue;
 			if (TryCreatePropertyValue(identifier, name, setter.Value, null, false, out propertyValue))
 			{

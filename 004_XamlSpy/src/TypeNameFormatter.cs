@@ -13,7 +13,7 @@ internal static partial class TypeNameFormatter
 		// not at the call.
 		if (type == null)
 		{
-			throw new ArgumentNullException(StringTable.GetString(342505935));
+			throw new ArgumentNullException(StringTable.Get(342505935));
 		}
 		if (!IsSupportedType(type))
 		{
@@ -38,7 +38,7 @@ internal static partial class TypeNameFormatter
 	{
 		if (type == null)
 		{
-			throw new ArgumentNullException(StringTable.GetString(342505935));
+			throw new ArgumentNullException(StringTable.Get(342505935));
 		}
 		// An unsupported type is replaced by its nearest supported base type before the lookup.
 		while (!IsSupportedType(type))
@@ -46,7 +46,7 @@ internal static partial class TypeNameFormatter
 			type = GetBaseType(type);
 		}
 		var typeInfo = XamlTypeInfo.GetTypeInfo(type);
-		var properties = includeInherited ? typeInfo.GetAllProperties() : typeInfo.GetDeclaredProperties();
+		var properties = includeInherited ? typeInfo.EnumerateTypeProperties() : typeInfo.GetDeclaredProperties();
 		foreach (var property in properties)
 		{
 			if (!property.IsAttached())

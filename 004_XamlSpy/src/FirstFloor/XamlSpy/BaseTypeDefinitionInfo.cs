@@ -7,7 +7,7 @@ namespace FirstFloor.XamlSpy
     /// Represents information about a base type.
     /// </summary>
     [DataContract(Name = "bt")]
-    public class BaseTypeDefinitionInfo
+    public partial class BaseTypeDefinitionInfo
     {
         #region Constructors
         /// <summary>
@@ -52,6 +52,16 @@ namespace FirstFloor.XamlSpy
                     yield return id;
                 }
             }
+        }
+
+        /// <summary>
+        /// Returns the type's own ID first, then its base type IDs in their stored order.
+        /// </summary>
+        public IEnumerable<int> GetTypeIds()
+        {
+            yield return this.TypeId;
+            foreach (var id in this.BaseTypeIds)
+                yield return id;
         }
         #endregion // Public Methods
     }

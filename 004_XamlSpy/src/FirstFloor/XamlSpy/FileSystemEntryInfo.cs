@@ -16,6 +16,15 @@ namespace FirstFloor.XamlSpy
         }
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="FileSystemEntryInfo" /> class for a path.
+        /// </summary>
+        public FileSystemEntryInfo(string path, bool isFile)
+        {
+            this.Path = path;
+            this.IsFile = isFile;
+        }
+
+        /// <summary>
         /// Gets or sets the full path.
         /// </summary>
         [DataMember(Name = "p")]

@@ -24,7 +24,7 @@ namespace FirstFloor.XamlSpy.Services {
         private ClientSettings settings;
         
         internal P2PClientService(IRpcServiceProvider serviceProvider, ClientSettings settings) : 
-                base(StringTable.tk(342502705)) {
+                base(StringTable.Get(342502705)) {
             this.serviceProvider = serviceProvider;
             this.settings = settings;
         }
@@ -55,8 +55,8 @@ namespace FirstFloor.XamlSpy.Services {
             state.owner = this;
             // Checked before anything is stored, so a rejected call leaves the pending table
             // untouched.
-            if ((this.settings.bdu() == false)) {
-                throw new System.InvalidOperationException(ErrorMessages.qp());
+            if ((this.settings.IsSessionOpen() == false)) {
+                throw new System.InvalidOperationException(ErrorMessages.Text02());
             }
             state.connection = new P2PConnection(this.serviceProvider);
             lock (this.syncRoot) {
@@ -66,7 +66,7 @@ namespace FirstFloor.XamlSpy.Services {
             }
             // Completion is reported asynchronously through the continuation on the state object,
             // not on this call's thread.
-            state.connection.agt(this.settings.bdt()).ContinueWith(state.atq);
+            state.connection.ConnectAsync(this.settings.GetSessionId()).ContinueWith(state.OnConnected);
         }
         
         /// <summary>
@@ -78,21 +78,21 @@ namespace FirstFloor.XamlSpy.Services {
         public void OnConnectCompleted(ClientInfo client, string error) {
             // The id is needed to find the pending entry, so a null client cannot be matched.
             if ((client == null)) {
-                throw new System.ArgumentNullException(StringTable.tk(342500533));
+                throw new System.ArgumentNullException(StringTable.Get(342500533));
             }
             System.Exception exception = null;
             // A null error string means success; any non-null string, even empty, becomes an
             // exception passed to handlers.
             if ((error != null)) {
-                exception = new FirstFloor.XamlSpy.Networking.RpcException(error, null);
+                exception = new FirstFloor.XamlSpy.Networking.RpcException(error);
             }
             P2PConnection peer;
             lock (this.syncRoot) {
                 // A completion for an id with no pending Connect throws here and never raises
                 // ConnectCompleted.
                 if ((this.connections.TryGetValue(client.ClientId, out peer) == false)) {
-                    throw new FirstFloor.XamlSpy.Networking.RpcException(string.Format(System.Globalization.CultureInfo.InvariantCulture, ErrorMessages.qw(), new object[] {
-                                    client.ClientId}), null);
+                    throw new FirstFloor.XamlSpy.Networking.RpcException(string.Format(System.Globalization.CultureInfo.InvariantCulture, ErrorMessages.Text03(), new object[] {
+                                    client.ClientId}));
                 }
                 // Removing the entry means a duplicate completion for the same id takes the throw
                 // path above.
@@ -110,6 +110,31 @@ namespace FirstFloor.XamlSpy.Services {
             public P2PClientService owner;
             
             public System.Action<System.Threading.Tasks.Task<object>> continuation;
+
+            /// <summary>
+            /// Runs once the link to the desktop tool is open or has failed; asks the tool to pair
+            /// it with the remote client, whose answer arrives through OnConnectCompleted. Any
+            /// failure is reported through ConnectCompleted.
+            /// </summary>
+            public void OnConnected(System.Threading.Tasks.Task task) {
+                if (task.IsFaulted || task.IsCanceled) {
+                    this.Fail(task);
+                    return;
+                }
+                this.connection.ClearAppDetails();
+                this.continuation = this.OnConnectRequested;
+                this.connection.InvokeAsync<object>("ClientService", "Connect", this.owner.settings.GetClientInfo()).ContinueWith(this.continuation);
+            }
+
+            private void OnConnectRequested(System.Threading.Tasks.Task<object> task) {
+                if (task.IsFaulted || task.IsCanceled) {
+                    this.Fail(task);
+                }
+            }
+
+            private void Fail(System.Threading.Tasks.Task task) {
+                this.owner.RaiseConnectCompleted(new ConnectCompletedEventArgs(null, this.connection, task.Exception != null ? task.Exception.GetBaseException() : new System.Threading.Tasks.TaskCanceledException()));
+            }
         }
     }
 }

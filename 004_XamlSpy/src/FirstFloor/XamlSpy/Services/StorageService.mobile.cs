@@ -15,7 +15,7 @@ namespace FirstFloor.XamlSpy.Services
 	{
 		private IEnumerable<VirtualFileSystemInfo> EnumerateFileSystems()
 		{
-			var info = GetFileSystemInfo(0);
+			var info = GetStorageInfo(0);
 			if (info != null)
 			{
 				yield return info;

@@ -8,11 +8,11 @@ using Microsoft.Phone.Controls;
 #endif
 namespace FirstFloor.XamlSpy.Services
 {
-	public class UIService : RpcService
+	public partial class UIService : RpcService
 	{
 		private static IEnumerable<ObjectInfo> SearchForInstances(SearchRequest request, ICollection<string> types, DependencyObject root)
 		{
-			var tree = DependencyHelper.GetTree(root)
+			var tree = DependencyHelper.GetDescendants(new Stack<DependencyObject>(new[] { root }))
 							  .Where(delegate(DependencyObject c)
 							  {
 								  if (request.Names != null && !request.Names.Contains(c.GetName().RemoveFormatting()))
@@ -23,7 +23,7 @@ namespace FirstFloor.XamlSpy.Services
 							  });
 			foreach (var item in tree.Take(request.MaxResults))
 			{
-				yield return ObjectInfoFactory.GetInfo(item);
+				yield return ObjectInfoFactory.Create(item);
 			}
 		}
 	}

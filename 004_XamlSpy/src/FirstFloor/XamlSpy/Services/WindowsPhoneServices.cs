@@ -124,10 +124,10 @@ namespace FirstFloor.XamlSpy.Services {
             }            
 
             var cl = RegistrationService.GetInstance().GetRegistrar();
-            var toRemove = cl.RaiseEvent(ids, "SensorService", "SensorReadingUpdated", new object[] { cl.GetClientId(), o });
+            var toRemove = cl.InvokeOnClients(ids, "SensorService", "SensorReadingUpdated", new object[] { cl.GetClientId(), o });
 
             lock (this.locker) {
-                // The list returned by RaiseEvent replaces the whole listener set, so clients it
+                // The list returned by InvokeOnClients replaces the whole listener set, so clients it
                 // leaves out stop getting sensor updates.
                 this.listeners = new List<Guid>(toRemove);
                 // The stored reading is updated only after a send, so the one-second gap and the
@@ -223,7 +223,7 @@ namespace FirstFloor.XamlSpy.Services {
     /// <summary>
     /// Remote Procedure Call (RPC) service provider that supports advanced file IO operations.
     /// </summary>
-    public class StorageService : RpcService {
+    public partial class StorageService : RpcService {
 
         #region Fields & Constructors
 
