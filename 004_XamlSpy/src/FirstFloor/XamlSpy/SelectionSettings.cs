@@ -2,13 +2,12 @@ namespace FirstFloor.XamlSpy
 {
     using System.Linq;
     using System.Runtime.Serialization;
-    using System.Windows.Media;
 
     /// <summary>
     /// Contains settings for selecting objects in display
     /// </summary>
     [DataContract(Name = "sels")]
-    public class SelectionSettings
+    public partial class SelectionSettings
     {
         #region Constructors
 
@@ -60,18 +59,5 @@ namespace FirstFloor.XamlSpy
         public bool ShowTooltip { get; set; }
 
         #endregion // Public Properties
-
-        #region Public Methods
-
-        /// <summary>
-        /// Returns a brush from the selected color.
-        /// </summary>
-        /// <returns>The selection brush.</returns>
-        public SolidColorBrush GetSelectionBrush()
-        {
-            return new SolidColorBrush(this.Color.ToColor());
-        }
-
-        #endregion // Public Methods
     }
 }
