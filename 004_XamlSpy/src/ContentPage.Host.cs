@@ -390,9 +390,7 @@ internal sealed class VirtualFileSystem
 	/// </summary>
 	public void InitializeVirtualFileSystem()
 	{
-		using (IsolatedStorageFile.GetUserStoreForApplication())
-		{
-		}
+		IsolatedStorageFile.GetUserStoreForApplication().Dispose();
 	}
 }
 
