@@ -413,8 +413,10 @@ internal sealed class RulerOverlay : OverlayBase
 
 	protected override void OnLayoutUpdated()
 	{
-		this.top.Width = this.top.MaxWidth = this.GetSize().Width;
-		this.left.Height = this.left.MaxHeight = this.GetSize().Height;
+		// Marker lines stretch across the page: the top ruler's down to its height, the left
+		// ruler's across to its width.
+		this.top.Width = this.left.MaxWidth = this.GetSize().Width;
+		this.left.Height = this.top.MaxHeight = this.GetSize().Height;
 	}
 
 	/// <summary>

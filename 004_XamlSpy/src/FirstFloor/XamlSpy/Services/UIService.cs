@@ -87,7 +87,7 @@ namespace FirstFloor.XamlSpy.Services
 
 		public BaseTypeDefinitionInfo GetBaseTypeDefinition(int typeId)
 		{
-			XamlTypeInfo type = GetType(typeId);
+			XamlTypeInfo type = FindType(typeId);
 			return new BaseTypeDefinitionInfo { TypeId = typeId, BaseTypeIds = type.EnumerateBaseTypes().Select(t => t.GetTypeUniqueId()).ToArray() };
 		}
 
@@ -101,7 +101,7 @@ namespace FirstFloor.XamlSpy.Services
 		/// </summary>
 		public PropertyDefinitionInfo[] GetPropertyDefinitions(params int[] typeIds)
 		{
-			return typeIds.SelectMany(id => TypeNameFormatter.GetProperties(GetType(id).GetClrType(), false)).Where(p => !p.IsIgnored()).Select(ToDefinition).ToArray();
+			return typeIds.SelectMany(id => TypeNameFormatter.GetProperties(FindType(id).GetClrType(), false)).Where(p => !p.IsIgnored()).Select(ToDefinition).ToArray();
 		}
 
 		public PropertyValue[] GetPropertyValues(ObjectIdentifier objectId, bool includeAttached)
@@ -255,7 +255,7 @@ namespace FirstFloor.XamlSpy.Services
 
 		#endregion
 
-		private static XamlTypeInfo GetType(int typeId)
+		private static XamlTypeInfo FindType(int typeId)
 		{
 			XamlTypeInfo type = XamlTypeInfo.FromTypeId(typeId);
 			if (type == null)
