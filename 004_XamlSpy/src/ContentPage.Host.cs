@@ -39,6 +39,12 @@ internal sealed partial class ContentPage
 
 	private ContentPage()
 	{
+		// UiDispatcher posts through the UI thread's synchronization context, which WPF only
+		// installs once its dispatcher runs; the page may be created before that.
+		if (System.Threading.SynchronizationContext.Current == null)
+		{
+			System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Threading.DispatcherSynchronizationContext(System.Windows.Threading.Dispatcher.CurrentDispatcher));
+		}
 		this.layer = new Grid();
 		this.host = new Popup { Child = this.layer };
 		this.commands = new PageCommands(this);
