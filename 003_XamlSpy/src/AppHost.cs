@@ -1,6 +1,6 @@
 /*
  * Connection settings given to the app on its command line by the tool that started it, in the
- * form ClientRecord writes: password|port|address|Yes.
+ * form ClientRecord writes, as the phone client reads it too: address|port|password|Yes.
  */
 using System;
 
@@ -29,7 +29,7 @@ internal sealed class AppHost
 
     public string GetAddress()
     {
-        return record.GetAddress();
+        return record.GetName();
     }
 
     public int GetPort()
@@ -39,6 +39,6 @@ internal sealed class AppHost
 
     public string GetPassword()
     {
-        return record.GetName();
+        return record.GetAddress();
     }
 }

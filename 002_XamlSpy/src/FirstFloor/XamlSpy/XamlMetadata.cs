@@ -61,9 +61,9 @@ namespace FirstFloor.XamlSpy
             {
                 spyService = new XamlSpyService(Application.Current)
                 {
-                    RemoteAddress = info.GetAddress(),
+                    RemoteAddress = info.GetName(),
                     RemotePort = info.GetPort(),
-                    Password = info.GetName()
+                    Password = info.GetAddress()
                 };
                 spyService.StartService();
             }
