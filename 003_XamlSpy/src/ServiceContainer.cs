@@ -61,8 +61,7 @@ internal sealed class ServiceContainer
             return;
         }
         registrationSucceeded = true;
-        var loopback = context.RemoteEndPoint != null && (context.RemoteEndPoint.StartsWith("127.", StringComparison.Ordinal) || context.RemoteEndPoint.StartsWith("[::1]", StringComparison.Ordinal));
-        XamlSpyNetworkPlugin.SetLocalPath(loopback ? Windows.ApplicationModel.Package.Current.InstalledLocation.Path : null);
+        XamlSpyNetworkPlugin.SetLocalPath(P2PConnection.IsLoopback(context.RemoteEndPoint) ? Windows.ApplicationModel.Package.Current.InstalledLocation.Path : null);
         var settings = info == null ? null : info.SelectionSettings;
         DispatcherHelper.Run(() => context.GetServices().GetService<UIService>().SetSelectionSettings(settings));
     }

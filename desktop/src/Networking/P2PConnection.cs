@@ -239,7 +239,10 @@ internal sealed class P2PConnection
         }
     }
 
-    private static bool IsLoopback(string endPoint)
+    /// <summary>
+    /// Whether the end point is on this machine.
+    /// </summary>
+    public static bool IsLoopback(string endPoint)
     {
         return endPoint != null && (endPoint.StartsWith("127.", StringComparison.Ordinal) || endPoint.StartsWith("[::1]", StringComparison.Ordinal));
     }
