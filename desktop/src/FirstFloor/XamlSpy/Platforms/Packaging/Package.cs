@@ -2,6 +2,7 @@
  * An application package (.xap) on disk: a zip archive whose entries are read on demand.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -17,11 +18,43 @@ namespace FirstFloor.XamlSpy.Platforms.Packaging
             this.path = path;
         }
 
+        internal string FullPath => path;
+
         // Opens the archive once, so a missing file or one that is not a zip throws here.
         public static Package Create(string path)
         {
             using (ZipFile.OpenRead(path)) {
                 return new Package(Path.GetFullPath(path));
+            }
+        }
+
+        // True for an existing file that opens as a zip archive; false for null, a missing file or other data.
+        public static bool IsZipFile(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path)) {
+                return false;
+            }
+            try {
+                using (ZipFile.OpenRead(path)) {
+                    return true;
+                }
+            }
+            catch (InvalidDataException) {
+                return false;
+            }
+        }
+
+        // Every file entry with its bytes, in archive order.
+        internal IEnumerable<KeyValuePair<string, byte[]>> ReadEntries()
+        {
+            using (var archive = ZipFile.OpenRead(path)) {
+                foreach (var entry in archive.Entries.Where(e => !e.FullName.EndsWith("/", StringComparison.Ordinal)).ToList()) {
+                    using (var stream = entry.Open())
+                    using (var memory = new MemoryStream()) {
+                        stream.CopyTo(memory);
+                        yield return new KeyValuePair<string, byte[]>(entry.FullName, memory.ToArray());
+                    }
+                }
             }
         }
 

@@ -1,0 +1,13 @@
+using System;
+using System.Threading;
+
+namespace FirstFloor.XamlSpy.ApplicationServices
+{
+    /// <summary>Reports the progress of a running task and carries its cancellation; disposing ends it.</summary>
+    public interface ITaskMonitor : IDisposable
+    {
+        CancellationToken Token { get; }
+
+        void ReportProgress(double? progress, string message, params object[] args);
+    }
+}
