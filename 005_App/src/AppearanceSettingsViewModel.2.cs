@@ -5,8 +5,7 @@ using FirstFloor.XamlSpy.Presentation;
 /// <summary>
 /// Appearance settings view model.
 /// </summary>
-[ Export]
-public sealed class AppearanceSettingsViewModel : SettingsViewModelBase
+public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
 {
   /// <summary>
   /// Yields exactly three thickness choices, decoded again on each enumeration, always in this

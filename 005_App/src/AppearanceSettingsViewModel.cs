@@ -12,7 +12,7 @@ using FirstFloor.XamlSpy.Presentation;
 /// Represents a view model for the appearance settings.
 /// </summary>
 [Export]
-public sealed class AppearanceSettingsViewModel : SettingsViewModelBase
+public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
 {
     private Color accentColor;
     private Link selectedThemeLink;

@@ -375,9 +375,8 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
         this.browserVM = new BrowserHost(this.Config);
         this.browserVM.AddProgressChanged(new System.ComponentModel.ProgressChangedEventHandler(this.OnBrowserScriptLoadProgressChanged));
         this.browserVM.AddDownloadCompleted(new EventHandler<DownloadCompletedEventArgs>(this.OnBrowserScriptLoadCompleted));
-        // A second AddDownloadCompleted call registers the failure handler, which takes
-        // ExceptionEventArgs.
-        this.browserVM.AddDownloadCompleted(new EventHandler<ExceptionEventArgs>(this.OnBrowserScriptLoadFailed));
+        // The failure handler takes ExceptionEventArgs, through the host's Error event.
+        this.browserVM.AddError(new EventHandler<ExceptionEventArgs>(this.OnBrowserScriptLoadFailed));
 
         this.Browser.BeforeNavigate2 += new csExWB.BeforeNavigate2EventHandler(this.OnBrowserBeforeNavigate2);
         this.Browser.CommandStateChange += new csExWB.CommandStateChangeEventHandler(this.OnBrowserCommandStateChange);

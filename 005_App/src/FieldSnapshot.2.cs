@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 
-internal sealed class FieldSnapshot
+internal sealed partial class FieldSnapshot
 {
   /// <summary>
   /// Reads only public instance fields declared on this class; the cast throws unless every such
@@ -13,6 +13,18 @@ internal sealed class FieldSnapshot
     foreach( var field in fields ) {
       var value = ( Identifier )field.GetValue( this );
       yield return value;
+    }
+  }
+
+  private sealed partial class ComparerCache
+  {
+    /// <summary>
+    /// Orders entries by id, then by group.
+    /// </summary>
+    public int Compare( Identifier x, Identifier y )
+    {
+      var byId = x.Id().CompareTo( y.Id() );
+      return byId != 0 ? byId : x.Group().CompareTo( y.Group() );
     }
   }
 }

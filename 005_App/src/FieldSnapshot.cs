@@ -472,13 +472,12 @@ internal sealed partial class FieldSnapshot
 	}
 
 	/// <summary>
-	/// Returns a new FieldValueEnumerator on each call, created with -2 and tied to this instance
-	/// through Owner. Which entries it yields, and in what order, is decided by that class and not
-	/// by the field numbering.
+	/// Returns a new enumeration on each call over this instance's public Identifier fields, in
+	/// declaration order.
 	/// </summary>
 	public IEnumerable<Identifier> EnumerateEntries()
 	{
-		return new FieldValueEnumerator(-2) { Owner = this };
+		return EnumerateValues();
 	}
 
 	public bool IsOrdered()

@@ -4,7 +4,7 @@ using System;
 /// Holder for one typed value; GetTypeCode tells subclasses apart so Assign can cast the other
 /// operand.
 /// </summary>
-internal abstract class VariantBase
+internal abstract partial class VariantBase
 {
     private Type valueType;
     public abstract void SetValue2(object value);

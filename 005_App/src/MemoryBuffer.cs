@@ -10,7 +10,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 
-internal sealed class ByteBuffer2 : IDisposable
+internal sealed class MemoryBuffer : IDisposable
 {
     /// <summary>
     /// Expandable buffers replace this array when they grow, so an array obtained earlier from
@@ -50,7 +50,7 @@ internal sealed class ByteBuffer2 : IDisposable
 
     private bool disposed;
 
-    public ByteBuffer2() : this(0)
+    public MemoryBuffer() : this(0)
     {
     }
 
@@ -58,7 +58,7 @@ internal sealed class ByteBuffer2 : IDisposable
     /// Starts empty with length 0. A capacity of zero is allowed, and the first write then
     /// allocates 256 bytes.
     /// </summary>
-    public ByteBuffer2(int capacity)
+    public MemoryBuffer(int capacity)
     {
         if (capacity < 0)
         {
@@ -73,7 +73,7 @@ internal sealed class ByteBuffer2 : IDisposable
         this.isOpen = true;
     }
 
-    public ByteBuffer2(byte[] buffer) : this(buffer, true)
+    public MemoryBuffer(byte[] buffer) : this(buffer, true)
     {
     }
 
@@ -82,7 +82,7 @@ internal sealed class ByteBuffer2 : IDisposable
     /// covers the whole array, and expandable keeps its default of false, so writing past the end
     /// throws.
     /// </summary>
-    public ByteBuffer2(byte[] buffer, bool writable)
+    public MemoryBuffer(byte[] buffer, bool writable)
     {
         if (buffer == null)
         {
@@ -96,7 +96,7 @@ internal sealed class ByteBuffer2 : IDisposable
         this.isOpen = true;
     }
 
-    public ByteBuffer2(byte[] buffer, int index, int count) : this(buffer, index, count, true)
+    public MemoryBuffer(byte[] buffer, int index, int count) : this(buffer, index, count, true)
     {
     }
 
@@ -105,7 +105,7 @@ internal sealed class ByteBuffer2 : IDisposable
     /// index 2 and count 5 gives origin 2, length 7 and capacity 7, so GetLength returns 5 and
     /// offset 0 maps to array index 2.
     /// </summary>
-    public ByteBuffer2(byte[] buffer, int index, int count, bool writable)
+    public MemoryBuffer(byte[] buffer, int index, int count, bool writable)
     {
         if (buffer == null)
         {
@@ -228,7 +228,7 @@ internal sealed class ByteBuffer2 : IDisposable
         end = this.length;
     }
 
-    internal int GetPosition()
+    internal int GetRawPosition()
     {
         if (!this.isOpen)
         {
@@ -263,7 +263,7 @@ internal sealed class ByteBuffer2 : IDisposable
     /// Advances by count, clamped to the bytes remaining, and returns the distance moved. A
     /// negative count, or a cursor already past length, moves nothing and returns 0.
     /// </summary>
-    internal int SkipBytes(int count)
+    internal int AdvancePosition(int count)
     {
         if (!this.isOpen)
         {
@@ -340,7 +340,7 @@ internal sealed class ByteBuffer2 : IDisposable
         return this.length - this.origin;
     }
 
-    public long GetOffset()
+    public long GetPosition()
     {
         if (!this.isOpen)
         {
@@ -374,7 +374,7 @@ internal sealed class ByteBuffer2 : IDisposable
     /// Copies min(count, bytes remaining) into destination and advances the cursor by that amount.
     /// At or past the end it returns 0 rather than throwing.
     /// </summary>
-    public int Read([In, Out] byte[] destination, int offset, int count)
+    public int ReadBytes([In, Out] byte[] destination, int offset, int count)
     {
         if (!this.isOpen)
         {
@@ -437,7 +437,7 @@ internal sealed class ByteBuffer2 : IDisposable
     }
 
     /// <summary>
-    /// Returns the new absolute array index, unlike GetOffset, which is relative to origin: on a
+    /// Returns the new absolute array index, unlike GetPosition, which is relative to origin: on a
     /// slice with origin 2, Seek(3, Begin) sets and returns 5. Only moves before origin are
     /// rejected; moves past length are allowed.
     /// </summary>
