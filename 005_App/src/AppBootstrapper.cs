@@ -43,7 +43,8 @@ internal static class AppBootstrapper
         // loaded.
         AppearanceManager.Current.AccentColor = value.Mui.AccentColor;
         AppearanceManager.Current.FontSize = (value.Mui.UseSmallFont ? FontSize.Small : FontSize.Large);
-        AppearanceManager.Current.ThemeSource = ((value.Mui.Theme == "Dark") ? AppearanceManager.LightThemeSource : AppearanceManager.DarkThemeSource);
+        // The settings page stores "dark" or "light"; anything but "light" gives the dark theme.
+        AppearanceManager.Current.ThemeSource = (string.Equals(value.Mui.Theme, "light", System.StringComparison.OrdinalIgnoreCase) ? AppearanceManager.LightThemeSource : AppearanceManager.DarkThemeSource);
         return container;
     }
 }

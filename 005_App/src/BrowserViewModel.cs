@@ -486,6 +486,9 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
             }
             builder.Append(exception.Message);
         }
+        // The failure ends the loading state and is shown as the status.
+        this.StatusText = builder.ToString();
+        this.IsLoading = false;
     }
 
     /// <summary>Zooms the specified value.</summary>

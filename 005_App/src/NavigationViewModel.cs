@@ -12,20 +12,21 @@ public sealed class NavigationViewModel : LinkCollectionViewModel
     /// </summary>
     public NavigationViewModel()
     {
+        // The settings pages, as they are exported with [Content].
         base.Links.Add(new Link
         {
-            DisplayName = "XAML writer",
-            Source = new Uri("/content/XamlWriter.xaml", UriKind.Relative)
+            DisplayName = "general",
+            Source = new Uri("/settings/general", UriKind.Relative)
         });
         base.Links.Add(new Link
         {
-            DisplayName = "instruction reference",
-            Source = new Uri("/content/InstructionReference.xaml", UriKind.Relative)
+            DisplayName = "browser",
+            Source = new Uri("/settings/browser", UriKind.Relative)
         });
         base.Links.Add(new Link
         {
-            DisplayName = "other utilities",
-            Source = new Uri("/content/OtherUtilities.xaml", UriKind.Relative)
+            DisplayName = "about",
+            Source = new Uri("/settings/about", UriKind.Relative)
         });
         // First() would throw on an empty list. Three links are added just above, so it is safe
         // here.

@@ -44,6 +44,12 @@ namespace App.Pages
             set { this.SetValue(PasswordProperty, value); }
         }
 
+        /// <summary>A password box can't be bound, so its text is copied into Password as it changes.</summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            this.Password = ((PasswordBox)sender).Password;
+        }
+
         /// <summary>Gets or sets the server name.</summary>
         public string ServerName
         {

@@ -30,7 +30,10 @@ namespace App.Pages
                 // exist yet and the url is queued for the polling timer.
                 container.GetExport<BrowserViewModel>().Value.Navigate(e.Args[0]);
             }
-            container.GetExport<MainWindow>().Value.Show();
+            MainWindow window = container.GetExport<MainWindow>().Value;
+            // Closing the browser window is the explicit shutdown.
+            window.Closed += (sender, args) => this.Shutdown();
+            window.Show();
         }
     }
 }
