@@ -4,6 +4,7 @@ using System.Windows;
 using FirstFloor.ModernUI.Windows.Controls;
 using FirstFloor.XamlSpy;
 using FirstFloor.XamlSpy.ApplicationServices;
+using FirstFloor.XamlSpy.Presentation;
 
 [Export(typeof(IDialogService))]
 public sealed class DialogService : IDialogService {

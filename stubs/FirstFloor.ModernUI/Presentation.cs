@@ -1,7 +1,8 @@
 /*
  * Stand-in for the maker's ModernUI library (FirstFloor.ModernUI), which no registry may serve:
  * only the members that the desktop app and the Visual Studio extension call, written from their
- * callers. This file: view-model bases, links and link groups, commands and the appearance manager.
+ * callers. This file: links and link groups and the appearance manager (Commands.cs: view-model
+ * bases and commands).
  */
 using System;
 using System.Collections.ObjectModel;
@@ -12,36 +13,6 @@ using System.Windows.Media;
 
 namespace FirstFloor.ModernUI.Presentation
 {
-    /// <summary>Base of objects that notify property changes.</summary>
-    public abstract class NotifyPropertyChanged : INotifyPropertyChanged
-    {
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected virtual void OnPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-    }
-
-    /// <summary>An object with a display name.</summary>
-    public class Displayable : NotifyPropertyChanged
-    {
-        private string displayName;
-
-        public string DisplayName
-        {
-            get { return displayName; }
-            set
-            {
-                if (displayName != value)
-                {
-                    displayName = value;
-                    OnPropertyChanged("DisplayName");
-                }
-            }
-        }
-    }
-
     /// <summary>A named link to a content source.</summary>
     public class Link : Displayable
     {
@@ -92,64 +63,6 @@ namespace FirstFloor.ModernUI.Presentation
 
     public class LinkGroupCollection : ObservableCollection<LinkGroup>
     {
-    }
-
-    /// <summary>Base of commands: Execute runs OnExecute when CanExecute allows it.</summary>
-    public abstract class CommandBase : ICommand
-    {
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public virtual bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            if (CanExecute(parameter))
-            {
-                OnExecute(parameter);
-            }
-        }
-
-        /// <summary>Asks every command source to query CanExecute again.</summary>
-        public void OnCanExecuteChanged()
-        {
-            CommandManager.InvalidateRequerySuggested();
-        }
-
-        protected abstract void OnExecute(object parameter);
-    }
-
-    /// <summary>A command that relays to delegates.</summary>
-    public class RelayCommand : CommandBase
-    {
-        private readonly Action<object> execute;
-        private readonly Func<object, bool> canExecute;
-
-        public RelayCommand(Action<object> execute, Func<object, bool> canExecute = null)
-        {
-            if (execute == null)
-            {
-                throw new ArgumentNullException("execute");
-            }
-            this.execute = execute;
-            this.canExecute = canExecute ?? (o => true);
-        }
-
-        public override bool CanExecute(object parameter)
-        {
-            return canExecute(parameter);
-        }
-
-        protected override void OnExecute(object parameter)
-        {
-            execute(parameter);
-        }
     }
 
     public enum FontSize

@@ -1,4 +1,5 @@
 using System.Windows;
+using FirstFloor.XamlSpy.Presentation;
 
 namespace FirstFloor.XamlSpy.ApplicationServices
 {

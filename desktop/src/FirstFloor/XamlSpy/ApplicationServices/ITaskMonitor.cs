@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace FirstFloor.XamlSpy.ApplicationServices
+namespace FirstFloor.XamlSpy.Presentation
 {
     /// <summary>Reports the progress of a running task and carries its cancellation; disposing ends it.</summary>
     public interface ITaskMonitor : IDisposable

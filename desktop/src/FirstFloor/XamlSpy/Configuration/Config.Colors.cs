@@ -24,3 +24,27 @@ namespace FirstFloor.XamlSpy.Configuration
         }
     }
 }
+
+namespace FirstFloor.XamlSpy.Configuration
+{
+    /// <summary>Conversions between the WPF colours of the settings and the Windows Forms colours of the options pages.</summary>
+    public static class ColorExtensions
+    {
+        public static System.Drawing.Color ToDrawingColor(this Color color)
+        {
+            return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        public static Color ToMediaColor(this System.Drawing.Color color)
+        {
+            return Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+    }
+
+    /// <summary>A yes or no choice, as the options pages offer it.</summary>
+    public enum YesNo
+    {
+        No,
+        Yes
+    }
+}
