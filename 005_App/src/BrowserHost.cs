@@ -25,6 +25,7 @@ using FirstFloor.XamlSpy;
 using FirstFloor.XamlSpy.Configuration;
 using FirstFloor.XamlSpy.IO;
 using FirstFloor.XamlSpy.Platforms.Packaging;
+using Platform = FirstFloor.XamlSpy.Platforms.Packaging.Platform;
 using FirstFloor.XamlSpy.Web;
 using IfacesEnumsStructsClasses;
 using NLog;

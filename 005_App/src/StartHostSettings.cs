@@ -10,6 +10,10 @@ public sealed class StartHostSettings : IStartHostSettings {
         get { return false; }
     }
 
+    public bool ConnectToService {
+        get { return true; }
+    }
+
     public bool GetCheckForUpdates() {
         return false;
     }

@@ -38,6 +38,12 @@ internal sealed class P2PConnection
     /// </summary>
     public object AppDetails { get; set; }
 
+    /// <summary>
+    /// When set, incoming requests go to it instead of the services: the desktop relays a paired
+    /// link's requests to its peer this way, and an explorer hears an app's events.
+    /// </summary>
+    public Func<RpcRequest, Task<object>> RequestHandler { get; set; }
+
     public bool IsConnected
     {
         get { lock (syncRoot) { return stream != null; } }
@@ -218,8 +224,9 @@ internal sealed class P2PConnection
     {
         var response = new RpcResponse { RequestId = request.RequestId };
         try {
+            var handler = RequestHandler;
             var context = new RpcContext(RemoteEndPoint, !IsLoopback(RemoteEndPoint));
-            response.Result = await ServiceHost.InvokeAsync(services, request, context).ConfigureAwait(false);
+            response.Result = await (handler != null ? handler(request) : ServiceHost.InvokeAsync(services, request, context)).ConfigureAwait(false);
         }
         catch (Exception ex) {
             response.IsError = true;

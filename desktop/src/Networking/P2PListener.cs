@@ -19,7 +19,7 @@ internal sealed class P2PListener
     }
 
     /// <summary>
-    /// Raised with each accepted link once it is served.
+    /// Raised with each accepted link before it is served; a handler may refuse it.
     /// </summary>
     public event EventHandler<P2PConnectionEventArgs> Accepted;
 
@@ -54,21 +54,37 @@ internal sealed class P2PListener
                 return;
             }
             var connection = new P2PConnection(services);
-            connection.Attach(client);
+            var accepted = new P2PConnectionEventArgs(connection, client.Client.RemoteEndPoint.ToString());
             var handler = Accepted;
             if (handler != null) {
-                handler(this, new P2PConnectionEventArgs(connection));
+                handler(this, accepted);
             }
+            if (accepted.Refuse) {
+                client.Dispose();
+                continue;
+            }
+            connection.Attach(client);
         }
     }
 }
 
 internal sealed class P2PConnectionEventArgs : EventArgs
 {
-    public P2PConnectionEventArgs(P2PConnection connection)
+    public P2PConnectionEventArgs(P2PConnection connection, string remoteEndPoint)
     {
         Connection = connection;
+        RemoteEndPoint = remoteEndPoint;
     }
 
     public P2PConnection Connection { get; private set; }
+
+    /// <summary>
+    /// The peer's end point, as the link's RemoteEndPoint will give it.
+    /// </summary>
+    public string RemoteEndPoint { get; private set; }
+
+    /// <summary>
+    /// Set by a handler to close the link unserved.
+    /// </summary>
+    public bool Refuse { get; set; }
 }

@@ -4,5 +4,8 @@ namespace FirstFloor.XamlSpy
     public interface IStartHostSettings
     {
         bool CheckForUpdates { get; }
+
+        /// <summary>Whether the explorer connects to the desktop service.</summary>
+        bool ConnectToService { get; }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Windows.Data.Json;
 
 namespace FirstFloor.XamlSpy.Services
 {

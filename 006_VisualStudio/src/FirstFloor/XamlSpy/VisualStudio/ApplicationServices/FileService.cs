@@ -167,7 +167,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
                 // The record is kept after the upload, so every later save uploads again.
                 using (FileStream stream = File.Open(fullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    await pendingFile.FileSystem.WriteFileAsync(stream, pendingFile.RemotePath, PathCollisionOption.Overwrite, null);
+                    await pendingFile.FileSystem.WriteFileAsync(stream, pendingFile.RemotePath, PathCollisionOption.ReplaceExisting, null);
                 }
             }
             catch (Exception ex)

@@ -348,7 +348,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 		[DisplayName("Border thickness")]
 		[Category("Highlight")]
 		[Description("Specifies the thickness of the highlight border.")]
-		[DefaultValue(SelectionBorderThickness.Size2)]
+		[DefaultValue(SelectionBorderThickness.Thin)]
 		public SelectionBorderThickness HighlightBorderThickness { get { return borderThickness; } set { borderThickness = value; } }
 
 		/// <summary>
