@@ -39,9 +39,9 @@ internal sealed class ClientContext
         };
         var storage = serviceHost.GetService<StorageService>();
         if (storage != null) {
-            storage.AddCreatedHandler((sender, e) => ForwardStorageEvent(storage, "FileSystemCreated", e));
-            storage.AddDeletedHandler((sender, e) => ForwardStorageEvent(storage, "FileSystemDeleted", e));
-            storage.AddRenamedHandler((sender, e) => ForwardStorageEvent(storage, "FileSystemRenamed", e));
+            storage.AddCreatedHandler((sender, e) => ForwardStorageEvent(storage, "StorageCreated", e));
+            storage.AddDeletedHandler((sender, e) => ForwardStorageEvent(storage, "StorageDeleted", e));
+            storage.AddRenamedHandler((sender, e) => ForwardStorageEvent(storage, "StorageRenamed", e));
         }
     }
 
@@ -152,7 +152,7 @@ internal sealed class ClientContext
 
     private void ForwardStorageEvent(StorageService storage, string methodName, StorageEventArgs e)
     {
-        InvokeClient(ClientType.Explorer, storage.ServiceName, methodName, new object[] { GetClientId(), e.StoreType, e.Path });
+        InvokeClient(ClientType.Explorer, "StorageService", methodName, new object[] { GetClientId(), e.StoreType, e.Path });
     }
 
     private void OnConnectCompleted(object sender, ConnectCompletedEventArgs e)

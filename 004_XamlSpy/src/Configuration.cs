@@ -2,7 +2,7 @@
  * What the client knows about the device it runs on.
  */
 namespace FirstFloor.XamlSpy {
-    internal static class Configuration {
+    internal static class DeviceConfiguration {
         /// <summary>
         /// True on a phone, false on the emulator.
         /// </summary>

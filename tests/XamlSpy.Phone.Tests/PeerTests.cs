@@ -1,47 +1,57 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Numerics;
+using System.Text;
 using FirstFloor.XamlSpy;
+using FirstFloor.XamlSpy.Networking;
 using FirstFloor.XamlSpy.Services;
 using Microsoft.Devices.Sensors;
 using Xunit;
 
 public class PeerTests {
     [Fact]
-    public void ExplorerPairedOverP2PGetsThrottledSensorReadingsAndStorageEvents() {
-        using (var desktop = new FakeDesktop("pw")) {
-            var settings = RegistrationService.GetInstance().GetRegistrar();
-            var host = settings.GetServiceHost();
-            var p2p = (P2PClientService)host.GetService(StringTable.Get(342502705));
-            Assert.Throws<InvalidOperationException>(() => p2p.Connect(desktop.Explorer.ClientId));
+    public void ExplorerPairedWithTheAppCallsItsServicesAndGetsItsEvents() {
+        var desktop = Desktop.Start("pw");
+        var settings = RegistrationService.GetInstance().GetRegistrar();
+        var p2p = (P2PClientService)settings.GetServiceHost().GetService(StringTable.Get(342502705));
+        Assert.Throws<InvalidOperationException>(() => p2p.Connect(Guid.NewGuid()));
+        settings.RegisterAsync("127.0.0.1", desktop.Port, "pw").Wait();
+        var explorer = new ExplorerClient();
+        explorer.ConnectAsync("127.0.0.1", desktop.Port, "pw").Wait();
 
-            settings.RegisterAsync("127.0.0.1", desktop.Listener.Port, "pw").Wait();
-            p2p.Connect(desktop.Explorer.ClientId);
-            Assert.True(FakeDesktop.WaitFor(() => settings.GetClients().Any(c => c.ClientId == desktop.Explorer.ClientId)));
+        var app = explorer.PairAsync(settings.GetClientId()).Result;
+        var events = new ConcurrentQueue<AppEventArgs>();
+        app.EventReceived += (sender, e) => events.Enqueue(e);
+        Assert.Equal(settings.GetClientId(), app.App.ClientId);
+        Assert.True(Desktop.WaitFor(() => settings.GetClients().Any(c => c.ClientId == explorer.Info.ClientId)));
 
-            var sensors = host.GetService<SensorService>();
-            sensors.RegisterListener(desktop.Explorer.ClientId);
-            var start = DateTimeOffset.Now;
-            Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(1, 0, 0), Timestamp = start });
-            Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(2, 0, 0), Timestamp = start.AddSeconds(0.5) });
-            Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(1, 0, 0), Timestamp = start.AddSeconds(2) });
-            Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(3, 0, 0), Timestamp = start.AddSeconds(2) });
-            Assert.True(FakeDesktop.WaitFor(() => desktop.Events.Count(e => (string)e[0] == "SensorReadingUpdated") == 2));
-            var sent = desktop.Events.Where(e => (string)e[0] == "SensorReadingUpdated").Select(e => (AccelerometerReadingInfo)e[2]).ToArray();
-            Assert.Equal(new[] { 1.0, 3.0 }, sent.Select(r => r.AccelerationX).OrderBy(x => x));
-            Assert.Equal(settings.GetClientId(), desktop.Events.First()[1]);
-            Assert.Single(sensors.GetCurrentReadings());
-            sensors.UnregisterListener(desktop.Explorer.ClientId);
+        // The explorer's calls reach the app's storage service through the desktop, and the
+        // storage events the app pushes come back.
+        string path = "wire-" + Guid.NewGuid().ToString("N") + ".txt";
+        Assert.Equal(path, app.InvokeAsync<string>("StorageService", "WriteFilePage", StorageService.ApplicationStore, path, Encoding.UTF8.GetBytes("hello"), (int)PathCollisionOption.FailIfExists).Result);
+        Assert.Equal("hello", Encoding.UTF8.GetString(app.InvokeAsync<FilePage>("StorageService", "ReadFilePage", 0, path, 0, 100).Result.Data));
+        app.InvokeAsync<object>("StorageService", "DeleteFoldersAndFiles", 0, new[] { path }).Wait();
+        var error = Assert.Throws<AggregateException>(() => app.InvokeAsync<FilePage>("StorageService", "ReadFilePage", 0, path, 0, 100).Wait());
+        Assert.IsType<RpcException>(error.InnerException);
+        Assert.True(Desktop.WaitFor(() => events.Any(e => e.MethodName == "StorageDeleted")));
+        Assert.Contains(events, e => e.ServiceName == "StorageService" && e.MethodName == "StorageCreated" && ((string)e.Args[2]).EndsWith(path) && (Guid)e.Args[0] == settings.GetClientId());
 
-            string path = "event-" + Guid.NewGuid().ToString("N");
-            host.GetService<StorageService>().CreateFolder(StorageService.ApplicationStore, path, PathCollisionOption.FailIfExists);
-            host.GetService<StorageService>().WriteFilePage(StorageService.ApplicationStore, path + "/f.txt", new byte[] { 1 }, PathCollisionOption.FailIfExists);
-            host.GetService<StorageService>().DeleteFoldersAndFiles(StorageService.ApplicationStore, new[] { path + "/f.txt", path });
-            Assert.True(FakeDesktop.WaitFor(() => desktop.Events.Any(e => (string)e[0] == "StorageDeleted")));
-            Assert.Contains(desktop.Events, e => (string)e[0] == "StorageCreated" && ((string)e[3]).EndsWith("f.txt"));
+        app.InvokeAsync<object>("SensorService", "RegisterListener", explorer.Info.ClientId).Wait();
+        var start = DateTimeOffset.Now;
+        Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(1, 0, 0), Timestamp = start });
+        Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(2, 0, 0), Timestamp = start.AddSeconds(0.5) });
+        Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(1, 0, 0), Timestamp = start.AddSeconds(2) });
+        Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(3, 0, 0), Timestamp = start.AddSeconds(2) });
+        Assert.True(Desktop.WaitFor(() => events.Count(e => e.MethodName == "SensorReadingUpdated") == 2));
+        var sent = events.Where(e => e.MethodName == "SensorReadingUpdated").Select(e => (AccelerometerReadingInfo)e.Args[1]).ToArray();
+        Assert.Equal(new[] { 1.0, 3.0 }, sent.Select(r => r.AccelerationX).OrderBy(x => x));
+        Assert.Single(app.InvokeAsync<SensorReadingInfo[]>("SensorService", "GetCurrentReadings").Result);
+        app.InvokeAsync<object>("SensorService", "UnregisterListener", explorer.Info.ClientId).Wait();
 
-            settings.DisconnectAll();
-            Assert.True(FakeDesktop.WaitFor(() => !settings.GetClients().Any()));
-        }
+        app.Close();
+        Assert.True(Desktop.WaitFor(() => !settings.GetClients().Any()));
+        settings.DisconnectAll();
+        desktop.Stop(ex => { throw ex; });
     }
 }

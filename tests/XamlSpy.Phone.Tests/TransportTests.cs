@@ -1,12 +1,50 @@
 using System;
+using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using FirstFloor.XamlSpy;
+using FirstFloor.XamlSpy.Configuration;
 using FirstFloor.XamlSpy.Networking;
-using FirstFloor.XamlSpy.Services;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the real desktop service on 127.0.0.1, on a port the system picks.
+/// </summary>
+internal static class Desktop {
+    public static ServiceManager Start(string password, Config config = null) {
+        config = config ?? new Config();
+        config.Service.Address = "127.0.0.1";
+        config.Service.Port = 0;
+        config.Service.Password = password;
+        var desktop = new ServiceManager(config);
+        desktop.Start(ex => { throw ex; });
+        return desktop;
+    }
+
+    public static int FreePort() {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    /// <summary>
+    /// Polls until the condition holds, for at most five seconds.
+    /// </summary>
+    public static bool WaitFor(Func<bool> condition) {
+        for (int i = 0; i < 500 && !condition(); i++) {
+            Thread.Sleep(10);
+        }
+        return condition();
+    }
+}
 
 public class TransportTests {
     [Fact]
@@ -30,42 +68,65 @@ public class TransportTests {
     }
 
     [Fact]
-    public void RegistersWithTheDesktopAndServesItsStorageCalls() {
-        using (var desktop = new FakeDesktop("secret")) {
-            var settings = new ClientSettings();
-            var info = settings.RegisterAsync("127.0.0.1", desktop.Listener.Port, "secret").Result;
+    public void TheDesktopChecksThePasswordAndTheExplorerSeesTheAppComeAndGo() {
+        var config = new Config();
+        config.Highlight.ColorText = "#11223344";
+        var desktop = Desktop.Start("secret", config);
+        var explorer = new ExplorerClient();
+        var added = new ConcurrentQueue<Guid>();
+        var removed = new ConcurrentQueue<Guid>();
+        explorer.AppAdded += (sender, e) => added.Enqueue(e.App.ClientId);
+        explorer.AppRemoved += (sender, e) => removed.Enqueue(e.App.ClientId);
+        explorer.ConnectAsync("127.0.0.1", desktop.Port, "secret").Wait();
 
-            Assert.Equal(0x11223344, info.SelectionSettings.Color);
-            var registered = ((DesktopClientService)desktop.Host.GetService("ClientService")).Registered;
-            Assert.Equal(settings.GetClientId(), registered.ClientId);
-            Assert.Equal(Platform.WindowsPhone, registered.Platform);
-            Assert.True(settings.IsSessionOpen());
+        var settings = new ClientSettings();
+        var error = Assert.Throws<AggregateException>(() => settings.RegisterAsync("127.0.0.1", desktop.Port, "wrong").Wait());
+        Assert.Contains("Wrong password", error.InnerException.Message);
+        Assert.True(Desktop.WaitFor(() => !settings.IsSessionOpen()));
+        Assert.Empty(explorer.GetAppsAsync().Result);
 
-            // The desktop calls the app's storage service back over the same link; the string[]
-            // argument crosses the wire.
-            var app = desktop.Accepted.Single();
-            string path = "wire-" + Guid.NewGuid().ToString("N") + ".txt";
-            Assert.Equal(path, app.InvokeAsync<string>("StorageService", "WriteFilePage", StorageService.ApplicationStore, path, Encoding.UTF8.GetBytes("hello"), (int)PathCollisionOption.FailIfExists).Result);
-            var page = app.InvokeAsync<FilePage>("StorageService", "ReadFilePage", 0, path, 0, 100).Result;
-            Assert.Equal("hello", Encoding.UTF8.GetString(page.Data));
-            app.InvokeAsync<object>("StorageService", "DeleteFoldersAndFiles", 0, new[] { path }).Wait();
-            var error = Assert.Throws<AggregateException>(() => app.InvokeAsync<FilePage>("StorageService", "ReadFilePage", 0, path, 0, 100).Wait());
-            Assert.IsType<RpcException>(error.InnerException);
+        var info = settings.RegisterAsync("127.0.0.1", desktop.Port, "secret").Result;
+        Assert.Equal(0x11223344, info.SelectionSettings.Color);
+        Assert.Equal(SelectionBorderThickness.Thin, info.SelectionSettings.BorderThickness);
+        Assert.True(Desktop.WaitFor(() => added.Contains(settings.GetClientId())));
+        Assert.Equal(Platform.WindowsPhone, explorer.GetAppsAsync().Result.Single().Platform);
 
-            settings.DisconnectAll();
-            Assert.True(FakeDesktop.WaitFor(() => !app.IsConnected));
-        }
+        settings.DisconnectAll();
+        Assert.True(Desktop.WaitFor(() => removed.Contains(settings.GetClientId())));
+        Assert.Empty(explorer.GetAppsAsync().Result);
+        desktop.Stop(ex => { throw ex; });
+        Assert.True(Desktop.WaitFor(() => !explorer.IsConnected));
     }
 
     [Fact]
-    public void RefusedRegistrationFailsAndClosesTheLink() {
-        using (var desktop = new FakeDesktop("secret")) {
-            var settings = new ClientSettings();
-            var error = Assert.Throws<AggregateException>(() => settings.RegisterAsync("127.0.0.1", desktop.Listener.Port, "wrong").Wait());
-            Assert.Contains("Wrong password", error.InnerException.Message);
-            Assert.True(FakeDesktop.WaitFor(() => !settings.IsSessionOpen()));
-
-            Assert.Throws<AggregateException>(() => settings.RegisterAsync(null, 4530, "secret").Wait());
+    public void TheDesktopAnswersThePolicyRequestAndRestartsOnANewPort() {
+        var config = new Config();
+        config.Service.EnablePolicyServer = true;
+        var desktop = new ServiceManager(config) { PolicyPort = Desktop.FreePort() };
+        config.Service.Address = "127.0.0.1";
+        config.Service.Port = 0;
+        desktop.Start(ex => { throw ex; });
+        using (var policy = new TcpClient("127.0.0.1", desktop.PolicyPort)) {
+            var request = Encoding.UTF8.GetBytes("<policy-file-request/>");
+            policy.GetStream().Write(request, 0, request.Length);
+            string answer = new StreamReader(policy.GetStream()).ReadToEnd();
+            Assert.Contains("<socket-resource port=\"" + desktop.Port + "\" protocol=\"tcp\" />", answer);
         }
+
+        int first = desktop.Port;
+        desktop.Stop(ex => { throw ex; });
+        config.Service.Port = Desktop.FreePort();
+        Exception failure = null;
+        desktop.Start(ex => failure = ex);
+        Assert.Null(failure);
+        Assert.Equal(config.Service.Port, desktop.Port);
+        var settings = new ClientSettings();
+        settings.RegisterAsync("127.0.0.1", desktop.Port, string.Empty).Wait();
+        Assert.Throws<AggregateException>(() => new ClientSettings().RegisterAsync("127.0.0.1", first, string.Empty).Wait());
+
+        new ServiceManager(config).Start(ex => failure = ex);
+        Assert.IsType<SocketException>(failure);
+        settings.DisconnectAll();
+        desktop.Stop(ex => { throw ex; });
     }
 }

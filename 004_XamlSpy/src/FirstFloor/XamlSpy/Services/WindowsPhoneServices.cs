@@ -197,7 +197,7 @@ namespace FirstFloor.XamlSpy.Services {
         public SensorReadingInfo[] GetCurrentReadings() {
 
             // Reading current values is refused unless running on a device.
-            if (!XamlSpyNS::Configuration.IsDevice) {
+            if (!XamlSpyNS::DeviceConfiguration.IsDevice) {
                 throw new InvalidOperationException("Current sensor readings are not supported on emulator.");
             }
 
