@@ -246,6 +246,11 @@ namespace FirstFloor.XamlSpy.Presentation
             Run(RefreshPropertiesAsync);
         }
 
+        internal void RunOperation(Func<Task> operation)
+        {
+            Run(operation);
+        }
+
         /// <summary>Runs an operation of the tree; its failure goes to OnError.</summary>
         protected async void Run(Func<Task> operation)
         {

@@ -8,9 +8,10 @@ namespace FirstFloor.XamlSpy.Presentation
         private ImageSource icon;
         private ImageSource iconExpanded;
 
+        /// <summary>The icon set, else the one at IconPath.</summary>
         public ImageSource Icon
         {
-            get { return icon; }
+            get { return icon ?? (IconPath != null && Owner != null ? Owner.GetIcon(IconPath) : null); }
             set
             {
                 if (icon != value) {
@@ -23,7 +24,7 @@ namespace FirstFloor.XamlSpy.Presentation
         /// <summary>The icon shown while the node is expanded; when none is set, Icon is shown.</summary>
         public ImageSource IconExpanded
         {
-            get { return iconExpanded ?? icon; }
+            get { return iconExpanded ?? Icon; }
             set
             {
                 if (iconExpanded != value) {

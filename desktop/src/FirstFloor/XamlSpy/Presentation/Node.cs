@@ -26,7 +26,7 @@ namespace FirstFloor.XamlSpy.Presentation
         private bool isExpanded;
         private bool isEnabled = true;
         private bool isSelected;
-        private bool isLoaded;
+        private Task loading;
         private bool isEditing;
         private Dictionary<string, string> originalValues;
 
@@ -55,8 +55,9 @@ namespace FirstFloor.XamlSpy.Presentation
                 if (isExpanded != value) {
                     isExpanded = value;
                     OnPropertyChanged("IsExpanded");
-                    if (value && !isLoaded) {
-                        var loading = RefreshAsync();
+                    var owner = Owner as HierarchicalViewModel;
+                    if (value && loading == null && owner != null) {
+                        owner.RunOperation(EnsureLoadedAsync);
                     }
                 }
             }
@@ -89,6 +90,9 @@ namespace FirstFloor.XamlSpy.Presentation
                 }
             }
         }
+
+        /// <summary>The path of the node's icon, which the owner's icon provider looks up.</summary>
+        public string IconPath { get; set; }
 
         /// <summary>Whether the node's name is being edited.</summary>
         public bool IsEditing
@@ -142,13 +146,29 @@ namespace FirstFloor.XamlSpy.Presentation
             }
         }
 
+        /// <summary>Whether the children were loaded, or are being loaded.</summary>
+        public bool IsLoaded
+        {
+            get { return loading != null; }
+        }
+
+        /// <summary>Loads the children unless they were loaded before.</summary>
+        public Task EnsureLoadedAsync()
+        {
+            return loading ?? RefreshAsync();
+        }
+
         /// <summary>Loads the children anew; a node without children to load keeps what it has.</summary>
-        public async Task RefreshAsync()
+        public Task RefreshAsync()
         {
             if (!HasNodes) {
-                return;
+                return Task.FromResult(0);
             }
-            isLoaded = true;
+            return loading = LoadAsync();
+        }
+
+        private async Task LoadAsync()
+        {
             var children = await LoadNodesAsync();
             nodes.Clear();
             AddNodes(children);
