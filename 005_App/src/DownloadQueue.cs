@@ -284,14 +284,18 @@ public sealed partial class DownloadQueue
         DownloadQueue.PendingRequest item = null;
         lock (syncLock)
         {
-            if (navigationQueue.Count > 0)
+            if (navigationQueue.Count > 0 && navigationQueue.Peek().Url() == url)
             {
-                item = navigationQueue.Peek();
-                if (item.Url() != url) return;
-                navigationQueue.Dequeue();
+                item = navigationQueue.Dequeue();
             }
         }
-        if (item == null) return;
+        if (item == null)
+        {
+            // The request was flushed while it loaded: its download is over all the same.
+            busy = false;
+            ProcessNext();
+            return;
+        }
         DownloadCompletedEventArgs args;
         if (statusCode == 200 && result != null)
         {

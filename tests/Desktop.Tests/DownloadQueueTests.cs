@@ -72,9 +72,9 @@ namespace Desktop.Tests
         }
 
         [Fact]
-        public void FlushReportsEveryQueuedRequestAsCancelled()
+        public void FlushReportsEveryQueuedRequestAsCancelledAndTheQueueGoesOn()
         {
-            using (var server = new TestServer(new Dictionary<string, byte[]>())) {
+            using (var server = new TestServer(new Dictionary<string, byte[]> { { "/b.package", Encoding.UTF8.GetBytes("b") } })) {
                 var completed = new BlockingCollection<DownloadCompletedEventArgs>();
                 var queue = Queue(completed);
                 var state = new object();
@@ -85,6 +85,13 @@ namespace Desktop.Tests
                 Assert.True(flushed.Cancelled);
                 Assert.Same(state, flushed.UserState);
                 Assert.False(queue.PendingNavigate(server.Root + "a.package"));
+
+                // The flushed request was loading; once its download ends, a later request is served.
+                var next = new object();
+                queue.Enqueue(server.Root + "b.package", true, next);
+                var served = Next(completed);
+                Assert.Same(next, served.UserState);
+                Assert.Equal("b", Encoding.UTF8.GetString(served.Data()));
             }
         }
     }
