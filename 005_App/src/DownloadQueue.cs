@@ -246,7 +246,7 @@ public sealed partial class DownloadQueue
         bool result;
         try
         {
-            result = FrameWalker.Evaluate<bool>(browser, script);
+            result = FrameWalker.ExecScript<bool>(browser, script);
         }
         catch (NotSupportedException)
         {

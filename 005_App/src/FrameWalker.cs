@@ -29,28 +29,6 @@ public static partial class FrameWalker
         return (T)((IBrowserExternal)self.ObjectForScripting).ExecScriptResult;
     }
 
-    /// <summary>Evaluates a script in the top window of the current document.</summary>
-    /// <param name="self">The WebBrowser object.</param>
-    /// <param name="script">The script, which stores its result in ExecScriptResult.</param>
-    /// <returns>The result the script stored.</returns>
-    /// <exception cref="NotSupportedException">The browser has no document to run the script in, or the script stored no result.</exception>
-    public static T Evaluate<T>(this csExWB.cEXWB self, string script)
-    {
-        if (!self.HasBrowserWindow())
-        {
-            throw new NotSupportedException("The browser has no window to run the script in.");
-        }
-
-        IBrowserExternal external = (IBrowserExternal)self.ObjectForScripting;
-        external.ExecScriptResult = null;
-        self.GetTopWindow().execScript(script, "javascript");
-        if (external.ExecScriptResult == null)
-        {
-            throw new NotSupportedException("The script stored no result.");
-        }
-        return (T)external.ExecScriptResult;
-    }
-
     /// <summary>Determines whether the browser initialized.</summary>
     /// <param name="self">The WebBrowser object.</param>
     /// <returns>true if a browser component is initialized; otherwise, false.</returns>
