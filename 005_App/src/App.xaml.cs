@@ -1,5 +1,5 @@
 /*
- * Exports an empty IFileService implementation and an UpdateChecker whose command asks
+ * Exports an IFileService that opens no files and an UpdateChecker whose command asks
  * VersionUpdate for a newer release and shows the result through the imported dialog service. The
  * searching flag blocks a second check while one is still awaiting.
  */
@@ -18,6 +18,8 @@ public sealed partial class FileService : IFileService
 	public FileService()
 	{
 	}
+
+	public void OpenFile(string localPath, bool openWith) => throw new NotSupportedException();
 }
 
 [Export]

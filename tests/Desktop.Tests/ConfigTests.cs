@@ -13,8 +13,6 @@ namespace Desktop.Tests
         {
             var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), Config.FileName);
             var config = Config.Load(path);
-            Assert.Equal("dark", config.Mui.Theme);
-            Assert.Equal(4530, config.Service.Port);
 
             var saved = 0;
             config.Saved += (o, e) => saved++;

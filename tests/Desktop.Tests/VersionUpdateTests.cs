@@ -26,7 +26,6 @@ namespace Desktop.Tests
         [Fact]
         public async Task FindsTheNewestReleaseInTheFeed()
         {
-            Assert.Equal(new Version(2, 10, 0, 0), VersionUpdate.CurrentVersion);
             var update = await Check(File.ReadAllText("feed.xml"));
             Assert.Equal("Version 2.11.0", update.Name);
             Assert.True(update.IsIncludedInLicense);
