@@ -68,9 +68,10 @@ namespace csExWB
             Navigate2(url);
         }
 
-        /// <summary>Navigates to url, dropping the forward history.</summary>
+        /// <summary>Navigates to the address url stands for, dropping the forward history.</summary>
         public void Navigate2(string url)
         {
+            url = Address(url);
             if (Open(url))
             {
                 history.RemoveRange(position + 1, history.Count - position - 1);
@@ -124,6 +125,23 @@ namespace csExWB
         public object execScript(bool topLevel, string script, string language)
         {
             throw new NotSupportedException("The browser stand-in runs no script.");
+        }
+
+        // The address the control loads for a typed one: the blank page for none, the web for one
+        // without a scheme.
+        private static string Address(string text)
+        {
+            text = (text ?? string.Empty).Trim();
+            Uri uri;
+            if (text.Length == 0)
+            {
+                return "about:blank";
+            }
+            if (Uri.TryCreate(text, UriKind.Absolute, out uri) && (uri.IsFile || uri.Scheme == "about" || text.Contains("://")))
+            {
+                return uri.AbsoluteUri;
+            }
+            return Uri.TryCreate("http://" + text, UriKind.Absolute, out uri) ? uri.AbsoluteUri : "about:blank";
         }
 
         // Raises the events of one navigation; false when a handler cancelled it.
