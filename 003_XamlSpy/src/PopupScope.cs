@@ -28,6 +28,7 @@ sealed partial class PopupScope : IDisposable
     readonly RulerOverlay rulers;
     readonly MessageHost messageHost;
     readonly DraggableTabHost tab;
+    readonly VirtualFileSystem virtualFileSystem = new VirtualFileSystem();
     LineOverlayCanvas guides;
 
     /// <summary>
@@ -144,6 +145,11 @@ sealed partial class PopupScope : IDisposable
     public DraggableTabHost GetNotificationTab()
     {
         return this.tab;
+    }
+
+    public VirtualFileSystem GetVirtualFileSystem()
+    {
+        return this.virtualFileSystem;
     }
 
     public TabCommands GetCommands()

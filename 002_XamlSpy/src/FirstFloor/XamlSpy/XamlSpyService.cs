@@ -108,7 +108,7 @@ namespace FirstFloor.XamlSpy
             }
 
             PopupScope.GetScope().GetMessageHost().Hide();
-            PopupScope.GetScope().GetNotificationTab().ResetStyle();
+            PopupScope.GetScope().GetVirtualFileSystem().InitializeVirtualFileSystem();
 
             // Returns when already registered, so the connection attempt below is skipped.
             if (ServiceContainer.GetInstance().IsRegistered())
