@@ -104,6 +104,14 @@ internal sealed class DraggableTabHost : HostedElementBase
 		control.SetIcon(v);
 	}
 
+	/// <summary>
+	/// The tab is too small for text: its header is the tip shown on it.
+	/// </summary>
+	public void SetHeader(string header)
+	{
+		Windows.UI.Xaml.Controls.ToolTipService.SetToolTip(control, header);
+	}
+
 	public void SetBackground(Windows.UI.Xaml.Media.Brush v)
 	{
 		control.Background = v;

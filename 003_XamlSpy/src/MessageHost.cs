@@ -47,7 +47,7 @@ sealed class MessageHost : HostedElementBase
 			{
 				this.GetScope().GetNotificationTab().SetIsActive(true);
 				this.GetScope().GetNotificationTab().SetBackground(WarningBrush);
-				this.GetScope().GetNotificationTab().SetIcon(StringTable.Get(1248525992));
+				this.GetScope().GetNotificationTab().SetHeader(StringTable.Get(1248525992));
 				this.GetScope().GetNotificationTab().SetAutoHide(false);
 			}
 		});
