@@ -34,8 +34,7 @@ namespace FirstFloor.XamlSpy.Services {
         /// </summary>
         private PopupScope pendingAdorner;
         /// <summary>
-        /// Null until SetSelectionSettings runs. SetCurrentSelection reads SelectTemplatedParent
-        /// from it whenever it receives a non-null element, so settings must be assigned first.
+        /// Null until SetSelectionSettings runs; the defaults stand in until then.
         /// </summary>
         private SelectionSettings selectionSettings;
 
@@ -52,7 +51,7 @@ namespace FirstFloor.XamlSpy.Services {
 
         internal SelectionSettings GetSelectionSettings()
         {
-            return this.selectionSettings;
+            return this.selectionSettings ?? CreateDefaultSettings();
         }
 
         /// <summary>
@@ -84,7 +83,7 @@ namespace FirstFloor.XamlSpy.Services {
             this.pendingAdorner = scope;
             // the developer may elect to see the associated templated control instead
             // of the template
-            if (element != null && this.selectionSettings.SelectTemplatedParent)
+            if (element != null && this.GetSelectionSettings().SelectTemplatedParent)
             {
                 // A null templated parent leaves element null, so nothing is selected below.
                 element = (FrameworkElement)DependencyTreeHelpers.FindTemplatedParent(element);
