@@ -83,6 +83,15 @@ internal static class TreeEnumerables
 	/// </summary>
 	public static IEnumerable<DependencyObject> EnumerateAncestors(this DependencyObject element)
 	{
+		// A popup with a child yields only that child, since its content is not reached through
+		// the visual tree's child list.
+		var p = element as Popup;
+		if (p != null && p.Child != null)
+		{
+			yield return p.Child;
+			yield break;
+		}
+
 		int count = VisualTreeHelper.GetChildrenCount(element);
 		for (int i = 0; i < count; i++)
 		{
