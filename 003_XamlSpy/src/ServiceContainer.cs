@@ -49,11 +49,11 @@ internal sealed class ServiceContainer
         lastPassword = password;
         registrationSucceeded = false;
         var details = context.Details;
-        var manifest = await AppxManifest.Load();
-        details.Name = manifest.DisplayName;
-        details.PlatformVersion = manifest.MinOSVersion;
         ClientRegistrationInfo info;
         try {
+            var manifest = await AppxManifest.Load();
+            details.Name = manifest.DisplayName;
+            details.PlatformVersion = manifest.MinOSVersion;
             info = await context.RegisterAsync(host, port, password);
         }
         catch (Exception ex) {
