@@ -6,8 +6,7 @@ using Windows.UI.Xaml.Data;
 
 /// <summary>
 /// Mirrors the properties of one element into dependency properties of its own through one-way
-/// bindings, so a change of any of them is heard: Changed is raised, except while AttachTo is
-/// rebuilding the mirror.
+/// bindings.
 /// </summary>
 internal sealed class BindingAttacher : DependencyObject
 {
@@ -26,8 +25,6 @@ internal sealed class BindingAttacher : DependencyObject
 	public BindingAttacher()
 	{
 	}
-
-	public event EventHandler Changed;
 
 	/// <summary>
 	/// One slot per owner type and property, registered once per host under a unique name.
@@ -65,12 +62,6 @@ internal sealed class BindingAttacher : DependencyObject
 		if (host.isBindingSilenced)
 		{
 			return;
-		}
-
-		var handler = host.Changed;
-		if (handler != null)
-		{
-			handler(host, EventArgs.Empty);
 		}
 	}
 

@@ -26,8 +26,6 @@ internal sealed class SelectionOverlay : HostedElementBase
 	public SelectionOverlay(PopupScope scope) : base(scope)
 	{
 		args = new BindingAttacher();
-		// A changed property of the selected element, such as its name, redraws the highlight.
-		args.Changed += delegate { Refresh(); };
 
 		canvas = new Windows.UI.Xaml.Controls.Canvas();
 		// The canvas ignores hit tests until selection mode is switched on, so the app underneath
@@ -235,8 +233,6 @@ internal sealed class SelectionOverlay : HostedElementBase
 		{
 			this.wr = null;
 		}
-
-		args.AttachTo(v);
 
 		// Runs even when the selection is cleared, which empties the canvas.
 		UpdateLayout(v);
