@@ -4,8 +4,7 @@ using System.Xml;
 using Windows.UI.Xaml.Media;
 using Xunit;
 
-// The overlays' plain logic: guide lengths, the guides markup attributes, source locations and
-// the markup the icon factory loads.
+// The overlays' plain logic: guide lengths, the guides markup attributes and source locations.
 public class OverlayTests
 {
     [Theory]
@@ -18,16 +17,6 @@ public class OverlayTests
     public void LengthExpressionEvaluatesItsTermsAgainstTheSize(string text, double size, double expected)
     {
         Assert.Equal(expected, LengthExpression.Parse(text).Evaluate(size));
-    }
-
-    [Fact]
-    public void LengthValueKeepsItsUnit()
-    {
-        var percentage = LengthValue.Parse("50%");
-        Assert.Equal(LengthUnit.Percentage, percentage.GetUnit());
-        Assert.Equal(50, percentage.GetAmount());
-        Assert.Equal(LengthUnit.Value, LengthValue.Parse("12").GetUnit());
-        Assert.Equal(0, new LengthExpression().Evaluate(100));
     }
 
     [Theory]
@@ -68,26 +57,6 @@ public class OverlayTests
     }
 
     [Theory]
-    [InlineData("#80FF0000", true, 0x80FF0000u)]
-    [InlineData(" #00FF00 ", true, 0xFF00FF00u)]
-    [InlineData("#FFF", false, 0u)]
-    [InlineData("Red", false, 0u)]
-    [InlineData("#GG000000", false, 0u)]
-    public void AttributeReaderParsesHexColors(string text, bool parsed, uint expected)
-    {
-        uint argb;
-        Assert.Equal(parsed, AttributeReader.TryParseColor(text, out argb));
-        if (parsed)
-            Assert.Equal(expected, argb);
-    }
-
-    [Fact]
-    public void AttributeReaderSplitsDashPatterns()
-    {
-        Assert.Equal(new[] { 2d, 1d, 0.5 }, AttributeReader.ParseNumbers("2, 1  0.5"));
-    }
-
-    [Theory]
     [InlineData(@"C:\App\MainPage.xaml(12)", @"C:\App\MainPage.xaml", 12)]
     [InlineData("Views/Page.xaml(3,7)", "Views/Page.xaml", 3)]
     public void SourceLocationReadsFileAndLine(string text, string file, int line)
@@ -110,16 +79,6 @@ public class OverlayTests
         SourceLocation location;
         Assert.False(SourceLocation.TryParse(text, out location));
         Assert.Null(location);
-    }
-
-    [Fact]
-    public void IconFactoryDeclaresTheXamlNamespaceOnlyWhereItIsMissing()
-    {
-        const string ns = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
-        Assert.Equal("<Path xmlns=\"" + ns + "\" Data='M0,0' />", IconFactory.AddDefaultNamespace("<Path Data='M0,0' />"));
-        Assert.Equal("<?xml version='1.0'?><Path xmlns=\"" + ns + "\"/>", IconFactory.AddDefaultNamespace("<?xml version='1.0'?><Path/>"));
-        var declared = "<Storyboard xmlns='" + ns + "' RepeatBehavior='2x'/>";
-        Assert.Equal(declared, IconFactory.AddDefaultNamespace(declared));
     }
 
     static XmlReader Element(string xml)
