@@ -55,7 +55,7 @@ internal sealed partial class ContentPage
 		this.notificationBar = new MessageBar(VerticalAlignment.Top);
 		this.tab = new TabControl { VerticalAlignment = VerticalAlignment.Top, RenderTransform = this.tabTransform };
 		this.tab.Click += (sender, e) => this.status.Show(null, false, this.commands.GetPageCommands());
-		this.tab.Dragging += (sender, e) => this.tabTransform.X = Math.Max(0.0, Math.Min(this.layer.ActualWidth - this.tab.ActualWidth, e.Delta.X));
+		this.tab.Dragging += (sender, e) => this.tabTransform.X = Math.Max(0.0, Math.Min(this.layer.ActualWidth - this.tab.ActualWidth, this.tabTransform.X + e.Delta.X));
 		this.layer.Children.Add(this.rulerOverlay.GetGrid());
 		this.layer.Children.Add(this.selectionOverlay.GetGrid());
 		this.layer.Children.Add(this.hintPresenter.GetElement());
