@@ -25,7 +25,7 @@ internal sealed partial class RegistrationService {
     }
 
     internal void ReRegisterPending() {
-        if (lastKey != null) {
+        if (lastKey != null && !CheckRegistered()) {
             Register(lastKey, lastPort, lastClientName);
         }
     }
@@ -77,7 +77,8 @@ internal sealed partial class RegistrationService {
 
         /// <summary>
         /// On the UI thread: a registration applies the tool's selection settings and clears the
-        /// status; a failure shows the failed-registration message with the reconnect command.
+        /// status and the notice of a lost connection; a failure shows the failed-registration
+        /// message with the reconnect command.
         /// </summary>
         public void OnRegistered(Task<ClientRegistrationInfo> task) {
             UiDispatcher.Post(delegate {
@@ -91,6 +92,7 @@ internal sealed partial class RegistrationService {
                     ui.SetSelectionSettings(task.Result == null ? null : task.Result.SelectionSettings);
                 }
                 ContentPage.GetCurrent().GetStatus().SetStatus();
+                ContentPage.GetCurrent().GetNotificationBar().Hide();
             });
         }
     }

@@ -57,6 +57,25 @@ public class TransportTests {
         }
     }
 
+    /// <summary>
+    /// Deactivation closes the session, which raises the loss that shows the reconnect notice; on
+    /// activation the same session registers again and is open, so a reconnect is skipped.
+    /// </summary>
+    [Fact]
+    public void ClosedSessionRaisesTheLossAndRegistersAgain() {
+        using (var desktop = new FakeDesktop("secret")) {
+            var settings = new ClientSettings();
+            int losses = 0;
+            settings.AddDisconnected((sender, e) => losses++);
+            settings.RegisterAsync("127.0.0.1", desktop.Listener.Port, "secret").Wait();
+            settings.DisconnectAll();
+            Assert.True(FakeDesktop.WaitFor(() => losses == 1 && !settings.IsSessionOpen()));
+
+            Assert.Equal(0x11223344, settings.RegisterAsync("127.0.0.1", desktop.Listener.Port, "secret").Result.SelectionSettings.Color);
+            Assert.True(settings.IsSessionOpen());
+        }
+    }
+
     [Fact]
     public void RefusedRegistrationFailsAndClosesTheLink() {
         using (var desktop = new FakeDesktop("secret")) {
