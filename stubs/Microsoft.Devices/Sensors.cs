@@ -1,11 +1,9 @@
 /*
  * Stand-in for the Windows Phone sensor API (Microsoft.Devices.Sensors) and the device type
- * (Microsoft.Devices.Environment). There is no sensor hardware here: a sensor reports what the
- * device side hands to SensorBase<T>.ReportReading, to every started sensor of that kind, the
- * way the phone's driver raises CurrentValueChanged. Vector3 is System.Numerics' in place of XNA's.
+ * (Microsoft.Devices.Environment). There is no sensor hardware here, so the sensors report no
+ * readings. Vector3 is System.Numerics' in place of XNA's.
  */
 using System;
-using System.Collections.Generic;
 using System.Numerics;
 
 namespace Microsoft.Devices
@@ -40,64 +38,26 @@ namespace Microsoft.Devices.Sensors
         public T SensorReading { get; set; }
     }
 
-    public abstract class SensorBase<TSensorReading> : IDisposable where TSensorReading : ISensorReading
+    /// <summary>
+    /// A sensor of the phone. With no sensor hardware here, a started sensor receives no readings:
+    /// its current value stays empty and not valid, and CurrentValueChanged is not raised.
+    /// </summary>
+    public abstract class SensorBase<TSensorReading> where TSensorReading : ISensorReading
     {
-        private static readonly List<SensorBase<TSensorReading>> started = new List<SensorBase<TSensorReading>>();
-        private TSensorReading currentValue;
-        private bool isDataValid;
-
         public event EventHandler<SensorReadingEventArgs<TSensorReading>> CurrentValueChanged;
 
         public TimeSpan TimeBetweenUpdates { get; set; }
 
-        public TSensorReading CurrentValue
-        {
-            get { return currentValue; }
-        }
+        public TSensorReading CurrentValue { get; private set; }
 
-        public bool IsDataValid
-        {
-            get { return isDataValid; }
-        }
+        public bool IsDataValid { get; private set; }
 
         public void Start()
         {
-            lock (started) {
-                if (!started.Contains(this)) {
-                    started.Add(this);
-                }
-            }
         }
 
         public void Stop()
         {
-            lock (started) {
-                started.Remove(this);
-            }
-        }
-
-        public void Dispose()
-        {
-            Stop();
-        }
-
-        /// <summary>
-        /// The device side: hands a new reading to every started sensor of this kind.
-        /// </summary>
-        public static void ReportReading(TSensorReading reading)
-        {
-            SensorBase<TSensorReading>[] sensors;
-            lock (started) {
-                sensors = started.ToArray();
-            }
-            foreach (var sensor in sensors) {
-                sensor.currentValue = reading;
-                sensor.isDataValid = true;
-                var handler = sensor.CurrentValueChanged;
-                if (handler != null) {
-                    handler(sensor, new SensorReadingEventArgs<TSensorReading> { SensorReading = reading });
-                }
-            }
         }
     }
 
@@ -109,9 +69,7 @@ namespace Microsoft.Devices.Sensors
 
     public struct CompassReading : ISensorReading
     {
-        public double HeadingAccuracy { get; set; }
         public double MagneticHeading { get; set; }
-        public Vector3 MagnetometerReading { get; set; }
         public DateTimeOffset Timestamp { get; set; }
         public double TrueHeading { get; set; }
     }

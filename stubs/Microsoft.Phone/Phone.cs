@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Windows Phone 8 platform pieces the client uses: the application service with
- * its lifecycle events (raised by the host through OnActivated/OnDeactivated), the frame and its
- * orientation, and the memory figures, which here are the process's working set.
+ * its lifecycle events (which no host raises here), the frame and its orientation, and the memory
+ * figures, which here are the process's working set.
  */
 using System;
 using System.Diagnostics;
@@ -11,7 +11,6 @@ namespace Microsoft.Phone.Shell
 {
     public sealed class ActivatedEventArgs : EventArgs
     {
-        public bool IsApplicationInstancePreserved { get; set; }
     }
 
     public sealed class DeactivatedEventArgs : EventArgs
@@ -43,28 +42,6 @@ namespace Microsoft.Phone.Shell
         {
             Current = null;
         }
-
-        /// <summary>
-        /// Raised by the host when the app comes back to the foreground.
-        /// </summary>
-        public void OnActivated(bool preserved)
-        {
-            var handler = Activated;
-            if (handler != null) {
-                handler(this, new ActivatedEventArgs { IsApplicationInstancePreserved = preserved });
-            }
-        }
-
-        /// <summary>
-        /// Raised by the host when the app leaves the foreground.
-        /// </summary>
-        public void OnDeactivated()
-        {
-            var handler = Deactivated;
-            if (handler != null) {
-                handler(this, new DeactivatedEventArgs());
-            }
-        }
     }
 }
 
@@ -84,12 +61,6 @@ namespace Microsoft.Phone.Controls
 
     public sealed class OrientationChangedEventArgs : EventArgs
     {
-        public OrientationChangedEventArgs(PageOrientation orientation)
-        {
-            Orientation = orientation;
-        }
-
-        public PageOrientation Orientation { get; private set; }
     }
 
     /// <summary>
@@ -110,7 +81,7 @@ namespace Microsoft.Phone.Controls
                     orientation = value;
                     var handler = OrientationChanged;
                     if (handler != null) {
-                        handler(this, new OrientationChangedEventArgs(value));
+                        handler(this, new OrientationChangedEventArgs());
                     }
                 }
             }

@@ -1,7 +1,7 @@
 /*
  * The desktop tool's end for the tests: a listener on 127.0.0.1 whose ClientService registers
  * clients (checking the password) and pairs P2P links, and which records the events that clients
- * send to its SensorService and StorageService.
+ * send to its StorageService.
  */
 using System;
 using System.Collections.Concurrent;
@@ -22,7 +22,6 @@ internal sealed class FakeDesktop : IDisposable {
 
     public FakeDesktop(string password) {
         Host.Register(new DesktopClientService(this, password));
-        Host.Register(new Recorder("SensorService", Events));
         Host.Register(new Recorder("StorageService", Events));
         Listener = new P2PListener(Host);
         Listener.Accepted += (sender, e) => Accepted.Enqueue(e.Connection);
@@ -84,10 +83,6 @@ public sealed class Recorder : RpcService {
 
     internal Recorder(string name, ConcurrentQueue<object[]> events) : base(name) {
         this.events = events;
-    }
-
-    public void SensorReadingUpdated(Guid clientId, SensorReadingInfo reading) {
-        events.Enqueue(new object[] { "SensorReadingUpdated", clientId, reading });
     }
 
     public void StorageCreated(Guid clientId, int store, string path) {
