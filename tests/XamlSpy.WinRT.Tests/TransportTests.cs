@@ -1,70 +1,18 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using FirstFloor.XamlSpy;
+using FirstFloor.XamlSpy.Configuration;
 using FirstFloor.XamlSpy.Networking;
 using FirstFloor.XamlSpy.Services;
 using Xunit;
 
-// The desktop tool's side of the protocol, as a test peer on 127.0.0.1.
-internal sealed class DesktopPeer : IDisposable
+// A service for the peer that the transport test serves.
+internal sealed class CountService : RpcService
 {
-    public readonly ServiceHost Host = new ServiceHost();
-    public readonly P2PListener Listener;
-    public readonly ConcurrentDictionary<string, P2PConnection> Links = new ConcurrentDictionary<string, P2PConnection>();
-    public readonly DesktopClientService Clients = new DesktopClientService();
-    public readonly ExplorerService Explorer = new ExplorerService();
-
-    public DesktopPeer()
-    {
-        Clients.Peer = this;
-        Host.Register(Clients);
-        Host.Register(Explorer);
-        Listener = new P2PListener(Host);
-        Listener.Accepted += (s, e) => Links[e.Connection.RemoteEndPoint] = e.Connection;
-        Listener.Start(IPAddress.Loopback, 0);
-    }
-
-    public void Dispose() => Listener.Stop();
-}
-
-internal sealed class DesktopClientService : RpcService
-{
-    public DesktopPeer Peer;
-    public readonly TaskCompletionSource<(ClientInfo Info, string Password, RpcContext Context)> Registered = new TaskCompletionSource<(ClientInfo, string, RpcContext)>();
-    public ClientInfo ExplorerInfo = new ClientInfo { ClientId = Guid.NewGuid(), ClientType = ClientType.Explorer };
-
-    public DesktopClientService() : base("ClientService") { }
-
-    public ClientRegistrationInfo Register(ClientInfo info, string password, RpcContext context)
-    {
-        Registered.TrySetResult((info, password, context));
-        return new ClientRegistrationInfo { SelectionSettings = new SelectionSettings { Color = 0x7F00FF00, ShowTooltip = true } };
-    }
-
-    // An app opens a peer link for the explorer: the desktop answers on that link.
-    public void Connect(ClientInfo app, RpcContext context)
-    {
-        Task.Run(async () => {
-            P2PConnection link;
-            while (!Peer.Links.TryGetValue(context.RemoteEndPoint, out link)) {
-                await Task.Delay(10);
-            }
-            await link.InvokeAsync<object>("ClientService", "OnConnectCompleted", ExplorerInfo, null);
-        });
-    }
-}
-
-internal sealed class ExplorerService : RpcService
-{
-    public readonly TaskCompletionSource<(Guid Client, Guid[] Path)> Selection = new TaskCompletionSource<(Guid, Guid[])>();
-
-    public ExplorerService() : base("Explorer") { }
-
-    public void SelectionChanged(Guid client, Guid[] path) => Selection.TrySetResult((client, path));
+    public CountService() : base("Count") { }
 
     public async Task<int> Count(string[] items, PathCollisionOption option)
     {
@@ -78,64 +26,64 @@ public class TransportTests
     static Task<T> Within<T>(Task<T> task) => task.WaitAsync(TimeSpan.FromSeconds(10));
 
     [Fact]
-    public async Task AppRegistersAndTheDesktopCallsItsServices()
+    public async Task AppRegistersAndTheExplorerPairedWithItCallsItAndHearsItsSelection()
     {
-        using var desktop = new DesktopPeer();
+        var config = new Config();
+        config.Service.Address = "127.0.0.1";
+        config.Service.Port = 0;
+        config.Service.Password = "secret";
+        var desktop = new ServiceManager(config);
+        desktop.Start(ex => throw ex);
+        var explorer = new ExplorerClient();
+        var removed = new TaskCompletionSource<Guid>();
+        explorer.AppRemoved += (sender, e) => removed.TrySetResult(e.App.ClientId);
+        await Within(explorer.ConnectAsync("127.0.0.1", desktop.Port, "secret"));
         var app = new ClientContext();
 
-        var registration = await Within(app.RegisterAsync("127.0.0.1", desktop.Listener.Port, "secret"));
-        Assert.Equal(0x7F00FF00, registration.SelectionSettings.Color);
+        var registration = await Within(app.RegisterAsync("127.0.0.1", desktop.Port, "secret"));
+        Assert.Equal(unchecked((int)0xFFFF0000), registration.SelectionSettings.Color);
         Assert.True(app.IsRunning);
-        var (info, password, context) = await Within(desktop.Clients.Registered.Task);
-        Assert.Equal((app.GetClientId(), ClientType.Application, Platform.WinRt, "secret"), (info.ClientId, info.ClientType, info.Platform, password));
-        Assert.False(context.IsRemoteDevice);
+        var listed = Assert.Single(await Within(explorer.GetAppsAsync()));
+        Assert.Equal((app.GetClientId(), ClientType.Application, Platform.WinRt), (listed.ClientId, listed.ClientType, listed.Platform));
 
-        var link = desktop.Links[context.RemoteEndPoint];
-        await Within(link.InvokeAsync<object>("SensorService", "RegisterListener", Guid.NewGuid()));
-        Assert.Empty(await Within(link.InvokeAsync<SensorReadingInfo[]>("SensorService", "GetCurrentReadings")));
-        var error = await Assert.ThrowsAsync<RpcException>(() => Within(link.InvokeAsync<object>("SensorService", "Calibrate")));
+        var peer = await Within(explorer.PairAsync(app.GetClientId()));
+        var selection = new TaskCompletionSource<AppEventArgs>();
+        peer.EventReceived += (sender, e) => selection.TrySetResult(e);
+        Assert.Empty(await Within(peer.InvokeAsync<SensorReadingInfo[]>("SensorService", "GetCurrentReadings")));
+        var error = await Assert.ThrowsAsync<RpcException>(() => Within(peer.InvokeAsync<object>("SensorService", "Calibrate")));
         Assert.Contains("Calibrate", error.Message);
+
+        var path = new[] { explorer.Info.ClientId, Guid.Empty };
+        Assert.Equal(new[] { explorer.Info.ClientId }, app.InvokeClient(ClientType.Explorer, "1248513951", "1248514017", new object[] { app.GetClientId(), path }));
+        var pushed = await Within(selection.Task);
+        Assert.Equal(("1248513951", "1248514017", app.GetClientId()), (pushed.ServiceName, pushed.MethodName, (Guid)pushed.Args[0]));
+        Assert.Equal(path, pushed.Args[1]);
+        Assert.Empty(app.SendTo(new[] { Guid.NewGuid() }, "1248513951", "1248514017", app.GetClientId(), new Guid[0]));
+
+        // A completion that no Connect started is refused.
+        var p2p = (P2PClientService)app.GetServices().GetService("ClientService");
+        Assert.Throws<RpcException>(() => p2p.OnConnectCompleted(new ClientInfo { ClientId = Guid.NewGuid() }, null));
 
         app.Unregister();
         Assert.False(app.IsRunning);
-    }
-
-    [Fact]
-    public async Task ExplorerPeerLinkCarriesTheAppsCalls()
-    {
-        using var desktop = new DesktopPeer();
-        var app = new ClientContext();
-        await Within(app.RegisterAsync("127.0.0.1", desktop.Listener.Port, null));
-        var link = desktop.Links.Values.Single();
-        var explorerId = desktop.Clients.ExplorerInfo.ClientId;
-
-        await Within(link.InvokeAsync<object>("ClientService", "Connect", explorerId));
-        Guid[] reached = new Guid[0];
-        for (int i = 0; i < 100 && reached.Length == 0; i++) {
-            await Task.Delay(50);
-            reached = app.InvokeClient(ClientType.Explorer, "Explorer", "SelectionChanged", new object[] { app.GetClientId(), new[] { explorerId, Guid.Empty } });
-        }
-        Assert.Equal(new[] { explorerId }, reached);
-        var selection = await Within(desktop.Explorer.Selection.Task);
-        Assert.Equal(app.GetClientId(), selection.Client);
-        Assert.Equal(new[] { explorerId, Guid.Empty }, selection.Path);
-        Assert.Empty(app.SendTo(new[] { Guid.NewGuid() }, "Explorer", "SelectionChanged", app.GetClientId(), new Guid[0]));
-
-        // A completion that no Connect started is refused.
-        var stray = new ClientInfo { ClientId = Guid.NewGuid() };
-        await Assert.ThrowsAsync<RpcException>(() => Within(link.InvokeAsync<object>("ClientService", "OnConnectCompleted", stray, null)));
+        Assert.Equal(app.GetClientId(), await Within(removed.Task));
+        desktop.Stop(ex => throw ex);
     }
 
     [Fact]
     public async Task ArgumentsAreConvertedAndTaskResultsAwaited()
     {
-        using var desktop = new DesktopPeer();
+        var host = new ServiceHost();
+        host.Register(new CountService());
+        var listener = new P2PListener(host);
+        listener.Start(IPAddress.Loopback, 0);
         var client = new P2PConnection(new ServiceHost());
-        await client.ConnectAsync("127.0.0.1:" + desktop.Listener.Port);
-        Assert.Equal(23, await Within(client.InvokeAsync<int>("Explorer", "Count", new[] { "a", "b" }, 3)));
+        await client.ConnectAsync("127.0.0.1:" + listener.Port);
+        Assert.Equal(23, await Within(client.InvokeAsync<int>("Count", "Count", new[] { "a", "b" }, 3)));
         await Assert.ThrowsAsync<RpcException>(() => Within(client.InvokeAsync<object>("Nowhere", "Count")));
         client.Close();
-        await Assert.ThrowsAsync<TcpException>(() => client.InvokeAsync<object>("Explorer", "Count", new string[0], 0));
+        listener.Stop();
+        await Assert.ThrowsAsync<TcpException>(() => client.InvokeAsync<object>("Count", "Count", new string[0], 0));
         await Assert.ThrowsAsync<ArgumentException>(() => new P2PConnection(new ServiceHost()).ConnectAsync("no-port"));
     }
 
