@@ -9,6 +9,21 @@ using FirstFloor.XamlSpy.Networking;
 using FirstFloor.XamlSpy.Services;
 using Xunit;
 
+// On Linux the WinRT runtime's module can't start (there is no COM): its constructor throws when a
+// client service first touches a WinRT type, and the half-made object's finalizer then crashes the
+// test host at the next garbage collection. An inert instance that is never finalized stands in.
+internal static class WinRTModuleGuard
+{
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Install()
+    {
+        var type = typeof(WinRT.IObjectReference).Assembly.GetType("WinRT.WinRTModule");
+        var inert = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+        GC.SuppressFinalize(inert);
+        type.GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, inert);
+    }
+}
+
 // A service for the peer that the transport test serves.
 internal sealed class CountService : RpcService
 {
