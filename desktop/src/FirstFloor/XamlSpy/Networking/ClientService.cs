@@ -144,6 +144,10 @@ namespace FirstFloor.XamlSpy.Networking
             peer.RequestHandler = request => link.InvokeAsync<object>(request.ServiceName, request.MethodName, request.Args);
             link.AddClosed(delegate { peer.Close(); });
             peer.AddClosed(delegate { link.Close(); });
+            if (!peer.IsConnected) {
+                link.Close();
+                return;
+            }
             link.InvokeAsync<object>(P2PServiceName(info), "OnConnectCompleted", pair.Explorer, null).ContinueWith(t => {
                 if (t.IsFaulted) {
                     pair.Done.TrySetException(t.Exception.GetBaseException());
