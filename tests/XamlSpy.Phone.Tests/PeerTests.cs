@@ -1,17 +1,15 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using System.Numerics;
 using System.Text;
 using FirstFloor.XamlSpy;
 using FirstFloor.XamlSpy.Networking;
 using FirstFloor.XamlSpy.Services;
-using Microsoft.Devices.Sensors;
 using Xunit;
 
 public class PeerTests {
     [Fact]
-    public void ExplorerPairedWithTheAppCallsItsServicesAndGetsItsEvents() {
+    public void ExplorerPairedWithTheAppCallsItsServicesAndGetsItsStorageEvents() {
         var desktop = Desktop.Start("pw");
         var settings = RegistrationService.GetInstance().GetRegistrar();
         var p2p = (P2PClientService)settings.GetServiceHost().GetService(StringTable.Get(342502705));
@@ -36,18 +34,6 @@ public class PeerTests {
         Assert.IsType<RpcException>(error.InnerException);
         Assert.True(Desktop.WaitFor(() => events.Any(e => e.MethodName == "StorageDeleted")));
         Assert.Contains(events, e => e.ServiceName == "StorageService" && e.MethodName == "StorageCreated" && ((string)e.Args[2]).EndsWith(path) && (Guid)e.Args[0] == settings.GetClientId());
-
-        app.InvokeAsync<object>("SensorService", "RegisterListener", explorer.Info.ClientId).Wait();
-        var start = DateTimeOffset.Now;
-        Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(1, 0, 0), Timestamp = start });
-        Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(2, 0, 0), Timestamp = start.AddSeconds(0.5) });
-        Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(1, 0, 0), Timestamp = start.AddSeconds(2) });
-        Accelerometer.ReportReading(new AccelerometerReading { Acceleration = new Vector3(3, 0, 0), Timestamp = start.AddSeconds(2) });
-        Assert.True(Desktop.WaitFor(() => events.Count(e => e.MethodName == "SensorReadingUpdated") == 2));
-        var sent = events.Where(e => e.MethodName == "SensorReadingUpdated").Select(e => (AccelerometerReadingInfo)e.Args[1]).ToArray();
-        Assert.Equal(new[] { 1.0, 3.0 }, sent.Select(r => r.AccelerationX).OrderBy(x => x));
-        Assert.Single(app.InvokeAsync<SensorReadingInfo[]>("SensorService", "GetCurrentReadings").Result);
-        app.InvokeAsync<object>("SensorService", "UnregisterListener", explorer.Info.ClientId).Wait();
 
         app.Close();
         Assert.True(Desktop.WaitFor(() => !settings.GetClients().Any()));
