@@ -20,6 +20,8 @@ public sealed partial class FileService : IFileService
 	}
 
 	public void OpenFile(string localPath, bool openWith) => throw new NotSupportedException();
+
+	public System.Threading.Tasks.Task OpenFileAsync(FirstFloor.XamlSpy.IO.IVirtualFileSystem fs, FirstFloor.XamlSpy.FileSystemEntry entry, bool openWith) => throw new NotSupportedException();
 }
 
 [Export]

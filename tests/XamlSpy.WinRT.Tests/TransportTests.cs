@@ -106,7 +106,7 @@ public class TransportTests
     public void FramesSurviveAnySplit()
     {
         var serializer = new ObjectSerializer();
-        var request = new RpcRequest { RequestId = 7, ServiceName = "storage", MethodName = "DeleteFoldersAndFiles", Args = new object[] { 2, new[] { "a.txt", "b\\c.txt" } } };
+        var request = new RpcRequest { RequestId = 7, ServiceName = "StorageService", MethodName = "DeleteFoldersAndFiles", Args = new object[] { 2, new[] { "a.txt", "b\\c.txt" } } };
         var bytes = serializer.Serialize(request).Concat(serializer.Serialize(new RpcResponse { RequestId = 7, Result = new ObjectInfo[0] })).ToArray();
         Assert.Equal(BitConverter.ToInt32(bytes, 0) + 4, serializer.Serialize(request).Length);
 

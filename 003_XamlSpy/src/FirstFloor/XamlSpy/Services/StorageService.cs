@@ -12,7 +12,7 @@ namespace FirstFloor.XamlSpy.Services
     public partial class StorageService:RpcService
     {
         public StorageService()
-            : base("storage")
+            : base("StorageService")
         {
         }
 

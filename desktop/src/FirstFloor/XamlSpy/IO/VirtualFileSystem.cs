@@ -63,6 +63,7 @@ namespace FirstFloor.XamlSpy.IO
 
         public VirtualFileSystemInfo FileSystemInfo { get; private set; }
 
+        /// <summary>Calls the service; enums go as their numbers, which are among the wire's known types.</summary>
         private Task<T> InvokeAsync<T>(string method, params object[] args)
         {
             return link.InvokeAsync<T>(serviceName, method, store.Concat(args).ToArray());
@@ -117,7 +118,7 @@ namespace FirstFloor.XamlSpy.IO
             while ((count = ReadPage(source, buffer)) > 0 || first) {
                 var page = new byte[count];
                 Array.Copy(buffer, page, count);
-                path = await InvokeAsync<string>("WriteFilePage", path, page, first ? option : PathCollisionOption.OpenIfExists);
+                path = await InvokeAsync<string>("WriteFilePage", path, page, (int)(first ? option : PathCollisionOption.OpenIfExists));
                 first = false;
                 written += count;
                 if (progress != null && source.CanSeek) {
@@ -139,13 +140,13 @@ namespace FirstFloor.XamlSpy.IO
         public Task<FileSystemEntry> CreateFolderAsync(string path, PathCollisionOption option)
         {
             CheckWritable();
-            return InvokeAsync<FileSystemEntry>("CreateFolder", path, option);
+            return InvokeAsync<FileSystemEntry>("CreateFolder", path, (int)option);
         }
 
         public Task<FileSystemEntry> RenameAsync(string path, string newName, PathCollisionOption option)
         {
             CheckWritable();
-            return InvokeAsync<FileSystemEntry>("RenameFolderOrFile", path, newName, option);
+            return InvokeAsync<FileSystemEntry>("RenameFolderOrFile", path, newName, (int)option);
         }
 
         public Task DeleteAsync(params string[] paths)

@@ -27,6 +27,7 @@ namespace FirstFloor.XamlSpy.Presentation
         private bool isEnabled = true;
         private bool isSelected;
         private Task loading;
+        private int loads;
         private bool isEditing;
         private Dictionary<string, string> originalValues;
 
@@ -164,12 +165,17 @@ namespace FirstFloor.XamlSpy.Presentation
             if (!HasNodes) {
                 return Task.FromResult(0);
             }
-            return loading = LoadAsync();
+            return loading = LoadAsync(++loads);
         }
 
-        private async Task LoadAsync()
+        /// <summary>Shows the children read, unless a later load started meanwhile: then waits for that one.</summary>
+        private async Task LoadAsync(int load)
         {
             var children = await LoadNodesAsync();
+            if (load != loads) {
+                await loading;
+                return;
+            }
             nodes.Clear();
             AddNodes(children);
         }

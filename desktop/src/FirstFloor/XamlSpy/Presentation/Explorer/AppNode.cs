@@ -81,13 +81,18 @@ namespace FirstFloor.XamlSpy.Presentation.Explorer
         {
             var connection = await GetConnectionAsync();
             var nodes = new List<Node>();
-            var roots = await connection.InvokeAsync<ObjectInfo[]>(ExplorerViewModel.UIServiceName, "GetRootObjects");
-            nodes.AddRange((roots ?? new ObjectInfo[0]).Select(r => new ElementNode(explorer, this, r)));
+            try {
+                var roots = await connection.InvokeAsync<ObjectInfo[]>(ExplorerViewModel.UIServiceName, "GetRootObjects");
+                nodes.AddRange((roots ?? new ObjectInfo[0]).Select(r => new ElementNode(explorer, this, r)));
+            }
+            catch (RpcException ex) {
+                explorer.Log(ex);
+            }
             nodes.AddRange(await GetFileSystemsAsync(connection));
             return nodes;
         }
 
-        /// <summary>The app's package and storages, as far as its services offer them.</summary>
+        /// <summary>The app's package and storages, as far as its services offer them (a part the app does not serve is left out).</summary>
         private async Task<IEnumerable<Node>> GetFileSystemsAsync(AppConnection connection)
         {
             var nodes = new List<Node>();
