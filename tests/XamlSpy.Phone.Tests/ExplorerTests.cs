@@ -113,6 +113,30 @@ public class ExplorerTests {
     }
 
     [Fact]
+    public void AnAppThatLeftIsStartedAgainOnAnEmulatorWithTheDeviceTool() {
+        var devices = Directory.CreateTempSubdirectory("devices").FullName;
+        Environment.SetEnvironmentVariable("SMARTDEVICE_DATASTORE", Path.Combine(AppContext.BaseDirectory, "datastore.xml"));
+        Environment.SetEnvironmentVariable("SMARTDEVICE_DEVICES", devices);
+        var product = Guid.NewGuid();
+        var xap = Path.Combine(devices, "app.xap");
+        using (var zip = System.IO.Compression.ZipFile.Open(xap, System.IO.Compression.ZipArchiveMode.Create))
+        using (var writer = new StreamWriter(zip.CreateEntry("WMAppManifest.xml").Open())) {
+            writer.Write("<Deployment xmlns=\"http://schemas.microsoft.com/windowsphone/2012/deployment\"><App xmlns=\"\" ProductID=\"{" + product + "}\" Genre=\"apps.normal\" /></Deployment>");
+        }
+        var explorer = new ExplorerViewModel { Config = new Config(), Notifications = new NotificationViewModel(), UserInterface = new UserInterfaceViewModel() };
+        var app = new AppNode(explorer, new ClientInfo { ClientId = Guid.NewGuid(), Name = "App", Platform = Platform.WindowsPhone }) { PackagePath = xap };
+        explorer.SelectedNode = app;
+        Assert.False(explorer.Apps.StartAppCommand.CanExecute(null));
+
+        app.IsConnected = false;
+        explorer.Apps.StartAppCommand.Execute(null);
+        // The first emulator of the example datastore's first platform runs the app.
+        var installed = Path.Combine(devices, "5e7d4c3b-2a19-4f08-8e7d-6c5b4a392818", product.ToString(), "application.xml");
+        Assert.True(Desktop.WaitFor(() => File.Exists(installed) && File.ReadAllText(installed).Contains("Running")), string.Join("; ", explorer.Notifications.Notifications.Select(n => n.Message)));
+        Directory.Delete(devices, true);
+    }
+
+    [Fact]
     public void FileCommandsAreOfferedWhereTheyCanWork() {
         var config = new Config();
         var explorer = new ExplorerViewModel { Config = config, Notifications = new NotificationViewModel(), UserInterface = new UserInterfaceViewModel() };

@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using FirstFloor.ModernUI.Presentation;
+using FirstFloor.XamlSpy.Presentation.Explorer;
 
 namespace FirstFloor.XamlSpy.Presentation.Apps
 {
@@ -12,15 +13,25 @@ namespace FirstFloor.XamlSpy.Presentation.Apps
         {
             this.explorer = explorer;
             AddAppCommand = new RelayCommand(o => explorer.DialogService.ShowAddAppWizard(), o => explorer.DialogService != null);
-            StartAppCommand = new RelayCommand(o => { }, o => false);
-            StartAndSpyAppCommand = new RelayCommand(o => { }, o => false);
+            StartAppCommand = new RelayCommand(o => explorer.RunCommand(() => AppLauncher.StartAsync(SelectedApp)), o => AppLauncher.CanStart(SelectedApp));
+            StartAndSpyAppCommand = StartAppCommand;
         }
 
         /// <summary>Shows the add-app wizard, which tells how to make an app one the explorer inspects.</summary>
         public ICommand AddAppCommand { get; private set; }
 
+        /// <summary>Starts the selected app that left the explorer (see AppLauncher).</summary>
         public ICommand StartAppCommand { get; private set; }
 
+        /// <summary>
+        /// Starts the selected app with the in-app client attached: the packages AppLauncher
+        /// deploys carry the client, so this is the same start.
+        /// </summary>
         public ICommand StartAndSpyAppCommand { get; private set; }
+
+        private AppNode SelectedApp
+        {
+            get { return explorer.SelectedNode as AppNode; }
+        }
     }
 }

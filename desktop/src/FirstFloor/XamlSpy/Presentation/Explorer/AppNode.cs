@@ -29,6 +29,9 @@ namespace FirstFloor.XamlSpy.Presentation.Explorer
 
         public ClientInfo Info { get; private set; }
 
+        /// <summary>The app's package file on this machine, as its package service named it; null when it named none.</summary>
+        public string PackagePath { get; internal set; }
+
         /// <summary>Whether the app's link to the desktop service lives.</summary>
         public bool IsConnected
         {
@@ -97,6 +100,8 @@ namespace FirstFloor.XamlSpy.Presentation.Explorer
         {
             var nodes = new List<Node>();
             try {
+                var info = await connection.InvokeAsync<PackageInfo>(ExplorerViewModel.PackageServiceName, "GetPackage");
+                PackagePath = info == null ? null : info.LocalFileSource;
                 var package = await connection.InvokeAsync<VirtualFileSystemInfo>(ExplorerViewModel.PackageServiceName, "GetFileSystemInfo");
                 nodes.Add(new FileSystemNode(explorer, this, new RemoteFileSystem(connection, ExplorerViewModel.PackageServiceName, package, null)));
             }

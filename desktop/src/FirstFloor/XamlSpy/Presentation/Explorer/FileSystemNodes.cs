@@ -117,6 +117,10 @@ namespace FirstFloor.XamlSpy.Presentation.Explorer
         {
             ExplorerViewModel.CheckFileName(name);
             SetEntry(await FileSystem.RenameAsync(Path, name, PathCollisionOption.FailIfExists));
+            if (IsLoaded) {
+                // The paths of what the folder holds changed with it.
+                await RefreshAsync();
+            }
         }
     }
 }
