@@ -7,7 +7,7 @@ using FirstFloor.XamlSpy.IO;
 /// <summary>
 /// Holds the license of the product.
 /// </summary>
-internal sealed class LicenseInfo
+internal sealed partial class LicenseInfo
 {
     private LicenseKind licenseType;
     private string licenseKey;

@@ -31,11 +31,11 @@ internal sealed class ToolWindowStrings
         ToolWindowStrings.resourceCulture = value;
     }
 
-    internal static string GetText1() => ToolWindowStrings.GetResourceManager().GetString(StringDecoder.GetString(1355812044), ToolWindowStrings.resourceCulture);
+    internal static string CanNotCreateWindow() => ToolWindowStrings.GetResourceManager().GetString(StringDecoder.GetString(1355812044), ToolWindowStrings.resourceCulture);
 
     internal static string GetSaveFailedMessage() => ToolWindowStrings.GetResourceManager().GetString(StringDecoder.GetString(1355812005), ToolWindowStrings.resourceCulture);
 
-    internal static string GetText2() => ToolWindowStrings.GetResourceManager().GetString(StringDecoder.GetString(1355811996), ToolWindowStrings.resourceCulture);
+    internal static string ExplorerWindowCaption() => ToolWindowStrings.GetResourceManager().GetString(StringDecoder.GetString(1355811996), ToolWindowStrings.resourceCulture);
 
-    internal static string GetText3() => ToolWindowStrings.GetResourceManager().GetString(StringDecoder.GetString(1355811964), ToolWindowStrings.resourceCulture);
+    internal static string GetPropertiesCaption() => ToolWindowStrings.GetResourceManager().GetString(StringDecoder.GetString(1355811964), ToolWindowStrings.resourceCulture);
 }

@@ -96,7 +96,7 @@ namespace FirstFloor.XamlSpy.VisualStudio
                     list.Add((IVsWindowSearchOption)SearchOptionStorage);
                     // The resources option sits between Behavior and UI so the options keep a
                     // fixed display order.
-                    if (XamlResourceService.IsEnabled && !LicenseInfo.GetCurrent().HasExpired())
+                    if (XamlResourceService.IsEnabled && !LicenseInfo.Current().IsExpiredNow())
                     {
                         list.Add((IVsWindowSearchOption)SearchOptionResources);
                     }

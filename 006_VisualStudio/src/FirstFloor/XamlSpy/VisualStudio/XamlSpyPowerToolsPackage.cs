@@ -94,7 +94,9 @@ namespace FirstFloor.XamlSpy.VisualStudio {
       // Parts are discovered from this assembly and the two assemblies that hold Xmlns and Node.
       var aggregateCatalog = new AggregateCatalog(asm, asmXaml, asmXamlTreeView);
       m_container = new CompositionContainer(aggregateCatalog);
-      batch.AddExportedValue(GetConfig());
+      var config = GetConfig();
+      batch.AddExportedValue(config);
+      batch.AddExportedValue(XamlSpyVpPackage.CreateServiceManager(config));
       batch.AddExportedValue(new SpyServiceProvider(this));
       // The container exports itself, so parts can import it to resolve further exports.
       batch.AddExportedValue(m_container);

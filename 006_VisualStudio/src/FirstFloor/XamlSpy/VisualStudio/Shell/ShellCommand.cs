@@ -95,6 +95,18 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell
             }
         }
 
+        /// <summary>
+        /// Non-global commands are added by each tool window itself, so the package adds only
+        /// the global ones.
+        /// </summary>
+        public bool AutoAddCommand
+        {
+            get
+            {
+                return !this.isGlobalCommand;
+            }
+        }
+
         public bool IsGlobalCommand
         {
             get

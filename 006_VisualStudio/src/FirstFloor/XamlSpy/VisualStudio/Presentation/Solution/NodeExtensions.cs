@@ -6,7 +6,7 @@ using FirstFloor.XamlSpy.VisualStudio.Shell;
 
 namespace FirstFloor.XamlSpy.VisualStudio.Presentation.Solution
 {
-    public static class NodeExtensions
+    public static partial class NodeExtensions
     {
         /// <param name="node">The node.</param>
         /// <param name="projects">The projects.</param>

@@ -9,7 +9,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation.Solution
     /// <summary>
     /// Represents a solution folder.
     /// </summary>
-    public class SolutionFolderNode
+    public partial class SolutionFolderNode
         : CheckedIconNode
     {
         /// <summary>

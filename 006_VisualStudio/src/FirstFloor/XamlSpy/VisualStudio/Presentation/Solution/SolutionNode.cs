@@ -11,7 +11,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation.Solution
     /// <summary>
     /// Represents a solution.
     /// </summary>
-    public class SolutionNode
+    public partial class SolutionNode
         : CheckedIconNode
     {
         /// <summary>

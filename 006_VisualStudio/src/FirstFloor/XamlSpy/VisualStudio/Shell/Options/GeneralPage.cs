@@ -527,7 +527,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 		/// <override/>
 		public override void LoadSettingsFromStorage()
 		{
-			var license = LicenseInfo.LoadInstance();
+			var license = LicenseInfo.LoadDefault();
 			this.license = new LicenseSettings(license);
 
 			// Reload discards any in-memory config state so the page shows what is on disk, not
@@ -654,7 +654,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 				}).ContinueWith(t =>
 				{
 					ApplicationServices.DialogService.ShowMessage(vsServices, ExceptionHelper.GetErrorMessage(t.Exception), MessageBoxButton.OK, MessageBoxImage.Hand);
-				}, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, ThreadHelper.UIScheduler);
+				}, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 			}
 		}
 	}
@@ -854,7 +854,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 		{
 			get
 			{
-				return license.GetActivationDate().ToLongDateString();
+				return license.IssuedOn().ToLongDateString();
 			}            
 		}
 
@@ -868,12 +868,12 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 		{
 			get
 			{
-				string date = license.GetExpiryDate().ToLongDateString();
+				string date = license.ExpiresOn().ToLongDateString();
 				// Remaining days are checked before expiry, so a license with days left is never
 				// reported as expired here.
-				if (license.GetDaysRemaining() > 0)
+				if (license.DaysRemaining() > 0)
 				{
-					return TextFormatter.Format(Resources.LicenseExpirationExpirable, date, license.GetDaysRemaining());
+					return TextFormatter.Format(Resources.LicenseExpirationExpirable, date, license.DaysRemaining());
 				}
 				if (license.IsExpired())
 				{
@@ -993,7 +993,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 					throw new IOException(Resources.LicenseSettingsEditorFileInvalid);
 				}
 
-				var license = LicenseInfo.CreateFromString(File.ReadAllText(filePath));
+				var license = LicenseInfo.Create(File.ReadAllText(filePath));
 				return new LicenseSettings(license);
 			}
 

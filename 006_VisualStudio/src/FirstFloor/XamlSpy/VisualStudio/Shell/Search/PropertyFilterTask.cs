@@ -20,7 +20,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Search
 
         protected override void OnStartSearch()
         {
-            ThreadHelper.BeginUIInvoke(delegate {
+            ThreadHelper.Generic.BeginInvoke(delegate {
                 this.explorerVM.PropertyFilter = base.SearchQuery.SearchString;
             });
             base.OnStartSearch();

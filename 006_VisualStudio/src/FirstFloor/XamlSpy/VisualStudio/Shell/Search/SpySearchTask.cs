@@ -22,7 +22,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Search
 
         protected override void OnStartSearch()
         {
-            ThreadHelper.BeginUIInvoke(delegate {
+            ThreadHelper.Generic.BeginInvoke(delegate {
                 ExplorerViewModel exportedValue = ((XamlSpyPowerToolsPackage) this.toolWindow.Package).GetCompositionContainer().GetExportedValue<ExplorerViewModel>();
                 if (exportedValue != null)
                 {

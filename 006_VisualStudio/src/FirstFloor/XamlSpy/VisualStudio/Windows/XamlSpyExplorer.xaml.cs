@@ -1,0 +1,52 @@
+/*
+ * The explorer tool window's content: the explorer's tree of nodes. The tool window composes it,
+ * which hands in the explorer, and gives it the shell's selection tracker; the selected node is
+ * then offered to the shell as the window's selection.
+ */
+namespace FirstFloor.XamlSpy.VisualStudio.Windows
+{
+    using System.ComponentModel;
+    using System.ComponentModel.Composition;
+    using System.Windows.Controls;
+    using FirstFloor.XamlSpy.Presentation;
+    using Microsoft.VisualStudio.Shell;
+    using Microsoft.VisualStudio.Shell.Interop;
+
+    public partial class XamlSpyExplorer : UserControl
+    {
+        private ExplorerViewModel explorer;
+
+        public XamlSpyExplorer()
+        {
+            InitializeComponent();
+        }
+
+        [Import]
+        public ExplorerViewModel Explorer
+        {
+            get { return explorer; }
+            set
+            {
+                explorer = value;
+                DataContext = value;
+                explorer.PropertyChanged += OnExplorerPropertyChanged;
+            }
+        }
+
+        public ITrackSelection TrackSelection { get; set; }
+
+        private void OnExplorerPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != "SelectedNode" || TrackSelection == null)
+            {
+                return;
+            }
+            var selection = new SelectionContainer();
+            if (explorer.SelectedNode != null)
+            {
+                selection.SelectableObjects = selection.SelectedObjects = new object[] { explorer.SelectedNode };
+            }
+            TrackSelection.OnSelectChange(selection);
+        }
+    }
+}

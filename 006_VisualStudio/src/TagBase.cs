@@ -1,0 +1,6 @@
+/// <summary>
+/// The target type ValueRecord holds; it carries no members of its own.
+/// </summary>
+internal class TagBase
+{
+}
