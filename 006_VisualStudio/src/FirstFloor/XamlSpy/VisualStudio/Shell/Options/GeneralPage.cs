@@ -23,6 +23,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 	/// Represents the options page used to set the default options values.
 	/// </summary>
 	[DefaultProperty("BuildConfiguration")]
+	[System.Runtime.InteropServices.Guid("f6afe9d3-edcb-4f9d-b32a-14ed4db15a9c")]
 	public class GeneralOptionsPage : DialogPage
 	{
 		private string decompiler_dotpeek;
