@@ -24,7 +24,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 	/// </summary>
 	[DefaultProperty("BuildConfiguration")]
 	[System.Runtime.InteropServices.Guid("f6afe9d3-edcb-4f9d-b32a-14ed4db15a9c")]
-	public class GeneralOptionsPage : DialogPage
+	public partial class GeneralOptionsPage : DialogPage
 	{
 		private string decompiler_dotpeek;
 		private string decompiler_ilspy;
@@ -442,38 +442,6 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 			return path;
 		}
 		
-		/// <summary>
-		/// Blank input falls back to the debug configuration. Otherwise entries are split on ';',
-		/// empty entries are dropped and each is trimmed, e.g. " Debug ;;Release" becomes
-		/// "Debug;Release".
-		/// </summary>
-		private static string ValidateBuildConfiguration(string value)
-		{
-			if (string.IsNullOrWhiteSpace(value))
-			{
-				return Constants.Debug;
-			}
-
-			return string.Join(Constants.Semicolon, value.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(x => GeneralOptionsPage.SanitizeBuildConfigurationString(x)));
-		}
-
-		private static string SanitizeBuildConfigurationString(string value)
-		{
-			if (value == null)
-			{
-				throw new ArgumentNullException(Resources.OptionsPageErrorInvalidSelectorName);
-			}
-
-			// These characters are rejected, and the whole assignment fails if any one entry
-			// contains them.
-			if (value.IndexOfAny(new char[] { '<', '>', '&', '"', '*' }) != -1)
-			{
-				throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, Resources.OptionsPageErrorInvalidSelectorNameValue, value));
-			}
-
-			return value.Trim();
-		}
-
 		void ConfigSavedHandler(object sender, EventArgs e)
 		{
 			// Reset first, then repopulate, so every property reflects the freshly saved config
