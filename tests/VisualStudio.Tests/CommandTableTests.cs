@@ -48,6 +48,7 @@ public class CommandTableTests
         }
         Assert.Equal("Menu:ToolWindowToolbar", defined[0x201]);
         Assert.Equal("Menu:ToolWindowToolbar", defined[0x600]);
+        Assert.Equal("Menu:Context", defined[0x601]);
         Assert.Equal(defined.Count, used.Count);
 
         // The table, the package class and the pkgdef name the same package.

@@ -2,17 +2,19 @@
  * The properties tool window's content: a WinForms property grid over the selected node's
  * properties, sorted as the explorer says. Each property shows its text value under its source
  * as category; an edit goes to the explorer, which sets it in the app. The tool window forwards a
- * right click, which shows the grid's context menu, if one is set.
+ * right click, which shows the package's properties context menu (Menus.vsct) at that point.
  */
 namespace FirstFloor.XamlSpy.VisualStudio.Windows
 {
     using System;
     using System.ComponentModel;
     using System.ComponentModel.Composition;
+    using System.ComponentModel.Design;
     using System.Linq;
     using System.Windows.Controls;
     using System.Windows.Forms.Integration;
     using FirstFloor.XamlSpy.Presentation;
+    using FirstFloor.XamlSpy.VisualStudio.Shell;
 
     public class XamlSpyProperties : UserControl
     {
@@ -50,11 +52,16 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
             }
         }
 
+        [Import]
+        public SpyServiceProvider ServiceProvider { get; set; }
+
         public void ShowContextMenu(System.Windows.Forms.MouseEventArgs e)
         {
-            if (grid.ContextMenuStrip != null)
+            var menuService = ServiceProvider.GetMenuCommandService();
+            if (menuService != null)
             {
-                grid.ContextMenuStrip.Show(grid, e.Location);
+                var point = grid.PointToScreen(e.Location);
+                menuService.ShowContextMenu(new CommandID(CommandIdentifiers.CommandSet, 0x601), point.X, point.Y);
             }
         }
 
