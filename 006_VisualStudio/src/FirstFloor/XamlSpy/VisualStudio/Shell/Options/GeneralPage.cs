@@ -23,7 +23,8 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 	/// Represents the options page used to set the default options values.
 	/// </summary>
 	[DefaultProperty("BuildConfiguration")]
-	public class GeneralOptionsPage : DialogPage
+	[System.Runtime.InteropServices.Guid("f6afe9d3-edcb-4f9d-b32a-14ed4db15a9c")]
+	public partial class GeneralOptionsPage : DialogPage
 	{
 		private string decompiler_dotpeek;
 		private string decompiler_ilspy;
@@ -441,38 +442,6 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 			return path;
 		}
 		
-		/// <summary>
-		/// Blank input falls back to the debug configuration. Otherwise entries are split on ';',
-		/// empty entries are dropped and each is trimmed, e.g. " Debug ;;Release" becomes
-		/// "Debug;Release".
-		/// </summary>
-		private static string ValidateBuildConfiguration(string value)
-		{
-			if (string.IsNullOrWhiteSpace(value))
-			{
-				return Constants.Debug;
-			}
-
-			return string.Join(Constants.Semicolon, value.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(x => GeneralOptionsPage.SanitizeBuildConfigurationString(x)));
-		}
-
-		private static string SanitizeBuildConfigurationString(string value)
-		{
-			if (value == null)
-			{
-				throw new ArgumentNullException(Resources.OptionsPageErrorInvalidSelectorName);
-			}
-
-			// These characters are rejected, and the whole assignment fails if any one entry
-			// contains them.
-			if (value.IndexOfAny(new char[] { '<', '>', '&', '"', '*' }) != -1)
-			{
-				throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, Resources.OptionsPageErrorInvalidSelectorNameValue, value));
-			}
-
-			return value.Trim();
-		}
-
 		void ConfigSavedHandler(object sender, EventArgs e)
 		{
 			// Reset first, then repopulate, so every property reflects the freshly saved config
@@ -527,7 +496,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 		/// <override/>
 		public override void LoadSettingsFromStorage()
 		{
-			var license = LicenseInfo.LoadInstance();
+			var license = LicenseInfo.LoadDefault();
 			this.license = new LicenseSettings(license);
 
 			// Reload discards any in-memory config state so the page shows what is on disk, not
@@ -654,7 +623,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 				}).ContinueWith(t =>
 				{
 					ApplicationServices.DialogService.ShowMessage(vsServices, ExceptionHelper.GetErrorMessage(t.Exception), MessageBoxButton.OK, MessageBoxImage.Hand);
-				}, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, ThreadHelper.UIScheduler);
+				}, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 			}
 		}
 	}
@@ -854,7 +823,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 		{
 			get
 			{
-				return license.GetActivationDate().ToLongDateString();
+				return license.IssuedOn().ToLongDateString();
 			}            
 		}
 
@@ -868,12 +837,12 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 		{
 			get
 			{
-				string date = license.GetExpiryDate().ToLongDateString();
+				string date = license.ExpiresOn().ToLongDateString();
 				// Remaining days are checked before expiry, so a license with days left is never
 				// reported as expired here.
-				if (license.GetDaysRemaining() > 0)
+				if (license.DaysRemaining() > 0)
 				{
-					return TextFormatter.Format(Resources.LicenseExpirationExpirable, date, license.GetDaysRemaining());
+					return TextFormatter.Format(Resources.LicenseExpirationExpirable, date, license.DaysRemaining());
 				}
 				if (license.IsExpired())
 				{
@@ -993,7 +962,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 					throw new IOException(Resources.LicenseSettingsEditorFileInvalid);
 				}
 
-				var license = LicenseInfo.CreateFromString(File.ReadAllText(filePath));
+				var license = LicenseInfo.Create(File.ReadAllText(filePath));
 				return new LicenseSettings(license);
 			}
 
