@@ -21,7 +21,7 @@ namespace FirstFloor.XamlSpy.Presentation
             ILSpy = new ILSpy();
             JustDecompile = new JustDecompile();
             Reflector = new Reflector();
-            OpenWithCommand = new RelayCommand(o => explorer.RunCommand(() => OpenAsync((IDecompiler)o)), o => CanOpen(o as IDecompiler));
+            OpenWithCommand = new RelayCommand(o => explorer.RunOperation(() => OpenAsync((IDecompiler)o)), o => CanOpen(o as IDecompiler));
         }
 
         public ICommand OpenWithCommand { get; private set; }

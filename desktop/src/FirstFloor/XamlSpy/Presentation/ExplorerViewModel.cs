@@ -366,11 +366,6 @@ namespace FirstFloor.XamlSpy.Presentation
             base.OnError(error);
         }
 
-        internal void RunCommand(Func<Task> operation)
-        {
-            Run(operation);
-        }
-
         /// <summary>Checks a name for a folder or file: it is not empty and holds no path or wildcard characters.</summary>
         public static void CheckFileName(string name)
         {

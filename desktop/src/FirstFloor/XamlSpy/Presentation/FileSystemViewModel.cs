@@ -119,7 +119,7 @@ namespace FirstFloor.XamlSpy.Presentation
 
         private void Run(Func<Task> operation)
         {
-            explorer.RunCommand(operation);
+            explorer.RunOperation(operation);
         }
 
         private static string GetLocalFolder(FileSystemItemNode folder)

@@ -13,7 +13,7 @@ namespace FirstFloor.XamlSpy.Presentation.Apps
         {
             this.explorer = explorer;
             AddAppCommand = new RelayCommand(o => explorer.DialogService.ShowAddAppWizard(), o => explorer.DialogService != null);
-            StartAppCommand = new RelayCommand(o => explorer.RunCommand(() => AppLauncher.StartAsync(SelectedApp)), o => AppLauncher.CanStart(SelectedApp));
+            StartAppCommand = new RelayCommand(o => explorer.RunOperation(() => AppLauncher.StartAsync(SelectedApp)), o => AppLauncher.CanStart(SelectedApp));
             StartAndSpyAppCommand = StartAppCommand;
         }
 

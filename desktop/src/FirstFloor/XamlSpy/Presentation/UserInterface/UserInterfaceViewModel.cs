@@ -20,7 +20,7 @@ namespace FirstFloor.XamlSpy.Presentation.UserInterface
         public UserInterfaceViewModel()
         {
             ToggleAttachedPropertiesCommand = new RelayCommand(o => IncludeAttachedProperties = !IncludeAttachedProperties);
-            ViewXamlCommand = new RelayCommand(o => Explorer.RunCommand(ViewXamlAsync), o => CanViewXaml());
+            ViewXamlCommand = new RelayCommand(o => Explorer.RunOperation(ViewXamlAsync), o => CanViewXaml());
         }
 
         /// <summary>The explorer whose selection this shows; set when the explorer is composed.</summary>
@@ -40,7 +40,7 @@ namespace FirstFloor.XamlSpy.Presentation.UserInterface
                     includeAttachedProperties = value;
                     OnPropertyChanged("IncludeAttachedProperties");
                     if (Explorer != null) {
-                        Explorer.RunCommand(Explorer.RefreshPropertiesAsync);
+                        Explorer.RunOperation(Explorer.RefreshPropertiesAsync);
                     }
                 }
             }
