@@ -11,9 +11,15 @@ namespace FirstFloor.XamlSpy.IO
         /// <summary>Where the backup of a file system of an app is kept: one zip file a file system.</summary>
         public static string GetBackupPath(string appName, string fileSystemName)
         {
+            var folder = IOUtility.GetAppDataFolder(Path.Combine("Backups", ToFileName(appName)));
+            return Path.Combine(folder, ToFileName(fileSystemName) + ".zip");
+        }
+
+        /// <summary>The name with each character that a file name can't hold made '_'.</summary>
+        private static string ToFileName(string name)
+        {
             var invalid = Path.GetInvalidFileNameChars();
-            var folder = IOUtility.GetAppDataFolder(Path.Combine("Backups", new string(appName.Select(c => invalid.Contains(c) ? '_' : c).ToArray())));
-            return Path.Combine(folder, new string(fileSystemName.Select(c => invalid.Contains(c) ? '_' : c).ToArray()) + ".zip");
+            return new string(name.Select(c => invalid.Contains(c) ? '_' : c).ToArray());
         }
 
         /// <summary>Writes every file of the file system, with its path, into the zip file, replacing it.</summary>

@@ -195,6 +195,12 @@ namespace FirstFloor.XamlSpy.IO
             return new LocalPath { Path = path, InTempStorage = true };
         }
 
+        /// <summary>Whether two paths of a file system name the same item, whatever their separators and case.</summary>
+        public static bool SamePath(string a, string b)
+        {
+            return string.Equals((a ?? string.Empty).Replace('\\', '/').Trim('/'), (b ?? string.Empty).Replace('\\', '/').Trim('/'), StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>The path of a folder or file in the folder.</summary>
         public static string CombinePath(string folder, string name)
         {

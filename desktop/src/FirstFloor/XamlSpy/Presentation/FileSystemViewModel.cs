@@ -20,13 +20,10 @@ namespace FirstFloor.XamlSpy.Presentation
     public class FileSystemViewModel
     {
         private const string NewFolderName = "New folder";
-        private static readonly Dictionary<string, string> NewFiles = new Dictionary<string, string> {
-            { "text", "" },
-            { "xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" }
-        };
-        private static readonly Dictionary<string, string> NewFileNames = new Dictionary<string, string> {
-            { "text", "New file.txt" },
-            { "xml", "New file.xml" }
+        /// <summary>The name and content of a new file of each kind that AddFileCommand takes.</summary>
+        private static readonly Dictionary<string, KeyValuePair<string, string>> NewFiles = new Dictionary<string, KeyValuePair<string, string>> {
+            { "text", new KeyValuePair<string, string>("New file.txt", "") },
+            { "xml", new KeyValuePair<string, string>("New file.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n") }
         };
 
         private readonly ExplorerViewModel explorer;
@@ -147,8 +144,9 @@ namespace FirstFloor.XamlSpy.Presentation
         {
             var folder = TargetFolder;
             string path;
-            using (var content = new MemoryStream(Encoding.UTF8.GetBytes(NewFiles[kind]))) {
-                path = await folder.FileSystem.WriteFileAsync(content, FileSystemExtensions.CombinePath(folder.Path, NewFileNames[kind]), PathCollisionOption.GenerateUniqueName, null);
+            var file = NewFiles[kind];
+            using (var content = new MemoryStream(Encoding.UTF8.GetBytes(file.Value))) {
+                path = await folder.FileSystem.WriteFileAsync(content, FileSystemExtensions.CombinePath(folder.Path, file.Key), PathCollisionOption.GenerateUniqueName, null);
             }
             await ShowNewAsync(folder, path, true);
         }
@@ -158,16 +156,11 @@ namespace FirstFloor.XamlSpy.Presentation
         {
             await folder.RefreshAsync();
             folder.IsExpanded = true;
-            var added = folder.GetNodes().OfType<FileSystemEntryNode>().FirstOrDefault(n => SamePath(n.Path, path));
+            var added = folder.GetNodes().OfType<FileSystemEntryNode>().FirstOrDefault(n => FileSystemExtensions.SamePath(n.Path, path));
             if (added != null) {
                 explorer.SelectedNode = added;
                 added.IsEditing = edit;
             }
-        }
-
-        private static bool SamePath(string a, string b)
-        {
-            return string.Equals(a.Replace('\\', '/').Trim('/'), b.Replace('\\', '/').Trim('/'), StringComparison.OrdinalIgnoreCase);
         }
 
         private void SetClipboard(bool cut)

@@ -46,7 +46,7 @@ namespace FirstFloor.XamlSpy.Presentation.Explorer
         /// <summary>The loaded folder node at the path, at or below this node.</summary>
         internal FileSystemItemNode FindFolder(string path)
         {
-            if (IsFolder && string.Equals(Path.Trim('/', '\\'), (path ?? string.Empty).Trim('/', '\\'), System.StringComparison.OrdinalIgnoreCase)) {
+            if (IsFolder && FileSystemExtensions.SamePath(Path, path)) {
                 return this;
             }
             return GetNodes().OfType<FileSystemItemNode>().Select(n => n.FindFolder(path)).FirstOrDefault(n => n != null);
