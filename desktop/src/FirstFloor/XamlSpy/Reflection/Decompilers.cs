@@ -24,11 +24,14 @@ namespace FirstFloor.XamlSpy.Reflection
     /// <summary>A decompiler known by the names of its program files.</summary>
     public abstract class DecompilerBase : IDecompiler
     {
+        private readonly Func<DecompilerSection, string> exePath;
         private readonly string[] exeNames;
 
-        protected DecompilerBase(string displayName, params string[] exeNames)
+        /// <param name="exePath">Reads the program's path from the decompiler settings.</param>
+        protected DecompilerBase(string displayName, Func<DecompilerSection, string> exePath, params string[] exeNames)
         {
             DisplayName = displayName;
+            this.exePath = exePath;
             this.exeNames = exeNames;
         }
 
@@ -39,7 +42,10 @@ namespace FirstFloor.XamlSpy.Reflection
             return !string.IsNullOrEmpty(path) && File.Exists(path) && exeNames.Contains(Path.GetFileName(path), StringComparer.OrdinalIgnoreCase);
         }
 
-        public abstract string GetExePath(Config config);
+        public string GetExePath(Config config)
+        {
+            return exePath(config.Decompiler);
+        }
 
         public void Open(string exePath, string assemblyPath)
         {
@@ -49,41 +55,21 @@ namespace FirstFloor.XamlSpy.Reflection
 
     public class DotPeek : DecompilerBase
     {
-        public DotPeek() : base("dotPeek", "dotPeek.exe", "dotPeek32.exe", "dotPeek64.exe") { }
-
-        public override string GetExePath(Config config)
-        {
-            return config.Decompiler.DotPeekPath;
-        }
+        public DotPeek() : base("dotPeek", d => d.DotPeekPath, "dotPeek.exe", "dotPeek32.exe", "dotPeek64.exe") { }
     }
 
     public class ILSpy : DecompilerBase
     {
-        public ILSpy() : base("ILSpy", "ILSpy.exe") { }
-
-        public override string GetExePath(Config config)
-        {
-            return config.Decompiler.ILSpyPath;
-        }
+        public ILSpy() : base("ILSpy", d => d.ILSpyPath, "ILSpy.exe") { }
     }
 
     public class JustDecompile : DecompilerBase
     {
-        public JustDecompile() : base("JustDecompile", "JustDecompile.exe") { }
-
-        public override string GetExePath(Config config)
-        {
-            return config.Decompiler.JustDecompilePath;
-        }
+        public JustDecompile() : base("JustDecompile", d => d.JustDecompilePath, "JustDecompile.exe") { }
     }
 
     public class Reflector : DecompilerBase
     {
-        public Reflector() : base("Reflector", "Reflector.exe") { }
-
-        public override string GetExePath(Config config)
-        {
-            return config.Decompiler.ReflectorPath;
-        }
+        public Reflector() : base("Reflector", d => d.ReflectorPath, "Reflector.exe") { }
     }
 }
