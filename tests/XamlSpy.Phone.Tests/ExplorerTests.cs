@@ -19,7 +19,7 @@ using Xunit;
 /// </summary>
 public class ExplorerTests {
     private sealed class HostSettings : IStartHostSettings {
-        public bool CheckForUpdates { get { return false; } }
+        public bool CheckForUpdates { get { return true; } }
 
         public bool ConnectToService { get { return true; } }
     }

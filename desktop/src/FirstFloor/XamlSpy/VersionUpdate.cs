@@ -3,6 +3,7 @@
  * variable gives and reports the newest release above the running version. The feed is XML:
  * <releases><release version="2.11.0" name="Version 2.11.0" /></releases>. A release with the
  * running major version is included in the licence; a higher major version needs an upgrade.
+ * With the variable unset there is no feed to read, and no update is reported.
  */
 using System;
 using System.Globalization;
@@ -41,7 +42,7 @@ namespace FirstFloor.XamlSpy
         {
             var feed = Environment.GetEnvironmentVariable(FeedVariable);
             if (string.IsNullOrEmpty(feed)) {
-                throw new InvalidOperationException("No update feed is set: " + FeedVariable + " gives its address.");
+                return null;
             }
             string text;
             using (var client = new WebClient()) {
