@@ -91,6 +91,12 @@ public class TransportTests {
         Assert.True(Desktop.WaitFor(() => added.Contains(settings.GetClientId())));
         Assert.Equal(Platform.WindowsPhone, explorer.GetAppsAsync().Result.Single().Platform);
 
+        // A link that never registered gets the refusal, even claiming the app's own id.
+        var stranger = new P2PConnection(new ServiceHost());
+        stranger.ConnectAsync("127.0.0.1:" + desktop.Port).Wait();
+        Assert.Contains("Wrong password", Assert.Throws<AggregateException>(() => stranger.InvokeAsync<ClientInfo[]>("ClientService", "GetClients").Wait()).InnerException.Message);
+        Assert.Contains("Wrong password", Assert.Throws<AggregateException>(() => stranger.InvokeAsync<ClientInfo>("ClientService", "Pair", settings.GetClientInfo(), settings.GetClientId()).Wait()).InnerException.Message);
+
         settings.DisconnectAll();
         Assert.True(Desktop.WaitFor(() => removed.Contains(settings.GetClientId())));
         Assert.Empty(explorer.GetAppsAsync().Result);

@@ -5,11 +5,14 @@
  *       explorers hear of each app that comes or goes through their "ExplorerService"
  *       ClientAdded(ClientInfo) / ClientRemoved(ClientInfo).
  *   GetClients() -> ClientInfo[]   the registered apps.
- *   Pair(ClientInfo explorer, Guid appId) -> ClientInfo   called by an explorer on a fresh link: the
- *       desktop asks the app, on its registered link, to open a peer link (the app's P2P service
- *       Connect(explorerId)); the answer is the app's details once the two links are paired.
+ *   Pair(ClientInfo explorer, Guid appId) -> ClientInfo   called by an explorer on a fresh link that
+ *       registered, which pairs as the client it registered as: the desktop asks the app, on its
+ *       registered link, to open a peer link (the app's P2P service Connect(explorerId)); the answer
+ *       is the app's details once the two links are paired.
  *   Connect(ClientInfo app)   called by an app on the peer link it opened: pairs it with the waiting
  *       explorer link and reports through the app's P2P service OnConnectCompleted(explorer, error).
+ * A link that did not register, and a Connect that no Pair asked for, get the refusal of a wrong
+ * password.
  * Once paired, each request arriving on one of the two links is relayed to the other one and its
  * answer sent back; closing either link closes the other.
  */
@@ -66,7 +69,7 @@ namespace FirstFloor.XamlSpy.Networking
         public ClientRegistrationInfo Register(ClientInfo info, string password, RpcContext context)
         {
             if ((password ?? string.Empty) != (config.Service.Password ?? string.Empty)) {
-                throw new UnauthorizedAccessException("Wrong password.");
+                throw Refusal();
             }
             var link = GetLink(context);
             P2PConnection[] explorers;
@@ -91,9 +94,13 @@ namespace FirstFloor.XamlSpy.Networking
             };
         }
 
-        public ClientInfo[] GetClients()
+        public ClientInfo[] GetClients(RpcContext context)
         {
+            var link = GetLink(context);
             lock (syncRoot) {
+                if (!registered.Contains(link)) {
+                    throw Refusal();
+                }
                 return registered.Select(l => (ClientInfo)l.AppDetails).Where(c => c.ClientType == ClientType.Application).ToArray();
             }
         }
@@ -102,10 +109,11 @@ namespace FirstFloor.XamlSpy.Networking
         {
             var link = GetLink(context);
             P2PConnection app;
-            var pair = new PendingPair { Explorer = explorer, ExplorerLink = link, AppId = appId };
+            var pair = new PendingPair { Explorer = (ClientInfo)link.AppDetails, ExplorerLink = link, AppId = appId };
             lock (syncRoot) {
-                if (!registered.Any(l => ((ClientInfo)l.AppDetails).ClientId == explorer.ClientId)) {
-                    throw new UnauthorizedAccessException("The explorer is not registered.");
+                // From here on the link speaks for the app alone, and hears nothing of other apps.
+                if (!registered.Remove(link)) {
+                    throw Refusal();
                 }
                 app = registered.FirstOrDefault(l => ((ClientInfo)l.AppDetails).ClientId == appId);
                 if (app == null) {
@@ -114,7 +122,7 @@ namespace FirstFloor.XamlSpy.Networking
                 pending.Add(pair);
             }
             try {
-                await app.InvokeAsync<object>(P2PServiceName((ClientInfo)app.AppDetails), "Connect", explorer.ClientId).ConfigureAwait(false);
+                await app.InvokeAsync<object>(P2PServiceName((ClientInfo)app.AppDetails), "Connect", pair.Explorer.ClientId).ConfigureAwait(false);
                 if (await Task.WhenAny(pair.Done.Task, Task.Delay(PairTimeout)).ConfigureAwait(false) != pair.Done.Task) {
                     throw new TimeoutException("The app opened no peer link.");
                 }
@@ -134,7 +142,7 @@ namespace FirstFloor.XamlSpy.Networking
             lock (syncRoot) {
                 pair = pending.FirstOrDefault(p => p.AppId == info.ClientId && !p.Done.Task.IsCompleted);
                 if (pair == null) {
-                    throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "No explorer asked for client {0}.", info.ClientId));
+                    throw Refusal();
                 }
                 pending.Remove(pair);
             }
@@ -165,6 +173,11 @@ namespace FirstFloor.XamlSpy.Networking
         private static string P2PServiceName(ClientInfo client)
         {
             return client.Platform == Platform.WinRt ? "ClientService" : StringTable.Get(342502705);
+        }
+
+        private static Exception Refusal()
+        {
+            return new UnauthorizedAccessException("Wrong password.");
         }
 
         private P2PConnection GetLink(RpcContext context)

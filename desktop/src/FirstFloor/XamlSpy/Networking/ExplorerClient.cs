@@ -26,6 +26,7 @@ namespace FirstFloor.XamlSpy.Networking
         private readonly ServiceHost services = new ServiceHost();
         private readonly P2PConnection connection;
         private string appHost;
+        private string password;
 
         public ExplorerClient()
         {
@@ -62,6 +63,7 @@ namespace FirstFloor.XamlSpy.Networking
         public async Task<ClientRegistrationInfo> ConnectAsync(string address, int port, string password)
         {
             appHost = address + ":" + port.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            this.password = password;
             await connection.ConnectAsync(appHost).ConfigureAwait(false);
             try {
                 return await connection.InvokeAsync<ClientRegistrationInfo>("ClientService", "Register", Info, password).ConfigureAwait(false);
@@ -78,13 +80,15 @@ namespace FirstFloor.XamlSpy.Networking
         }
 
         /// <summary>
-        /// Opens a link of its own to the app through the service.
+        /// Opens a link of its own to the app through the service; the link registers as this
+        /// explorer first.
         /// </summary>
         public async Task<AppConnection> PairAsync(Guid appId)
         {
             var app = new AppConnection(new P2PConnection(services));
             await app.Link.ConnectAsync(appHost).ConfigureAwait(false);
             try {
+                await app.Link.InvokeAsync<ClientRegistrationInfo>("ClientService", "Register", Info, password).ConfigureAwait(false);
                 app.App = await app.Link.InvokeAsync<ClientInfo>("ClientService", "Pair", Info, appId).ConfigureAwait(false);
                 return app;
             }
