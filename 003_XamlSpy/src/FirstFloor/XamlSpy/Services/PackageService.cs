@@ -46,7 +46,8 @@ namespace FirstFloor.XamlSpy.Services {
 				IsCompressed = false,
 				LogicalType = LogicalFileSystemType.ApplicationPackage,
 				Type = VirtualFileSystemType.LocalFileFolder,
-				IsReadOnly = true
+				IsReadOnly = true,
+				LocalPath = XamlSpyNetworkPlugin.Instance != null ? folder.Path : null
 			};
 		}
 		/// <summary>

@@ -1,3 +1,4 @@
+using FirstFloor.XamlSpy.SL.RpcServices;
 using FirstFloor.XamlSpy.Threading;
 using System;
 using System.Collections.Generic;
@@ -184,7 +185,7 @@ namespace FirstFloor.XamlSpy.Services
 
         private VirtualFileSystemInfo FromStateTypeToVirtualFileSystemInfo(int storeType, string name, long size, long freeSpace)
         {
-            FileEntryLoader.GetRootFolder(storeType);
+            var root = FileEntryLoader.GetRootFolder(storeType);
             return new VirtualFileSystemInfo()
             {
                 Identifier = storeType,
@@ -195,6 +196,7 @@ namespace FirstFloor.XamlSpy.Services
                 IsReadOnly = false,
                 Size = size,
                 FreeSpace = freeSpace,
+                LocalPath = XamlSpyNetworkPlugin.Instance != null ? root.Path : null,
             };
         }
 
