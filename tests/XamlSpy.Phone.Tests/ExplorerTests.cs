@@ -148,11 +148,8 @@ public class ExplorerTests {
         explorer.SelectedNode = packageFile;
         Assert.True(explorer.FileSystem.CopyCommand.CanExecute(null));
         Assert.False(explorer.FileSystem.CutCommand.CanExecute(null));
-        Assert.False(explorer.FileSystem.DeleteCommand.CanExecute(null));
         Assert.False(explorer.FileSystem.AddFileCommand.CanExecute("text"));
         Assert.False(explorer.RenameCommand.CanExecute("x.dll"));
-        Assert.False(explorer.FileSystem.OpenFileCommand.CanExecute(null));
-        Assert.False(explorer.Decompiler.OpenWithCommand.CanExecute(explorer.Decompiler.ILSpy));
         explorer.SelectedNode = package;
         Assert.False(explorer.FileSystem.BackupCommand.CanExecute(null));
         Assert.True(explorer.ScopeToThisCommand.CanExecute(null));

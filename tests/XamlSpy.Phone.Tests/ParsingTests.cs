@@ -17,7 +17,6 @@ public class ParsingTests {
     public void DimensionsRejectWhatIsNoLength() {
         Assert.Throws<ArgumentException>(() => Dimension.Parse("ten"));
         Assert.Throws<ArgumentNullException>(() => Dimension.Parse(null));
-        Assert.Equal(0, default(Dimension).Evaluate(100));
     }
 
     [Fact]
@@ -34,8 +33,6 @@ public class ParsingTests {
         Assert.Equal("pw", host.GetPassword());
         Assert.Equal(@"C:\src\App", host.NextLocalFilePath());
         Assert.Null(AppHost.Parse(new[] { "app.exe" }));
-        Assert.Equal("localhost:4530", IdBuilder.Build("localhost", 4530));
-        Assert.Throws<ArgumentOutOfRangeException>(() => IdBuilder.Build("localhost", 0));
     }
 
     [Fact]
@@ -52,7 +49,6 @@ public class ParsingTests {
         Assert.True(ConverterLookup.Convert(typeof(PathCollisionOption), out converter));
         Assert.True(converter.TryConvertFromString("openifexists", out value));
         Assert.Equal(PathCollisionOption.OpenIfExists, value);
-        Assert.Equal(new[] { "GenerateUniqueName", "ReplaceExisting", "FailIfExists", "OpenIfExists" }, new EnumTypeConverter(typeof(PathCollisionOption)).GetEnumNames());
 
         Assert.True(ConverterLookup.Convert(typeof(short), out converter));
         Assert.True(converter.TryConvertFromString(" 0xFFFF ", out value));

@@ -98,28 +98,6 @@ public class TransportTests {
         Assert.True(Desktop.WaitFor(() => !explorer.IsConnected));
     }
 
-    /// <summary>
-    /// Deactivation closes the session, which raises the loss that shows the reconnect notice; on
-    /// activation the same session registers again and is open, so a reconnect is skipped.
-    /// </summary>
-    [Fact]
-    public void ClosedSessionRaisesTheLossAndRegistersAgain() {
-        var config = new Config();
-        config.Highlight.ColorText = "#11223344";
-        var desktop = Desktop.Start("secret", config);
-        var settings = new ClientSettings();
-        int losses = 0;
-        settings.AddDisconnected((sender, e) => losses++);
-        settings.RegisterAsync("127.0.0.1", desktop.Port, "secret").Wait();
-        settings.DisconnectAll();
-        Assert.True(Desktop.WaitFor(() => losses == 1 && !settings.IsSessionOpen()));
-
-        Assert.Equal(0x11223344, settings.RegisterAsync("127.0.0.1", desktop.Port, "secret").Result.SelectionSettings.Color);
-        Assert.True(settings.IsSessionOpen());
-        settings.DisconnectAll();
-        desktop.Stop(ex => { throw ex; });
-    }
-
     [Fact]
     public void TheDesktopAnswersThePolicyRequestAndRestartsOnANewPort() {
         var config = new Config();

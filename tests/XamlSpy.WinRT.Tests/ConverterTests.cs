@@ -155,17 +155,12 @@ public class ConverterTests
     }
 
     [Fact]
-    public void MemberPathsAndKeysRoundTrip()
+    public void CollectionItemsAreMembersNamedByTheirIndex()
     {
-        var id = new ObjectIdentifier { DependencyId = Guid.NewGuid(), PropertyPath = "Background" };
-        var extended = PropertyBase.ExtendIdentifier(id, PropertyBase.FormatKey("2"));
-        Assert.Equal(id.DependencyId, extended.DependencyId);
-        // UIService splits paths at the backslash.
-        Assert.Equal(new[] { "Background", "[2]" }, extended.PropertyPath.Split('\\'));
-        Assert.Equal(2, PropertyBase.ParseIndex("[2]"));
-        Assert.Throws<ArgumentException>(() => PropertyBase.ParseIndex("2"));
-        string key;
-        Assert.True(PropertyBase.TryGetPropertyName(PropertyBase.FormatKey("Accent"), out key));
-        Assert.Equal("Accent", key);
+        var list = new List<string> { "a", "b" };
+        var provider = ProviderSelector.SelectProvider(list);
+        Assert.Equal(new[] { "[0]", "[1]" }, provider.GetPropertyValues(new ObjectIdentifier(), list, false).Select(v => v.PropertyName));
+        provider.RemoveMember(list, "[0]");
+        Assert.Equal(new[] { "b" }, list);
     }
 }

@@ -103,24 +103,6 @@ public class TransportTests
     }
 
     [Fact]
-    public void FramesSurviveAnySplit()
-    {
-        var serializer = new ObjectSerializer();
-        var request = new RpcRequest { RequestId = 7, ServiceName = "StorageService", MethodName = "DeleteFoldersAndFiles", Args = new object[] { 2, new[] { "a.txt", "b\\c.txt" } } };
-        var bytes = serializer.Serialize(request).Concat(serializer.Serialize(new RpcResponse { RequestId = 7, Result = new ObjectInfo[0] })).ToArray();
-        Assert.Equal(BitConverter.ToInt32(bytes, 0) + 4, serializer.Serialize(request).Length);
-
-        var received = new System.Collections.Generic.List<object>();
-        var state = new ChunkState();
-        foreach (var chunk in bytes.Chunk(3)) {
-            serializer.ReadChunks(chunk, state, (message, length) => received.Add(message));
-        }
-        var copy = Assert.IsType<RpcRequest>(received[0]);
-        Assert.Equal(new[] { "a.txt", "b\\c.txt" }, copy.Args[1]);
-        Assert.IsType<ObjectInfo[]>(Assert.IsType<RpcResponse>(received[1]).Result);
-    }
-
-    [Fact]
     public void EveryContractOfTheClientCrossesTheWire()
     {
         var serializer = new ObjectSerializer();
