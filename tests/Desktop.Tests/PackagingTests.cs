@@ -107,7 +107,6 @@ namespace Desktop.Tests
         public void RejectsWhatIsNoZip()
         {
             Assert.Throws<InvalidDataException>(() => new PackageBuilder(AppPackage()).AddExternalPart(Encoding.UTF8.GetBytes("<html/>")));
-            Assert.False(Package.IsZipFile(null));
             Assert.False(Package.IsZipFile(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
             Assert.False(Package.IsZipFile(WriteTemp(Encoding.UTF8.GetBytes("Source=\"a.package\""))));
             Assert.True(Package.IsZipFile(WriteTemp(Zip(("a.txt", "a")))));

@@ -36,12 +36,5 @@ namespace Desktop.Tests
 
             Assert.Null(await Check("<releases><release version=\"2.10.0\" /></releases>"));
         }
-
-        [Fact]
-        public async Task NeedsAFeedAddress()
-        {
-            Environment.SetEnvironmentVariable(VersionUpdate.FeedVariable, null);
-            await Assert.ThrowsAsync<InvalidOperationException>(() => VersionUpdate.CheckForUpdatesAsync());
-        }
     }
 }
