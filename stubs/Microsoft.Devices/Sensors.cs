@@ -11,7 +11,6 @@ namespace Microsoft.Devices
     public enum DeviceType
     {
         Device = 0,
-        Emulator = 1,
     }
 
     public static class Environment
@@ -35,7 +34,7 @@ namespace Microsoft.Devices.Sensors
 
     public sealed class SensorReadingEventArgs<T> : EventArgs where T : ISensorReading
     {
-        public T SensorReading { get; set; }
+        public T SensorReading { get; }
     }
 
     /// <summary>
@@ -63,21 +62,21 @@ namespace Microsoft.Devices.Sensors
 
     public struct AccelerometerReading : ISensorReading
     {
-        public Vector3 Acceleration { get; set; }
-        public DateTimeOffset Timestamp { get; set; }
+        public Vector3 Acceleration { get; }
+        public DateTimeOffset Timestamp { get; }
     }
 
     public struct CompassReading : ISensorReading
     {
-        public double MagneticHeading { get; set; }
-        public DateTimeOffset Timestamp { get; set; }
-        public double TrueHeading { get; set; }
+        public double MagneticHeading { get; }
+        public DateTimeOffset Timestamp { get; }
+        public double TrueHeading { get; }
     }
 
     public struct GyroscopeReading : ISensorReading
     {
-        public Vector3 RotationRate { get; set; }
-        public DateTimeOffset Timestamp { get; set; }
+        public Vector3 RotationRate { get; }
+        public DateTimeOffset Timestamp { get; }
     }
 
     public sealed class Accelerometer : SensorBase<AccelerometerReading>

@@ -27,8 +27,6 @@ namespace csExWB
 
     public class CommandStateChangeEventArgs : EventArgs
     {
-        public int command;
-        public bool enable;
     }
 
     public class DocumentCompleteEventArgs : EventArgs
@@ -64,7 +62,6 @@ namespace csExWB
 
     public class TitleChangeEventArgs : EventArgs
     {
-        public string title;
     }
 
     public class AuthenticateEventArgs : EventArgs

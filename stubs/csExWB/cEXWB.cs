@@ -166,7 +166,7 @@ namespace csExWB
             }
             DocumentTitle = url;
             NavigateComplete2?.Invoke(this, new NavigateComplete2EventArgs { url = url });
-            TitleChange?.Invoke(this, new TitleChangeEventArgs { title = DocumentTitle });
+            TitleChange?.Invoke(this, new TitleChangeEventArgs());
             ProgressChange?.Invoke(this, new ProgressChangeEventArgs { progress = 100, progressmax = 100 });
             StatusTextChange?.Invoke(this, new StatusTextChangeEventArgs { text = "Done" });
             return true;
@@ -174,7 +174,7 @@ namespace csExWB
 
         private void RaiseCommandStateChange()
         {
-            CommandStateChange?.Invoke(this, new CommandStateChangeEventArgs { command = -1, enable = true });
+            CommandStateChange?.Invoke(this, new CommandStateChangeEventArgs());
         }
 
         private void OnDownloadAnswered(AsynchDownloadRequestEventArgs request)
