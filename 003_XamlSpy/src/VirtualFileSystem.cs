@@ -1,5 +1,3 @@
-using Windows.Storage;
-
 /// <summary>
 /// The app's local store, which the storage service browses (the phone client opens its isolated
 /// store at the same place of the start).
@@ -7,10 +5,9 @@ using Windows.Storage;
 internal sealed class VirtualFileSystem
 {
 	/// <summary>
-	/// Opens the app's data and its local folder once, before the registration.
+	/// Called before the registration; an app's local folder needs no preparing.
 	/// </summary>
 	public void InitializeVirtualFileSystem()
 	{
-		var root = ApplicationData.Current.LocalFolder;
 	}
 }
