@@ -360,17 +360,9 @@ internal sealed class PageCommands
 		}) { DisplayName = "Reconnect" };
 		this.select = new RelayCommand(parameter => page.GetSelectionOverlay().Activate()) { DisplayName = "Select" };
 		this.guides = new RelayCommand(parameter => {
-			try
-			{
-				var overlay = page.GetGuideOverlay();
-				overlay.SetVisible(!overlay.IsVisible());
-				overlay.Refresh(true);
-			}
-			catch (Exception ex)
-			{
-				// Guides that can't be drawn are reported on the page instead of ending the app.
-				page.GetNotificationBar().ShowMessage(ex.Message, true, new RelayCommand[0]);
-			}
+			var overlay = page.GetGuideOverlay();
+			overlay.SetVisible(!overlay.IsVisible());
+			overlay.Refresh(true);
 		}) { DisplayName = "Guides" };
 		this.rulers = new RelayCommand(parameter => page.GetRulerOverlay().SetVisible(!page.GetRulerOverlay().IsVisible())) { DisplayName = "Rulers" };
 	}
