@@ -59,11 +59,6 @@ internal sealed class P2PConnection
         lock (syncRoot) { closed += handler; }
     }
 
-    public void RemoveClosed(EventHandler handler)
-    {
-        lock (syncRoot) { closed -= handler; }
-    }
-
     public void ClearAppDetails()
     {
         AppDetails = null;

@@ -94,11 +94,6 @@ namespace FirstFloor.XamlSpy.Networking
             }
         }
 
-        public void Close()
-        {
-            connection.Close();
-        }
-
         /// <summary>
         /// What the service tells the explorer: the apps that come and go.
         /// </summary>
