@@ -20,8 +20,11 @@ internal sealed class HostUiThread : SynchronizationContext, IDisposable {
         thread.Start();
     }
 
+    /// <summary>Queues the callback; once disposed, the thread runs nothing more, as a closed window's.</summary>
     public override void Post(SendOrPostCallback d, object state) {
-        queue.Add(() => d(state));
+        if (!queue.IsAddingCompleted) {
+            queue.Add(() => d(state));
+        }
     }
 
     public T Invoke<T>(Func<T> function) {

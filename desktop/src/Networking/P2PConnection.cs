@@ -4,7 +4,8 @@
  * ObjectSerializer: requests are matched to their responses by RequestId, and incoming requests
  * are served from the services of the IRpcServiceProvider through ServiceHost, on the
  * synchronization context the connection was created on (the UI thread, in an app), else on the
- * thread pool. The same file is compiled into each client and into the desktop library.
+ * thread pool; the closed event is raised on that context too. The same file is compiled into
+ * each client and into the desktop library.
  */
 using System;
 using System.Collections.Generic;
@@ -149,7 +150,12 @@ internal sealed class P2PConnection
             completion.TrySetException(new TcpException("The connection was closed."));
         }
         if (handlers != null) {
-            handlers(this, EventArgs.Empty);
+            if (serveContext != null) {
+                serveContext.Post(state => handlers(this, EventArgs.Empty), null);
+            }
+            else {
+                handlers(this, EventArgs.Empty);
+            }
         }
     }
 
