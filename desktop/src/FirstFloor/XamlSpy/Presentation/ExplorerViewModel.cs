@@ -203,6 +203,10 @@ namespace FirstFloor.XamlSpy.Presentation
             }
             else {
                 app.IsConnected = true;
+                if (app.IsLoaded) {
+                    // Its package and storages are read anew, over a link to the app as it runs now.
+                    Run(app.RefreshAsync);
+                }
             }
             UpdateRootNodes();
         }
