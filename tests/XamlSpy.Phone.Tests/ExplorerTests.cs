@@ -113,6 +113,36 @@ public class ExplorerTests {
     }
 
     [Fact]
+    public void AfterTheHostRestartsTheServiceTheAppThatRegistersThereAgainIsListedAndUsable() {
+        var config = new Config();
+        var desktop = Desktop.Start("pw", config);
+        config.Service.Port = desktop.Port;
+        var settings = RegistrationService.GetInstance().GetRegistrar();
+        using (var ui = new HostUiThread()) {
+            var explorer = ui.Invoke(() => Compose(config, desktop));
+            settings.RegisterAsync("127.0.0.1", desktop.Port, "pw").Wait();
+            Assert.True(ui.WaitFor(() => explorer.RootNodes.OfType<AppNode>().Any()));
+            var app = ui.Invoke(() => (AppNode)explorer.RootNodes.Single());
+            ui.Invoke(() => app.EnsureLoadedAsync()).Wait();
+            var storage = ui.Invoke(() => app.GetNodes().OfType<FileSystemNode>().Single(n => n.IsStorage));
+
+            // As the options page does after a settings change; the app registers on the new port.
+            config.Service.Port = Desktop.FreePort();
+            desktop.Stop(ex => { throw ex; });
+            desktop.Start(ex => { throw ex; });
+            Assert.True(Desktop.WaitFor(() => !settings.IsSessionOpen()));
+            settings.RegisterAsync("127.0.0.1", desktop.Port, "pw").Wait();
+            Assert.True(ui.WaitFor(() => explorer.RootNodes.Contains(app) && app.IsConnected && !app.GetNodes().Contains(storage)));
+
+            // A file command works on the app's storage without a refresh.
+            ui.Invoke(() => { explorer.SelectedNode = app.GetNodes().OfType<FileSystemNode>().Single(n => n.IsStorage); explorer.FileSystem.AddFileCommand.Execute("text"); });
+            Assert.True(ui.WaitFor(() => explorer.SelectedNode is FileSystemEntryNode));
+            settings.DisconnectAll();
+        }
+        desktop.Stop(ex => { throw ex; });
+    }
+
+    [Fact]
     public void AnAppThatLeftIsStartedAgainOnAnEmulatorWithTheDeviceTool() {
         var devices = Directory.CreateTempSubdirectory("devices").FullName;
         Environment.SetEnvironmentVariable("SMARTDEVICE_DATASTORE", Path.Combine(AppContext.BaseDirectory, "datastore.xml"));

@@ -38,6 +38,9 @@ namespace FirstFloor.XamlSpy.Networking
             PolicyPort = 943;
         }
 
+        /// <summary>The service listens, after Start (an explorer connects again then); raised on the thread that called Start.</summary>
+        public event EventHandler Started;
+
         /// <summary>The port of the socket policy server.</summary>
         public int PolicyPort { get; set; }
 
@@ -80,6 +83,7 @@ namespace FirstFloor.XamlSpy.Networking
                         policyListener.Start();
                         Task.Run(() => ServePolicy(policyListener, started.Port));
                     }
+                    Started?.Invoke(this, EventArgs.Empty);
                 }
                 catch (Exception ex) {
                     StopCore();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FirstFloor.ModernUI.Presentation;
@@ -21,7 +22,8 @@ namespace FirstFloor.XamlSpy.Presentation
     /// with the explorer when it is first expanded; an app's nodes are its visual tree, its package
     /// and its storages, read and changed through the app's own services. With the host's
     /// IStartHostSettings it connects to the service when composed (starting the service through
-    /// the host's ServiceManager when none runs) and checks for updates.
+    /// the host's ServiceManager when none runs), and again when the host's service runs again
+    /// after the link closed (the host restarts it after a settings change); it checks for updates.
     /// </summary>
     [Export]
     public partial class ExplorerViewModel : HierarchicalViewModel, IPartImportsSatisfiedNotification
@@ -45,10 +47,15 @@ namespace FirstFloor.XamlSpy.Presentation
         private bool showAllApps;
         private bool selectingFromApp;
         private string searchTerm;
+        /// <summary>Whether the explorer's link registered with the service; when it closes, it is made again.</summary>
+        private bool registered;
 
         public ExplorerViewModel()
         {
             Client = new ExplorerClient();
+            Client.AppAdded += (sender, e) => AddApp(e.App);
+            Client.AppRemoved += (sender, e) => RemoveApp(e.App);
+            Client.Disconnected += (sender, e) => OnDisconnected();
             Apps = new AppsViewModel(this);
             FileSystem = new FileSystemViewModel(this);
             Decompiler = new DecompilerViewModel(this);
@@ -139,6 +146,10 @@ namespace FirstFloor.XamlSpy.Presentation
                 return;
             }
             if (StartHostSettings.ConnectToService) {
+                if (ServiceManager != null) {
+                    var context = SynchronizationContext.Current ?? new SynchronizationContext();
+                    ServiceManager.Started += (sender, e) => context.Post(state => ConnectAgain(), null);
+                }
                 Run(ConnectAsync);
             }
             if (StartHostSettings.CheckForUpdates && Config.General.CheckForUpdates) {
@@ -164,9 +175,7 @@ namespace FirstFloor.XamlSpy.Presentation
                 ServiceManager.Start(OnError);
                 await Client.ConnectAsync(address, settings.Port, settings.Password);
             }
-            Client.AppAdded += (sender, e) => AddApp(e.App);
-            Client.AppRemoved += (sender, e) => RemoveApp(e.App);
-            Client.Disconnected += (sender, e) => OnDisconnected();
+            registered = true;
             Notifications.ClearNotification(ServiceNotificationId);
             foreach (var app in await Client.GetAppsAsync()) {
                 AddApp(app);
@@ -179,6 +188,16 @@ namespace FirstFloor.XamlSpy.Presentation
                 RemoveApp(app.Info);
             }
             Notifications.AddNotification(ServiceNotificationId, NotificationStatus.Error, "The link to the XAML service closed.");
+            ConnectAgain();
+        }
+
+        /// <summary>Once a registered link closed, connects again when the host's service runs.</summary>
+        private void ConnectAgain()
+        {
+            if (registered && !Client.IsConnected && ServiceManager != null && ServiceManager.IsRunning) {
+                registered = false;
+                Run(ConnectAsync);
+            }
         }
 
         private async Task CheckForUpdatesAsync()
