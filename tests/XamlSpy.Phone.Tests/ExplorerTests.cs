@@ -88,6 +88,17 @@ public class ExplorerTests {
             Assert.True(ui.WaitFor(() => Entry(storage, "settings.xml") == null));
             Assert.DoesNotContain(storage.FileSystem.GetFoldersAndFilesAsync("").Result, e => e.Path.EndsWith("settings.xml"));
 
+            // Cut a new file and paste it into the folder: the pasted file is selected in the tree as shown.
+            ui.Invoke(() => { explorer.SelectedNode = storage; explorer.FileSystem.AddFileCommand.Execute("text"); });
+            Assert.True(ui.WaitFor(() => Entry(storage, "New file.txt") != null));
+            ui.Invoke(() => {
+                explorer.SelectedNode = Entry(storage, "New file.txt");
+                explorer.FileSystem.CutCommand.Execute(null);
+                explorer.SelectedNode = Entry(storage, "New folder");
+                explorer.FileSystem.PasteCommand.Execute(null);
+            });
+            Assert.True(ui.WaitFor(() => explorer.SelectedNode != null && explorer.SelectedNode == Entry(Entry(storage, "New folder"), "New file.txt")));
+
             // Scope the tree to the folder, go back, forward and home.
             ui.Invoke(() => {
                 folder = Entry(storage, "New folder");

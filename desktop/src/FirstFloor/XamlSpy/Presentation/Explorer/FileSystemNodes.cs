@@ -37,10 +37,16 @@ namespace FirstFloor.XamlSpy.Presentation.Explorer
             get { return IsFolder; }
         }
 
+        /// <summary>Lists the folder; an item shown before keeps its node, so what is selected or expanded stays in the tree.</summary>
         protected override async Task<IEnumerable<Node>> LoadNodesAsync()
         {
             var entries = await FileSystem.GetFoldersAndFilesAsync(Path);
-            return entries.OrderBy(e => e.IsFile).ThenBy(e => e.Path).Select(e => new FileSystemEntryNode(Explorer, App, FileSystem, e)).ToArray();
+            var shown = GetNodes().OfType<FileSystemEntryNode>().ToArray();
+            return entries.OrderBy(e => e.IsFile).ThenBy(e => e.Path).Select(e => {
+                var node = shown.FirstOrDefault(n => n.IsFolder != e.IsFile && FileSystemExtensions.SamePath(n.Path, e.Path)) ?? new FileSystemEntryNode(Explorer, App, FileSystem, e);
+                node.SetEntry(e);
+                return node;
+            }).ToArray();
         }
 
         /// <summary>The loaded folder node at the path, at or below this node.</summary>
@@ -106,7 +112,7 @@ namespace FirstFloor.XamlSpy.Presentation.Explorer
             get { return !IsReadOnly; }
         }
 
-        private void SetEntry(FileSystemEntry entry)
+        internal void SetEntry(FileSystemEntry entry)
         {
             Entry = entry;
             DisplayName = entry.Path.TrimEnd('/', '\\').Split('/', '\\').Last();
