@@ -1,6 +1,7 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace FirstFloor.XamlSpy.IO
@@ -23,10 +24,12 @@ namespace FirstFloor.XamlSpy.IO
         }
 
         /// <summary>Writes every file of the file system, with its path, into the zip file, replacing it.</summary>
-        public static async Task BackupAsync(IVirtualFileSystem fs, string zipPath)
+        public static async Task BackupAsync(IVirtualFileSystem fs, string zipPath, CancellationToken token = default(CancellationToken))
         {
             var entries = await fs.GetAllFoldersAndFilesAsync(string.Empty);
             var temp = zipPath + ".tmp";
+            // A backup that was cancelled, or failed, left it.
+            File.Delete(temp);
             using (var zip = ZipFile.Open(temp, ZipArchiveMode.Create)) {
                 foreach (var entry in entries) {
                     var name = entry.Path.Replace('\\', '/').TrimStart('/');
@@ -35,7 +38,7 @@ namespace FirstFloor.XamlSpy.IO
                         continue;
                     }
                     using (var target = zip.CreateEntry(name).Open()) {
-                        await fs.ReadFileAsync(entry.Path, target, null);
+                        await fs.ReadFileAsync(entry.Path, target, null, token);
                     }
                 }
             }
@@ -44,7 +47,7 @@ namespace FirstFloor.XamlSpy.IO
         }
 
         /// <summary>Writes the folders and files of the zip file back into the file system, replacing files of the same path.</summary>
-        public static async Task RestoreAsync(IVirtualFileSystem fs, string zipPath)
+        public static async Task RestoreAsync(IVirtualFileSystem fs, string zipPath, CancellationToken token = default(CancellationToken))
         {
             using (var zip = ZipFile.OpenRead(zipPath)) {
                 foreach (var entry in zip.Entries) {
@@ -57,7 +60,7 @@ namespace FirstFloor.XamlSpy.IO
                             data.CopyTo(source);
                         }
                         source.Position = 0;
-                        await fs.WriteFileAsync(source, entry.FullName, PathCollisionOption.ReplaceExisting, null);
+                        await fs.WriteFileAsync(source, entry.FullName, PathCollisionOption.ReplaceExisting, null, token);
                     }
                 }
             }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using FirstFloor.XamlSpy.Networking;
 
@@ -22,11 +23,11 @@ namespace FirstFloor.XamlSpy.IO
 
         Task<FileSystemEntry[]> SearchAsync(SearchQuery query);
 
-        /// <summary>Copies the file's content into the stream.</summary>
-        Task ReadFileAsync(string path, Stream target, IProgress<double> progress);
+        /// <summary>Copies the file's content into the stream; a cancellation stops it between pages.</summary>
+        Task ReadFileAsync(string path, Stream target, IProgress<double> progress, CancellationToken token = default(CancellationToken));
 
         /// <summary>Writes the stream's content to the file; answers the path written, which the collision option may have changed.</summary>
-        Task<string> WriteFileAsync(Stream source, string path, PathCollisionOption option, IProgress<double> progress);
+        Task<string> WriteFileAsync(Stream source, string path, PathCollisionOption option, IProgress<double> progress, CancellationToken token = default(CancellationToken));
 
         Task<FileSystemEntry> CreateFolderAsync(string path, PathCollisionOption option);
 
@@ -91,10 +92,11 @@ namespace FirstFloor.XamlSpy.IO
             return await InvokeAsync<FileSystemEntry[]>("Search", query) ?? new FileSystemEntry[0];
         }
 
-        public async Task ReadFileAsync(string path, Stream target, IProgress<double> progress)
+        public async Task ReadFileAsync(string path, Stream target, IProgress<double> progress, CancellationToken token = default(CancellationToken))
         {
             long read = 0;
             for (int index = 0; ; index++) {
+                token.ThrowIfCancellationRequested();
                 var page = await InvokeAsync<FilePage>("ReadFilePage", path, index, PageSize);
                 target.Write(page.Data, 0, page.Data.Length);
                 read += page.Data.Length;
@@ -107,7 +109,7 @@ namespace FirstFloor.XamlSpy.IO
             }
         }
 
-        public async Task<string> WriteFileAsync(Stream source, string path, PathCollisionOption option, IProgress<double> progress)
+        public async Task<string> WriteFileAsync(Stream source, string path, PathCollisionOption option, IProgress<double> progress, CancellationToken token = default(CancellationToken))
         {
             CheckWritable();
             var buffer = new byte[PageSize];
@@ -116,6 +118,7 @@ namespace FirstFloor.XamlSpy.IO
             int count;
             // The first page creates or replaces the file as the option says; the others are appended.
             while ((count = ReadPage(source, buffer)) > 0 || first) {
+                token.ThrowIfCancellationRequested();
                 var page = new byte[count];
                 Array.Copy(buffer, page, count);
                 path = await InvokeAsync<string>("WriteFilePage", path, page, (int)(first ? option : PathCollisionOption.OpenIfExists));
@@ -177,7 +180,7 @@ namespace FirstFloor.XamlSpy.IO
         /// The file on this machine: the file itself where the file system lies on this machine
         /// (its LocalPath), else a copy read into a folder of its own in the temp folder.
         /// </summary>
-        public static async Task<LocalPath> GetOrCreateLocalFilePathAsync(this IVirtualFileSystem fs, FileSystemEntry entry, LocalFileOptions options, IProgress<double> progress)
+        public static async Task<LocalPath> GetOrCreateLocalFilePathAsync(this IVirtualFileSystem fs, FileSystemEntry entry, LocalFileOptions options, IProgress<double> progress, CancellationToken token = default(CancellationToken))
         {
             var root = fs.FileSystemInfo.LocalPath;
             if (!string.IsNullOrEmpty(root)) {
@@ -190,7 +193,7 @@ namespace FirstFloor.XamlSpy.IO
             var path = storage.GetFullPath(System.IO.Path.GetFileName(entry.Path.TrimEnd('/', '\\')));
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
             using (var target = File.Create(path)) {
-                await fs.ReadFileAsync(entry.Path, target, progress);
+                await fs.ReadFileAsync(entry.Path, target, progress, token);
             }
             return new LocalPath { Path = path, InTempStorage = true };
         }

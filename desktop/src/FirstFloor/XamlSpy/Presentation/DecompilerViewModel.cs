@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FirstFloor.ModernUI.Presentation;
@@ -21,7 +22,7 @@ namespace FirstFloor.XamlSpy.Presentation
             ILSpy = new ILSpy();
             JustDecompile = new JustDecompile();
             Reflector = new Reflector();
-            OpenWithCommand = new RelayCommand(o => explorer.RunOperation(() => OpenAsync((IDecompiler)o)), o => CanOpen(o as IDecompiler));
+            OpenWithCommand = new RelayCommand(o => explorer.RunOperation(token => OpenAsync((IDecompiler)o, token)), o => CanOpen(o as IDecompiler));
         }
 
         public ICommand OpenWithCommand { get; private set; }
@@ -47,10 +48,10 @@ namespace FirstFloor.XamlSpy.Presentation
             return string.Equals(extension, ".dll", StringComparison.OrdinalIgnoreCase) || string.Equals(extension, ".exe", StringComparison.OrdinalIgnoreCase);
         }
 
-        private async Task OpenAsync(IDecompiler decompiler)
+        private async Task OpenAsync(IDecompiler decompiler, CancellationToken token)
         {
             var file = (FileSystemEntryNode)explorer.SelectedNode;
-            var local = await file.FileSystem.GetOrCreateLocalFilePathAsync(file.Entry, LocalFileOptions.None, null);
+            var local = await file.FileSystem.GetOrCreateLocalFilePathAsync(file.Entry, LocalFileOptions.None, null, token);
             decompiler.Open(decompiler.GetExePath(explorer.Config), local.Path);
         }
     }

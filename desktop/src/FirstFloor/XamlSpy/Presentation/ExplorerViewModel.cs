@@ -375,6 +375,12 @@ namespace FirstFloor.XamlSpy.Presentation
             OnPropertyChanged("SearchResults");
         }
 
+        /// <summary>The host's task monitor (a busy notice that can cancel), when the host offers dialogs.</summary>
+        protected override ITaskMonitor CreateTaskMonitor()
+        {
+            return DialogService == null ? null : DialogService.CreateTaskMonitor("Explorer");
+        }
+
         /// <summary>Shows a failed operation as an error notification, and logs it.</summary>
         protected override void OnError(Exception error)
         {

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -42,7 +43,7 @@ namespace FirstFloor.XamlSpy.Presentation
             CutCommand = new RelayCommand(o => SetClipboard(true), o => SelectedEntry != null && !SelectedEntry.IsReadOnly);
             PasteCommand = new RelayCommand(o => Run(PasteAsync), o => clipboard != null && TargetFolder != null);
             DeleteCommand = new RelayCommand(o => Run(DeleteAsync), o => SelectedEntry != null && !SelectedEntry.IsReadOnly);
-            BackupCommand = new RelayCommand(o => Run(() => FileSystemBackup.BackupAsync(SelectedStorage.FileSystem, GetBackupPath(SelectedStorage))), o => SelectedStorage != null);
+            BackupCommand = new RelayCommand(o => Run(token => FileSystemBackup.BackupAsync(SelectedStorage.FileSystem, GetBackupPath(SelectedStorage), token)), o => SelectedStorage != null);
             RestoreCommand = new RelayCommand(o => Run(RestoreAsync), o => SelectedStorage != null && File.Exists(GetBackupPath(SelectedStorage)));
         }
 
@@ -119,6 +120,11 @@ namespace FirstFloor.XamlSpy.Presentation
             explorer.RunOperation(operation);
         }
 
+        private void Run(Func<CancellationToken, Task> operation)
+        {
+            explorer.RunOperation(operation);
+        }
+
         private static string GetLocalFolder(FileSystemItemNode folder)
         {
             if (folder == null || string.IsNullOrEmpty(folder.FileSystem.FileSystemInfo.LocalPath)) {
@@ -170,7 +176,7 @@ namespace FirstFloor.XamlSpy.Presentation
         }
 
         /// <summary>Copies the item on the clipboard, with all it holds, into the target folder; a cut item is then deleted.</summary>
-        private async Task PasteAsync()
+        private async Task PasteAsync(CancellationToken token)
         {
             var folder = TargetFolder;
             var source = clipboard;
@@ -183,7 +189,7 @@ namespace FirstFloor.XamlSpy.Presentation
                     var relative = entry.Path.Replace('\\', '/').Substring(prefix.Length);
                     var target = FileSystemExtensions.CombinePath(path, relative);
                     if (entry.IsFile) {
-                        await CopyFileAsync(source.FileSystem, entry.Path, folder.FileSystem, target, PathCollisionOption.ReplaceExisting);
+                        await CopyFileAsync(source.FileSystem, entry.Path, folder.FileSystem, target, PathCollisionOption.ReplaceExisting, token);
                     }
                     else {
                         await folder.FileSystem.CreateFolderAsync(target, PathCollisionOption.OpenIfExists);
@@ -191,7 +197,7 @@ namespace FirstFloor.XamlSpy.Presentation
                 }
             }
             else {
-                path = await CopyFileAsync(source.FileSystem, source.Path, folder.FileSystem, FileSystemExtensions.CombinePath(folder.Path, name), PathCollisionOption.GenerateUniqueName);
+                path = await CopyFileAsync(source.FileSystem, source.Path, folder.FileSystem, FileSystemExtensions.CombinePath(folder.Path, name), PathCollisionOption.GenerateUniqueName, token);
             }
             if (clipboardIsCut) {
                 clipboard = null;
@@ -205,12 +211,12 @@ namespace FirstFloor.XamlSpy.Presentation
             await ShowNewAsync(folder, path, false);
         }
 
-        private static async Task<string> CopyFileAsync(IVirtualFileSystem from, string fromPath, IVirtualFileSystem to, string toPath, PathCollisionOption option)
+        private static async Task<string> CopyFileAsync(IVirtualFileSystem from, string fromPath, IVirtualFileSystem to, string toPath, PathCollisionOption option, CancellationToken token)
         {
             using (var content = new MemoryStream()) {
-                await from.ReadFileAsync(fromPath, content, null);
+                await from.ReadFileAsync(fromPath, content, null, token);
                 content.Position = 0;
-                return await to.WriteFileAsync(content, toPath, option, null);
+                return await to.WriteFileAsync(content, toPath, option, null, token);
             }
         }
 
@@ -229,10 +235,10 @@ namespace FirstFloor.XamlSpy.Presentation
             }
         }
 
-        private async Task RestoreAsync()
+        private async Task RestoreAsync(CancellationToken token)
         {
             var storage = SelectedStorage;
-            await FileSystemBackup.RestoreAsync(storage.FileSystem, GetBackupPath(storage));
+            await FileSystemBackup.RestoreAsync(storage.FileSystem, GetBackupPath(storage), token);
             await storage.RefreshAsync();
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FirstFloor.ModernUI.Presentation;
@@ -248,7 +249,34 @@ namespace FirstFloor.XamlSpy.Presentation
 
         internal void RunOperation(Func<Task> operation)
         {
-            Run(operation);
+            RunOperation(token => operation());
+        }
+
+        /// <summary>
+        /// Runs an operation of the tree while the host's task monitor shows it busy; the operation
+        /// is handed the monitor's cancellation, and one that is cancelled ends without an error.
+        /// </summary>
+        internal void RunOperation(Func<CancellationToken, Task> operation)
+        {
+            Run(async () => {
+                using (var monitor = CreateTaskMonitor()) {
+                    var token = monitor == null ? CancellationToken.None : monitor.Token;
+                    if (monitor != null) {
+                        monitor.ReportProgress(null, "Working...");
+                    }
+                    try {
+                        await operation(token);
+                    }
+                    catch (OperationCanceledException) when (token.IsCancellationRequested) {
+                    }
+                }
+            });
+        }
+
+        /// <summary>The host's monitor of a running operation; null when the host has none.</summary>
+        protected virtual ITaskMonitor CreateTaskMonitor()
+        {
+            return null;
         }
 
         /// <summary>Runs an operation of the tree; its failure goes to OnError.</summary>
