@@ -88,6 +88,17 @@ public class ExplorerTests {
             Assert.True(ui.WaitFor(() => Entry(storage, "settings.xml") == null));
             Assert.DoesNotContain(storage.FileSystem.GetFoldersAndFilesAsync("").Result, e => e.Path.EndsWith("settings.xml"));
 
+            // Cut a new file and paste it into the folder: the pasted file is selected in the tree as shown.
+            ui.Invoke(() => { explorer.SelectedNode = storage; explorer.FileSystem.AddFileCommand.Execute("text"); });
+            Assert.True(ui.WaitFor(() => Entry(storage, "New file.txt") != null));
+            ui.Invoke(() => {
+                explorer.SelectedNode = Entry(storage, "New file.txt");
+                explorer.FileSystem.CutCommand.Execute(null);
+                explorer.SelectedNode = Entry(storage, "New folder");
+                explorer.FileSystem.PasteCommand.Execute(null);
+            });
+            Assert.True(ui.WaitFor(() => explorer.SelectedNode != null && explorer.SelectedNode == Entry(Entry(storage, "New folder"), "New file.txt")));
+
             // Scope the tree to the folder, go back, forward and home.
             ui.Invoke(() => {
                 folder = Entry(storage, "New folder");
@@ -108,6 +119,36 @@ public class ExplorerTests {
             Assert.True(ui.WaitFor(() => !explorer.RootNodes.OfType<AppNode>().Any() && explorer.SelectedNode == null));
             ui.Invoke(() => explorer.ToggleShowAllAppsCommand.Execute(null));
             Assert.False(ui.Invoke(() => explorer.RootNodes.OfType<AppNode>().Single().IsEnabled));
+        }
+        desktop.Stop(ex => { throw ex; });
+    }
+
+    [Fact]
+    public void AfterTheHostRestartsTheServiceTheAppThatRegistersThereAgainIsListedAndUsable() {
+        var config = new Config();
+        var desktop = Desktop.Start("pw", config);
+        config.Service.Port = desktop.Port;
+        var settings = RegistrationService.GetInstance().GetRegistrar();
+        using (var ui = new HostUiThread()) {
+            var explorer = ui.Invoke(() => Compose(config, desktop));
+            settings.RegisterAsync("127.0.0.1", desktop.Port, "pw").Wait();
+            Assert.True(ui.WaitFor(() => explorer.RootNodes.OfType<AppNode>().Any()));
+            var app = ui.Invoke(() => (AppNode)explorer.RootNodes.Single());
+            ui.Invoke(() => app.EnsureLoadedAsync()).Wait();
+            var storage = ui.Invoke(() => app.GetNodes().OfType<FileSystemNode>().Single(n => n.IsStorage));
+
+            // As the options page does after a settings change; the app registers on the new port.
+            config.Service.Port = Desktop.FreePort();
+            desktop.Stop(ex => { throw ex; });
+            desktop.Start(ex => { throw ex; });
+            Assert.True(Desktop.WaitFor(() => !settings.IsSessionOpen()));
+            settings.RegisterAsync("127.0.0.1", desktop.Port, "pw").Wait();
+            Assert.True(ui.WaitFor(() => explorer.RootNodes.Contains(app) && app.IsConnected && !app.GetNodes().Contains(storage)));
+
+            // A file command works on the app's storage without a refresh.
+            ui.Invoke(() => { explorer.SelectedNode = app.GetNodes().OfType<FileSystemNode>().Single(n => n.IsStorage); explorer.FileSystem.AddFileCommand.Execute("text"); });
+            Assert.True(ui.WaitFor(() => explorer.SelectedNode is FileSystemEntryNode));
+            settings.DisconnectAll();
         }
         desktop.Stop(ex => { throw ex; });
     }
