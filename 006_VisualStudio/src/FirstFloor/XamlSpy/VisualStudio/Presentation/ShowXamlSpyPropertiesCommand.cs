@@ -13,6 +13,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation
         public ShowXamlSpyPropertiesCommand()
             : base(CommandIdentifiers.XamlSpyCommandSet, 296, null)
         {
+            IsGlobalCommand = true;
         }
 
         [Import]
