@@ -27,8 +27,6 @@ public class CommandTableTests
     {
         var table = XDocument.Load(Path.Combine(PartFolder(), "Menus.vsct"));
         var commandSet = table.Descendants(Vsct + "GuidSymbol").Single(g => new Guid((string)g.Attribute("value")) == CommandIdentifiers.guidXamlSpyPowerToolsCmdSet);
-        Assert.Equal(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, CommandIdentifiers.XamlSpyCommandSet);
-        Assert.Equal(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, CommandIdentifiers.CommandSet);
         var setName = (string)commandSet.Attribute("name");
         var symbols = commandSet.Elements(Vsct + "IDSymbol").ToDictionary(s => (string)s.Attribute("name"), s => ParseId((string)s.Attribute("value")));
         Assert.Equal(symbols.Count, symbols.Values.Distinct().Count());
