@@ -37,7 +37,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation.Solution
             // Checked only when no checkable descendant is explicitly unchecked, so an empty
             // folder starts checked. This runs after the child nodes are added, because it reads
             // them.
-            this.IsChecked = !this.Descendants().OfType<CheckedIconNode>().Any(x => x.IsChecked == false);
+            this.SetOwnChecked(!this.Descendants().OfType<CheckedIconNode>().Any(x => x.IsChecked == false));
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation.Solution
 
             // Computed after the projects are added. The solution is checked unless some checkable
             // descendant is explicitly unchecked, so a solution with no projects starts checked.
-            this.IsChecked = !this.Descendants().OfType<CheckedIconNode>().Any(x => x.IsChecked == false);
+            this.SetOwnChecked(!this.Descendants().OfType<CheckedIconNode>().Any(x => x.IsChecked == false));
         }
 
         /// <summary>
