@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Resources;
 using System.Runtime.CompilerServices;
 using Xunit;
 
@@ -19,5 +22,17 @@ public class ShippedFilesTests
         {
             Assert.True(File.Exists(Path.Combine(ExtensionOutput(), name)), name + " is not in " + ExtensionOutput());
         }
+    }
+
+    [Fact]
+    public void TheIconSetThatIconProviderOpensHoldsTheIconsTheNodesLookUp()
+    {
+        var assembly = Assembly.LoadFile(Path.GetFullPath(Path.Combine(ExtensionOutput(), "FirstFloor.XamlSpy.VisualStudio.dll")));
+        var icons = new ResourceManager(assembly.GetName().Name + StringDecoder.GetString(1355813372), assembly).GetResourceSet(CultureInfo.CurrentCulture, true, true);
+        foreach (var name in new[] { "App", "Element", "File", "FileSystem", "Folder", "Solution/SolutionFolderSmall", "Solution/SolutionFolderOpenSmall" })
+        {
+            Assert.IsAssignableFrom<Stream>(icons.GetObject("/Images/" + name + ".png"));
+        }
+        Assert.IsAssignableFrom<Stream>(icons.GetObject("/Presentation/Solution/Images/Solution.png"));
     }
 }
