@@ -65,6 +65,8 @@ namespace FirstFloor.XamlSpy.VisualStudio
 
         public override void ClearSearch()
         {
+            base.ClearSearch();
+            ((XamlSpyExplorer)Content).ClearSearch();
         }
 
         /// <summary>

@@ -1,12 +1,14 @@
 /*
  * The explorer tool window's content: the explorer's tree of nodes. The tool window composes it,
  * which hands in the explorer, and gives it the shell's selection tracker; the selected node is
- * then offered to the shell as the window's selection.
+ * then offered to the shell as the window's selection. What a search finds takes the tree's place
+ * until the search is cleared.
  */
 namespace FirstFloor.XamlSpy.VisualStudio.Windows
 {
     using System.ComponentModel;
     using System.ComponentModel.Composition;
+    using System.Linq;
     using System.Windows.Controls;
     using FirstFloor.XamlSpy.Presentation;
     using Microsoft.VisualStudio.Shell;
@@ -35,8 +37,19 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
 
         public ITrackSelection TrackSelection { get; set; }
 
+        /// <summary>Shows the explorer's tree again in place of the search results.</summary>
+        public void ClearSearch()
+        {
+            explorer.SearchTerm = null;
+            Tree.SetBinding(ItemsControl.ItemsSourceProperty, "Nodes");
+        }
+
         private void OnExplorerPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (e.PropertyName == "SearchResults" && !string.IsNullOrEmpty(explorer.SearchTerm))
+            {
+                Tree.ItemsSource = explorer.SearchResults.ToArray();
+            }
             if (e.PropertyName != "SelectedNode" || TrackSelection == null)
             {
                 return;
