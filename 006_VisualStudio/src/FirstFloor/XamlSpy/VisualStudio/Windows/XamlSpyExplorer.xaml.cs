@@ -2,14 +2,16 @@
  * The explorer tool window's content: the explorer's tree of nodes. The tool window composes it,
  * which hands in the explorer, and gives it the shell's selection tracker; the selected node is
  * then offered to the shell as the window's selection. What a search finds takes the tree's place
- * until the search is cleared.
+ * until the search is cleared; a node's name is edited in place and renamed through RenameCommand.
  */
 namespace FirstFloor.XamlSpy.VisualStudio.Windows
 {
     using System.ComponentModel;
     using System.ComponentModel.Composition;
     using System.Linq;
+    using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Input;
     using FirstFloor.XamlSpy.Presentation;
     using Microsoft.VisualStudio.Shell;
     using Microsoft.VisualStudio.Shell.Interop;
@@ -60,6 +62,34 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
                 selection.SelectableObjects = selection.SelectedObjects = new object[] { explorer.SelectedNode };
             }
             TrackSelection.OnSelectChange(selection);
+        }
+
+        private void OnEditorVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var editor = (TextBox)sender;
+            if (editor.IsVisible)
+            {
+                editor.Text = ((Node)editor.DataContext).DisplayName;
+                editor.Focus();
+                editor.SelectAll();
+            }
+        }
+
+        private void OnEditorKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Enter)
+            {
+                explorer.RenameCommand.Execute(((TextBox)sender).Text);
+            }
+            else if (e.Key == Key.Escape)
+            {
+                ((Node)((TextBox)sender).DataContext).IsEditing = false;
+            }
+        }
+
+        private void OnEditorLostFocus(object sender, KeyboardFocusChangedEventArgs e)
+        {
+            ((Node)((TextBox)sender).DataContext).IsEditing = false;
         }
     }
 }
