@@ -3,9 +3,11 @@
  * which hands in the explorer, and gives it the shell's selection tracker; the selected node is
  * then offered to the shell as the window's selection. What a search finds takes the tree's place
  * until the search is cleared; a node's name is edited in place and renamed through RenameCommand.
+ * A busy notice's cancel link runs cmd://cancelalloperations through the link navigator.
  */
 namespace FirstFloor.XamlSpy.VisualStudio.Windows
 {
+    using System;
     using System.ComponentModel;
     using System.ComponentModel.Composition;
     using System.Linq;
@@ -13,6 +15,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
     using System.Windows.Controls;
     using System.Windows.Input;
     using FirstFloor.XamlSpy.Presentation;
+    using FirstFloor.XamlSpy.Presentation.Mui;
     using Microsoft.VisualStudio.Shell;
     using Microsoft.VisualStudio.Shell.Interop;
 
@@ -36,6 +39,9 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
                 explorer.PropertyChanged += OnExplorerPropertyChanged;
             }
         }
+
+        [Import]
+        public ComposableLinkNavigator LinkNavigator { get; set; }
 
         public ITrackSelection TrackSelection { get; set; }
 
@@ -62,6 +68,11 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
                 selection.SelectableObjects = selection.SelectedObjects = new object[] { explorer.SelectedNode };
             }
             TrackSelection.OnSelectChange(selection);
+        }
+
+        private void OnCancelClick(object sender, RoutedEventArgs e)
+        {
+            LinkNavigator.Navigate(new Uri("cmd://cancelalloperations"), this);
         }
 
         private void OnEditorVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

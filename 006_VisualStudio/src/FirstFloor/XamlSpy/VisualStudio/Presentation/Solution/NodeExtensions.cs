@@ -14,7 +14,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation.Solution
         {
             // Project nodes are sorted by name; the second sort key is the same name, so it does
             // not change the order.
-            var nodes = CreateNodeSequence(node.Owner, projects).OrderBy(n => n.DisplayName).ThenBy(n => n.DisplayName).ToArray();
+            var nodes = projects.GetProjectNodes(node).OrderBy(n => n.DisplayName).ThenBy(n => n.DisplayName).ToArray();
             node.AddNodes(nodes);
         }
 
