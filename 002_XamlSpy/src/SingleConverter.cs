@@ -17,8 +17,8 @@ internal sealed class SingleConverter : NumericConverterBase<float>
 
 	protected override float ParseWithFormat(string text, NumberFormatInfo formatInfo)
 	{
-		// NumberStyles.Integer accepts no decimal point or exponent, so "1.5" fails on this path.
-		return float.Parse(text, NumberStyles.Integer, formatInfo);
+		// NumberStyles.Float accepts a sign, a decimal point and an exponent, so "1.5" parses.
+		return float.Parse(text, NumberStyles.Float, formatInfo);
 	}
 
 	protected override string FormatSingle(float value, NumberFormatInfo formatInfo)
