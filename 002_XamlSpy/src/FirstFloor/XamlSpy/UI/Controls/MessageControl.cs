@@ -1,9 +1,10 @@
 /*
  * Shows a message text and a row of commands inside a templated control, collapsing either part
  * when it is empty. OnApplyTemplate caches the template's text block, command list and show and
- * hide storyboards, and wires the container and hide storyboard to handlers. The Text and Commands
- * change handlers and Show and Hide then act on those cached parts. Hide, called directly or by
- * pressing the container, plays the hide animation, and its completion raises Hidden.
+ * hide storyboards, wires the container and hide storyboard to handlers, and shows the Text and
+ * Commands set before it. The Text and Commands change handlers and Show and Hide then act on those
+ * cached parts. Hide, called directly or by pressing the container, plays the hide animation, and
+ * its completion raises Hidden.
  */
 using System;
 using System.Collections.Generic;
@@ -47,9 +48,13 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 
         /// <summary>
         /// A null text is shown as empty, and both null and empty collapse the text block so it
-        /// takes no space.
+        /// takes no space. Before the template is applied there is no text block yet, and
+        /// OnApplyTemplate shows the text.
         /// </summary>
         private void OnTextChanged(string text) {
+            if (this.textBlock == null) {
+                return;
+            }
             this.textBlock.Text = text ?? string.Empty;
             bool hasText = !string.IsNullOrEmpty(text);
             this.textBlock.Visibility = hasText ? Visibility.Visible : Visibility.Collapsed;
@@ -68,9 +73,13 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 
         /// <summary>
         /// Count() walks the sequence to test for items; an empty sequence collapses the command
-        /// row just like null.
+        /// row just like null. Before the template is applied there is no command list yet, and
+        /// OnApplyTemplate shows the commands.
         /// </summary>
         private void OnCommandsChanged(IEnumerable<RelayCommand> values) {
+            if (this.commands == null) {
+                return;
+            }
             this.commands.ItemsSource = values;
             bool hasCommands = values != null && values.Count() > 0;
             this.commands.Visibility = hasCommands ? Visibility.Visible : Visibility.Collapsed;
@@ -95,6 +104,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 
             this.textBlock = (TextBlock)GetTemplateChild("TextBlock");
             this.commands = (ItemsControl)GetTemplateChild("commands");
+            OnTextChanged(this.Text);
+            OnCommandsChanged(this.Commands);
         }
 
         private void OnClick(object sender, Windows.UI.Xaml.Input.PointerRoutedEventArgs e) {
