@@ -165,9 +165,9 @@ internal sealed class GridOverlay : ElementBase
 
     private void InternalRender()
     {
-        // All relative expressions are evaluated against the visualized element's Width and
-        // Height. These can be NaN when unset, which makes the positions NaN too.
-        _dimensions = new Rect(0, 0, GetVisualizedElement().Width, GetVisualizedElement().Height);
+        // All relative expressions are evaluated against the visualized element's laid-out size,
+        // which layout gives even when no Width or Height is set.
+        _dimensions = new Rect(0, 0, GetVisualizedElement().ActualWidth, GetVisualizedElement().ActualHeight);
 
         // A tag of null selects elements with no tag attribute, or elements whose tag list holds
         // the special default token. See MatchesTag.
