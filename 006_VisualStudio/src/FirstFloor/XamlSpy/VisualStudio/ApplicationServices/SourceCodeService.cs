@@ -44,9 +44,9 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
                 // selection is moved.
                 dte.ItemOperations.OpenFile(source.FilePath, null);
                 dynamic selection = dte.ActiveDocument.Selection;
-                // The second argument extends the selection, so the whole target line ends up
+                // The second argument selects the line, so the whole target line ends up
                 // highlighted.
-                selection.MoveToLineAndOffset(source.LineNumber, true);
+                selection.GotoLine(source.LineNumber, true);
             }
         }
 
