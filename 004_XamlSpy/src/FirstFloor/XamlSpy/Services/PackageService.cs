@@ -101,7 +101,7 @@ namespace FirstFloor.XamlSpy.Services
             if (startsWith)
                 filter = filter.Substring(1);
 
-            if (endsWith)
+            if (endsWith && filter.Length > 0)
                 filter = filter.Substring(0, filter.Length - 1);
 
             var queue = new Queue<StorageFolder>();
