@@ -124,12 +124,12 @@ namespace FirstFloor.XamlSpy.Services {
             }            
 
             var cl = RegistrationService.GetInstance().GetRegistrar();
-            var toRemove = cl.InvokeOnClients(ids, "SensorService", "SensorReadingUpdated", new object[] { cl.GetClientId(), o });
+            var signalled = cl.InvokeOnClients(ids, "SensorService", "SensorReadingUpdated", new object[] { cl.GetClientId(), o });
 
             lock (this.locker) {
-                // The list returned by InvokeOnClients replaces the whole listener set, so clients it
-                // leaves out stop getting sensor updates.
-                this.listeners = new List<Guid>(toRemove);
+                // Listeners that InvokeOnClients could not signal (no longer connected) stop getting
+                // sensor updates; those registered meanwhile stay.
+                this.listeners.RemoveAll(id => ids.Contains(id) && !signalled.Contains(id));
                 // The stored reading is updated only after a send, so the one-second gap and the
                 // equality check are measured against the last reading actually sent for this
                 // sensor type.
