@@ -29,8 +29,7 @@ namespace FirstFloor.XamlSpy.UI.Controls
         public TabControl()
             : base("TabControl")
         {
-            // The constructor calls Show before the template is applied, when the storyboards are
-            // still null.
+            // The base constructor applied the template, so the storyboards Show starts are set.
             this.Background = new SolidColorBrush(Color.FromArgb((byte)255, (byte)51, (byte)153, (byte)255));
             
             // align tab panel to left by default
