@@ -114,9 +114,9 @@ namespace FirstFloor.XamlSpy.UI.Controls
                 Point mousePos = e.GetPosition(this);
                 Point deltaPos = new Point(mousePos.X - this.dragStartPoint.Value.X,
                                            mousePos.Y - this.dragStartPoint.Value.Y);
-                // Only movement right or down counts as a drag; a pure left or up move still ends
-                // as a click.
-                if ((deltaPos.X > 0) || (deltaPos.Y > 0))
+                // Movement in any direction counts as a drag, so the release ends it instead of
+                // raising Click.
+                if ((deltaPos.X != 0) || (deltaPos.Y != 0))
                 {
                     this.OnDragging(deltaPos);  // drag the tab
                 }
