@@ -68,8 +68,10 @@ internal sealed class PropertyValueCollector : PropertyValueSerializer {
             }
             bool hasLocalValue = localValue != null && localValue != DependencyProperty.UnsetValue;
             PropertyValue result;
+            string defaultText;
+            ConverterLookup.Convert(property.GetDefaultValue(), out defaultText);
             // Properties that TryCreatePropertyValue refuses are left out entirely.
-            if(!TryCreatePropertyValue(identifier, property.GetName(), value, property.GetTypeName(), hasLocalValue, out result)) {
+            if(!TryCreatePropertyValue(identifier, property.GetName(), value, defaultText, hasLocalValue, out result)) {
                 continue;
             }
             if(property.GetDependencyProperty() != null) {
