@@ -44,8 +44,8 @@ internal abstract class ReflectionAccessor<T> : ConverterBase
 
   protected string FindPropertyName(Type o, T @as)
   {
-  // Compares each PropertyInfo itself with the value, not the property's value.
-  return o.GetProperties().Where(p => p.Equals(@as)).Select(p => p.Name).FirstOrDefault();
+  // The first public static property whose value equals the given one.
+  return o.GetProperties().Where(p => p.GetGetMethod() != null && p.GetGetMethod().IsStatic && Equals(p.GetValue(null, null), @as)).Select(p => p.Name).FirstOrDefault();
   }
 
   protected string[] GetStaticFieldNames(Type o, bool @as)
@@ -57,7 +57,7 @@ internal abstract class ReflectionAccessor<T> : ConverterBase
 
   protected string FindFieldName(Type o, T @as)
   {
-  return o.GetFields().Where(f => f.Equals(@as)).Select(f => f.Name).FirstOrDefault();
+  return o.GetFields().Where(f => f.IsStatic && Equals(f.GetValue(null), @as)).Select(f => f.Name).FirstOrDefault();
   }
 
   protected T GetStaticPropertyValue(Type o, string @as)

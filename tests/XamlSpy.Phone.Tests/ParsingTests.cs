@@ -64,4 +64,16 @@ public class ParsingTests {
         Assert.False(ConverterLookup.Convert(null, out text));
         Assert.False(converter.TryConvertToString(1.5, out text));
     }
+
+    [Fact]
+    public void ConvertersNameTheStaticMemberHoldingAValue() {
+        var names = new StaticNames();
+        Assert.Equal("Ordinal", names.Property(typeof(StringComparer), StringComparer.Ordinal));
+        Assert.Equal("MaxValue", names.Field(typeof(TimeSpan), TimeSpan.MaxValue));
+    }
+
+    private sealed class StaticNames : ReflectionAccessor<object> {
+        public string Property(Type type, object value) { return FindPropertyName(type, value); }
+        public string Field(Type type, object value) { return FindFieldName(type, value); }
+    }
 }
