@@ -35,7 +35,7 @@ public class StorageServiceTests {
 
         var listing = storage.GetFoldersAndFiles(0, root);
         Assert.Equal(new[] { false, true }, listing.Select(e => e.IsFile));
-        Assert.Equal(2, storage.GetAllFoldersAndFiles(0, root).Length);
+        Assert.Equal(new[] { false, true, true }, storage.GetAllFoldersAndFiles(0, root).Select(e => e.IsFile));
         Assert.Equal("text/xml", storage.Search(0, new SearchQuery { SearchTerm = "deep", MaxResults = 10 }).Single(e => e.Path.StartsWith(root)).ContentType);
         Assert.Single(storage.GetStorageFileSystems());
 

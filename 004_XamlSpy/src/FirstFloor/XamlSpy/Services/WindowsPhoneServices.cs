@@ -347,8 +347,8 @@ namespace FirstFloor.XamlSpy.Services {
         /// <returns>Enumeration of files and folders that match the specified search terms.</returns>
         public FileSystemEntry[] Search(int storeType, SearchQuery query) {
             using (var store = this.OpenStore(storeType)) {
-                // The pattern built from the search term is applied to file names only.
-                // Directories are always descended with "*" and are never returned themselves.
+                // The pattern built from the search term is applied to folder and file names.
+                // Directories are always descended with "*".
                 var searchFor = SearchTextHelper.GetWildcardRegex(query.SearchTerm);
                 Func<string, bool, FileSystemEntry> factory = (p, isFile) => (isFile ? this.GetFileEntry(store, p) : this.GetFolderEntry(store, p));
                 // Take stops the lazy recursive walk once MaxResults entries have been produced.
@@ -627,11 +627,15 @@ namespace FirstFloor.XamlSpy.Services {
         }
 
         /// <summary>
-        /// Walks subdirectories depth first, yielding the matching files of each before the files
-        /// of the current directory. Every subdirectory is entered regardless of searchPattern, and
-        /// folders never appear in the output.
+        /// Walks subdirectories depth first, yielding the matching folders of the current directory,
+        /// then the entries of each subdirectory, then the matching files of the current directory.
+        /// Every subdirectory is entered regardless of searchPattern.
         /// </summary>
         private IEnumerable<T> GetEntries<T>(IsolatedStorageFile store, string path, string searchPattern, Func<string, bool, T> factory) where T : FileSystemEntryInfo {
+            foreach (var folder in this.GetDirectoryPaths(store, path, searchPattern)) {
+                yield return factory(folder, false);
+            }
+
             foreach (var folder in this.GetDirectoryPaths(store, path, "*")) {
                 var sub = this.GetEntries(store, folder, searchPattern, factory);
                 foreach (var f in sub) {
