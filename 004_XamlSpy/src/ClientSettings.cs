@@ -292,8 +292,9 @@ internal sealed partial class ClientSettings {
     }
 
    private void RaiseDisconnected() {
-       if (this.disconnected != null) {
-           this.disconnected(this, System.EventArgs.Empty);
+       System.EventHandler handler = this.disconnected;
+       if (handler != null) {
+           handler(this, System.EventArgs.Empty);
         }
    }
 

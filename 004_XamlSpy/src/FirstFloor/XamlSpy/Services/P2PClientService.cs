@@ -36,10 +36,9 @@ namespace FirstFloor.XamlSpy.Services {
         public event System.EventHandler<ConnectCompletedEventArgs> ConnectCompleted;
         
         private void RaiseConnectCompleted(ConnectCompletedEventArgs e) {
-            // Read twice, so a handler removed on another thread between the check and the call
-            // can still cause a null reference.
-            if ((this.ConnectCompleted != null)) {
-                this.ConnectCompleted(this, e);
+            System.EventHandler<ConnectCompletedEventArgs> handler = this.ConnectCompleted;
+            if ((handler != null)) {
+                handler(this, e);
             }
         }
         
