@@ -123,6 +123,10 @@ internal static class StorageHelper
 			for (int i = 0; i < array.Length; i++)
 			{
 				string name = array[i];
+				if (name.Length == 0 || name == ".")
+				{
+					continue;
+				}
 				// OpenIfExists makes this repeatable: existing folders are reused and missing ones
 				// are created level by level.
 				current = await current.CreateFolderAsync(name, CreationCollisionOption.OpenIfExists);
@@ -341,7 +345,7 @@ internal static class StorageHelper
 			{
 				array = new byte[Math.Min((long)pageSize, stream.Length - (long)num)];
 				stream.Seek((long)num, SeekOrigin.Begin);
-				stream.Read(array, 0, array.Length);
+				stream.ReadExactly(array, 0, array.Length);
 			}
 			result = new FilePage
 			{

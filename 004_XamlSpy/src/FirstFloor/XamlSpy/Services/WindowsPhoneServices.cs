@@ -385,7 +385,7 @@ namespace FirstFloor.XamlSpy.Services {
                     if (index < stream.Length) {
                         data = new byte[Math.Min(pageSize, stream.Length - index)];
                         stream.Seek(index, SeekOrigin.Begin);
-                        stream.Read(data, 0, data.Length);
+                        stream.ReadExactly(data, 0, data.Length);
                     }
 
                     return new FilePage { Data = data, TotalFileSize = stream.Length };
