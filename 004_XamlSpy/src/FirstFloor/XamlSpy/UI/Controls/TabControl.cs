@@ -29,8 +29,7 @@ namespace FirstFloor.XamlSpy.UI.Controls
         public TabControl()
             : base("TabControl")
         {
-            // The constructor calls Show before the template is applied, when the storyboards are
-            // still null.
+            // The base constructor applied the template, so the storyboards Show starts are set.
             this.Background = new SolidColorBrush(Color.FromArgb((byte)255, (byte)51, (byte)153, (byte)255));
             
             // align tab panel to left by default
@@ -115,9 +114,9 @@ namespace FirstFloor.XamlSpy.UI.Controls
                 Point mousePos = e.GetPosition(this);
                 Point deltaPos = new Point(mousePos.X - this.dragStartPoint.Value.X,
                                            mousePos.Y - this.dragStartPoint.Value.Y);
-                // Only movement right or down counts as a drag; a pure left or up move still ends
-                // as a click.
-                if ((deltaPos.X > 0) || (deltaPos.Y > 0))
+                // Movement in any direction counts as a drag, so the release ends it instead of
+                // raising Click.
+                if ((deltaPos.X != 0) || (deltaPos.Y != 0))
                 {
                     this.OnDragging(deltaPos);  // drag the tab
                 }
