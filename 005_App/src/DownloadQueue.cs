@@ -169,10 +169,16 @@ public sealed partial class DownloadQueue
         if (busy || navigationItem == null) return;
         busy = true;
         log.Trace(CultureInfo.InvariantCulture, ResourceStringReader.DecodeString(1753709869), navigationItem.Url());
-        if (!SendString(navigationItem.Url(), navigationItem.ForceReload()))
+        Uri uri;
+        if (!Uri.TryCreate(navigationItem.Url(), UriKind.Absolute, out uri))
+        {
+            // A URL that is not absolute can't be loaded: it fails as a download without a response does.
+            Complete(navigationItem.Url(), (int) HttpStatusCode.NotFound, null, null, true);
+        }
+        else if (!SendString(navigationItem.Url(), navigationItem.ForceReload()))
         {
             log.Info(CultureInfo.InvariantCulture, ResourceStringReader.DecodeString(1753710016), new object[0]);
-            webClient.DownloadDataAsync(new Uri(navigationItem.Url(), UriKind.Absolute), navigationItem.Url());
+            webClient.DownloadDataAsync(uri, navigationItem.Url());
         }
     }
 

@@ -72,6 +72,25 @@ namespace Desktop.Tests
         }
 
         [Fact]
+        public void ReportsARelativeUrlAsFailedAndTheQueueGoesOn()
+        {
+            using (var server = new TestServer(new Dictionary<string, byte[]> { { "/b.package", Encoding.UTF8.GetBytes("b") } })) {
+                var completed = new BlockingCollection<DownloadCompletedEventArgs>();
+                var queue = Queue(completed);
+                var state = new object();
+                queue.Enqueue("a.package", false, state);
+
+                var failed = Next(completed);
+                Assert.Same(state, failed.UserState);
+                Assert.IsType<WebException>(failed.Error);
+
+                var next = new object();
+                queue.Enqueue(server.Root + "b.package", true, next);
+                Assert.Equal("b", Encoding.UTF8.GetString(Next(completed).Data()));
+            }
+        }
+
+        [Fact]
         public void FlushReportsEveryQueuedRequestAsCancelledAndTheQueueGoesOn()
         {
             using (var server = new TestServer(new Dictionary<string, byte[]> { { "/b.package", Encoding.UTF8.GetBytes("b") } })) {
