@@ -77,7 +77,7 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
 
     public BrowserViewModel()
     {
-        // Order matters: ComputeSize takes the first entry that fits, and the last entry is the
+        // Order matters: ComputeSize takes the first entry that matches, and the last entry is the
         // live current-size option.
         this.resizeOptions = new SizeDisplay[]
         {
@@ -343,13 +343,13 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
             return;
         }
 
-        // Picks the first preset strictly smaller in both directions, in array order; for an
-        // 800x600 view box that is 640x480. The current-size entry is tested with its previous
-        // Size, because it is updated only afterwards.
-        SizeDisplay size = this.resizeOptions.Where(o => o.Size.Width < viewbox.Width && o.Size.Height < viewbox.Height).FirstOrDefault();
+        // Picks the first preset of the same size, in array order; for an 800x600 view box that
+        // is 800x600. The current-size entry is tested with its previous Size, because it is
+        // updated only afterwards.
+        SizeDisplay size = this.resizeOptions.Where(o => o.Size.Width == viewbox.Width && o.Size.Height == viewbox.Height).FirstOrDefault();
         if (size == null)
         {
-            // No preset fits, e.g. a 600x400 view box, so the current-size entry is used.
+            // No preset matches, e.g. a 600x400 view box, so the current-size entry is used.
             size = resizeOptionCurrentSize;
         }
         // The current-size entry always takes the measured view box, whichever option was chosen.
