@@ -565,6 +565,7 @@ internal sealed partial class BrowserHost {
 
                 // Replace each external part with a reference to a file containing
                 // a strong name signed copy of the original package.
+                var shift = 0; // how far the replacements so far moved the later matches
                 foreach (Match match in matches) {
                     var group = match.Groups[1];
                     var value = group.Value;
@@ -607,16 +608,17 @@ internal sealed partial class BrowserHost {
 
                         // Change the source property to point to a local file.
                         var dest = new StringBuilder();
-                        // The captured text is replaced by the copy's file URI: the text before
-                        // group.Index, then the URI, then the text from group.Index + group.Length
-                        // onward. For Source="a.package" the group starts at 8 with length 9, so
-                        // the quotes survive.
-                        dest.Append(source, 0, group.Index);
+                        // The captured text is replaced by the copy's file URI in the text as the
+                        // earlier replacements left it: the text before group.Index + shift, then
+                        // the URI, then the text after the captured value. For Source="a.package"
+                        // the group starts at 8 with length 9, so the quotes survive.
+                        dest.Append(source, 0, group.Index + shift);
                         dest.Append(targetUri);
-                        StringBuilderHelper.AppendSubstring(dest, source, group.Index + group.Length);
+                        StringBuilderHelper.AppendSubstring(dest, source, group.Index + shift + group.Length);
+                        shift += dest.Length - source.Length;
 
                         // Cache modified document
-                        modifiedDocuments[url] = dest.ToString();
+                        modifiedDocuments[url] = source = dest.ToString();
                     }
                     else {
                         log.Trace(CultureInfo.InvariantCulture, "Not a valid package: {0}.", sourceFileName);
