@@ -539,6 +539,7 @@ internal sealed partial class BrowserHost {
         }
         catch (Exception err) {
             log.Error("Failed to rewrite package.", err);
+            OnError(err);
         }
         return data;
     }
