@@ -165,9 +165,9 @@ public sealed partial class DownloadQueue
         lock (syncLock)
         {
             if (navigationQueue.Count > 0) navigationItem = navigationQueue.Peek();
+            if (busy || navigationItem == null) return;
+            busy = true;
         }
-        if (busy || navigationItem == null) return;
-        busy = true;
         log.Trace(CultureInfo.InvariantCulture, ResourceStringReader.DecodeString(1753709869), navigationItem.Url());
         Uri uri;
         if (!Uri.TryCreate(navigationItem.Url(), UriKind.Absolute, out uri))
