@@ -27,9 +27,7 @@ sealed class SingleConverter : NumberConverter<float>
 	/// </summary>
 	protected override float ParseWithFormat(string value, NumberFormatInfo format)
 	{
-		// NumberStyles.Integer rejects decimal points and exponents, so this path accepts only
-		// whole numbers.
-		return float.Parse(value, NumberStyles.Integer, format);
+		return float.Parse(value, NumberStyles.Float, format);
 	}
 
 	/// <summary>

@@ -12,12 +12,14 @@ using Xunit;
 public class ConverterTests
 {
     [Fact]
-    public void SingleReadsWholeNumbersAndHexAndWritesNineDigits()
+    public void SingleReadsDecimalNumbersAndHexAndWritesNineDigits()
     {
         var converter = new SingleConverter();
         Assert.Equal(2f, converter.ConvertFrom(" 2 "));
         Assert.Equal(10f, converter.ConvertFrom("#10"));
-        Assert.Throws<FormatException>(() => converter.ConvertFrom("1.5"));
+        Assert.Equal(1.5f, converter.ConvertFrom("1.5"));
+        Assert.Equal(-2500f, converter.ConvertFrom("-2.5e3"));
+        Assert.Throws<FormatException>(() => converter.ConvertFrom("1,5"));
         Assert.Equal("0.100000001", converter.ConvertTo(0.1f));
     }
 
