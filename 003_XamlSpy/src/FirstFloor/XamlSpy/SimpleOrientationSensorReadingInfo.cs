@@ -44,7 +44,7 @@ namespace FirstFloor.XamlSpy {
         /// </summary>
         public override string ToString()
         {
-            return "{0}={1}";
+            return "sosr " + this.Orientation;
         }
     }
 }

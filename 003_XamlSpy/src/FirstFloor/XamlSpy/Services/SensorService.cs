@@ -177,11 +177,10 @@ namespace FirstFloor.XamlSpy.Services {
 
 			var main = ServiceContainer.GetInstance().GetClientContext();
             var remoteReceivers = main.SendTo(targetTypes, "SensorService", "SensorReadingUpdated", main.GetClientId(), reading);
-            // Replaces the listener list with the clients the send actually reached, so clients
-            // that failed to receive drop out. A client that registers while the send is in flight
-            // is lost here, because it is overwritten by the older snapshot.
+            // Clients of the snapshot that the send did not reach drop out; a client that
+            // registers or unregisters while the send is in flight keeps its change.
             lock(syncRoot) {
-                this.listeners = new List<Guid>(remoteReceivers);
+                this.listeners.RemoveAll(id => targetTypes.Contains(id) && !remoteReceivers.Contains(id));
                 // The stored reading is the last one sent, not the last one seen, so the
                 // one-second window counts from the last forward.
                 readings[type] = reading;
