@@ -201,6 +201,9 @@ internal static class FileEntryLoader
                 }
                 parts.RemoveAt(parts.Count - 1);
             }
+            else if (part.IndexOf(':') >= 0) {
+                throw new UnauthorizedAccessException("The path leaves the store: " + path);
+            }
             else {
                 parts.Add(part);
             }

@@ -111,8 +111,15 @@ namespace FirstFloor.XamlSpy.Services
 
         public async Task<object> WriteFilePage(int storeType, string path, byte []page, PathCollisionOption option)
         {
-            // The page is appended to the file at path within the store.
-            using (var fileHandle=await FileHandle.CreateFileHandle(FileHelper.CombinePath(FileEntryLoader.GetRootFolder(storeType).Path, path), FileAccessMode.ReadWrite))
+            // The page is appended to the file at path within the store; a path that resolves
+            // outside the store root is refused before any file is created.
+            var root = FileEntryLoader.GetRootFolder(storeType).Path;
+            var fullPath = Path.GetFullPath(FileHelper.CombinePath(root, path));
+            if (!IsWithinRoot(root, fullPath))
+            {
+                throw new UnauthorizedAccessException();
+            }
+            using (var fileHandle=await FileHandle.CreateFileHandle(fullPath, FileAccessMode.ReadWrite))
             {
                 await fileHandle.FileStream.WriteAsync(page, 0, page.Length);
                 fileHandle.FileStream.Flush();
@@ -126,6 +133,10 @@ namespace FirstFloor.XamlSpy.Services
             var parent = Path.GetDirectoryName(path);
             var name = Path.GetFileName(path);
             var p = await FileEntryLoader.GetFolder(folder, parent);
+            if (!IsWithinRoot(folder.Path, p.Path))
+            {
+                throw new UnauthorizedAccessException();
+            }
             var newfolder = await p.CreateFolderAsync(name, (CreationCollisionOption)option);
             var result = await FileEntryLoader.GetFileSystemEntry(folder, newfolder);
             return result;
