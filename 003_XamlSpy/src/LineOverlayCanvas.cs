@@ -433,10 +433,10 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             var stepX = this.ToHorizontal(horizontalGap.Value);
             // The step covers a box plus its gap, keeping the gap's sign so a negative gap repeats
             // backward. Example: width 40, gap 10 gives step 50; gap -10 gives -50. A zero gap
-            // counts as non-positive and yields -width.
-            stepX = stepX > 0d ? stepX + width : stepX - width;
+            // sets boxes edge to edge, with step width.
+            stepX = stepX >= 0d ? stepX + width : stepX - width;
             var stepY = this.ToVertical(verticalGap.Value);
-            stepY = stepY > 0d ? stepY + height : stepY - height;
+            stepY = stepY >= 0d ? stepY + height : stepY - height;
             var limitY = this.ToVertical(bottom);
             // Columns form the outer loop and rows the inner one, so the grid fills column by
             // column up to the right and bottom limits.
@@ -449,7 +449,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         if (horizontalGap.HasValue)
         {
             var stepX = this.ToHorizontal(horizontalGap.Value);
-            stepX = stepX > 0d ? stepX + width : stepX - width;
+            stepX = stepX >= 0d ? stepX + width : stepX - width;
             LineOverlayCanvas.Repeat(x, this.ToHorizontal(right), stepX,
                 left => this.DrawBox(width, height, left, y, borderState, fill, captionState));
             return;
@@ -458,7 +458,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         if (verticalGap.HasValue)
         {
             var stepY = this.ToVertical(verticalGap.Value);
-            stepY = stepY > 0d ? stepY + height : stepY - height;
+            stepY = stepY >= 0d ? stepY + height : stepY - height;
             LineOverlayCanvas.Repeat(y, this.ToVertical(bottom), stepY,
                 top => this.DrawBox(width, height, x, top, borderState, fill, captionState));
         }
@@ -634,9 +634,11 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             Padding = new Thickness(2, 0, 2, 0)
         };
 
-        // Measuring with unbounded space gives the text its natural width; 4 adds the border's
-        // 2-pixel left and right padding.
+        // Measuring with unbounded space gives the text its natural width, which arranging it
+        // at that size sets as its actual width; 4 adds the border's 2-pixel left and right
+        // padding.
         text.Measure(new Size(double.MaxValue, double.MaxValue));
+        text.Arrange(new Rect(new Point(), text.DesiredSize));
 
         width = text.ActualWidth + 4;
 

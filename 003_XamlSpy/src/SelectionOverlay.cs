@@ -297,9 +297,10 @@ internal sealed class SelectionOverlay : HostedElementBase
 					Margin = new Windows.UI.Xaml.Thickness(3),
 					Text = text
 				};
-				// Measured with unbounded size so the label never wraps; the +6 below adds the
-				// 3-pixel margin on both sides.
+				// Measured with unbounded size so the label never wraps, then arranged at that size
+				// so its actual size is set; the +6 below adds the 3-pixel margin on both sides.
 				textBlock.Measure(new Windows.Foundation.Size(double.MaxValue, double.MaxValue));
+				textBlock.Arrange(new Windows.Foundation.Rect(new Windows.Foundation.Point(), textBlock.DesiredSize));
 
 				var width = textBlock.ActualWidth + 6;
 				var height = textBlock.ActualHeight + 6;
