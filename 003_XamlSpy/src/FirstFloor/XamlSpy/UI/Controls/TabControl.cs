@@ -115,9 +115,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 				Point mousePoint = e.GetCurrentPoint(this).Position;
 				Point deltaPoint = new Point(mousePoint.X - lastMousePoint.Value.X, mousePoint.Y - lastMousePoint.Value.Y);
 
-				// Only a positive X or Y delta counts as dragging; movement purely left or up
-				// raises no Dragging and does not suppress the click.
-				if (deltaPoint.X > 0 || deltaPoint.Y > 0) {
+				// Any X or Y delta counts as dragging and suppresses the click.
+				if (deltaPoint.X != 0 || deltaPoint.Y != 0) {
 					RaiseDragging(deltaPoint);
 				}
 
