@@ -319,10 +319,12 @@ internal abstract class DistinctExtensions : IDisposable
 			{
 				if (current.GetCollection() != null)
 				{
-					// Collections holding framework elements are skipped here because those
-					// elements already appear through the visual tree.
+					// The items of collections holding framework elements are skipped here, their
+					// property element closed empty, because those elements already appear through
+					// the visual tree.
 					if (current.GetCollection().OfType<FrameworkElement>().FirstOrDefault<FrameworkElement>() != null)
 					{
+						this.WriteEndElement();
 						continue;
 					}
 					// Writable collection properties get a wrapper element named after the
