@@ -432,10 +432,10 @@ namespace FirstFloor.XamlSpy.Services {
                 FrameworkElement selectedItem = DependencyTreeHelpers.GetObject(id) as FrameworkElement;
                 if (selectedItem != null)
                 {
-                    // The method acts only when called on the element's UI thread. Otherwise, as
-                    // with an unknown ID, a non-FrameworkElement, or an element outside any
-                    // PopupScope, the call does nothing.
-                    if (selectedItem.Dispatcher.HasThreadAccess)
+                    // The selection runs on the element's UI thread, as a remote call arrives off
+                    // it. As with an unknown ID or a non-FrameworkElement, an element outside any
+                    // PopupScope is not selected.
+                    DispatcherHelper.Invoke<object>(delegate
                     {
                         PopupScope scope = PopupScope.GetScope(selectedItem);
                         if (scope != null)
@@ -446,7 +446,8 @@ namespace FirstFloor.XamlSpy.Services {
                                 this.RaiseSelectionChanged(selectedItem);
                             }
                         }
-                    }
+                        return null;
+                    }, selectedItem.Dispatcher);
                 }
             }
         }
