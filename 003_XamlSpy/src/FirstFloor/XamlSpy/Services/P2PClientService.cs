@@ -73,7 +73,14 @@ namespace FirstFloor.XamlSpy.Services
             }
             catch (Exception ex)
             {
-                // On failure the initiator stays registered in the dictionary.
+                // On failure the initiator leaves the dictionary, unless a later Connect replaced it.
+                lock (this.initiatorsLock)
+                {
+                    if (this.initiators.ContainsKey(clientId) && this.initiators[clientId] == initiator)
+                    {
+                        this.initiators.Remove(clientId);
+                    }
+                }
                 this.OnConnectCompleted(new ConnectCompletedEventArgs(null, initiator, ex));
             }
         }
