@@ -111,20 +111,23 @@ namespace FirstFloor.XamlSpy.Services
 
         public async Task<object> WriteFilePage(int storeType, string path, byte []page, PathCollisionOption option)
         {
-            // The page is appended to the file at path within the store; a path that resolves
-            // outside the store root is refused before any file is created.
+            // The page is appended to the file at path within the store, which an existing file
+            // is first handled as the option says (OpenIfExists keeps it, so later pages append);
+            // a path that resolves outside the store root is refused before any file is created.
+            // The path written is returned, as the desktop reads it.
             var root = FileEntryLoader.GetRootFolder(storeType).Path;
             var fullPath = Path.GetFullPath(FileHelper.CombinePath(root, path));
             if (!IsWithinRoot(root, fullPath))
             {
                 throw new UnauthorizedAccessException();
             }
-            using (var fileHandle=await FileHandle.CreateFileHandle(fullPath, FileAccessMode.ReadWrite))
+            using (var fileHandle=await FileHandle.CreateFileHandle(fullPath, FileAccessMode.ReadWrite, (CreationCollisionOption)option))
             {
                 await fileHandle.FileStream.WriteAsync(page, 0, page.Length);
                 fileHandle.FileStream.Flush();
+                fullPath = fileHandle.FilePath;
             }
-            return page.Length;
+            return FileHelper.GetRelativePath(root, fullPath);
         }
 
         public async Task<object> CreateFolder(int storeType, string path, PathCollisionOption option)
