@@ -111,13 +111,23 @@ namespace FirstFloor.XamlSpy.Services
 
         public async Task<object> WriteFilePage(int storeType, string path, byte []page, PathCollisionOption option)
         {
-            // The page is appended to the file at path within the store.
-            using (var fileHandle=await FileHandle.CreateFileHandle(FileHelper.CombinePath(FileEntryLoader.GetRootFolder(storeType).Path, path), FileAccessMode.ReadWrite))
+            // The page is appended to the file at path within the store, which an existing file
+            // is first handled as the option says (OpenIfExists keeps it, so later pages append);
+            // a path that resolves outside the store root is refused before any file is created.
+            // The path written is returned, as the desktop reads it.
+            var root = FileEntryLoader.GetRootFolder(storeType).Path;
+            var fullPath = Path.GetFullPath(FileHelper.CombinePath(root, path));
+            if (!IsWithinRoot(root, fullPath))
+            {
+                throw new UnauthorizedAccessException();
+            }
+            using (var fileHandle=await FileHandle.CreateFileHandle(fullPath, FileAccessMode.ReadWrite, (CreationCollisionOption)option))
             {
                 await fileHandle.FileStream.WriteAsync(page, 0, page.Length);
                 fileHandle.FileStream.Flush();
+                fullPath = fileHandle.FilePath;
             }
-            return page.Length;
+            return FileHelper.GetRelativePath(root, fullPath);
         }
 
         public async Task<object> CreateFolder(int storeType, string path, PathCollisionOption option)
@@ -126,6 +136,10 @@ namespace FirstFloor.XamlSpy.Services
             var parent = Path.GetDirectoryName(path);
             var name = Path.GetFileName(path);
             var p = await FileEntryLoader.GetFolder(folder, parent);
+            if (!IsWithinRoot(folder.Path, p.Path))
+            {
+                throw new UnauthorizedAccessException();
+            }
             var newfolder = await p.CreateFolderAsync(name, (CreationCollisionOption)option);
             var result = await FileEntryLoader.GetFileSystemEntry(folder, newfolder);
             return result;
