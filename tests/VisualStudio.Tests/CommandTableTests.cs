@@ -14,7 +14,7 @@ public class CommandTableTests
 
     private static string PartFolder([CallerFilePath] string path = null)
     {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(path), "../../006_VisualStudio"));
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(path), "../../VisualStudio"));
     }
 
     private static int ParseId(string text)

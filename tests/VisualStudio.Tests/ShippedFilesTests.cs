@@ -12,7 +12,7 @@ public class ShippedFilesTests
     {
         // The extension built in this test's configuration: bin/<configuration>/net48.
         var configuration = Directory.GetParent(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Name;
-        return Path.Combine(Path.GetDirectoryName(path), "../../006_VisualStudio/bin", configuration, "net48");
+        return Path.Combine(Path.GetDirectoryName(path), "../../VisualStudio/bin", configuration, "net48");
     }
 
     [Fact]
