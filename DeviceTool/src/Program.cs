@@ -45,30 +45,30 @@ internal sealed class DeviceTool
 
         // FindDevice runs before the try block, so an unknown id throws without reaching
         // Disconnect.
-        var dev = FindDevice(deviceId);
+        var device = FindDevice(deviceId);
         try {
-            dev.Connect();
-            if (dev.IsApplicationInstalled(manifest.ProductId)) {
-                var app = dev.GetApplication(manifest.ProductId);
+            device.Connect();
+            if (device.IsApplicationInstalled(manifest.ProductId)) {
+                var app = device.GetApplication(manifest.ProductId);
                 try {
                     app.TerminateRunningInstances();
                     app.UpdateApplication(manifest.Genre, null, packagePath);
                 }
                 catch (SmartDeviceException) {
                     app.Uninstall();
-                    dev.InstallApplication(manifest.ProductId, manifest.ProductId, manifest.Genre, icon, packagePath);
-                    app = dev.GetApplication(manifest.ProductId);
+                    device.InstallApplication(manifest.ProductId, manifest.ProductId, manifest.Genre, icon, packagePath);
+                    app = device.GetApplication(manifest.ProductId);
                 }
                 app.Launch();
             }
             else {
-                var app = dev.InstallApplication(manifest.ProductId, manifest.ProductId, manifest.Genre, icon, packagePath);
+                var app = device.InstallApplication(manifest.ProductId, manifest.ProductId, manifest.Genre, icon, packagePath);
                 app.Launch();
             }
         }
         finally {
             // Runs whether install, update or launch succeeded or threw.
-            dev.Disconnect();
+            device.Disconnect();
         }
     }
 
@@ -76,11 +76,11 @@ internal sealed class DeviceTool
     {
         // Platforms are searched in order, and the first one that returns a device for the id
         // wins.
-        var dsm = new DatastoreManager(1033);
-        foreach (var pl in dsm.GetPlatforms()) {
-            var dev = pl.GetDevice(new ObjectId(deviceId));
-            if (dev != null) {
-                return dev;
+        var datastore = new DatastoreManager(1033);
+        foreach (var platform in datastore.GetPlatforms()) {
+            var device = platform.GetDevice(new ObjectId(deviceId));
+            if (device != null) {
+                return device;
             }
         }
         throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringResolver.GetString(1388791248), deviceId));
@@ -88,28 +88,28 @@ internal sealed class DeviceTool
 
     static void ListDevices()
     {
-        var dsm = new DatastoreManager(1033);
+        var datastore = new DatastoreManager(1033);
         // Disposing the writer flushes the XML to standard output; each platform element holds a
         // nested list element of devices.
-        using (var wr = XmlWriter.Create(Console.Out)) {
-            wr.WriteStartElement(StringResolver.GetString(1388791220));
-            foreach (var pl in dsm.GetPlatforms()) {
-                wr.WriteStartElement(StringResolver.GetString(1388791204));
-                wr.WriteAttributeString(StringResolver.GetString(1388791191), pl.Id.ToString());
-                wr.WriteAttributeString(StringResolver.GetString(1388791196), pl.Name);
-                wr.WriteStartElement(StringResolver.GetString(1388791171));
-                foreach (var dev in pl.GetDevices()) {
-                    wr.WriteStartElement(StringResolver.GetString(1388791157));
-                    wr.WriteAttributeString(StringResolver.GetString(1388791191), dev.Id.ToString());
-                    wr.WriteAttributeString(StringResolver.GetString(1388791196), dev.Name);
-                    wr.WriteAttributeString(StringResolver.GetString(1388791142), dev.IsEmulator().ToString());
-                    wr.WriteEndElement();
+        using (var writer = XmlWriter.Create(Console.Out)) {
+            writer.WriteStartElement(StringResolver.GetString(1388791220));
+            foreach (var platform in datastore.GetPlatforms()) {
+                writer.WriteStartElement(StringResolver.GetString(1388791204));
+                writer.WriteAttributeString(StringResolver.GetString(1388791191), platform.Id.ToString());
+                writer.WriteAttributeString(StringResolver.GetString(1388791196), platform.Name);
+                writer.WriteStartElement(StringResolver.GetString(1388791171));
+                foreach (var device in platform.GetDevices()) {
+                    writer.WriteStartElement(StringResolver.GetString(1388791157));
+                    writer.WriteAttributeString(StringResolver.GetString(1388791191), device.Id.ToString());
+                    writer.WriteAttributeString(StringResolver.GetString(1388791196), device.Name);
+                    writer.WriteAttributeString(StringResolver.GetString(1388791142), device.IsEmulator().ToString());
+                    writer.WriteEndElement();
                 }
                 // The first call closes the device list, the second the platform element.
-                wr.WriteEndElement();
-                wr.WriteEndElement();
+                writer.WriteEndElement();
+                writer.WriteEndElement();
             }
-            wr.WriteEndElement();
+            writer.WriteEndElement();
         }
     }
 }

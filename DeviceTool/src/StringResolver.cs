@@ -21,15 +21,15 @@ internal static partial class StringResolver
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static string GetString(int id)
     {
-        string t0;
+        string text;
         // On a miss, ResolveString is called while the lock is still held.
         lock(cache) {
-            t0 = cache.Find(id);
-            if (t0 == null) {
+            text = cache.Find(id);
+            if (text == null) {
                 return ResolveString(id);
             }
         }
-        return t0;
+        return text;
     }
 
     // The strings stay hidden: an id resolves to "_" and its number, which is cached.
@@ -53,17 +53,17 @@ internal static partial class StringResolver
 
         public StringCache(int numStrings)
         {
-            var num = 16;
+            var size = 16;
             numStrings <<= 1;
-            // Stops at the first power of two at least twice the requested count; if num overflows
+            // Stops at the first power of two at least twice the requested count; if size overflows
             // to a negative value, 16 slots are used instead.
-            while (num < numStrings && num > 0) {
-                num <<= 1;
+            while (size < numStrings && size > 0) {
+                size <<= 1;
             }
-            if (num < 0) {
-                num = 16;
+            if (size < 0) {
+                size = 16;
             }
-            buckets = new Bucket[num];
+            buckets = new Bucket[size];
         }
 
         public int GetCount()
@@ -73,61 +73,61 @@ internal static partial class StringResolver
 
         private void Grow()
         {
-            var externalTable = buckets;
-            var length = externalTable.Length;
-            var num2 = length << 1;
+            var oldBuckets = buckets;
+            var length = oldBuckets.Length;
+            var newLength = length << 1;
             // If doubling would overflow, the table is kept unchanged.
-            if (num2 <= 0) {
+            if (newLength <= 0) {
                 return;
             }
-            var array = new Bucket[num2];
-            var num3 = 0;
+            var newBuckets = new Bucket[newLength];
+            var newCount = 0;
             var index = 0;
             while (index < length) {
-                var text = externalTable[index].Text;
+                var text = oldBuckets[index].Text;
                 if (text != null) {
-                    var l = externalTable[index].Hash;
+                    var hash = oldBuckets[index].Hash;
                     // Each entry is reinserted at its hash masked to the new size, probing forward
                     // past occupied slots; count is then recomputed from the copied entries.
-                    var num6 = l & (num2 - 1);
+                    var slot = hash & (newLength - 1);
                     while (true) {
-                        if (array[num6].Text == null) {
-                            array[num6].Text = text;
-                            array[num6].Hash = l;
-                            num3++;
+                        if (newBuckets[slot].Text == null) {
+                            newBuckets[slot].Text = text;
+                            newBuckets[slot].Hash = hash;
+                            newCount++;
                             break;
                         }
-                        num6++;
-                        if (num6 >= num2) {
-                            num6 = 0;
+                        slot++;
+                        if (slot >= newLength) {
+                            slot = 0;
                         }
                     }
                 }
                 index++;
             }
-            buckets = array;
-            count = num3;
+            buckets = newBuckets;
+            count = newCount;
         }
 
         public string Find(int id)
         {
-            var array = buckets;
-            var length = array.Length;
-            var num2 = id & (length - 1);
+            var table = buckets;
+            var length = table.Length;
+            var slot = id & (length - 1);
             string text = null;
             while (true) {
                 // Empty slots hold Hash 0, so an id of 0 stops at the first empty slot and returns
                 // null.
-                if (array[num2].Hash == id) {
-                    text = array[num2].Text;
+                if (table[slot].Hash == id) {
+                    text = table[slot].Text;
                     break;
                 }
-                if (array[num2].Text == null) {
+                if (table[slot].Text == null) {
                     break;
                 }
-                num2++;
-                if (num2 >= length) {
-                    num2 = 0;
+                slot++;
+                if (slot >= length) {
+                    slot = 0;
                 }
             }
             return text;
@@ -136,23 +136,23 @@ internal static partial class StringResolver
         public void Store(int id, string s)
         {
             int slot;
-            var array = buckets;
-            var length = array.Length;
-            var flag = false;
-            var num = length >> 1;
+            var table = buckets;
+            var length = table.Length;
+            var isEmpty = false;
+            var half = length >> 1;
             slot = id & (length - 1);
             while (true) {
-                var num2 = array[slot].Hash;
-                flag = (array[slot].Text == null);
+                var hash = table[slot].Hash;
+                isEmpty = (table[slot].Text == null);
                 // A known id has its text replaced without changing count, and a new id takes the
                 // first empty slot; with 32 slots, the 17th new entry pushes count past 16 and
                 // triggers Grow.
-                if (num2 == id || flag) {
-                    array[slot].Text = s;
-                    if (flag) {
-                        array[slot].Hash = id;
+                if (hash == id || isEmpty) {
+                    table[slot].Text = s;
+                    if (isEmpty) {
+                        table[slot].Hash = id;
                         count++;
-                        if (count > num) {
+                        if (count > half) {
                             Grow();
                         }
                         return;
