@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Two properties are equal when their names match. Two nulls are equal.
 /// </summary>
-internal sealed class FaEqualityComparer : EqualityComparer<ReflectedProperty>
+internal sealed class PropertyNameComparer : EqualityComparer<ReflectedProperty>
 {
     public override bool Equals(ReflectedProperty x, ReflectedProperty y)
     {
