@@ -33,8 +33,8 @@ internal sealed partial class PropertyValueProvider : PropertyProvider
 	public override string GetContentPropertyName(object component)
 	{
 		// The content property is the first property of the component's type for which
-		// IsCustomized is true; returns null when none is.
-		ReflectedProperty property = Enumerable.FirstOrDefault<ReflectedProperty>(PropertyIndex.Get(component.GetType()).GetProperties(), (ReflectedProperty p) => p.IsCustomized());
+		// IsContent is true; returns null when none is.
+		ReflectedProperty property = Enumerable.FirstOrDefault<ReflectedProperty>(PropertyIndex.Get(component.GetType()).GetProperties(), (ReflectedProperty p) => p.IsContent());
 		string result;
 		if (property == null)
 		{
@@ -52,7 +52,7 @@ internal sealed partial class PropertyValueProvider : PropertyProvider
 	/// </summary>
 	public override object GetPropertyValue(object component, string propertyName)
 	{
-		return this.FindProperty(component, propertyName).GetValue2(component);
+		return this.FindProperty(component, propertyName).GetValue(component);
 	}
 
 	/// <summary>
@@ -67,7 +67,7 @@ internal sealed partial class PropertyValueProvider : PropertyProvider
 		if (flag)
 		{
 			object obj = PropertyProvider.ConvertValue(property.GetValueType(), value);
-			property.SetValue2(component, obj);
+			property.SetValue(component, obj);
 		}
 		else
 		{

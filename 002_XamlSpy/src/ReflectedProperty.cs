@@ -19,12 +19,12 @@ internal sealed class ReflectedProperty {
     private PropertyIndex valueType;
     private PropertyInfo clrProperty;
     private PropertyIndex ownerType;
-    private bool isDependencyBacked;
+    private bool isAttached;
     private bool isReadOnly;
-    private bool isCustomized;
-    private bool isStringValue;
-    private object rawValue;
-    private string stringValue;
+    private bool isContent;
+    private bool hasDefaultValueString;
+    private object defaultValue;
+    private string defaultValueString;
     private bool isExcluded;
     private List<Type> exceptions = new List<Type>();
 
@@ -91,12 +91,12 @@ internal sealed class ReflectedProperty {
         this.ownerType = value;
     }
 
-    public bool IsDependencyBacked() {
-        return this.isDependencyBacked;
+    public bool IsAttached() {
+        return this.isAttached;
     }
 
-    private void SetIsDependencyBacked(bool value) {
-        this.isDependencyBacked = value;
+    private void SetIsAttached(bool value) {
+        this.isAttached = value;
     }
 
     /// <summary>
@@ -110,42 +110,42 @@ internal sealed class ReflectedProperty {
         this.isReadOnly = value;
     }
 
-    public bool IsCustomized() {
-        return this.isCustomized;
+    public bool IsContent() {
+        return this.isContent;
     }
 
-    private void SetIsCustomized(bool value) {
-        this.isCustomized = value;
+    private void SetIsContent(bool value) {
+        this.isContent = value;
     }
 
-    public bool IsStringValue() {
-        return this.isStringValue;
+    public bool HasDefaultValueString() {
+        return this.hasDefaultValueString;
     }
 
-    private void SetIsStringValue(bool value) {
-        this.isStringValue = value;
+    private void SetHasDefaultValueString(bool value) {
+        this.hasDefaultValueString = value;
     }
 
     /// <summary>
     /// Gets the default value.
     /// </summary>
-    public object GetRawValue() {
-        return this.rawValue;
+    public object GetDefaultValue() {
+        return this.defaultValue;
     }
 
-    private void SetRawValue(object value) {
-        this.rawValue = value;
+    private void SetDefaultValue(object value) {
+        this.defaultValue = value;
     }
 
     /// <summary>
     /// Gets the default value as text.
     /// </summary>
-    public string GetStringValue() {
-        return this.stringValue;
+    public string GetDefaultValueString() {
+        return this.defaultValueString;
     }
 
-    private void SetStringValue(string value) {
-        this.stringValue = value;
+    private void SetDefaultValueString(string value) {
+        this.defaultValueString = value;
     }
 
     /// <summary>
@@ -176,7 +176,7 @@ internal sealed class ReflectedProperty {
     /// </summary>
     /// <param name="instance">The object.</param>
     /// <returns>The property value.</returns>
-    public object GetValue2(object instance) {
+    public object GetValue(object instance) {
         if (instance == null) {
             throw new ArgumentNullException(StringDecoder.a(-1650828442));
         }
@@ -189,7 +189,7 @@ internal sealed class ReflectedProperty {
             if (dependencyObject != null) {
                 // Attached properties owned by Storyboard are only read on Timeline objects. Any
                 // other target yields null without calling GetValue.
-                if (this.IsDependencyBacked() && this.GetOwnerType().ri() == typeof(Storyboard) && !(dependencyObject is Timeline)) {
+                if (this.IsAttached() && this.GetOwnerType().ri() == typeof(Storyboard) && !(dependencyObject is Timeline)) {
                     return null;
                 }
 
@@ -198,7 +198,7 @@ internal sealed class ReflectedProperty {
                 } catch (Exception) {
                     // The exception is swallowed and the CLR path below is tried. An attached
                     // property has no CLR property, so it ends in the InvalidOperationException.
-                    if (this.IsDependencyBacked()) {
+                    if (this.IsAttached()) {
                         this.RegisterFailedType(instance.GetType());
                     }
                 }
@@ -222,7 +222,7 @@ internal sealed class ReflectedProperty {
     /// </summary>
     /// <param name="instance">The instance.</param>
     /// <param name="propertyObject">The value.</param>
-    public void SetValue2(object instance, object propertyObject) {
+    public void SetValue(object instance, object propertyObject) {
         if (instance == null) {
             throw new ArgumentNullException(StringDecoder.a(-1650828370));
         }
@@ -293,7 +293,7 @@ internal sealed class ReflectedProperty {
             returnValue.SetValueType(PropertyIndex.a(propertyType));
             returnValue.SetClrProperty(null);
             returnValue.SetOwnerType(PropertyIndex.a(info.DeclaringType));
-            returnValue.SetIsDependencyBacked(true);
+            returnValue.SetIsAttached(true);
             // An attached property counts as writable only when a static setter exists.
             returnValue.SetIsReadOnly(setter == null);
             returnValue.SetDependencyProperty((DependencyProperty)info.GetValue(null));
@@ -304,7 +304,7 @@ internal sealed class ReflectedProperty {
             clrValue.SetValueType(PropertyIndex.a(info.PropertyType));
             clrValue.SetClrProperty(info);
             clrValue.SetOwnerType(PropertyIndex.a(info.DeclaringType));
-            clrValue.SetIsDependencyBacked(false);
+            clrValue.SetIsAttached(false);
             clrValue.SetIsReadOnly(!info.CanWrite);
             property = clrValue;
 
@@ -364,7 +364,7 @@ internal sealed class ReflectedProperty {
         returnValue.SetValueType(PropertyIndex.a(propertyType));
         returnValue.SetClrProperty(null);
         returnValue.SetOwnerType(PropertyIndex.a(field.DeclaringType));
-        returnValue.SetIsDependencyBacked(true);
+        returnValue.SetIsAttached(true);
         returnValue.SetIsReadOnly(setter == null);
         returnValue.SetDependencyProperty((DependencyProperty)field.GetValue(null));
         returnValue.SetIsExcluded(ReflectedProperty.ShouldExclude(returnValue));
@@ -403,7 +403,7 @@ internal sealed class ReflectedProperty {
             try {
                 // Attached properties get no default. Only CLR properties backed by a dependency
                 // property take one from metadata.
-                if (property.IsDependencyBacked()) {
+                if (property.IsAttached()) {
                     return;
                 }
 
@@ -412,14 +412,14 @@ internal sealed class ReflectedProperty {
                 // property without a default.
                 var defaultValue = property.GetDependencyProperty().GetMetadata(expectedSender).DefaultValue;
                 if (defaultValue != null) {
-                    property.SetRawValue(defaultValue);
+                    property.SetDefaultValue(defaultValue);
 
                     string defaultValueSerialized;
                     // The text form is kept only when the value can be serialized. Otherwise only
                     // the raw value is stored.
                     if (PropertyResolver.a(defaultValue, out defaultValueSerialized)) {
-                        property.SetIsStringValue(true);
-                        property.SetStringValue(defaultValueSerialized);
+                        property.SetHasDefaultValueString(true);
+                        property.SetDefaultValueString(defaultValueSerialized);
                     }
                 }
             } catch (Exception) {
