@@ -13,9 +13,9 @@ internal sealed class DefaultShapeAppearance : ShapeAppearance
 	}
 
 	/// <summary>
-	/// Returns the outer offset and hides the base bool accessor.
+	/// Gets the outer offset: where across the tile the label is centred.
 	/// </summary>
-	public new ArithmeticExpression GetIsBold()
+	public ArithmeticExpression GetOuterOffset()
 	{
 		return this.outerOffset;
 	}
@@ -26,9 +26,9 @@ internal sealed class DefaultShapeAppearance : ShapeAppearance
 	}
 
 	/// <summary>
-	/// Returns the inner offset and hides the base Brush accessor.
+	/// Gets the inner offset: where down the tile the label is centred.
 	/// </summary>
-	public new ArithmeticExpression GetBackground()
+	public ArithmeticExpression GetInnerOffset()
 	{
 		return this.innerOffset;
 	}

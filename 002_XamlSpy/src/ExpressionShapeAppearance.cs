@@ -6,9 +6,9 @@ internal sealed class ExpressionShapeAppearance : ShapeAppearance
 	}
 
 	/// <summary>
-	/// Returns the expression despite its name, and hides the base bool accessor.
+	/// Gets where along its line the label is centred.
 	/// </summary>
-	public new ArithmeticExpression GetIsBold()
+	public ArithmeticExpression GetExpression()
 	{
 		return this.expression;
 	}

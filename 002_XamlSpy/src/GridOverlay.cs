@@ -345,11 +345,8 @@ internal sealed class GridOverlay : ElementBase
     private DefaultShapeAppearance ReadRectangleAppearance(XmlReader xmlReader, DefaultShapeAppearance defaults)
     {
         var appearance = new DefaultShapeAppearance();
-        // The getter names on the appearance types do not match their setters. Here the defaults'
-        // outer and inner offsets come back through GetIsBold and GetBackground, and the same
-        // holds for the line label expression below.
-        appearance.SetOuterOffset(AttributeReader.ReadExpression(xmlReader, StringDecoder.Decode(-1650826131)) ?? defaults.GetIsBold());
-        appearance.SetInnerOffset(AttributeReader.ReadExpression(xmlReader, StringDecoder.Decode(-1650826150)) ?? defaults.GetBackground());
+        appearance.SetOuterOffset(AttributeReader.ReadExpression(xmlReader, StringDecoder.Decode(-1650826131)) ?? defaults.GetOuterOffset());
+        appearance.SetInnerOffset(AttributeReader.ReadExpression(xmlReader, StringDecoder.Decode(-1650826150)) ?? defaults.GetInnerOffset());
         ReadAppearance(xmlReader, appearance, defaults);
         return appearance;
     }
@@ -357,7 +354,7 @@ internal sealed class GridOverlay : ElementBase
     private ExpressionShapeAppearance ReadLineAppearance(XmlReader xmlReader, ExpressionShapeAppearance defaults)
     {
         var appearance = new ExpressionShapeAppearance();
-        appearance.SetExpression(AttributeReader.ReadExpression(xmlReader, StringDecoder.Decode(-1650826173)) ?? defaults.GetIsBold());
+        appearance.SetExpression(AttributeReader.ReadExpression(xmlReader, StringDecoder.Decode(-1650826173)) ?? defaults.GetExpression());
         ReadAppearance(xmlReader, appearance, defaults);
         return appearance;
     }
@@ -454,14 +451,14 @@ internal sealed class GridOverlay : ElementBase
         stroke.ApplyTo(rectangle);
         _canvas.Children.Add(rectangle);
 
-        if (label != null && ((ShapeAppearance)label).GetIsBold())
+        if (label != null && label.GetIsBold())
         {
             double labelWidth;
             Border border = CreateLabel(new object[] { rect.Left, rect.Top, rect.Width, rect.Height }, label, out labelWidth);
             // The label is centred on the x offset, then clamped into the visible part of the
             // tile. 12 and 6 stand in for a fixed label height and half-height.
-            Canvas.SetLeft(border, Math.Max(rect.Left, Math.Min(rect.Right - labelWidth, Math.Round(x + label.GetIsBold().Evaluate(width) - labelWidth / 2d))));
-            Canvas.SetTop(border, Math.Max(rect.Top, Math.Min(rect.Bottom - 12d, Math.Round(y + label.GetBackground().Evaluate(height) - 6d))));
+            Canvas.SetLeft(border, Math.Max(rect.Left, Math.Min(rect.Right - labelWidth, Math.Round(x + label.GetOuterOffset().Evaluate(width) - labelWidth / 2d))));
+            Canvas.SetTop(border, Math.Max(rect.Top, Math.Min(rect.Bottom - 12d, Math.Round(y + label.GetInnerOffset().Evaluate(height) - 6d))));
             _canvas.Children.Add(border);
         }
     }
@@ -498,13 +495,13 @@ internal sealed class GridOverlay : ElementBase
         stroke.ApplyTo(line);
         _canvas.Children.Add(line);
 
-        if (label != null && ((ShapeAppearance)label).GetIsBold())
+        if (label != null && label.GetIsBold())
         {
             double labelWidth;
             Border border = CreateLabel(new object[] { y }, label, out labelWidth);
             // The label is clamped inside the element. If the label is wider than the element, the
             // Min wins and the left edge goes negative.
-            Canvas.SetLeft(border, Math.Min(_dimensions.Width - labelWidth, Math.Max(0d, Math.Round(EvaluateWidth(label.GetIsBold()) - labelWidth / 2d))));
+            Canvas.SetLeft(border, Math.Min(_dimensions.Width - labelWidth, Math.Max(0d, Math.Round(EvaluateWidth(label.GetExpression()) - labelWidth / 2d))));
             Canvas.SetTop(border, Math.Min(_dimensions.Height - 12d, Math.Max(0d, Math.Round(y - 6d))));
             _canvas.Children.Add(border);
         }
@@ -528,12 +525,12 @@ internal sealed class GridOverlay : ElementBase
         stroke.ApplyTo(line);
         _canvas.Children.Add(line);
 
-        if (label != null && ((ShapeAppearance)label).GetIsBold())
+        if (label != null && label.GetIsBold())
         {
             double labelWidth;
             Border border = CreateLabel(new object[] { x }, label, out labelWidth);
             Canvas.SetLeft(border, Math.Min(_dimensions.Width - labelWidth, Math.Max(0d, Math.Round(x - labelWidth / 2d))));
-            Canvas.SetTop(border, Math.Min(_dimensions.Height - 12d, Math.Max(0d, EvaluateHeight(label.GetIsBold()) - 6d)));
+            Canvas.SetTop(border, Math.Min(_dimensions.Height - 12d, Math.Max(0d, EvaluateHeight(label.GetExpression()) - 6d)));
             _canvas.Children.Add(border);
         }
     }
