@@ -7,9 +7,9 @@ internal sealed class DefaultShapeAppearance : ShapeAppearance
 	{
 		this.SetOuterOffset(ArithmeticExpression.Parse("0"));
 		this.SetInnerOffset(ArithmeticExpression.Parse("0"));
-		this.SetBackground(new SolidColorBrush(Colors.Black));
-		this.SetForeground(new SolidColorBrush(Colors.Transparent));
-		this.SetFontFamily("DefaultFontFamily");
+		this.SetTextBrush(new SolidColorBrush(Colors.Black));
+		this.SetFillBrush(new SolidColorBrush(Colors.Transparent));
+		this.SetTextFormat("DefaultFontFamily");
 	}
 
 	/// <summary>

@@ -361,11 +361,11 @@ internal sealed class GridOverlay : ElementBase
 
     private void ReadAppearance(XmlReader xmlReader, ShapeAppearance appearance, ShapeAppearance defaults)
     {
-        appearance.SetIsBold(AttributeReader.ReadBoolean(xmlReader, StringDecoder.Decode(-1650826071)) ?? defaults.GetIsBold());
-        appearance.SetForeground(AttributeReader.ReadBrush(xmlReader, StringDecoder.Decode(-1650826088)) ?? defaults.GetForeground());
-        appearance.SetBackground(AttributeReader.ReadBrush(xmlReader, StringDecoder.Decode(-1650826112)) ?? defaults.GetBackground());
+        appearance.SetIsVisible(AttributeReader.ReadBoolean(xmlReader, StringDecoder.Decode(-1650826071)) ?? defaults.GetIsVisible());
+        appearance.SetFillBrush(AttributeReader.ReadBrush(xmlReader, StringDecoder.Decode(-1650826088)) ?? defaults.GetFillBrush());
+        appearance.SetTextBrush(AttributeReader.ReadBrush(xmlReader, StringDecoder.Decode(-1650826112)) ?? defaults.GetTextBrush());
         appearance.SetFontSize(AttributeReader.ReadDouble(xmlReader, StringDecoder.Decode(-1650826008)) ?? defaults.GetFontSize());
-        appearance.SetFontFamily(xmlReader.GetAttribute(StringDecoder.Decode(-1650826026)) ?? defaults.GetFontFamily());
+        appearance.SetTextFormat(xmlReader.GetAttribute(StringDecoder.Decode(-1650826026)) ?? defaults.GetTextFormat());
     }
 
     private double EvaluateWidth(ArithmeticExpression value)
@@ -451,7 +451,7 @@ internal sealed class GridOverlay : ElementBase
         stroke.ApplyTo(rectangle);
         _canvas.Children.Add(rectangle);
 
-        if (label != null && label.GetIsBold())
+        if (label != null && label.GetIsVisible())
         {
             double labelWidth;
             Border border = CreateLabel(new object[] { rect.Left, rect.Top, rect.Width, rect.Height }, label, out labelWidth);
@@ -495,7 +495,7 @@ internal sealed class GridOverlay : ElementBase
         stroke.ApplyTo(line);
         _canvas.Children.Add(line);
 
-        if (label != null && label.GetIsBold())
+        if (label != null && label.GetIsVisible())
         {
             double labelWidth;
             Border border = CreateLabel(new object[] { y }, label, out labelWidth);
@@ -525,7 +525,7 @@ internal sealed class GridOverlay : ElementBase
         stroke.ApplyTo(line);
         _canvas.Children.Add(line);
 
-        if (label != null && label.GetIsBold())
+        if (label != null && label.GetIsVisible())
         {
             double labelWidth;
             Border border = CreateLabel(new object[] { x }, label, out labelWidth);
@@ -561,15 +561,15 @@ internal sealed class GridOverlay : ElementBase
     {
         var textBlock = new TextBlock()
         {
-            Text = string.Format(CultureInfo.InvariantCulture, appearance.GetFontFamily(), values),
+            Text = string.Format(CultureInfo.InvariantCulture, appearance.GetTextFormat(), values),
             FontFamily = new FontFamily(StringDecoder.Decode(-1650832893)),
             FontSize = appearance.GetFontSize(),
-            Foreground = appearance.GetBackground()
+            Foreground = appearance.GetTextBrush()
         };
 
         var label = new Border();
         label.Child = textBlock;
-        label.Background = appearance.GetForeground();
+        label.Background = appearance.GetFillBrush();
         label.Padding = new Thickness(2, 0, 2, 0);
 
         // Measuring with unbounded size gives the natural text width before layout. The 4 adds

@@ -2,48 +2,48 @@ using Windows.UI;
 using Windows.UI.Xaml.Media;
 
 /// <summary>
-/// Base style with defaults of regular weight, black on white, and Times New Roman at size 11;
-/// subclasses override some of these in their constructors.
+/// Base appearance of a guide label, with defaults of hidden, white text on a black fill at size 11,
+/// and "Times New Roman" as the text format; subclasses override some of these in their constructors.
 /// </summary>
 internal abstract class ShapeAppearance
 {
 	public ShapeAppearance()
 	{
-		this.SetIsBold(false);
-		this.SetForeground(new SolidColorBrush(Colors.Black));
-		this.SetBackground(new SolidColorBrush(Colors.White));
+		this.SetIsVisible(false);
+		this.SetFillBrush(new SolidColorBrush(Colors.Black));
+		this.SetTextBrush(new SolidColorBrush(Colors.White));
 		this.SetFontSize(11.0);
-		this.SetFontFamily("Times New Roman");
+		this.SetTextFormat("Times New Roman");
 	}
 
-	public bool GetIsBold()
+	public bool GetIsVisible()
 	{
-		return this.isBold;
+		return this.isVisible;
 	}
 
-	public void SetIsBold(bool value)
+	public void SetIsVisible(bool value)
 	{
-		this.isBold = value;
+		this.isVisible = value;
 	}
 
-	public Brush GetForeground()
+	public Brush GetFillBrush()
 	{
-		return this.foreground;
+		return this.fillBrush;
 	}
 
-	public void SetForeground(Brush value)
+	public void SetFillBrush(Brush value)
 	{
-		this.foreground = value;
+		this.fillBrush = value;
 	}
 
-	public Brush GetBackground()
+	public Brush GetTextBrush()
 	{
-		return this.background;
+		return this.textBrush;
 	}
 
-	public void SetBackground(Brush value)
+	public void SetTextBrush(Brush value)
 	{
-		this.background = value;
+		this.textBrush = value;
 	}
 
 	public double GetFontSize()
@@ -56,23 +56,23 @@ internal abstract class ShapeAppearance
 		this.fontSize = value;
 	}
 
-	public string GetFontFamily()
+	public string GetTextFormat()
 	{
-		return this.fontFamily;
+		return this.textFormat;
 	}
 
-	public void SetFontFamily(string value)
+	public void SetTextFormat(string value)
 	{
-		this.fontFamily = value;
+		this.textFormat = value;
 	}
 
-	private bool isBold;
+	private bool isVisible;
 
-	private Brush foreground;
+	private Brush fillBrush;
 
-	private Brush background;
+	private Brush textBrush;
 
 	private double fontSize;
 
-	private string fontFamily;
+	private string textFormat;
 }
