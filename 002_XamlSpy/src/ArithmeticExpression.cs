@@ -18,26 +18,22 @@ internal struct ArithmeticExpression
 	public double Evaluate(double total)
 	{
 		double num = 0.0;
-		bool flag = this.terms != null;
-		if (flag)
+		if (this.terms != null)
 		{
 			foreach (ExpressionTerm term in this.terms)
 			{
 				double num2 = term.GetTerm().GetValue();
-				bool flag2 = term.GetTerm().GetUnit() == LengthUnit.Percent;
-				if (flag2)
+				if (term.GetTerm().GetUnit() == LengthUnit.Percent)
 				{
 					num2 = Math.Round(num2 * total / 100.0);
 				}
-				bool flag3 = term.GetOperator() == '+';
-				if (flag3)
+				if (term.GetOperator() == '+')
 				{
 					num += num2;
 				}
 				else
 				{
-					bool flag4 = term.GetOperator() == '-';
-					if (flag4)
+					if (term.GetOperator() == '-')
 					{
 						num -= num2;
 					}
@@ -54,8 +50,7 @@ internal struct ArithmeticExpression
 	/// </summary>
 	public static ArithmeticExpression Parse(string text)
 	{
-		bool flag = text == null;
-		if (flag)
+		if (text == null)
 		{
 			throw new ArgumentNullException("text");
 		}
@@ -71,11 +66,9 @@ internal struct ArithmeticExpression
 				'-',
 				'+'
 			}, num);
-			bool flag2 = num2 != -1;
-			if (flag2)
+			if (num2 != -1)
 			{
-				bool flag3 = num2 > num;
-				if (flag3)
+				if (num2 > num)
 				{
 					term.SetTerm(LengthValue.Parse(text.Substring(num, num2 - num)));
 					list.Add(term);

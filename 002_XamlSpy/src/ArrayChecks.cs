@@ -9,8 +9,7 @@ internal static class ArrayChecks
 	/// </summary>
 	internal static bool HasElements<T>(T[] array)
 	{
-		bool flag = array == null;
-		if (flag)
+		if (array == null)
 		{
 			throw new ArgumentNullException();
 		}

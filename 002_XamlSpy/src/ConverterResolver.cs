@@ -14,14 +14,12 @@ internal static class ConverterResolver
 	/// </summary>
 	public static ValueConverterBase ResolveConverter(object component)
 	{
-		bool flag = component == null;
-		if (flag)
+		if (component == null)
 		{
 			throw new ArgumentNullException("component");
 		}
-		bool flag2 = component is Style;
 		ValueConverterBase result;
-		if (flag2)
+		if (component is Style)
 		{
 			result = ConverterResolver.StyleConverter;
 		}
@@ -29,8 +27,7 @@ internal static class ConverterResolver
 		{
 			// An enumerable component gets the collection converter only when its type index
 			// reports a collection type.
-			bool flag3 = component is IEnumerable && PropertyIndex.Get(component.GetType()).GetCollectionType() != CollectionType.None;
-			if (flag3)
+			if (component is IEnumerable && PropertyIndex.Get(component.GetType()).GetCollectionType() != CollectionType.None)
 			{
 				result = ConverterResolver.EnumerableConverter;
 			}
@@ -48,32 +45,28 @@ internal static class ConverterResolver
 	/// </summary>
 	public static CollectionType GetCollectionType(PropertyIndex property)
 	{
-		bool flag = property == null;
-		if (flag)
+		if (property == null)
 		{
 			throw new ArgumentNullException("property");
 		}
-		bool flag2 = Enumerable.Any<Type>(from pair in Enumerable.Select<Type, TypeInfoPair<Type, TypeInfo>>(property.GetTypeInfo().ImplementedInterfaces, (Type type) => new TypeInfoPair<Type, TypeInfo>(type, type.GetTypeInfo()))
-		where pair.GetTypeInfo().IsGenericType && pair.GetTypeInfo().GetGenericTypeDefinition() == typeof(IList<>)
-		select pair.GetFirst());
 		CollectionType result;
-		if (flag2)
+		if (Enumerable.Any<Type>(from pair in Enumerable.Select<Type, TypeInfoPair<Type, TypeInfo>>(property.GetTypeInfo().ImplementedInterfaces, (Type type) => new TypeInfoPair<Type, TypeInfo>(type, type.GetTypeInfo()))
+		where pair.GetTypeInfo().IsGenericType && pair.GetTypeInfo().GetGenericTypeDefinition() == typeof(IList<>)
+		select pair.GetFirst()))
 		{
 			result = CollectionType.EditableCollection;
 		}
 		else
 		{
-			bool flag3 = Enumerable.Any<Type>(from pair in Enumerable.Select<Type, TypeInfoPair<Type, TypeInfo>>(property.GetTypeInfo().ImplementedInterfaces, (Type type) => new TypeInfoPair<Type, TypeInfo>(type, type.GetTypeInfo()))
+			if (Enumerable.Any<Type>(from pair in Enumerable.Select<Type, TypeInfoPair<Type, TypeInfo>>(property.GetTypeInfo().ImplementedInterfaces, (Type type) => new TypeInfoPair<Type, TypeInfo>(type, type.GetTypeInfo()))
 			where pair.GetTypeInfo().IsGenericType && pair.GetTypeInfo().GetGenericTypeDefinition() == typeof(ICollection<>)
-			select pair.GetFirst());
-			if (flag3)
+			select pair.GetFirst()))
 			{
 				result = CollectionType.ReadOnlyCollection;
 			}
 			else
 			{
-				bool flag4 = PropertyCollector.IsAssignable(typeof(Style), property);
-				if (flag4)
+				if (PropertyCollector.IsAssignable(typeof(Style), property))
 				{
 					result = CollectionType.ReadOnlyCollection;
 				}

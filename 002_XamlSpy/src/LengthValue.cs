@@ -30,22 +30,19 @@ internal struct LengthValue
 	/// </summary>
 	public static LengthValue Parse(string part)
 	{
-		bool flag = part == null;
-		if (flag)
+		if (part == null)
 		{
 			throw new ArgumentNullException("part");
 		}
 		part = part.Trim();
 		LengthUnit unit = LengthUnit.Pixel;
-		bool flag2 = part.EndsWith("%");
-		if (flag2)
+		if (part.EndsWith("%"))
 		{
 			unit = LengthUnit.Percent;
 			part = part.Substring(0, part.Length - 1);
 		}
 		double parsed;
-		bool flag3 = double.TryParse(part, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed);
-		if (!flag3)
+		if (!double.TryParse(part, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
 		{
 			throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Part '{0}' is not valid percent or pixel part.", new object[]
 			{

@@ -34,8 +34,7 @@ internal sealed class MessageBarPresenter : ElementBase
 			this.messageControl.Commands = commands;
 			this.messageControl.Show();
 			this.SetIsVisible(true);
-			bool flag = isError;
-			if (flag)
+			if (isError)
 			{
 				((ElementBase)this.GetHost().GetStatusIndicator()).SetIsVisible(true);
 				this.GetHost().GetStatusIndicator().SetForeground(ElementBase.ErrorBrush);

@@ -16,9 +16,8 @@ internal sealed class PointCollectionConverter : ConverterBase<PointCollection>
 	/// </summary>
 	public override PointCollection ParsePoints(string text)
 	{
-		bool flag = text == null;
 		PointCollection result;
-		if (flag)
+		if (text == null)
 		{
 			result = null;
 		}
@@ -45,9 +44,8 @@ internal sealed class PointCollectionConverter : ConverterBase<PointCollection>
 	/// </summary>
 	public override string FormatPoints(PointCollection points)
 	{
-		bool flag = points == null;
 		string result;
-		if (flag)
+		if (points == null)
 		{
 			result = null;
 		}
@@ -56,8 +54,7 @@ internal sealed class PointCollectionConverter : ConverterBase<PointCollection>
 			StringBuilder stringBuilder = new StringBuilder();
 			for (int i = 0; i < points.Count; i++)
 			{
-				bool flag2 = i > 0;
-				if (flag2)
+				if (i > 0)
 				{
 					stringBuilder.Append(' ');
 				}

@@ -17,8 +17,7 @@ internal sealed partial class PropertyValueProvider : PropertyProvider
 	/// </summary>
 	public ReflectedProperty[] GetAllProperties()
 	{
-		bool flag = this.allProperties == null;
-		if (flag)
+		if (this.allProperties == null)
 		{
 			List<ReflectedProperty> list = new List<ReflectedProperty>();
 			foreach (Type type in this.GetCandidateTypes())
@@ -63,8 +62,7 @@ internal sealed partial class PropertyValueProvider : PropertyProvider
 	{
 		ReflectedProperty property = this.FindProperty(component, propertyName);
 		ValueDescriptor descriptor;
-		bool flag = value == "{DependencyProperty.UnsetValue}" || ((PropertyResolver.TryGetDescriptor(property.GetValueType().GetClrType(), out descriptor) && descriptor.GetStandardValues() != null) && Enumerable.Contains<string>(descriptor.GetStandardValues(), value));
-		if (flag)
+		if (value == "{DependencyProperty.UnsetValue}" || ((PropertyResolver.TryGetDescriptor(property.GetValueType().GetClrType(), out descriptor) && descriptor.GetStandardValues() != null) && Enumerable.Contains<string>(descriptor.GetStandardValues(), value)))
 		{
 			object obj = PropertyProvider.ConvertValue(property.GetValueType(), value);
 			property.SetValue(component, obj);
@@ -82,14 +80,12 @@ internal sealed partial class PropertyValueProvider : PropertyProvider
 	public override void ClearPropertyValue(object component, string propertyName)
 	{
 		DependencyObject dependencyObject = component as DependencyObject;
-		bool flag = dependencyObject == null;
-		if (flag)
+		if (dependencyObject == null)
 		{
 			throw new NotSupportedException("Clearing properties is supported only on dependency objects.");
 		}
 		ReflectedProperty property = this.FindProperty(component, propertyName);
-		bool flag2 = property.GetDependencyProperty() == null;
-		if (flag2)
+		if (property.GetDependencyProperty() == null)
 		{
 			throw new NotSupportedException("Clearing attached properties is not supported.");
 		}
@@ -104,8 +100,7 @@ internal sealed partial class PropertyValueProvider : PropertyProvider
 	{
 		IEnumerable<ReflectedProperty> enumerable = (propertyName.Contains("/@") ? this.GetAllProperties() : PropertyCollector.GetProperties(component.GetType(), true));
 		ReflectedProperty property = Enumerable.FirstOrDefault<ReflectedProperty>(enumerable, (ReflectedProperty p) => p.GetPropertyName() == propertyName);
-		bool flag = property == null;
-		if (flag)
+		if (property == null)
 		{
 			throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Property '{0}' not found!", new object[]
 			{
@@ -125,8 +120,7 @@ internal sealed partial class PropertyValueProvider : PropertyProvider
 		{
 			foreach (Type type in assembly.GetTypes())
 			{
-				bool isSubclassOf = type.IsSubclassOf(typeof(DependencyObject)) || PropertyCollector.IsAssignable(type, typeof(Setter));
-				if (isSubclassOf)
+				if (type.IsSubclassOf(typeof(DependencyObject)) || PropertyCollector.IsAssignable(type, typeof(Setter)))
 				{
 					yield return type;
 				}

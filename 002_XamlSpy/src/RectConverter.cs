@@ -12,9 +12,8 @@ internal sealed class RectConverter : ArrayConverterBase<Rect, double>
 	/// </summary>
 	public override Rect ParseRect(string text)
 	{
-		bool flag = text == "Empty";
 		Rect result;
-		if (flag)
+		if (text == "Empty")
 		{
 			result = Rect.Empty;
 		}
@@ -28,9 +27,8 @@ internal sealed class RectConverter : ArrayConverterBase<Rect, double>
 
 	public override string FormatRect(Rect rect)
 	{
-		bool isEmpty = rect.IsEmpty;
 		string result;
-		if (isEmpty)
+		if (rect.IsEmpty)
 		{
 			result = "Empty";
 		}

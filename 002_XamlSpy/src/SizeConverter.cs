@@ -12,9 +12,8 @@ internal sealed class SizeConverter : ArrayConverterBase<Size, double>
 	/// </summary>
 	public override Size ParseSize(string text)
 	{
-		bool flag = text == "Empty";
 		Size result;
-		if (flag)
+		if (text == "Empty")
 		{
 			result = Size.Empty;
 		}
@@ -28,9 +27,8 @@ internal sealed class SizeConverter : ArrayConverterBase<Size, double>
 
 	public override string FormatSize(Size size)
 	{
-		bool isEmpty = size.IsEmpty;
 		string result;
-		if (isEmpty)
+		if (size.IsEmpty)
 		{
 			result = "Empty";
 		}

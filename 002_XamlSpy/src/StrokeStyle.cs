@@ -133,8 +133,7 @@ internal sealed class StrokeStyle
 		shape.StrokeMiterLimit = this.GetStrokeMiterLimit();
 		shape.StrokeStartLineCap = this.GetStrokeStartLineCap();
 		shape.StrokeThickness = this.GetStrokeThickness();
-		bool flag = this.GetStrokeDashArray() != null;
-		if (flag)
+		if (this.GetStrokeDashArray() != null)
 		{
 			shape.StrokeDashArray = new DoubleCollection();
 			foreach (double value in this.GetStrokeDashArray())
