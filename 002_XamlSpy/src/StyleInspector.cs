@@ -16,7 +16,7 @@ internal sealed class StyleInspector : PropertyProvider {
     /// Only Style instances are accepted; anything else, including null, throws ArgumentException
     /// rather than returning null.
     /// </summary>
-    private Windows.UI.Xaml.Style TryGetStyle(object element) {
+    private Windows.UI.Xaml.Style GetStyle(object element) {
         Windows.UI.Xaml.Style style = (element as Windows.UI.Xaml.Style);
         if ((element is Windows.UI.Xaml.Style) == false) {
             throw new global::System.ArgumentException(StringDecoder.Decode(-1650835090), StringDecoder.Decode(-1650835128));
@@ -43,7 +43,7 @@ internal sealed class StyleInspector : PropertyProvider {
         return null;
     }
     public override global::System.Collections.Generic.IEnumerable<FirstFloor.XamlSpy.PropertyValue> EnumerateProperties(FirstFloor.XamlSpy.ObjectIdentifier identifier, object obj, bool assigned) {
-        Windows.UI.Xaml.Style style = this.TryGetStyle(obj);
+        Windows.UI.Xaml.Style style = this.GetStyle(obj);
         var features = PropertyFeatures.Referenced;
         // The names are fixed GUID strings, so they stay stable identifiers independent of any
         // display text.
@@ -55,7 +55,7 @@ internal sealed class StyleInspector : PropertyProvider {
         yield return new FirstFloor.XamlSpy.PropertyValue { Name = new global::System.Guid("9fb2c75f" + ("-" + ("fb5a" + ("-" + ("4f42" + ("-" + ("979c" + ("-" + "05fe8bfc0c64")))))))).ToString(), Value = selfKey, Features = selfKey == null ? PropertyFeatures.None : features, Kind = FirstFloor.XamlSpy.ValueKind.Style, ValueInfo = new StyleValueInfo { TargetType = style.TargetType, }, };
     }
     public override object ReadProperty(object obj, string name) {
-        Windows.UI.Xaml.Style style = this.TryGetStyle(obj);
+        Windows.UI.Xaml.Style style = this.GetStyle(obj);
         if (name == StringDecoder.Decode(-1650835179)) {
             return style.BasedOn;
         }

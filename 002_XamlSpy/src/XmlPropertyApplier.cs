@@ -44,7 +44,7 @@ internal sealed class XmlPropertyApplier
         this._elements.Add(entry);
     }
 
-    public object ToXmlString()
+    public object BuildMarkup()
     {
         var builder = new StringBuilder();
         var settings = new XmlWriterSettings()
@@ -142,45 +142,45 @@ internal sealed class XmlPropertyApplier
             throw new ArgumentException(String.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650834266), this._propertyIndex.GetFullName()));
         }
 
-        object xml = this.ToXmlString();
+        object loaded = this.BuildMarkup();
         DependencyObject dependencyObject;
-        var selectorFinder = ConverterResolver.DefaultConverter;
+        var provider = ConverterResolver.DefaultConverter;
         foreach (var item in this._elements)
         {
             string selector = item.GetName();
             if (selector == null)
             {
-                selector = selectorFinder.GetContentPropertyName(instance);
+                selector = provider.GetContentPropertyName(instance);
             }
 
-            var dependencyProperty = selectorFinder.FindProperty(xml, selector);
-            if (dependencyProperty == null)
+            var property = provider.FindProperty(loaded, selector);
+            if (property == null)
             {
                 throw new ArgumentException(String.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650834298), selector));
             }
 
-            dependencyObject = xml as DependencyObject;
-            if (dependencyProperty.GetDependencyProperty() != null && dependencyObject != null)
+            dependencyObject = loaded as DependencyObject;
+            if (property.GetDependencyProperty() != null && dependencyObject != null)
             {
                 var instanceDependencyObject = (DependencyObject)instance;
                 if (item.GetValue() == null)
                 {
-                    instanceDependencyObject.ClearValue(dependencyProperty.GetDependencyProperty());
+                    instanceDependencyObject.ClearValue(property.GetDependencyProperty());
                 }
                 else
                 {
                     // The value is taken off the loaded object before it is set on the instance.
                     // That way an element value is not parented twice.
-                    var oldValue = dependencyObject.ReadLocalValue(dependencyProperty.GetDependencyProperty());
-                    dependencyObject.ClearValue(dependencyProperty.GetDependencyProperty());
-                    instanceDependencyObject.SetValue(dependencyProperty.GetDependencyProperty(), oldValue);
+                    var oldValue = dependencyObject.ReadLocalValue(property.GetDependencyProperty());
+                    dependencyObject.ClearValue(property.GetDependencyProperty());
+                    instanceDependencyObject.SetValue(property.GetDependencyProperty(), oldValue);
                 }
             }
             else
-            if (dependencyProperty.GetClrProperty() != null)
+            if (property.GetClrProperty() != null)
             {
-                var newValue = dependencyProperty.GetClrProperty().GetValue(xml);
-                dependencyProperty.GetClrProperty().SetValue(instance, newValue);
+                var newValue = property.GetClrProperty().GetValue(loaded);
+                property.GetClrProperty().SetValue(instance, newValue);
             }
             else
             {
@@ -200,8 +200,8 @@ internal sealed class XmlPropertyApplier
             throw new ArgumentNullException(StringDecoder.Decode(-1650833602));
         }
 
-        var gridsInfo = new XmlPropertyApplier(instance.GetType());
-        gridsInfo.AddEntry(selector, xml, isAttribute);
-        gridsInfo.ApplyTo(instance);
+        var applier = new XmlPropertyApplier(instance.GetType());
+        applier.AddEntry(selector, xml, isAttribute);
+        applier.ApplyTo(instance);
     }
 }
