@@ -17,30 +17,30 @@ internal struct ArithmeticExpression
 	/// </summary>
 	public double Evaluate(double total)
 	{
-		double num = 0.0;
+		double sum = 0.0;
 		if (this.terms != null)
 		{
 			foreach (ExpressionTerm term in this.terms)
 			{
-				double num2 = term.GetTerm().GetValue();
+				double value = term.GetTerm().GetValue();
 				if (term.GetTerm().GetUnit() == LengthUnit.Percent)
 				{
-					num2 = Math.Round(num2 * total / 100.0);
+					value = Math.Round(value * total / 100.0);
 				}
 				if (term.GetOperator() == '+')
 				{
-					num += num2;
+					sum += value;
 				}
 				else
 				{
 					if (term.GetOperator() == '-')
 					{
-						num -= num2;
+						sum -= value;
 					}
 				}
 			}
 		}
-		return num;
+		return sum;
 	}
 
 	/// <summary>
@@ -57,29 +57,29 @@ internal struct ArithmeticExpression
 		List<ExpressionTerm> list = new List<ExpressionTerm>();
 		ExpressionTerm term = default(ExpressionTerm);
 		term.SetOperator('+');
-		int num = 0;
-		int num2 = 0;
+		int start = 0;
+		int index = 0;
 		do
 		{
-			num2 = text.IndexOfAny(new char[]
+			index = text.IndexOfAny(new char[]
 			{
 				'-',
 				'+'
-			}, num);
-			if (num2 != -1)
+			}, start);
+			if (index != -1)
 			{
-				if (num2 > num)
+				if (index > start)
 				{
-					term.SetTerm(LengthValue.Parse(text.Substring(num, num2 - num)));
+					term.SetTerm(LengthValue.Parse(text.Substring(start, index - start)));
 					list.Add(term);
 					term = default(ExpressionTerm);
 				}
-				num = num2 + 1;
-				term.SetOperator(text[num2]);
+				start = index + 1;
+				term.SetOperator(text[index]);
 			}
 		}
-		while (num2 != -1);
-		term.SetTerm(LengthValue.Parse(text.Substring(num)));
+		while (index != -1);
+		term.SetTerm(LengthValue.Parse(text.Substring(start)));
 		list.Add(term);
 		return new ArithmeticExpression(list.ToArray());
 	}

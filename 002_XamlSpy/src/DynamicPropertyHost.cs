@@ -30,9 +30,7 @@ internal sealed partial class DynamicPropertyHost : DependencyObject {
       // Registration names must be unique per owner type. A fresh Guid keeps two hosts, or equal
       // property names, from clashing.
       string name = string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650833255), Guid.NewGuid(), property.GetPropertyName());
-      Type type = typeof(Object);
-      PropertyChangedCallback property2 = new PropertyChangedCallback(DynamicPropertyHost.OnPropertyChanged);
-      result = DependencyProperty.Register(name, type, typeof(DynamicPropertyHost), new PropertyMetadata(property2));
+      result = DependencyProperty.Register(name, typeof(Object), typeof(DynamicPropertyHost), new PropertyMetadata(new PropertyChangedCallback(DynamicPropertyHost.OnPropertyChanged)));
       this.customDependencyProperties[tag] = result;
     }
 
@@ -40,9 +38,9 @@ internal sealed partial class DynamicPropertyHost : DependencyObject {
   }
 
   private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-    DynamicPropertyHost d1 = (DynamicPropertyHost)d;
+    DynamicPropertyHost host = (DynamicPropertyHost)d;
 
-    if (d1.isBindingSilenced) {
+    if (host.isBindingSilenced) {
       return;
     }
   }

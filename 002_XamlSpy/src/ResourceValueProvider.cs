@@ -11,15 +11,15 @@ internal sealed class ResourceValueProvider : PropertyProvider
 
     public override object GetResourceValue(object value, string name)
     {
-        IDictionary o = this.CastToDictionary(value);
+        IDictionary dictionary = this.CastToDictionary(value);
 
         // MergedDictionaries is read directly from the dictionary, not treated as a key. For a
         // non-ResourceDictionary the name falls through and is parsed as a key.
         if (name == "MergedDictionaries")
         {
-            if (o is ResourceDictionary)
+            if (dictionary is ResourceDictionary)
             {
-                return ((ResourceDictionary)o).MergedDictionaries;
+                return ((ResourceDictionary)dictionary).MergedDictionaries;
             }
         }
 
@@ -31,7 +31,7 @@ internal sealed class ResourceValueProvider : PropertyProvider
         }
 
         // A missing key gives whatever the dictionary's indexer does for a missing key.
-        return o[key];
+        return dictionary[key];
     }
 
     public override void SetResourceValue(object value, string name, string newValue)
