@@ -1,7 +1,5 @@
 using System;
-using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 internal static class ArrayChecks
 {
 	/// <summary>

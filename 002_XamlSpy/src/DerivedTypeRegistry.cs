@@ -31,7 +31,7 @@ internal sealed partial class DerivedTypeRegistry : ValueDescriptor
         return true;
     }
 
-    public bool TryGetName(object value, out string tag)
+    public bool TryGetName(object value, out string name)
     {
         throw new NotSupportedException();
     }
@@ -40,10 +40,10 @@ internal sealed partial class DerivedTypeRegistry : ValueDescriptor
     /// Requires a public parameterless constructor. A failing constructor throws rather than
     /// returning false.
     /// </summary>
-    public bool TryCreateInstance(string tag, out object instance)
+    public bool TryCreateInstance(string name, out object instance)
     {
         Type type;
-        if (types.TryGetValue(tag, out type))
+        if (types.TryGetValue(name, out type))
         {
             instance = Activator.CreateInstance(type);
             return true;

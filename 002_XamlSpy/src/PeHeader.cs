@@ -55,12 +55,12 @@ internal sealed class PeHeader
             return null;
         }
 
-        BinaryReader r = new BinaryReader(stream);
+        BinaryReader reader = new BinaryReader(stream);
 
         // e_lfanew at 60H is absolute offset of pe header
         stream.Position = 60;
 
-        uint peOffset = r.ReadUInt32();
+        uint peOffset = reader.ReadUInt32();
 
         // if the offset is zero, assume 128
         if (peOffset == 0)
@@ -78,28 +78,28 @@ internal sealed class PeHeader
         stream.Position = peOffset;
 
         // The four bytes must read "PE\0\0" as a little-endian uint.
-        if (r.ReadUInt32() != 0x00004550)
+        if (reader.ReadUInt32() != 0x00004550)
         {
             return null;
         }
 
-        r.ReadUInt16();
+        reader.ReadUInt16();
 
-        ushort sections = r.ReadUInt16();
+        ushort sections = reader.ReadUInt16();
 
-        r.ReadUInt32();
+        reader.ReadUInt32();
 
-        r.ReadUInt32();
+        reader.ReadUInt32();
 
-        r.ReadUInt32();
+        reader.ReadUInt32();
 
-        ushort fileHeaderSize = r.ReadUInt16();
+        ushort fileHeaderSize = reader.ReadUInt16();
 
-        r.ReadUInt16();
+        reader.ReadUInt16();
 
         // optional header
 
-        ImageMagic imageMagicNumber = (ImageMagic)r.ReadUInt16();
+        ImageMagic imageMagicNumber = (ImageMagic)reader.ReadUInt16();
 
         switch (imageMagicNumber)
         {
@@ -114,7 +114,7 @@ internal sealed class PeHeader
                     // 248 = 224+16+8.
                     stream.Position = peOffset + (imageMagicNumber == ImageMagic.Pe32 ? 224u + 8 : 224u + 16 + 8);
 
-                    uint rva = r.ReadUInt32();
+                    uint rva = reader.ReadUInt32();
 
                     // A zero RVA means there is no CLI header, so the image is not managed and the
                     // version is reported as 0.0.
@@ -126,7 +126,7 @@ internal sealed class PeHeader
                     uint sectionTable = peOffset + 24 + fileHeaderSize;
 
                     // create section headers
-                    SectionHeader[] array = new SectionHeader[sections];
+                    SectionHeader[] sectionHeaders = new SectionHeader[sections];
                     for (int n = 0; n < sections; n++)
                     {
                         // Section headers are 40 bytes each. The +8 skips the 8-byte name, so
@@ -134,14 +134,14 @@ internal sealed class PeHeader
                         // PointerToRawData follow.
                         stream.Position = sectionTable + n * 40 + 8;
                         SectionHeader header = new SectionHeader();
-                        header.VirtualSize = r.ReadUInt32();
-                        header.VirtualAddress = r.ReadUInt32();
-                        r.ReadUInt32();
-                        header.PointerToRawData = r.ReadUInt32();
-                        array[n] = header;
+                        header.VirtualSize = reader.ReadUInt32();
+                        header.VirtualAddress = reader.ReadUInt32();
+                        reader.ReadUInt32();
+                        header.PointerToRawData = reader.ReadUInt32();
+                        sectionHeaders[n] = header;
                     }
 
-                    uint pointer = GetOffset(array, rva);
+                    uint pointer = GetOffset(sectionHeaders, rva);
 
                     // Zero means no section contains the RVA.
                     if (pointer == 0)
@@ -152,11 +152,11 @@ internal sealed class PeHeader
                     // Skips the 4-byte header size to reach the major and minor runtime version.
                     // The metadata directory (8 bytes) is skipped next, then the flags are read.
                     stream.Position = pointer + 4;
-                    ushort major = r.ReadUInt16();
-                    ushort minor = r.ReadUInt16();
-                    r.ReadUInt32();
-                    r.ReadUInt32();
-                    RuntimeFlags flags = (RuntimeFlags)r.ReadUInt32();
+                    ushort major = reader.ReadUInt16();
+                    ushort minor = reader.ReadUInt16();
+                    reader.ReadUInt32();
+                    reader.ReadUInt32();
+                    RuntimeFlags flags = (RuntimeFlags)reader.ReadUInt32();
 
                     return new PeHeader(major, minor, flags, imageMagicNumber);
                 }
@@ -175,7 +175,7 @@ internal sealed class PeHeader
             {
                 // For example RVA 0x2008 in a section at 0x2000 with raw data at 0x200 maps to
                 // file offset 0x208.
-                return (uint)(virtualAddress - h.VirtualAddress + h.PointerToRawData);
+                return virtualAddress - h.VirtualAddress + h.PointerToRawData;
             }
         }
 

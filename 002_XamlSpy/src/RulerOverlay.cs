@@ -154,10 +154,10 @@ internal sealed class RulerOverlay : ElementBase {
     }
     /// <summary>
     /// Creates a ruler and its highlight strip sized to the owner's arrange size, then narrows the
-    /// docked dimension of both to 16. The background goes into parent1 and the control into
-    /// parent2.
+    /// docked dimension of both to 16. The background goes into backgroundPanel and the
+    /// control into controlPanel.
     /// </summary>
-    private FirstFloor.XamlSpy.UI.Controls.RulerControl CreateControl(FirstFloor.XamlSpy.UI.Dock dock, Windows.UI.Xaml.Controls.Panel parent1, Windows.UI.Xaml.Controls.Panel parent2) {
+    private FirstFloor.XamlSpy.UI.Controls.RulerControl CreateControl(FirstFloor.XamlSpy.UI.Dock dock, Windows.UI.Xaml.Controls.Panel backgroundPanel, Windows.UI.Xaml.Controls.Panel controlPanel) {
         var size = this.GetOwner().GetArrangeSize();
         RulerControl control = new RulerControl {
             FontFamily = new Windows.UI.Xaml.Media.FontFamily(StringDecoder.Decode(-1650832893)),
@@ -191,8 +191,8 @@ internal sealed class RulerOverlay : ElementBase {
             background.VerticalAlignment = control.VerticalAlignment = VerticalAlignment.Bottom;
             background.Height = control.Height = 16;
         }
-        parent1.Children.Add(background);
-        parent2.Children.Add(control);
+        backgroundPanel.Children.Add(background);
+        controlPanel.Children.Add(control);
         return control;
     }
 }

@@ -46,12 +46,12 @@ internal sealed class ThicknessValueConverter : ArrayConverterBase<Windows.UI.Xa
     /// Always writes all four sides in Left, Top, Right, Bottom order, which the four-value parse
     /// reads back unchanged.
     /// </summary>
-    public override string FormatThickness(Windows.UI.Xaml.Thickness x) {
+    public override string FormatThickness(Windows.UI.Xaml.Thickness thickness) {
         return this.ToString(new [] {
-            x.Left,
-            x.Top,
-            x.Right,
-            x.Bottom,
+            thickness.Left,
+            thickness.Top,
+            thickness.Right,
+            thickness.Bottom,
         });
     }
 }
