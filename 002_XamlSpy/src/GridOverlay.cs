@@ -34,7 +34,7 @@ internal sealed class GridOverlay : ElementBase
 
     private bool _isLayoutAdornment;
     private Canvas _canvas;
-    private string _render;
+    private string _defaultTemplate;
     private string _renderTemplate;
     private Rect _dimensions;
     private bool _retryTemplate = true;
@@ -58,7 +58,7 @@ internal sealed class GridOverlay : ElementBase
         // copies whatever text the current host's overlay holds now, so it starts in sync with it.
         if (isLayoutAdornment)
         {
-            _renderTemplate = _render = LoadDefaultTemplate();
+            _renderTemplate = _defaultTemplate = LoadDefaultTemplate();
         }
         else
         {
@@ -90,7 +90,7 @@ internal sealed class GridOverlay : ElementBase
 
     public string GetInitialText()
     {
-        return _render;
+        return _defaultTemplate;
     }
 
     public string GetCurrentText()
