@@ -34,14 +34,13 @@ namespace FirstFloor.XamlSpy.Services {
             var installed_location = Package.Current.InstalledLocation;
             // Describes the package folder as an uncompressed, read-only local folder; Name is
             // only the last segment of the install path.
-            var fsi = new VirtualFileSystemInfo {
+            return new VirtualFileSystemInfo {
                 Name = Path.GetFileName(installed_location.Path),
                 IsCompressed = false,
                 LogicalType = LogicalFileSystemType.ApplicationPackage,
                 Type = VirtualFileSystemType.LocalFileFolder,
                 IsReadOnly = true,
             };
-            return fsi;
         }
 
         public async Task<object> GetFolderOrFile(string path) {
@@ -54,8 +53,7 @@ namespace FirstFloor.XamlSpy.Services {
         public async Task<object> GetFoldersAndFiles(string path) {
             var root = StorageExtensions.GetRootFolder(3);
             var folder = await  StorageExtensions.GetFolder(root, path);
-            var entries = await StorageExtensions.GetEntries(root, folder);
-            return entries;
+            return await StorageExtensions.GetEntries(root, folder);
         }
 
         /// <summary>
@@ -64,14 +62,12 @@ namespace FirstFloor.XamlSpy.Services {
         public async Task<object> GetAllFoldersAndFiles(string path) {
             var root = StorageExtensions.GetRootFolder(3);
             var folder = await  StorageExtensions.GetFolder(root, path);
-            var entries = await StorageExtensions.GetAllEntries(root, folder);
-            return entries;
+            return await StorageExtensions.GetAllEntries(root, folder);
         }
 
         public async Task<object> Search(SearchQuery query) {
             // Searches from the installed location directly rather than from GetRootFolder(3).
-            var entries = await StorageExtensions.Search(Package.Current.InstalledLocation, query);
-            return entries;
+            return await StorageExtensions.Search(Package.Current.InstalledLocation, query);
         }
 
         public async Task<object> ReadFilePage(string path, int pageIndex, int pageSize) {
