@@ -81,7 +81,7 @@ internal static class ConverterResolver
 
 	public static readonly EnumerableValueConverter EnumerableConverter = new EnumerableValueConverter();
 
-	public static readonly ResourceValueProvider GenericConverter = new ResourceValueProvider();
+	public static readonly ResourceValueProvider ResourceConverter = new ResourceValueProvider();
 
 	public static readonly PropertyValueProvider DefaultConverter = new PropertyValueProvider();
 
