@@ -1,7 +1,5 @@
 using System;
-using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 internal static class ArrayChecks
 {
 	/// <summary>
@@ -9,8 +7,7 @@ internal static class ArrayChecks
 	/// </summary>
 	internal static bool HasElements<T>(T[] array)
 	{
-		bool flag = array == null;
-		if (flag)
+		if (array == null)
 		{
 			throw new ArgumentNullException();
 		}

@@ -7,15 +7,15 @@ internal sealed class DefaultShapeAppearance : ShapeAppearance
 	{
 		this.SetOuterOffset(ArithmeticExpression.Parse("0"));
 		this.SetInnerOffset(ArithmeticExpression.Parse("0"));
-		this.SetBackground(new SolidColorBrush(Colors.Black));
-		this.SetForeground(new SolidColorBrush(Colors.Transparent));
-		this.SetFontFamily("DefaultFontFamily");
+		this.SetTextBrush(new SolidColorBrush(Colors.Black));
+		this.SetFillBrush(new SolidColorBrush(Colors.Transparent));
+		this.SetTextFormat("DefaultFontFamily");
 	}
 
 	/// <summary>
-	/// Returns the outer offset and hides the base bool accessor.
+	/// Gets the outer offset: where across the tile the label is centred.
 	/// </summary>
-	public new ArithmeticExpression GetIsBold()
+	public ArithmeticExpression GetOuterOffset()
 	{
 		return this.outerOffset;
 	}
@@ -26,9 +26,9 @@ internal sealed class DefaultShapeAppearance : ShapeAppearance
 	}
 
 	/// <summary>
-	/// Returns the inner offset and hides the base Brush accessor.
+	/// Gets the inner offset: where down the tile the label is centred.
 	/// </summary>
-	public new ArithmeticExpression GetBackground()
+	public ArithmeticExpression GetInnerOffset()
 	{
 		return this.innerOffset;
 	}
