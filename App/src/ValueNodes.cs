@@ -1,6 +1,6 @@
 /*
- * The obfuscator runtime's remaining value kinds that the first commit's value classes convert
- * from (see VariantBase.2.cs): each holds one value, reports its type code and takes another
+ * The obfuscator runtime's remaining value kinds that the other value classes convert
+ * from (see VariantBase.RuntimeTypes.cs): each holds one value, reports its type code and takes another
  * value's boxed content on Assign.
  */
 using System;

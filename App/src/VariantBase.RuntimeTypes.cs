@@ -1,6 +1,6 @@
 /*
- * Declarations of the obfuscator runtime's value types that the first commit's value classes
- * derive from or name, with the members they call. Nothing runs them: they belong to the
+ * Declarations of the obfuscator runtime's value types that the other value classes derive
+ * from or name, with the members they call. Nothing runs them: they belong to the
  * interpreter that ResourceHandle stands in for.
  */
 using System;
