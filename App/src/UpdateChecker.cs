@@ -1,5 +1,5 @@
 /*
- * Exports an IFileService that opens no files and an UpdateChecker whose command asks
+ * Exports an UpdateChecker whose command asks
  * VersionUpdate for a newer release and shows the result through the imported dialog service. The
  * searching flag blocks a second check while one is still awaiting.
  */
@@ -11,18 +11,6 @@ using FirstFloor.ModernUI.Presentation;
 using FirstFloor.XamlSpy;
 using FirstFloor.XamlSpy.ApplicationServices;
 using FirstFloor.XamlSpy.Text;
-
-[Export(typeof(IFileService))]
-public sealed partial class FileService : IFileService
-{
-	public FileService()
-	{
-	}
-
-	public void OpenFile(string localPath, bool openWith) => throw new NotSupportedException();
-
-	public System.Threading.Tasks.Task OpenFileAsync(FirstFloor.XamlSpy.IO.IVirtualFileSystem fs, FirstFloor.XamlSpy.FileSystemEntry entry, bool openWith) => throw new NotSupportedException();
-}
 
 [Export]
 public sealed class UpdateChecker
