@@ -37,7 +37,7 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
     /// </summary>
     private readonly int[] zoomLevels = new int[] { 10, 12, 16, 25, 50, 75, 100, 125, 150, 200, 300, 400, 500, 600, 700, 800 };
 
-    private BrowserHost browserVM;
+    private BrowserHost browserHost;
     private bool isPageSecure, isLoading;
     /// <summary>
     /// navigateAfterLoad holds a url requested before the native browser window existed; only the
@@ -178,16 +178,16 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
     }
 
     /// <summary>Gets the browser.</summary>
-    public csExWB.cEXWB Browser { get { return this.browserVM.GetBrowser(); } }
+    public csExWB.cEXWB Browser { get { return this.browserHost.GetBrowser(); } }
 
     /// <summary>Gets a value indicating whether it is possible to navitate back.</summary>
-    public bool CanNavigateBack() { return this.browserVM.GetBrowser().CanGoBack; }
+    public bool CanNavigateBack() { return this.browserHost.GetBrowser().CanGoBack; }
 
     /// <summary>Gets a value indicating whether it is possible to navitate forward.</summary>
-    public bool CanNavigateForward() { return this.browserVM.GetBrowser().CanGoForward; }
+    public bool CanNavigateForward() { return this.browserHost.GetBrowser().CanGoForward; }
 
     /// <summary>Gets the title of the page shown in the browser.</summary>
-    public string PageTitle { get { return this.browserVM.GetBrowser().DocumentTitle; } }
+    public string PageTitle { get { return this.browserHost.GetBrowser().DocumentTitle; } }
 
     /// <summary>Gets the current status text.</summary>
     public string StatusText
@@ -271,10 +271,10 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
     }
 
     /// <summary>Navigates back.</summary>
-    public void NavigateBack() { this.browserVM.GetBrowser().GoBack(); }
+    public void NavigateBack() { this.browserHost.GetBrowser().GoBack(); }
 
     /// <summary>Navigates forward.</summary>
-    public void NavigateForward() { this.browserVM.GetBrowser().GoForward(); }
+    public void NavigateForward() { this.browserHost.GetBrowser().GoForward(); }
 
     /// <summary>Navigates home.</summary>
     public void NavigateHome()
@@ -287,7 +287,7 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
         }
         else
         {
-            this.browserVM.GetBrowser().GoHome();
+            this.browserHost.GetBrowser().GoHome();
         }
     }
 
@@ -304,9 +304,9 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
 
         // Before the native window exists, the request is stored and delivered later by
         // OnTimerTick; a second early call replaces the first.
-        if (this.browserVM.GetBrowser().HasBrowserWindow())
+        if (this.browserHost.GetBrowser().HasBrowserWindow())
         {
-            this.browserVM.GetBrowser().Navigate2(url);
+            this.browserHost.GetBrowser().Navigate2(url);
         }
         else
         {
@@ -315,12 +315,12 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
     }
 
     /// <summary>Refresh the current page.</summary>
-    public void Reload() { this.browserVM.GetBrowser().Navigate2(this.PageUrl); }
+    public void Reload() { this.browserHost.GetBrowser().Navigate2(this.PageUrl); }
 
     /// <summary>Opens the browser options configuration dialog.</summary>
     public void ShowOptions()
     {
-        this.browserVM.GetBrowser().IEOptions();
+        this.browserHost.GetBrowser().IEOptions();
     }
 
     /// <summary>Zooms in one step.</summary>
@@ -372,11 +372,11 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
             return;
         // BrowserHost must exist before the Browser property is used below, since Browser reads
         // it.
-        this.browserVM = new BrowserHost(this.Config);
-        this.browserVM.AddProgressChanged(new System.ComponentModel.ProgressChangedEventHandler(this.OnBrowserScriptLoadProgressChanged));
-        this.browserVM.AddDownloadCompleted(new EventHandler<DownloadCompletedEventArgs>(this.OnBrowserScriptLoadCompleted));
+        this.browserHost = new BrowserHost(this.Config);
+        this.browserHost.AddProgressChanged(new System.ComponentModel.ProgressChangedEventHandler(this.OnBrowserScriptLoadProgressChanged));
+        this.browserHost.AddDownloadCompleted(new EventHandler<DownloadCompletedEventArgs>(this.OnBrowserScriptLoadCompleted));
         // The failure handler takes ExceptionEventArgs, through the host's Error event.
-        this.browserVM.AddError(new EventHandler<ExceptionEventArgs>(this.OnBrowserScriptLoadFailed));
+        this.browserHost.AddError(new EventHandler<ExceptionEventArgs>(this.OnBrowserScriptLoadFailed));
 
         this.Browser.BeforeNavigate2 += new csExWB.BeforeNavigate2EventHandler(this.OnBrowserBeforeNavigate2);
         this.Browser.CommandStateChange += new csExWB.CommandStateChangeEventHandler(this.OnBrowserCommandStateChange);

@@ -14,7 +14,7 @@ namespace App.Pages
     [Export]
     public partial class MainWindow : ModernWindow, IPartImportsSatisfiedNotification
     {
-        private MainWindowViewModel browserVM;
+        private MainWindowViewModel viewModel;
 
         /// <summary>Initializes a new instance of the <see cref="MainWindow" /> class.</summary>
         public MainWindow()
@@ -30,10 +30,10 @@ namespace App.Pages
         void MainWindow_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // SizeChanged can fire before MEF sets the import, so sizes are dropped until then.
-            if (this.browserVM != null)
+            if (this.viewModel != null)
             {
-                this.browserVM.ActualHeight = this.ActualHeight;
-                this.browserVM.ActualWidth = this.ActualWidth;
+                this.viewModel.ActualHeight = this.ActualHeight;
+                this.viewModel.ActualWidth = this.ActualWidth;
             }
         }
 
@@ -41,14 +41,14 @@ namespace App.Pages
         [Import]
         private MainWindowViewModel ViewModel
         {
-            get { return this.browserVM; }
-            set { this.browserVM = value; }
+            get { return this.viewModel; }
+            set { this.viewModel = value; }
         }
 
         /// <summary>Called when MEF imports has been satisfied.</summary>
         public void OnImportsSatisfied()
         {
-            this.DataContext = this.browserVM;
+            this.DataContext = this.viewModel;
         }
     }
 }
