@@ -166,9 +166,9 @@ internal sealed partial class BrowserHost {
     /// </summary>
     private void Initialize() {
         browser = new cEXWB();
-        dispatcher = new DownloadQueue(browser);
-        dispatcher.AddProgressHandler(OnDownloadProgressChanged);
-        dispatcher.AddCompletedHandler(OnDownloadDataCompleted);
+        downloadQueue = new DownloadQueue(browser);
+        downloadQueue.AddProgressHandler(OnDownloadProgressChanged);
+        downloadQueue.AddCompletedHandler(OnDownloadDataCompleted);
 
         browser.UseInternalDownloadManager = false;
         browser.DownloadActiveX = true;
@@ -187,7 +187,7 @@ internal sealed partial class BrowserHost {
         browser.Silent = false;
         // Script in the page can call into InBrowserExternal, which is given the same download
         // queue the host uses.
-        browser.ObjectForScripting = new InBrowserExternal(dispatcher);
+        browser.ObjectForScripting = new InBrowserExternal(downloadQueue);
         browser.WBDOCDOWNLOADCTLFLAG = 112;
         browser.WBDOCHOSTUIDBLCLK = 0;
         browser.WBDOCHOSTUIFLAG = 0x40084;
@@ -272,7 +272,7 @@ internal sealed partial class BrowserHost {
                     // Ignore fragments.
                     return;
                 }
-                dispatcher.FlushCompleted();
+                downloadQueue.FlushCompleted();
                 // Only file URLs are scanned. Remote pages load untouched and rely solely on
                 // download interception.
                 if (uri.IsFile) {
@@ -294,17 +294,17 @@ internal sealed partial class BrowserHost {
     }
 
     private void OnAsynchDownloadRequested(object sender, AsynchDownloadRequestEventArgs e) {
-        // By default the browser downloads the file itself. Only requests that ShouldIgnore
+        // By default the browser downloads the file itself. Only requests that ShouldIntercept
         // accepts are taken over: they are marked as client-handled and queued with the request as
         // their state, so the completion callback can answer it.
         e.ClientHandled = false;
-        if (FrameWalker.HasBrowserWindow(browser) && ShouldIgnore(e.Url, e.Post)) {
+        if (FrameWalker.HasBrowserWindow(browser) && ShouldIntercept(e.Url, e.Post)) {
             // Client will download asynchronously
             e.ClientHandled = true;
 
             // Manually handle download request: download the package data ourself,
             // once complete the rewritten package is handed back to the browser.
-            dispatcher.Enqueue(e.Url, true, e);
+            downloadQueue.Enqueue(e.Url, true, e);
         }
     }
 
@@ -431,7 +431,7 @@ internal sealed partial class BrowserHost {
                     // Download all missing parts
                     foreach (var url in fixup.Urls()) {
                         // Trigger another download
-                        dispatcher.Enqueue(url, false, fixup);
+                        downloadQueue.Enqueue(url, false, fixup);
                     }
 
                     // Returning here skips the completion call below, so the browser gets its data
@@ -636,13 +636,13 @@ internal sealed partial class BrowserHost {
         }
     }
 
-    private bool ShouldIgnore(string url, byte[] postData) {
+    private bool ShouldIntercept(string url, byte[] postData) {
         Uri uri;
 
         if ((postData == null)
             && (Uri.TryCreate(url, UriKind.Absolute, out uri))
             && (uri.LocalPath.EndsWith(".package", StringComparison.OrdinalIgnoreCase))
-            && !dispatcher.IsHosted(url)) {
+            && !downloadQueue.IsHosted(url)) {
             return true;
         }
 
@@ -708,7 +708,7 @@ internal sealed partial class BrowserHost {
     private cEXWB browser;
 
     //queue for the downloads handled by the host
-    private DownloadQueue dispatcher;
+    private DownloadQueue downloadQueue;
 
     //code that is injected into an HTML loaded by BrowserHost
     private string hostingCode;

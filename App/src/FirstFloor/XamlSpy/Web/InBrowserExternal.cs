@@ -12,13 +12,13 @@ namespace FirstFloor.XamlSpy.Web
     [ComVisible(true)]
     public class InBrowserExternal : IBrowserExternal
     {
-        private DownloadQueue webClient;
+        private DownloadQueue downloadQueue;
 
         /// <summary>Initializes a new instance of the <see cref="InBrowserExternal" /> class.</summary>
-        /// <param name="webClient">The webclient.</param>
-        internal InBrowserExternal(DownloadQueue webClient)
+        /// <param name="downloadQueue">The download queue.</param>
+        internal InBrowserExternal(DownloadQueue downloadQueue)
         {
-            this.webClient = webClient;
+            this.downloadQueue = downloadQueue;
         }
 
         /// <summary>Gets or sets the exec script result.</summary>
@@ -28,7 +28,7 @@ namespace FirstFloor.XamlSpy.Web
         /// <param name="progress">The progress as a value in 100 percent.</param>
         public void OnDownloadProgressChanged(int progress)
         {
-            this.webClient.RaiseProgress(progress);
+            this.downloadQueue.RaiseProgress(progress);
         }
 
         /// <summary>Called when the download progress has finished.</summary>
@@ -40,7 +40,7 @@ namespace FirstFloor.XamlSpy.Web
         {
             // Data that is not a byte array arrives at the queue as null, because the as cast
             // yields null.
-            this.webClient.Complete(url, status, contentType, data as byte[], false);
+            this.downloadQueue.Complete(url, status, contentType, data as byte[], false);
         }
     }
 }
