@@ -21,9 +21,9 @@ public sealed partial class DownloadQueue
             url = value;
         }
 
-        public void SetNewWindow(bool value)
+        public void SetForceReload(bool value)
         {
-            newWindow = value;
+            forceReload = value;
         }
 
         public void SetUserState(object value)
@@ -35,7 +35,7 @@ public sealed partial class DownloadQueue
         /// The state given with the request; it goes back to the caller as the completion's user
         /// state.
         /// </summary>
-        public object NewWindow()
+        public object UserState()
         {
             return userState;
         }
@@ -46,7 +46,7 @@ public sealed partial class DownloadQueue
         /// </summary>
         public bool ForceReload()
         {
-            return newWindow;
+            return forceReload;
         }
     }
 }

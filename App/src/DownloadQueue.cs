@@ -129,7 +129,7 @@ public sealed partial class DownloadQueue
         }
         foreach (DownloadQueue.PendingRequest item in queue)
         {
-            RaiseCompleted(new DownloadCompletedEventArgs(item.Url(), null, null, false, null, true, item.NewWindow()));
+            RaiseCompleted(new DownloadCompletedEventArgs(item.Url(), null, null, false, null, true, item.UserState()));
         }
     }
 
@@ -137,16 +137,16 @@ public sealed partial class DownloadQueue
     /// Queues the navigation request with the specified URL to be processed after the current request.
     /// </summary>
     /// <param name="url">The URL of the document to load.</param>
-    /// <param name="newWindow">Whether the URL should be loaded in new window.</param>
+    /// <param name="forceReload">Whether the request should bypass the cache.</param>
     /// <param name="userState">The user state.</param>
     /// <exception cref="ArgumentNullException"><paramref name="url" /> is <see langword="null" />.</exception>
-    public void Enqueue(string url, bool newWindow, object userState)
+    public void Enqueue(string url, bool forceReload, object userState)
     {
         if (url == null)
             throw new ArgumentNullException(ResourceStringReader.DecodeString(1753709882));
         DownloadQueue.PendingRequest navigationItem = new DownloadQueue.PendingRequest();
         navigationItem.SetUrl(url);
-        navigationItem.SetNewWindow(newWindow);
+        navigationItem.SetForceReload(forceReload);
         navigationItem.SetUserState(userState);
         DownloadQueue.PendingRequest item = navigationItem;
         lock (syncLock)
@@ -305,13 +305,13 @@ public sealed partial class DownloadQueue
         DownloadCompletedEventArgs args;
         if (statusCode == 200 && result != null)
         {
-            args = new DownloadCompletedEventArgs(url, contentType, result, preview, null, false, item.NewWindow());
+            args = new DownloadCompletedEventArgs(url, contentType, result, preview, null, false, item.UserState());
             log.Trace(CultureInfo.InvariantCulture, ResourceStringReader.DecodeString(1753710129), result.Length);
         }
         else
         {
             WebException ex = new WebException(string.Format(ResourceStringReader.DecodeString(1753710278), statusCode));
-            args = new DownloadCompletedEventArgs(url, null, null, preview, ex, false, item.NewWindow());
+            args = new DownloadCompletedEventArgs(url, null, null, preview, ex, false, item.UserState());
             log.Warn(CultureInfo.InvariantCulture, ResourceStringReader.DecodeString(1753710321), statusCode);
         }
         RaiseCompleted(args);
@@ -322,7 +322,7 @@ public sealed partial class DownloadQueue
     private sealed partial class PendingRequest
     {
         private string url;
-        private bool newWindow;
+        private bool forceReload;
         private object userState;
 
         public PendingRequest()
