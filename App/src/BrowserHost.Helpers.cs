@@ -19,7 +19,7 @@ internal sealed partial class BrowserHost {
         /// Whether a pending part URL is the one this completion is for.
         /// </summary>
         public bool Predicate(string url) {
-            return string.Equals(url, Args.Token(), StringComparison.OrdinalIgnoreCase);
+            return string.Equals(url, Args.Url(), StringComparison.OrdinalIgnoreCase);
         }
     }
 

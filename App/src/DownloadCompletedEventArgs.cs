@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 
 /// <summary>
-/// Carries a download's result text, bytes and validity flag; Token is readable even when the
+/// Carries a download's result text, bytes and validity flag; Url is readable even when the
 /// download failed.
 /// </summary>
 public sealed class DownloadCompletedEventArgs : AsyncCompletedEventArgs
@@ -10,24 +10,24 @@ public sealed class DownloadCompletedEventArgs : AsyncCompletedEventArgs
     private string result;
     private byte[] data;
     private bool isValid;
-    private string token;
-    public DownloadCompletedEventArgs(string token, string result, byte[] data, bool isValid, Exception error, bool cancelled, object userState)
+    private string url;
+    public DownloadCompletedEventArgs(string url, string result, byte[] data, bool isValid, Exception error, bool cancelled, object userState)
         : base(error, cancelled, userState)
     {
-        this.SetToken(token);
+        this.SetUrl(url);
         this.result = result;
         this.data = data;
         this.isValid = isValid;
     }
 
-    public string Token()
+    public string Url()
     {
-        return this.token;
+        return this.url;
     }
 
-    private void SetToken(string value)
+    private void SetUrl(string value)
     {
-        this.token = value;
+        this.url = value;
     }
 
     /// <summary>

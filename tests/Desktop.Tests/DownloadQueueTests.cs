@@ -46,7 +46,7 @@ namespace Desktop.Tests
 
                 var first = Next(completed);
                 Assert.Same(entryPoint, first.UserState);
-                Assert.Equal(server.Root + "app.package", first.Token());
+                Assert.Equal(server.Root + "app.package", first.Url());
                 Assert.Equal("package", Encoding.UTF8.GetString(first.Data()));
                 var second = Next(completed);
                 Assert.Same(part, second.UserState);
