@@ -18,33 +18,33 @@ internal static class AppBootstrapper
     /// </summary>
     public static CompositionContainer BuildCompositionContainer(Application application)
     {
-        AssemblyCatalog catalog = new AssemblyCatalog(typeof(AppAssemblyMarker).Assembly);
-        AssemblyCatalog catalog2 = new AssemblyCatalog(typeof(Xmlns).Assembly);
-        AssemblyCatalog catalog3 = new AssemblyCatalog(typeof(Node).Assembly);
+        AssemblyCatalog appCatalog = new AssemblyCatalog(typeof(AppAssemblyMarker).Assembly);
+        AssemblyCatalog xmlnsCatalog = new AssemblyCatalog(typeof(Xmlns).Assembly);
+        AssemblyCatalog nodeCatalog = new AssemblyCatalog(typeof(Node).Assembly);
         CompositionContainer container = new CompositionContainer(new AggregateCatalog(new ComposablePartCatalog[]
         {
-            catalog,
-            catalog2,
-            catalog3
+            appCatalog,
+            xmlnsCatalog,
+            nodeCatalog
         }));
-        Config value = Config.Load();
+        Config config = Config.Load();
         // Config and the container itself must be composed before any GetExport call below. Parts
         // that import them could not be satisfied otherwise.
         CompositionBatch compositionBatch = new CompositionBatch();
-        compositionBatch.AddExportedValue<Config>(value);
+        compositionBatch.AddExportedValue<Config>(config);
         compositionBatch.AddExportedValue<CompositionContainer>(container);
         container.Compose(compositionBatch);
-        ComposableContentLoader value2 = container.GetExport<ComposableContentLoader>().Value;
+        ComposableContentLoader contentLoader = container.GetExport<ComposableContentLoader>().Value;
         // Registered under fixed keys so that XAML can look these services up by name.
-        application.Resources.Add("ContentLoader", value2);
-        ComposableLinkNavigator value3 = container.GetExport<ComposableLinkNavigator>().Value;
-        application.Resources.Add("LinkNavigator", value3);
+        application.Resources.Add("ContentLoader", contentLoader);
+        ComposableLinkNavigator linkNavigator = container.GetExport<ComposableLinkNavigator>().Value;
+        application.Resources.Add("LinkNavigator", linkNavigator);
         // Appearance is applied last, after the container is built, using the settings that were
         // loaded.
-        AppearanceManager.Current.AccentColor = value.Mui.AccentColor;
-        AppearanceManager.Current.FontSize = (value.Mui.UseSmallFont ? FontSize.Small : FontSize.Large);
+        AppearanceManager.Current.AccentColor = config.Mui.AccentColor;
+        AppearanceManager.Current.FontSize = (config.Mui.UseSmallFont ? FontSize.Small : FontSize.Large);
         // The settings page stores "dark" or "light"; anything but "light" gives the dark theme.
-        AppearanceManager.Current.ThemeSource = (string.Equals(value.Mui.Theme, "light", System.StringComparison.OrdinalIgnoreCase) ? AppearanceManager.LightThemeSource : AppearanceManager.DarkThemeSource);
+        AppearanceManager.Current.ThemeSource = (string.Equals(config.Mui.Theme, "light", System.StringComparison.OrdinalIgnoreCase) ? AppearanceManager.LightThemeSource : AppearanceManager.DarkThemeSource);
         return container;
     }
 }
