@@ -117,14 +117,13 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return selectedFontSize; }
         set
         {
-            var fontSize = value;
-            if (selectedFontSize != fontSize)
+            if (selectedFontSize != value)
             {
-                selectedFontSize = fontSize;
+                selectedFontSize = value;
                 OnPropertyChanged("SelectedFontSize");
                 // Any size other than "small", including null, is saved as the large font.
-                UpdateConfig(x => x.Mui.UseSmallFont != (fontSize == "small"),
-                    x => x.Mui.UseSmallFont = fontSize == "small");
+                UpdateConfig(x => x.Mui.UseSmallFont != (value == "small"),
+                    x => x.Mui.UseSmallFont = value == "small");
             }
         }
     }
@@ -140,13 +139,12 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return accentColor; }
         set
         {
-            var color = value;
-            if (accentColor != color)
+            if (accentColor != value)
             {
-                accentColor = color;
+                accentColor = value;
                 OnPropertyChanged("SelectedAccentColor");
-                UpdateConfig(x => x.Mui.AccentColor != color,
-                    x => x.Mui.AccentColor = color);
+                UpdateConfig(x => x.Mui.AccentColor != value,
+                    x => x.Mui.AccentColor = value);
             }
         }
     }
@@ -157,13 +155,12 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return this.checkForUpdates; }
         set
         {
-            var checkUpdates = value;
-            if (checkForUpdates != checkUpdates)
+            if (checkForUpdates != value)
             {
-                checkForUpdates = checkUpdates;
+                checkForUpdates = value;
                 OnPropertyChanged("CheckForUpdates");
-                UpdateConfig(o => o.General.CheckForUpdates != checkUpdates,
-                    o => o.General.CheckForUpdates = checkUpdates);
+                UpdateConfig(o => o.General.CheckForUpdates != value,
+                    o => o.General.CheckForUpdates = value);
             }
         }
     }
@@ -173,13 +170,12 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return highlightAnimate; }
         set
         {
-            var animate = value;
-            if (this.highlightAnimate != animate)
+            if (this.highlightAnimate != value)
             {
-                this.highlightAnimate = animate;
+                this.highlightAnimate = value;
                 OnPropertyChanged("HighlightAnimate");
-                UpdateConfig(o => o.Highlight.Animate != animate,
-                    o => o.Highlight.Animate = animate);
+                UpdateConfig(o => o.Highlight.Animate != value,
+                    o => o.Highlight.Animate = value);
             }
         }
     }
@@ -189,13 +185,12 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return highlightFill; }
         set
         {
-            var fill = value;
-            if (this.highlightFill != fill)
+            if (this.highlightFill != value)
             {
-                this.highlightFill = fill;
+                this.highlightFill = value;
                 OnPropertyChanged("HighlightFill");
-                UpdateConfig(o => o.Highlight.Fill != fill,
-                    o => o.Highlight.Fill = fill);
+                UpdateConfig(o => o.Highlight.Fill != value,
+                    o => o.Highlight.Fill = value);
             }
 
         }
@@ -206,13 +201,12 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return highlightTooltip; }
         set
         {
-            var tooltip = value;
-            if (this.highlightTooltip != tooltip)
+            if (this.highlightTooltip != value)
             {
-                this.highlightTooltip = tooltip;
+                this.highlightTooltip = value;
                 OnPropertyChanged("HighlightTooltip");
-                UpdateConfig(o => o.Highlight.Tooltip != tooltip,
-                    o => o.Highlight.Tooltip = tooltip);
+                UpdateConfig(o => o.Highlight.Tooltip != value,
+                    o => o.Highlight.Tooltip = value);
             }
 
         }
@@ -256,13 +250,12 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return this.autoCollapseAll; }
         set
         {
-            var autoCollapse = value;
-            if (this.autoCollapseAll != autoCollapse)
+            if (this.autoCollapseAll != value)
             {
-                this.autoCollapseAll = autoCollapse;
+                this.autoCollapseAll = value;
                 OnPropertyChanged("AutoCollapseAll");
-                UpdateConfig(o => o.Explorer.AutoCollapseAll != autoCollapse,
-                    o => o.Explorer.AutoCollapseAll = autoCollapse);
+                UpdateConfig(o => o.Explorer.AutoCollapseAll != value,
+                    o => o.Explorer.AutoCollapseAll = value);
             }
 
         }
@@ -273,13 +266,12 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return this.autoSelectTemplatedParent; }
         set
         {
-            var autoSelect = value;
-            if (this.autoSelectTemplatedParent != autoSelect)
+            if (this.autoSelectTemplatedParent != value)
             {
-                this.autoSelectTemplatedParent = autoSelect;
+                this.autoSelectTemplatedParent = value;
                 OnPropertyChanged("AutoSelectTemplatedParent");
-                UpdateConfig(o => o.Explorer.AutoSelectTemplatedParent != autoSelect,
-                    o => o.Explorer.AutoSelectTemplatedParent = autoSelect);
+                UpdateConfig(o => o.Explorer.AutoSelectTemplatedParent != value,
+                    o => o.Explorer.AutoSelectTemplatedParent = value);
             }
 
         }
@@ -290,13 +282,12 @@ public sealed partial class AppearanceSettingsViewModel : SettingsViewModelBase
         get { return this.showNoAppsMessage; }
         set
         {
-            var showNoApps = value;
-            if (this.showNoAppsMessage != showNoApps)
+            if (this.showNoAppsMessage != value)
             {
-                this.showNoAppsMessage = showNoApps;
+                this.showNoAppsMessage = value;
                 OnPropertyChanged("ShowNoAppsMessage");
-                UpdateConfig(o => o.Explorer.ShowNoAppsMessage != showNoApps,
-                    o => o.Explorer.ShowNoAppsMessage = showNoApps);
+                UpdateConfig(o => o.Explorer.ShowNoAppsMessage != value,
+                    o => o.Explorer.ShowNoAppsMessage = value);
             }
 
         }

@@ -283,7 +283,7 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
         // Config must already be imported, so this is valid only after OnImportsSatisfied.
         if (this.Config.Browser.HomePageUrl != null)
         {
-            this.Navigate(this.Config.Browser.HomePageUrl.ToString());
+            this.Navigate(this.Config.Browser.HomePageUrl);
         }
         else
         {
@@ -395,7 +395,7 @@ public sealed class BrowserViewModel : NotifyPropertyChanged, IPartImportsSatisf
         this.timer.Tick += this.OnTimerTick;
         this.timer.Start();
 
-        ((NotifyPropertyChanged)this.windowService).PropertyChanged += this.OnWindowServicePropertyChanged;
+        this.windowService.PropertyChanged += this.OnWindowServicePropertyChanged;
         // The subscription keeps the preset selection in step with later window size and state
         // changes, and this first call syncs it to the current size.
         this.ComputeSize();

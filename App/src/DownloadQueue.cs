@@ -148,10 +148,9 @@ public sealed partial class DownloadQueue
         navigationItem.SetUrl(url);
         navigationItem.SetForceReload(forceReload);
         navigationItem.SetUserState(userState);
-        DownloadQueue.PendingRequest item = navigationItem;
         lock (syncLock)
         {
-            navigationQueue.Enqueue(item);
+            navigationQueue.Enqueue(navigationItem);
         }
         if (!busy) ProcessNext();
     }
