@@ -302,7 +302,7 @@ public sealed partial class DownloadQueue
             return;
         }
         DownloadCompletedEventArgs args;
-        if (statusCode == 200 && result != null)
+        if (statusCode == (int) HttpStatusCode.OK && result != null)
         {
             args = new DownloadCompletedEventArgs(url, contentType, result, preview, null, false, item.UserState());
             log.Trace(CultureInfo.InvariantCulture, ResourceStringReader.DecodeString(1753710129), result.Length);
