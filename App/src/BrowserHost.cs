@@ -287,7 +287,7 @@ internal sealed partial class BrowserHost {
             if (e.url != "about:blank") {
                 // The event's own browser object is used to reach its document's window, so the
                 // script goes into the frame that finished rather than always the top page.
-                var parentWindow = (IHTMLWindow2)((IHTMLDocument2)((IWebBrowser2)e.browser).Document).parentWindow;
+                var parentWindow = ((IHTMLDocument2)((IWebBrowser2)e.browser).Document).parentWindow;
                 OnDocumentCompleted(parentWindow, e.istoplevel);
             }
         }
