@@ -1,54 +1,39 @@
 /*
- * Browser window that MEF creates and fills with its MainWindowViewModel, which becomes the
- * DataContext once imports are satisfied. Size changes are pushed into that view model, where
- * BrowserViewModel listens for them to pick a resize preset.
+ * WPF application that builds the MEF container at startup, optionally navigates to a url given as
+ * the first argument, and shows the browser window.
  */
-using FirstFloor.ModernUI.Windows.Controls;
-using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
 using System.Windows;
-using System.Windows.Input;
 
 namespace App.Pages
 {
-    /// <summary>The browser window</summary>
-    [Export]
-    public partial class MainWindow : ModernWindow, IPartImportsSatisfiedNotification
+    /// <summary>Represents the WPF main program.</summary>
+    public partial class AppAssemblyMarker : Application
     {
-        private MainWindowViewModel viewModel;
-
-        /// <summary>Initializes a new instance of the <see cref="MainWindow" /> class.</summary>
-        public MainWindow()
+        /// <summary>Initializes a new instance of the application.</summary>
+        public AppAssemblyMarker()
         {
-            InitializeComponent();
-            // InputGestures on these built-in commands are static, so clearing them removes the
-            // default back and copy key bindings for the whole application.
-            NavigationCommands.BrowseBack.InputGestures.Clear();
-            ApplicationCommands.Copy.InputGestures.Clear();
-            this.SizeChanged += new SizeChangedEventHandler(MainWindow_SizeChanged);
+            // The process keeps running after its windows close until Shutdown is called
+            // explicitly.
+            this.ShutdownMode = ShutdownMode.OnExplicitShutdown;
         }
 
-        void MainWindow_SizeChanged(object sender, SizeChangedEventArgs e)
+        /// <summary>Called when the application startup.</summary>
+        /// <param name="e">The event arguments.</param>
+        protected override void OnStartup(StartupEventArgs e)
         {
-            // SizeChanged can fire before MEF sets the import, so sizes are dropped until then.
-            if (this.viewModel != null)
+            base.OnStartup(e);
+            CompositionContainer container = AppBootstrapper.BuildCompositionContainer(this);
+            if (e.Args.Length > 0)
             {
-                this.viewModel.ActualHeight = this.ActualHeight;
-                this.viewModel.ActualWidth = this.ActualWidth;
+                // Called before the window is shown, so the native browser window usually does not
+                // exist yet and the url is queued for the polling timer.
+                container.GetExport<BrowserViewModel>().Value.Navigate(e.Args[0]);
             }
-        }
-
-        /// <summary>Gets or sets the view model.</summary>
-        [Import]
-        private MainWindowViewModel ViewModel
-        {
-            get { return this.viewModel; }
-            set { this.viewModel = value; }
-        }
-
-        /// <summary>Called when MEF imports has been satisfied.</summary>
-        public void OnImportsSatisfied()
-        {
-            this.DataContext = this.viewModel;
+            MainWindow window = container.GetExport<MainWindow>().Value;
+            // Closing the browser window is the explicit shutdown.
+            window.Closed += (sender, args) => this.Shutdown();
+            window.Show();
         }
     }
 }
