@@ -27,7 +27,7 @@ internal sealed partial class ClientSettings {
     private System.Collections.Generic.List<ConnectedClient> clients = new System.Collections.Generic.List<ConnectedClient>();
     private object syncRoot = new object();
     private FirstFloor.XamlSpy.ClientInfo clientInfo;
-    private StorageHelper2 storage;
+    private StorageEventForwarder storage;
 
     internal ClientSettings() {
         Initialize(FirstFloor.XamlSpy.ClientType.Application);
@@ -124,7 +124,7 @@ internal sealed partial class ClientSettings {
         // storage stays null when the host returns no StorageService, so any code using storage
         // must allow for null.
         if (storageService != null) {
-            storage = new StorageHelper2(storageService);
+            storage = new StorageEventForwarder(storageService);
         }
         clientInfo = CreateClientInfo(clientType);
     }

@@ -5,8 +5,8 @@
 using FirstFloor.XamlSpy;
 using FirstFloor.XamlSpy.Services;
 
-internal sealed class StorageHelper2 {
-    public StorageHelper2(StorageService service) {
+internal sealed class StorageEventForwarder {
+    public StorageEventForwarder(StorageService service) {
         service.AddCreatedHandler((sender, e) => Forward("StorageCreated", e));
         service.AddChangedHandler((sender, e) => Forward("StorageChanged", e));
         service.AddDeletedHandler((sender, e) => Forward("StorageDeleted", e));
