@@ -39,7 +39,7 @@ internal sealed class AppHost {
         for (int i = 1; i < args.Length; i++) {
             ClientRecord record;
             if (ClientRecord.TryParse(args[i], out record)) {
-                return new AppHost(record.GetName(), record.GetPort(), record.GetAddress(), i + 1 < args.Length ? args[i + 1] : null);
+                return new AppHost(record.GetAddress(), record.GetPort(), record.GetPassword(), i + 1 < args.Length ? args[i + 1] : null);
             }
         }
         return null;
@@ -60,7 +60,7 @@ internal sealed class AppHost {
     /// <summary>
     /// The local path of the package source on the desktop, or null.
     /// </summary>
-    public string NextLocalFilePath() {
+    public string GetLocalFilePath() {
         return localFilePath;
     }
 }

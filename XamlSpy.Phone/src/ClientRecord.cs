@@ -1,30 +1,30 @@
 /// <summary>
-/// Holds one connection record of name, port, address and enabled flag, fixed at construction
+/// Holds one connection record of address, port, password and enabled flag, fixed at construction
 /// because the setters are private, and round-trips it through pipe-separated text. ToString writes
-/// name|port|address|Yes or No with the invariant culture. TryParse needs exactly four parts and an
-/// invariant integer port, so "Phone|8080|host|Yes" gives port 8080 and enabled true, and any last
-/// part other than Yes reads as false. A pipe inside name or address, or null text, makes TryParse
+/// address|port|password|Yes or No with the invariant culture. TryParse needs exactly four parts and an
+/// invariant integer port, so "host|8080|pw|Yes" gives port 8080 and enabled true, and any last
+/// part other than Yes reads as false. A pipe inside address or password, or null text, makes TryParse
 /// return false with a null record.
 /// </summary>
 internal sealed class ClientRecord {
-    private string name;
-    private int port;
     private string address;
+    private int port;
+    private string password;
     private bool enabled;
 
-    public ClientRecord(string name, int port, string address, bool enabled) {
-        this.SetName(name);
-        this.SetPort(port);
+    public ClientRecord(string address, int port, string password, bool enabled) {
         this.SetAddress(address);
+        this.SetPort(port);
+        this.SetPassword(password);
         this.SetEnabled(enabled);
     }
 
-   public string GetName() {
-       return this.name;
+   public string GetAddress() {
+       return this.address;
    }
 
-   private void SetName(string value) {
-       this.name = value;
+   private void SetAddress(string value) {
+       this.address = value;
    }
 
    public int GetPort() {
@@ -35,12 +35,12 @@ internal sealed class ClientRecord {
        this.port = value;
    }
 
-   public string GetAddress() {
-       return this.address;
+   public string GetPassword() {
+       return this.password;
    }
 
-   private void SetAddress(string value) {
-       this.address = value;
+   private void SetPassword(string value) {
+       this.password = value;
    }
 
    public bool IsEnabled() {
@@ -52,7 +52,7 @@ internal sealed class ClientRecord {
    }
 
    public override string ToString() {
-       return string.Format(global::System.Globalization.CultureInfo.InvariantCulture, "{0}|{1}|{2}|{3}", new object[]{ this.GetName(), GetPort(), GetAddress(), IsEnabled() ? "Yes" : "No" });
+       return string.Format(global::System.Globalization.CultureInfo.InvariantCulture, "{0}|{1}|{2}|{3}", new object[]{ this.GetAddress(), GetPort(), GetPassword(), IsEnabled() ? "Yes" : "No" });
    }
 
    public static bool TryParse(string text, out ClientRecord record) {

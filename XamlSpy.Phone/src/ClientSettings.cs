@@ -218,7 +218,7 @@ internal sealed partial class ClientSettings {
        return serviceHost;
    }
 
-    public System.Threading.Tasks.Task<FirstFloor.XamlSpy.ClientRegistrationInfo> RegisterAsync(string address, int port, string name) {
+    public System.Threading.Tasks.Task<FirstFloor.XamlSpy.ClientRegistrationInfo> RegisterAsync(string address, int port, string password) {
         // Exceptions thrown while building the id or calling connection.ConnectAsync go into the
         // returned task rather than out of this method, and connection.Close() is then called.
         // Otherwise CompleteRegistration completes the task once the connect task ends, whatever
@@ -227,7 +227,7 @@ internal sealed partial class ClientSettings {
         try {
             string id = IdBuilder.Build(address, port);
             connection.ConnectAsync(id).ContinueWith(delegate(System.Threading.Tasks.Task task) {
-                this.CompleteRegistration(task, name, completion);
+                this.CompleteRegistration(task, password, completion);
             });
         }
         catch (System.Exception ex) {

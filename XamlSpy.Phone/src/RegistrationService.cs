@@ -4,9 +4,9 @@ using FirstFloor.XamlSpy;
 
 internal sealed partial class RegistrationService {
     private ClientSettings settings;
-    private string lastKey;
+    private string lastAddress;
     private int lastPort;
-    private string lastClientName;
+    private string lastPassword;
     private bool registrationSucceeded;
 
     private RegistrationService() {
@@ -25,26 +25,26 @@ internal sealed partial class RegistrationService {
     }
 
     internal void ReRegisterPending() {
-        if (lastKey != null && !CheckRegistered()) {
-            Register(lastKey, lastPort, lastClientName);
+        if (lastAddress != null && !CheckRegistered()) {
+            Register(lastAddress, lastPort, lastPassword);
         }
     }
 
-    public void Register(string key, int port, string clientName) {
+    public void Register(string address, int port, string password) {
         RegisterRequest request = new RegisterRequest();
         request.Owner = this;
-        request.Key = key;
+        request.Address = address;
         request.Port = port;
-        // Must run on the UI thread; the last key, port and client name are stored so a reconnect
+        // Must run on the UI thread; the last address, port and password are stored so a reconnect
         // can repeat the same call.
         UiThread.VerifyAccess();
-        lastKey = request.Key;
+        lastAddress = request.Address;
         lastPort = request.Port;
-        lastClientName = clientName;
+        lastPassword = password;
         // Cleared before each attempt, so a connection loss before the result arrives shows the
         // message for a failed registration.
         registrationSucceeded = false;
-        settings.RegisterAsync(request.Key, request.Port, clientName).ContinueWith(new Action<Task<ClientRegistrationInfo>>(request.OnRegistered));
+        settings.RegisterAsync(request.Address, request.Port, password).ContinueWith(new Action<Task<ClientRegistrationInfo>>(request.OnRegistered));
     }
 
     public void Deactivate() {
@@ -69,7 +69,7 @@ internal sealed partial class RegistrationService {
     }
 
     private sealed partial class RegisterRequest {
-        public string Key;
+        public string Address;
         public int Port;
         public RegistrationService Owner;
         public RegisterRequest() {

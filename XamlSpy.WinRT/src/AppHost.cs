@@ -29,7 +29,7 @@ internal sealed class AppHost
 
     public string GetAddress()
     {
-        return record.GetName();
+        return record.GetAddress();
     }
 
     public int GetPort()
@@ -39,6 +39,6 @@ internal sealed class AppHost
 
     public string GetPassword()
     {
-        return record.GetAddress();
+        return record.GetPassword();
     }
 }

@@ -31,7 +31,7 @@ public class ParsingTests {
         Assert.Equal("localhost", host.GetAddress());
         Assert.Equal(4530, host.GetPort());
         Assert.Equal("pw", host.GetPassword());
-        Assert.Equal(@"C:\src\App", host.NextLocalFilePath());
+        Assert.Equal(@"C:\src\App", host.GetLocalFilePath());
         Assert.Null(AppHost.Parse(new[] { "app.exe" }));
     }
 

@@ -66,9 +66,9 @@ namespace FirstFloor.XamlSpy {
             // element can still start the service.
             if(spyService == null && ClientRecord.TryParse((String)e.NewValue, out settings)) {
                 spyService = new XamlSpyService {
-                    RemoteAddress = settings.GetName(),
+                    RemoteAddress = settings.GetAddress(),
                     RemotePort = settings.GetPort(),
-                    Password = settings.GetAddress()
+                    Password = settings.GetPassword()
                 };
                 // Passes a null context, which StartService does not read.
                 spyService.StartService(null);

@@ -61,9 +61,9 @@ namespace FirstFloor.XamlSpy
             {
                 spyService = new XamlSpyService(Application.Current)
                 {
-                    RemoteAddress = info.GetName(),
+                    RemoteAddress = info.GetAddress(),
                     RemotePort = info.GetPort(),
-                    Password = info.GetAddress()
+                    Password = info.GetPassword()
                 };
                 spyService.StartService();
             }

@@ -34,7 +34,7 @@ namespace FirstFloor.XamlSpy.Services
                 // Without a current host the info is still returned, just with no local file
                 // source.
                 if (AppHost.GetCurrent() != null)
-                    package.LocalFileSource = AppHost.GetCurrent().NextLocalFilePath();
+                    package.LocalFileSource = AppHost.GetCurrent().GetLocalFilePath();
             }
 
             return package;
