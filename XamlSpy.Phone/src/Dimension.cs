@@ -1,6 +1,6 @@
 /*
  * A guide length: a sum of signed terms, each a pixel count or a star fraction of the available
- * size, e.g. "0.5*-10" is half the size less 10 pixels. Parsing follows 003's LengthExpression.
+ * size, e.g. "0.5*-10" is half the size less 10 pixels.
  */
 using System;
 using System.Collections.Generic;

@@ -1,19 +1,19 @@
 /// <summary>
 /// Each accessor returns one message text, looked up through StringTable.Get with its own fixed
 /// integer key, so callers name a message by method instead of handling keys. Nothing is cached
-/// here: every call passes its key again and returns whatever tk gives back. Adding or reordering
-/// accessors means keeping each method paired with its own key.
+/// here: every call passes its key again and returns whatever StringTable.Get gives back. Adding or
+/// reordering accessors means keeping each method paired with its own key.
 /// </summary>
 internal static class ErrorMessages {
-    public static string Text01() {
+    public static string PathNotRelative() {
         return StringTable.Get(342503313);
     }
 
-    public static string Text02() {
+    public static string ClientServiceNotRunning() {
         return StringTable.Get(342503346);
     }
 
-    public static string Text03() {
+    public static string ClientIsNotBeingInitiatedErrorMessageFormat() {
         return StringTable.Get(342503391);
     }
 

@@ -3,7 +3,7 @@ using System.Globalization;
 
 internal sealed class Int16Converter : NumericSerializer<short> {
     /// <summary>
-    /// Passes true to the numeric base, whose meaning is defined there.
+    /// Int16 text may also be hexadecimal, written "0x...".
     /// </summary>
     public Int16Converter() : base(true) {
     }

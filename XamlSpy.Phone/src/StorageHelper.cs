@@ -112,7 +112,7 @@ internal static class StorageHelper
 		{
 			if (Path.IsPathRooted(path))
 			{
-				throw new ArgumentException(ErrorMessages.Text01());
+				throw new ArgumentException(ErrorMessages.PathNotRelative());
 			}
 			string[] array = path.Split(new char[]
 			{
@@ -147,7 +147,7 @@ internal static class StorageHelper
 		{
 			if (Path.IsPathRooted(relativePath))
 			{
-				throw new ArgumentException(ErrorMessages.Text01());
+				throw new ArgumentException(ErrorMessages.PathNotRelative());
 			}
 			// Leading and repeated separators are removed first, so Combine cannot be handed a
 			// rooted path.
@@ -161,7 +161,7 @@ internal static class StorageHelper
 		StorageFile result;
 		if (Path.IsPathRooted(relativePath))
 		{
-			throw new ArgumentException(ErrorMessages.Text01());
+			throw new ArgumentException(ErrorMessages.PathNotRelative());
 		}
 		result = await StorageFile.GetFileFromPathAsync(Path.Combine(folder.Path, StorageHelper.NormalizeRelativePath(relativePath)));
 		return result;
@@ -191,7 +191,7 @@ internal static class StorageHelper
 			{
 				if (parts.Count == 0)
 				{
-					throw new ArgumentException(ErrorMessages.Text01());
+					throw new ArgumentException(ErrorMessages.PathNotRelative());
 				}
 				parts.RemoveAt(parts.Count - 1);
 			}

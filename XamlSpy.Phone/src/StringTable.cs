@@ -1,6 +1,6 @@
 /*
  * The client's hidden strings. Their text is not in these sources, so each lookup gives "_" and the
- * id, e.g. "_342502705" (PLAN.md decision 1).
+ * id, e.g. "_342502705".
  */
 using System.Globalization;
 

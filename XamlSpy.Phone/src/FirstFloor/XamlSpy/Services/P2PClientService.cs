@@ -55,7 +55,7 @@ namespace FirstFloor.XamlSpy.Services {
             // Checked before anything is stored, so a rejected call leaves the pending table
             // untouched.
             if ((this.settings.IsSessionOpen() == false)) {
-                throw new System.InvalidOperationException(ErrorMessages.Text02());
+                throw new System.InvalidOperationException(ErrorMessages.ClientServiceNotRunning());
             }
             state.connection = new P2PConnection(this.serviceProvider);
             lock (this.syncRoot) {
@@ -90,7 +90,7 @@ namespace FirstFloor.XamlSpy.Services {
                 // A completion for an id with no pending Connect throws here and never raises
                 // ConnectCompleted.
                 if ((this.connections.TryGetValue(client.ClientId, out peer) == false)) {
-                    throw new FirstFloor.XamlSpy.Networking.RpcException(string.Format(System.Globalization.CultureInfo.InvariantCulture, ErrorMessages.Text03(), new object[] {
+                    throw new FirstFloor.XamlSpy.Networking.RpcException(string.Format(System.Globalization.CultureInfo.InvariantCulture, ErrorMessages.ClientIsNotBeingInitiatedErrorMessageFormat(), new object[] {
                                     client.ClientId}));
                 }
                 // Removing the entry means a duplicate completion for the same id takes the throw
