@@ -15,14 +15,14 @@ internal sealed class DecimalSerializer : NumericSerializer<decimal>
         throw new NotSupportedException();
     }
 
-    protected override decimal ParseValue(string o, NumberFormatInfo formatInfo)
+    protected override decimal ParseValue(string text, NumberFormatInfo formatInfo)
     {
         // Float style accepts signs, a decimal point and exponents but no group separators.
-        return decimal.Parse(o, System.Globalization.NumberStyles.Float, formatInfo);
+        return decimal.Parse(text, System.Globalization.NumberStyles.Float, formatInfo);
     }
 
-    protected override string FormatValue(decimal o, NumberFormatInfo formatInfo)
+    protected override string FormatValue(decimal value, NumberFormatInfo formatInfo)
     {
-        return string.Format(formatInfo, StringTable.Get(342505689), new object[] { o });
+        return string.Format(formatInfo, StringTable.Get(342505689), new object[] { value });
     }
 }

@@ -6,7 +6,7 @@ using FirstFloor.XamlSpy;
 
 internal abstract class PropertyValueSerializer : SerializerBase
 {
-    public abstract IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier id, object value, bool includeDefaultValues);
+    public abstract IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier identifier, object obj, bool includeExtra);
     public abstract void SetPropertyValue(object target, string name, string value);
 
     protected PropertyValueSerializer()
@@ -23,7 +23,7 @@ internal abstract class PropertyValueSerializer : SerializerBase
         throw new NotSupportedException();
     }
 
-    public virtual void ApplyPropertyValue(object o, string value)
+    public virtual void ApplyPropertyValue(object o, string name)
     {
         throw new NotSupportedException();
     }
@@ -79,9 +79,9 @@ internal abstract class PropertyValueSerializer : SerializerBase
                 result.Value = type.GetTypeSafeName();
             }
             else {
-                var converter = ObjectInfoFactory.Create(d);
-                converter.Id = ExtendIdentifier(id, name);
-                result.Value = converter;
+                var info = ObjectInfoFactory.Create(d);
+                info.Id = ExtendIdentifier(id, name);
+                result.Value = info;
             }
             return true;
         }
@@ -103,9 +103,9 @@ internal abstract class PropertyValueSerializer : SerializerBase
         return nid;
     }
 
-    protected static ObjectInfo CreateObjectInfo(Type o, ObjectIdentifier id, string name)
+    protected static ObjectInfo CreateObjectInfo(Type clrType, ObjectIdentifier id, string name)
     {
-        var type = XamlTypeInfo.GetTypeInfo(o);
+        var type = XamlTypeInfo.GetTypeInfo(clrType);
         string typeName = type.GetTypeSafeName();
         // Framework and promoted types get a unique name from the CLR type so that same-named
         // types stay apart.
@@ -121,31 +121,31 @@ internal abstract class PropertyValueSerializer : SerializerBase
         return item;
     }
 
-    protected static object ConvertValue(XamlTypeInfo o, string type)
+    protected static object ConvertValue(XamlTypeInfo type, string text)
     {
         // An empty string gives null only for nullable targets; for other types it goes on to the
         // converter.
-        if (type == StringTable.Get(342505622) || o.IsNullableType() && string.IsNullOrEmpty(type))
+        if (text == StringTable.Get(342505622) || type.IsNullableType() && string.IsNullOrEmpty(text))
             return null;
 
         object value;
-        var t = o.GetClrType();
-        if (o.IsNullableType()) {
-            t = o.GetNullableValueType();
+        var t = type.GetClrType();
+        if (type.IsNullableType()) {
+            t = type.GetNullableValueType();
         }
         
         // Object-typed targets take the raw string unchanged.
         if (t == typeof(object))
-            return type;
+            return text;
 
         ConverterBase converter;
         if (!ConverterLookup.Convert(t, out converter)) {
             throw new ArgumentException(
-                string.Format(CultureInfo.InvariantCulture, "Supplied value type '{0}' is not supported.", o.GetTypeSafeName()));
+                string.Format(CultureInfo.InvariantCulture, "Supplied value type '{0}' is not supported.", type.GetTypeSafeName()));
         }
 
-        if (!converter.TryConvertFromString(type, out value)) {
-            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Supplied value '{0}' cannot be converted to a '{1}'.", type, o.GetTypeSafeName()));
+        if (!converter.TryConvertFromString(text, out value)) {
+            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Supplied value '{0}' cannot be converted to a '{1}'.", text, type.GetTypeSafeName()));
         }
 
         return value;
@@ -161,7 +161,7 @@ internal abstract class PropertyValueSerializer : SerializerBase
         return string.Format(CultureInfo.InvariantCulture, "[{0}]", value);
     }
 
-    protected static bool TryUnwrapBrackets(string value, out string o)
+    protected static bool TryUnwrapBrackets(string value, out string content)
     {
         if (value == null)
             throw new ArgumentNullException("value");
@@ -170,23 +170,23 @@ internal abstract class PropertyValueSerializer : SerializerBase
         // Needs a leading '[' and a trailing ']'; a lone "[" fails, since the last character is
         // then also '['.
         if (length > 0 && value[0] == '[' && value[length - 1] == ']') {
-            o = value.Substring(1, length - 2);
+            content = value.Substring(1, length - 2);
             return true;
         }
 
-        o = null;
+        content = null;
         return false;
     }
 
-    protected static bool TryParseBracketedIndex(string value, out int id)
+    protected static bool TryParseBracketedIndex(string value, out int index)
     {
         string content;
         if (TryUnwrapBrackets(value, out content)) {
-            return int.TryParse(content, System.Globalization.NumberStyles.Integer, CultureInfo.InvariantCulture, out id);
+            return int.TryParse(content, System.Globalization.NumberStyles.Integer, CultureInfo.InvariantCulture, out index);
         }
         
         // Not bracketed sets -1; bracketed but not an integer leaves the TryParse result of 0.
-        id = -1;
+        index = -1;
         return false;
     }
 }

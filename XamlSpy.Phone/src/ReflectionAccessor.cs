@@ -12,14 +12,14 @@ internal abstract class ReflectionAccessor<T> : ConverterBase
   public virtual bool HasEnumNames { get { return false; } }
   public virtual bool IsExtensible { get { return true; } }
   public virtual bool CanRead { get { return true; } }
-  public virtual T ParseValue(string o) { throw new NotSupportedException(); }
-  public virtual string FormatValue(T o) { throw new NotSupportedException(); }
-  public bool TryFormat(object o, out string @as) { @as = null; if (o is T) { @as = FormatValue((T)o); return true; } return false; }
+  public virtual T ParseValue(string text) { throw new NotSupportedException(); }
+  public virtual string FormatValue(T value) { throw new NotSupportedException(); }
+  public bool TryFormat(object value, out string text) { text = null; if (value is T) { text = FormatValue((T)value); return true; } return false; }
   /// <summary>
   /// A null string yields false with default(T); any other string goes to ParseValue, which throws
   /// NotSupportedException unless overridden.
   /// </summary>
-  public bool TryParse(string o, out object @as) { @as = default(T); if (o != null) { @as = ParseValue(o); return true; } return false; }
+  public bool TryParse(string text, out object value) { value = default(T); if (text != null) { value = ParseValue(text); return true; } return false; }
   /// <summary>
   /// Whether the type offers a fixed set of values to pick from.
   /// </summary>
@@ -27,63 +27,63 @@ internal abstract class ReflectionAccessor<T> : ConverterBase
   /// <summary>
   /// Name and value pairs that describe a value, such as a binding's settings.
   /// </summary>
-  public virtual System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>> GetParameters(T o) { return Enumerable.Empty<System.Collections.Generic.KeyValuePair<string, string>>(); }
+  public virtual System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>> GetParameters(T value) { return Enumerable.Empty<System.Collections.Generic.KeyValuePair<string, string>>(); }
   public bool IsValid() { return CanRead; }
   public bool CanConvert() { return IsExtensible; }
   public bool TryConvertToString(object value, out string text) { return TryFormat(value, out text); }
   public bool TryConvertFromString(string text, out object value) { return TryParse(text, out value); }
 
-  protected string[] GetStaticPropertyNames(Type o, bool @as)
+  protected string[] GetStaticPropertyNames(Type type, bool includeNull)
   {
   // Only public static getters qualify, and when T is object every type matches; with the flag set
   // one extra name from StringTable is appended.
-  var by = o.GetProperties().Select(p => new { p = p, m = p.GetGetMethod() }).Where(x => x.m != null && x.m.IsStatic && (x.p.PropertyType == typeof(T) || typeof(T) == typeof(object))).Select(x => x.p.Name).ToArray();
-  if (@as) { Array.Resize(ref by, by.Length + 1); by[by.Length - 1] = StringTable.Get(342505622); }
-  return by;
+  var names = type.GetProperties().Select(p => new { p = p, m = p.GetGetMethod() }).Where(x => x.m != null && x.m.IsStatic && (x.p.PropertyType == typeof(T) || typeof(T) == typeof(object))).Select(x => x.p.Name).ToArray();
+  if (includeNull) { Array.Resize(ref names, names.Length + 1); names[names.Length - 1] = StringTable.Get(342505622); }
+  return names;
   }
 
-  protected string FindPropertyName(Type o, T @as)
+  protected string FindPropertyName(Type type, T value)
   {
   // The first public static property whose value equals the given one.
-  return o.GetProperties().Where(p => p.GetGetMethod() != null && p.GetGetMethod().IsStatic && Equals(p.GetValue(null, null), @as)).Select(p => p.Name).FirstOrDefault();
+  return type.GetProperties().Where(p => p.GetGetMethod() != null && p.GetGetMethod().IsStatic && Equals(p.GetValue(null, null), value)).Select(p => p.Name).FirstOrDefault();
   }
 
-  protected string[] GetStaticFieldNames(Type o, bool @as)
+  protected string[] GetStaticFieldNames(Type type, bool includeNull)
   {
-  var by = o.GetFields().Where(f => f.IsStatic && (f.FieldType == typeof(T) || typeof(T) == typeof(object))).Select(f => f.Name).ToArray();
-  if (@as) { Array.Resize(ref by, by.Length + 1); by[by.Length - 1] = StringTable.Get(342505622); }
-  return by;
+  var names = type.GetFields().Where(f => f.IsStatic && (f.FieldType == typeof(T) || typeof(T) == typeof(object))).Select(f => f.Name).ToArray();
+  if (includeNull) { Array.Resize(ref names, names.Length + 1); names[names.Length - 1] = StringTable.Get(342505622); }
+  return names;
   }
 
-  protected string FindFieldName(Type o, T @as)
+  protected string FindFieldName(Type type, T value)
   {
-  return o.GetFields().Where(f => f.IsStatic && Equals(f.GetValue(null), @as)).Select(f => f.Name).FirstOrDefault();
+  return type.GetFields().Where(f => f.IsStatic && Equals(f.GetValue(null), value)).Select(f => f.Name).FirstOrDefault();
   }
 
-  protected T GetStaticPropertyValue(Type o, string @as)
+  protected T GetStaticPropertyValue(Type type, string name)
   {
-  var by = o.GetProperty(@as);
-  if (by != null)
+  var property = type.GetProperty(name);
+  if (property != null)
   {
   // A missing property or type mismatch returns default(T), not an error.
-  if (by.PropertyType == typeof(T) || typeof(T) == typeof(object))
+  if (property.PropertyType == typeof(T) || typeof(T) == typeof(object))
   {
-  return (T)by.GetValue(null, null);
+  return (T)property.GetValue(null, null);
   }
   }
-  return (T)default(T);
+  return default(T);
   }
 
-  protected T GetStaticFieldValue(Type o, string @as)
+  protected T GetStaticFieldValue(Type type, string name)
   {
-  var by = o.GetField(@as);
-  if (by != null)
+  var field = type.GetField(name);
+  if (field != null)
   {
-  if (by.FieldType == typeof(T) || typeof(T) == typeof(object))
+  if (field.FieldType == typeof(T) || typeof(T) == typeof(object))
   {
-  return (T)by.GetValue(null);
+  return (T)field.GetValue(null);
   }
   }
-  return (T)default(T);
+  return default(T);
   }
 }
