@@ -32,7 +32,7 @@ internal sealed class GuideOverlay : OverlayBase
     private Rect span;
     private bool recoverOnError = true;
 
-    internal GuideOverlay(ContentPage o, bool headless) : base(o)
+    internal GuideOverlay(ContentPage page, bool headless) : base(page)
     {
         this.headless = headless;
         if (headless) {
@@ -88,10 +88,10 @@ internal sealed class GuideOverlay : OverlayBase
             // The headless overlay holds the shared description and pushes each change to every
             // other page's overlay; the owner is skipped because it was just rendered.
             if (this.headless) {
-                foreach (var o in ContentPage.EnumerateScopes()) {
-                    if (o != this.GetContext()) {
-                        o.GetGuideOverlay().SetXmlText(value);
-                        o.GetGuideOverlay().Refresh(true);
+                foreach (var page in ContentPage.EnumerateScopes()) {
+                    if (page != this.GetContext()) {
+                        page.GetGuideOverlay().SetXmlText(value);
+                        page.GetGuideOverlay().Refresh(true);
                     }
                 }
             }
@@ -156,111 +156,111 @@ internal sealed class GuideOverlay : OverlayBase
         }
     }
 
-    private void RenderVisualStateGroup(XmlReader o)
+    private void RenderVisualStateGroup(XmlReader reader)
     {
         // Each matching element draws one line in a fixed colour; elements whose duration is
         // missing or whose From value matches no known kind are skipped.
-        while (o.ReadToFollowing("VisualTransition")) {
+        while (reader.ReadToFollowing("VisualTransition")) {
             var stroke = new StrokeStyle();
             stroke.Stroke = new SolidColorBrush(Color.FromArgb(0xFF, 0x80, 0xD2, 0xCB));
             stroke.StrokeThickness = 1.0;
 
-            var kind = o.GetAttribute("From");
-            var value = AttributeReader.GetDouble(o, "GeneratedDuration");
+            var kind = reader.GetAttribute("From");
+            var value = AttributeReader.GetDouble(reader, "GeneratedDuration");
             if (value.HasValue) {
                 if (kind == StringTable.Get(342497037)) {
                     this.DrawVerticalLine(value.Value, 0, this.span.Height, stroke, null);
                 } else if (kind == StringTable.Get(342497046)) {
-                    value = this.Evaluate(Dimension.Parse(string.Format(CultureInfo.InvariantCulture, StringTable.Get(342497058), new object[] { value })));
+                    value = this.EvaluateHorizontal(Dimension.Parse(string.Format(CultureInfo.InvariantCulture, StringTable.Get(342497058), new object[] { value })));
                     this.DrawVerticalLine(value.Value, 0, this.span.Height, stroke, null);
                 } else if (kind == StringTable.Get(342497075)) {
                     this.DrawHorizontalLine(value.Value, 0, this.span.Width, stroke, null);
                 } else if (kind == StringTable.Get(342497085)) {
-                    value = this.AdjustDown(Dimension.Parse(string.Format(CultureInfo.InvariantCulture, StringTable.Get(342497058), new object[] { value })));
+                    value = this.EvaluateVertical(Dimension.Parse(string.Format(CultureInfo.InvariantCulture, StringTable.Get(342497058), new object[] { value })));
                     this.DrawHorizontalLine(value.Value, 0, this.span.Width, stroke, null);
                 }
             }
         }
     }
 
-    private void RenderStoryboard(XmlReader o, string resource)
+    private void RenderStoryboard(XmlReader reader, string resource)
     {
         // Global parameters
-        var defaultOffsetX = AttributeReader.GetDimension(o, "OffsetX") ?? DefaultOffsetX;
-        var defaultOffsetY = AttributeReader.GetDimension(o, "OffsetY") ?? DefaultOffsetY;
-        var defaultMarkersOffsetY = AttributeReader.GetDimension(o, "MarkersOffsetY") ?? DefaultMarkersOffsetY;
+        var defaultOffsetX = AttributeReader.GetDimension(reader, "OffsetX") ?? DefaultOffsetX;
+        var defaultOffsetY = AttributeReader.GetDimension(reader, "OffsetY") ?? DefaultOffsetY;
+        var defaultMarkersOffsetY = AttributeReader.GetDimension(reader, "MarkersOffsetY") ?? DefaultMarkersOffsetY;
         // Line and area styles read the same root attributes and differ only in their defaults,
         // such as the area stroke having zero thickness.
-        var defaultLine = this.ReadStroke(o, DefaultLineStroke);
-        var defaultArea = this.ReadStroke(o, DefaultAreaStroke);
-        var defaultTick = this.ReadTick(o, DefaultTick);
-        var defaultBand = this.ReadBand(o, DefaultBand);
+        var defaultLine = this.ReadStroke(reader, DefaultLineStroke);
+        var defaultArea = this.ReadStroke(reader, DefaultAreaStroke);
+        var defaultTick = this.ReadTick(reader, DefaultTick);
+        var defaultBand = this.ReadBand(reader, DefaultBand);
 
-        var defaultMarkersForeground = AttributeReader.GetBrush(o, "MarkersForeground");
+        var defaultMarkersForeground = AttributeReader.GetBrush(reader, "MarkersForeground");
         if (defaultMarkersForeground == null) {
             defaultMarkersForeground = DefaultFill;
         }
 
-        while (o.Read()) {
-            if (o.NodeType != XmlNodeType.Element)
+        while (reader.Read()) {
+            if (reader.NodeType != XmlNodeType.Element)
                 continue;
 
             // Filtered per element, so a filtered parent does not hide its children.
-            if (!ResourceFilter(o.GetAttribute("X-ResFilter"), resource))
+            if (!ResourceFilter(reader.GetAttribute("X-ResFilter"), resource))
                 continue;
 
-            if (o.Name == StringTable.Get(342495370) || o.Name == StringTable.Get(342495382)) {
+            if (reader.Name == StringTable.Get(342495370) || reader.Name == StringTable.Get(342495382)) {
                 // Per line parameters
-                var x = AttributeReader.GetDimension(o, StringTable.Get(342495394));
-                var y = AttributeReader.GetDimension(o, StringTable.Get(342495402));
-                var limit = AttributeReader.GetDimension(o, "MarkersOffsetY") ?? defaultMarkersOffsetY;
-                var step = AttributeReader.GetDimension(o, StringTable.Get(342495410));
-                var startX = AttributeReader.GetDimension(o, StringTable.Get(342495423)) ?? defaultOffsetX;
+                var x = AttributeReader.GetDimension(reader, StringTable.Get(342495394));
+                var y = AttributeReader.GetDimension(reader, StringTable.Get(342495402));
+                var limit = AttributeReader.GetDimension(reader, "MarkersOffsetY") ?? defaultMarkersOffsetY;
+                var step = AttributeReader.GetDimension(reader, StringTable.Get(342495410));
+                var startX = AttributeReader.GetDimension(reader, StringTable.Get(342495423)) ?? defaultOffsetX;
                 // Both end coordinates fall back to the OffsetY default, and both start
                 // coordinates to OffsetX, whatever the axis.
-                var endX = AttributeReader.GetDimension(o, StringTable.Get(342495430)) ?? defaultOffsetY;
-                var startY = AttributeReader.GetDimension(o, StringTable.Get(342495441)) ?? defaultOffsetX;
-                var endY = AttributeReader.GetDimension(o, StringTable.Get(342495448)) ?? defaultOffsetY;
-                var stroke = this.ReadStroke(o, defaultLine);
-                var tick = this.ReadTick(o, defaultTick);
+                var endX = AttributeReader.GetDimension(reader, StringTable.Get(342495430)) ?? defaultOffsetY;
+                var startY = AttributeReader.GetDimension(reader, StringTable.Get(342495441)) ?? defaultOffsetX;
+                var endY = AttributeReader.GetDimension(reader, StringTable.Get(342495448)) ?? defaultOffsetY;
+                var stroke = this.ReadStroke(reader, defaultLine);
+                var tick = this.ReadTick(reader, defaultTick);
 
                 // With a step, the position is repeated up to the limit; without one, a single
                 // line is drawn.
                 if (step.HasValue) {
-                    if (o.Name == StringTable.Get(342495370) && y.HasValue) {
+                    if (reader.Name == StringTable.Get(342495370) && y.HasValue) {
                         this.DrawHorizontalLines(y.Value, startX, endX, limit, step.Value, stroke, tick);
                     } else if (x.HasValue) {
                         this.DrawVerticalLines(x.Value, startY, endY, limit, step.Value, stroke, tick);
                     }
-                } else if (o.Name == StringTable.Get(342495370) && y.HasValue) {
-                    this.DrawHorizontalLine(this.AdjustDown(y.Value), this.Evaluate(startX), this.Evaluate(endX), stroke, tick);
+                } else if (reader.Name == StringTable.Get(342495370) && y.HasValue) {
+                    this.DrawHorizontalLine(this.EvaluateVertical(y.Value), this.EvaluateHorizontal(startX), this.EvaluateHorizontal(endX), stroke, tick);
                 } else if (x.HasValue) {
-                    this.DrawVerticalLine(this.Evaluate(x.Value), this.AdjustDown(startY), this.AdjustDown(endY), stroke, tick);
+                    this.DrawVerticalLine(this.EvaluateHorizontal(x.Value), this.EvaluateVertical(startY), this.EvaluateVertical(endY), stroke, tick);
                 }
-            } else if (o.Name == StringTable.Get(342495459)) {
-                var width = AttributeReader.GetDimension(o, StringTable.Get(342495475));
-                var height = AttributeReader.GetDimension(o, StringTable.Get(342495487));
-                var x = AttributeReader.GetDimension(o, StringTable.Get(342495394)) ?? DefaultPosition;
-                var y = AttributeReader.GetDimension(o, StringTable.Get(342495402)) ?? DefaultPosition;
-                var limitX = AttributeReader.GetDimension(o, StringTable.Get(342495242)) ?? defaultMarkersOffsetY;
-                var limitY = AttributeReader.GetDimension(o, StringTable.Get(342495252)) ?? defaultMarkersOffsetY;
-                var stepX = AttributeReader.GetDimension(o, StringTable.Get(342495262));
-                var stepY = AttributeReader.GetDimension(o, StringTable.Get(342495274));
+            } else if (reader.Name == StringTable.Get(342495459)) {
+                var width = AttributeReader.GetDimension(reader, StringTable.Get(342495475));
+                var height = AttributeReader.GetDimension(reader, StringTable.Get(342495487));
+                var x = AttributeReader.GetDimension(reader, StringTable.Get(342495394)) ?? DefaultPosition;
+                var y = AttributeReader.GetDimension(reader, StringTable.Get(342495402)) ?? DefaultPosition;
+                var limitX = AttributeReader.GetDimension(reader, StringTable.Get(342495242)) ?? defaultMarkersOffsetY;
+                var limitY = AttributeReader.GetDimension(reader, StringTable.Get(342495252)) ?? defaultMarkersOffsetY;
+                var stepX = AttributeReader.GetDimension(reader, StringTable.Get(342495262));
+                var stepY = AttributeReader.GetDimension(reader, StringTable.Get(342495274));
 
-                var fill = AttributeReader.GetBrush(o, "MarkersForeground");
+                var fill = AttributeReader.GetBrush(reader, "MarkersForeground");
                 if (fill == null) {
                     fill = defaultMarkersForeground;
                 }
 
-                var stroke = this.ReadStroke(o, defaultArea);
-                var band = this.ReadBand(o, defaultBand);
+                var stroke = this.ReadStroke(reader, defaultArea);
+                var band = this.ReadBand(reader, defaultBand);
 
                 // Bands without both width and height are ignored.
                 if (width.HasValue && height.HasValue) {
-                    var bandWidth = this.Evaluate(width.Value);
-                    var bandHeight = this.AdjustDown(height.Value);
-                    var left = this.Evaluate(x);
-                    var top = this.AdjustDown(y);
+                    var bandWidth = this.EvaluateHorizontal(width.Value);
+                    var bandHeight = this.EvaluateVertical(height.Value);
+                    var left = this.EvaluateHorizontal(x);
+                    var top = this.EvaluateVertical(y);
 
                     if (stepX.HasValue || stepY.HasValue) {
                         this.DrawBands(bandWidth, bandHeight, left, top, limitX, stepX, limitY, stepY, stroke, fill, band);
@@ -273,72 +273,72 @@ internal sealed class GuideOverlay : OverlayBase
         }
     }
 
-    private StrokeStyle ReadStroke(XmlReader o, StrokeStyle defaults)
+    private StrokeStyle ReadStroke(XmlReader reader, StrokeStyle defaults)
     {
         var style = new StrokeStyle();
-        var stroke = AttributeReader.GetBrush(o, StringTable.Get(342495286));
+        var stroke = AttributeReader.GetBrush(reader, StringTable.Get(342495286));
         if (stroke == null) {
             stroke = defaults.Stroke;
         }
         style.Stroke = stroke;
-        style.StrokeDashArray = AttributeReader.GetDoubleCollection(o, StringTable.Get(342495301)) ?? defaults.StrokeDashArray;
-        style.StrokeDashCap = AttributeReader.GetEnum<PenLineCap>(o, StringTable.Get(342495323)) ?? defaults.StrokeDashCap;
-        style.StrokeDashOffset = AttributeReader.GetDouble(o, StringTable.Get(342495343)) ?? defaults.StrokeDashOffset;
-        style.StrokeEndLineCap = AttributeReader.GetEnum<PenLineCap>(o, StringTable.Get(342495620)) ?? defaults.StrokeEndLineCap;
-        style.StrokeLineJoin = AttributeReader.GetEnum<PenLineJoin>(o, StringTable.Get(342495645)) ?? defaults.StrokeLineJoin;
-        style.StrokeMiterLimit = AttributeReader.GetDouble(o, StringTable.Get(342495664)) ?? defaults.StrokeMiterLimit;
-        style.StrokeStartLineCap = AttributeReader.GetEnum<PenLineCap>(o, StringTable.Get(342495689)) ?? defaults.StrokeStartLineCap;
-        style.StrokeThickness = AttributeReader.GetDouble(o, StringTable.Get(342495712)) ?? defaults.StrokeThickness;
+        style.StrokeDashArray = AttributeReader.GetDoubleCollection(reader, StringTable.Get(342495301)) ?? defaults.StrokeDashArray;
+        style.StrokeDashCap = AttributeReader.GetEnum<PenLineCap>(reader, StringTable.Get(342495323)) ?? defaults.StrokeDashCap;
+        style.StrokeDashOffset = AttributeReader.GetDouble(reader, StringTable.Get(342495343)) ?? defaults.StrokeDashOffset;
+        style.StrokeEndLineCap = AttributeReader.GetEnum<PenLineCap>(reader, StringTable.Get(342495620)) ?? defaults.StrokeEndLineCap;
+        style.StrokeLineJoin = AttributeReader.GetEnum<PenLineJoin>(reader, StringTable.Get(342495645)) ?? defaults.StrokeLineJoin;
+        style.StrokeMiterLimit = AttributeReader.GetDouble(reader, StringTable.Get(342495664)) ?? defaults.StrokeMiterLimit;
+        style.StrokeStartLineCap = AttributeReader.GetEnum<PenLineCap>(reader, StringTable.Get(342495689)) ?? defaults.StrokeStartLineCap;
+        style.StrokeThickness = AttributeReader.GetDouble(reader, StringTable.Get(342495712)) ?? defaults.StrokeThickness;
         return style;
     }
 
-    private BandStyle ReadBand(XmlReader o, BandStyle defaults)
+    private BandStyle ReadBand(XmlReader reader, BandStyle defaults)
     {
         var style = new BandStyle();
-        style.LabelX = AttributeReader.GetDimension(o, StringTable.Get(342495734)) ?? defaults.LabelX;
-        style.LabelY = AttributeReader.GetDimension(o, StringTable.Get(342495503)) ?? defaults.LabelY;
-        this.ReadText(o, style, defaults);
+        style.LabelX = AttributeReader.GetDimension(reader, StringTable.Get(342495734)) ?? defaults.LabelX;
+        style.LabelY = AttributeReader.GetDimension(reader, StringTable.Get(342495503)) ?? defaults.LabelY;
+        this.ReadText(reader, style, defaults);
         return style;
     }
 
-    private TickStyle ReadTick(XmlReader o, TickStyle defaults)
+    private TickStyle ReadTick(XmlReader reader, TickStyle defaults)
     {
         var style = new TickStyle();
-        style.Position = AttributeReader.GetDimension(o, StringTable.Get(342495524)) ?? defaults.Position;
-        this.ReadText(o, style, defaults);
+        style.Position = AttributeReader.GetDimension(reader, StringTable.Get(342495524)) ?? defaults.Position;
+        this.ReadText(reader, style, defaults);
         return style;
     }
 
-    private void ReadText(XmlReader o, TextStyle style, TextStyle defaults)
+    private void ReadText(XmlReader reader, TextStyle style, TextStyle defaults)
     {
-        style.IsVisible = AttributeReader.GetBool(o, StringTable.Get(342495546)) ?? defaults.IsVisible;
+        style.IsVisible = AttributeReader.GetBool(reader, StringTable.Get(342495546)) ?? defaults.IsVisible;
 
-        var background = AttributeReader.GetBrush(o, StringTable.Get(342495565));
+        var background = AttributeReader.GetBrush(reader, StringTable.Get(342495565));
         if (background == null) {
             background = defaults.Background;
         }
         style.Background = background;
 
-        var foreground = AttributeReader.GetBrush(o, StringTable.Get(342495589));
+        var foreground = AttributeReader.GetBrush(reader, StringTable.Get(342495589));
         if (foreground == null) {
             foreground = defaults.Foreground;
         }
         style.Foreground = foreground;
 
-        style.FontSize = AttributeReader.GetDouble(o, StringTable.Get(342495613)) ?? defaults.FontSize;
-        style.Format = o.GetAttribute(StringTable.Get(342495891)) ?? defaults.Format;
+        style.FontSize = AttributeReader.GetDouble(reader, StringTable.Get(342495613)) ?? defaults.FontSize;
+        style.Format = reader.GetAttribute(StringTable.Get(342495891)) ?? defaults.Format;
     }
 
-    private double Evaluate(Dimension o)
+    private double EvaluateHorizontal(Dimension length)
     {
         // Horizontal values resolve against the page width, vertical ones against the height, so
         // relative dimensions scale to the root.
-        return o.Evaluate(this.span.Width);
+        return length.Evaluate(this.span.Width);
     }
 
-    private double AdjustDown(Dimension o)
+    private double EvaluateVertical(Dimension length)
     {
-        return o.Evaluate(this.span.Height);
+        return length.Evaluate(this.span.Height);
     }
 
     private void DrawBands(
@@ -349,31 +349,31 @@ internal sealed class GuideOverlay : OverlayBase
         StrokeStyle stroke, Brush fill, BandStyle label)
     {
         if (stepX.HasValue && stepY.HasValue) {
-            var deltaX = this.Evaluate(stepX.Value);
+            var deltaX = this.EvaluateHorizontal(stepX.Value);
             // The step is the gap between bands, so the band size is added with the step's sign:
             // width 40 and step 10 give a stride of 50, step -10 gives -50; step 0 gives -40.
             deltaX = deltaX > 0 ? deltaX + width : deltaX - width;
-            var deltaY = this.AdjustDown(stepY.Value);
+            var deltaY = this.EvaluateVertical(stepY.Value);
             deltaY = deltaY > 0 ? deltaY + height : deltaY - height;
-            var endY = this.AdjustDown(limitY);
-            Repeat(x, this.Evaluate(limitX), deltaX,
+            var endY = this.EvaluateVertical(limitY);
+            Repeat(x, this.EvaluateHorizontal(limitX), deltaX,
                 left => Repeat(y, endY, deltaY,
                     top => this.DrawBand(width, height, left, top, stroke, fill, label)));
             return;
         }
 
         if (stepX.HasValue) {
-            var deltaX = this.Evaluate(stepX.Value);
+            var deltaX = this.EvaluateHorizontal(stepX.Value);
             deltaX = deltaX > 0 ? deltaX + width : deltaX - width;
-            Repeat(x, this.Evaluate(limitX), deltaX,
+            Repeat(x, this.EvaluateHorizontal(limitX), deltaX,
                 left => this.DrawBand(width, height, left, y, stroke, fill, label));
             return;
         }
 
         if (stepY.HasValue) {
-            var deltaY = this.AdjustDown(stepY.Value);
+            var deltaY = this.EvaluateVertical(stepY.Value);
             deltaY = deltaY > 0 ? deltaY + height : deltaY - height;
-            Repeat(y, this.AdjustDown(limitY), deltaY,
+            Repeat(y, this.EvaluateVertical(limitY), deltaY,
                 top => this.DrawBand(width, height, x, top, stroke, fill, label));
         }
     }
@@ -412,14 +412,14 @@ internal sealed class GuideOverlay : OverlayBase
 
     private void DrawHorizontalLines(Dimension position, Dimension start, Dimension end, Dimension limit, Dimension step, StrokeStyle stroke, TickStyle tick)
     {
-        Repeat(this.AdjustDown(position), this.AdjustDown(limit), this.AdjustDown(step),
-            y => this.DrawHorizontalLine(y, this.Evaluate(start), this.Evaluate(end), stroke, tick));
+        Repeat(this.EvaluateVertical(position), this.EvaluateVertical(limit), this.EvaluateVertical(step),
+            y => this.DrawHorizontalLine(y, this.EvaluateHorizontal(start), this.EvaluateHorizontal(end), stroke, tick));
     }
 
     private void DrawVerticalLines(Dimension position, Dimension start, Dimension end, Dimension limit, Dimension step, StrokeStyle stroke, TickStyle tick)
     {
-        Repeat(this.Evaluate(position), this.Evaluate(limit), this.Evaluate(step),
-            x => this.DrawVerticalLine(x, this.AdjustDown(start), this.AdjustDown(end), stroke, tick));
+        Repeat(this.EvaluateHorizontal(position), this.EvaluateHorizontal(limit), this.EvaluateHorizontal(step),
+            x => this.DrawVerticalLine(x, this.EvaluateVertical(start), this.EvaluateVertical(end), stroke, tick));
     }
 
     private void DrawHorizontalLine(double y, double x1, double x2, StrokeStyle stroke, TickStyle tick)
@@ -437,7 +437,7 @@ internal sealed class GuideOverlay : OverlayBase
         if (tick != null && tick.IsVisible) {
             double captionWidth;
             var caption = CreateCaption(new object[] { y }, tick, out captionWidth);
-            Canvas.SetLeft(caption, Math.Min(this.span.Width - captionWidth, Math.Max(0.0, Math.Round(this.Evaluate(tick.Position) - captionWidth / 2.0))));
+            Canvas.SetLeft(caption, Math.Min(this.span.Width - captionWidth, Math.Max(0.0, Math.Round(this.EvaluateHorizontal(tick.Position) - captionWidth / 2.0))));
             Canvas.SetTop(caption, Math.Min(this.span.Height - 12.0, Math.Max(0.0, Math.Round(y - 6.0))));
             this.canvas.Children.Add(caption);
         }
@@ -458,7 +458,7 @@ internal sealed class GuideOverlay : OverlayBase
             var caption = CreateCaption(new object[] { x }, tick, out captionWidth);
             Canvas.SetLeft(caption, Math.Min(this.span.Width - captionWidth, Math.Max(0.0, Math.Round(x - captionWidth / 2.0))));
             // Unlike the other captions, the vertical position is not rounded.
-            Canvas.SetTop(caption, Math.Min(this.span.Height - 12.0, Math.Max(0.0, this.AdjustDown(tick.Position) - 6.0)));
+            Canvas.SetTop(caption, Math.Min(this.span.Height - 12.0, Math.Max(0.0, this.EvaluateVertical(tick.Position) - 6.0)));
             this.canvas.Children.Add(caption);
         }
     }
@@ -504,13 +504,13 @@ internal sealed class GuideOverlay : OverlayBase
         return tbFrame;
     }
 
-    private static bool ResourceFilter(string o, string resource)
+    private static bool ResourceFilter(string filter, string resource)
     {
         // Elements with no filter always render.
-        if (string.IsNullOrEmpty(o))
+        if (string.IsNullOrEmpty(filter))
             return true;
 
-        var targetResource = o.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToArray();
+        var targetResource = filter.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToArray();
 
         // "All" matches only when no resource was chosen, which happens when the orientation is
         // neither portrait nor landscape; the match is case-sensitive, unlike the named-resource
