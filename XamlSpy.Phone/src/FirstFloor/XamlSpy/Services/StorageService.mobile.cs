@@ -15,14 +15,14 @@ namespace FirstFloor.XamlSpy.Services
 	{
 		private IEnumerable<VirtualFileSystemInfo> EnumerateFileSystems()
 		{
-			var info = GetStorageInfo(0);
+			var info = GetStorageInfo(ApplicationStore);
 			if (info != null)
 			{
 				yield return info;
 			}
 		}
 
-		private IEnumerable<string> EnumerateFolders(IsolatedStorageFile file, string path, string searchPattern)
+		private IEnumerable<string> EnumerateFolders(IsolatedStorageFile store, string path, string searchPattern)
 		{
 			if (!string.IsNullOrEmpty(path))
 			{
@@ -30,7 +30,7 @@ namespace FirstFloor.XamlSpy.Services
 				// returned names lack the folder, so it is joined back below.
 				searchPattern = string.Format(CultureInfo.InvariantCulture, @"{0}\{1}", new object[] { path, searchPattern });
 			}
-			foreach (var name in file.GetDirectoryNames(searchPattern))
+			foreach (var name in store.GetDirectoryNames(searchPattern))
 			{
 				string filename = name;
 				if (path != null)
@@ -41,13 +41,13 @@ namespace FirstFloor.XamlSpy.Services
 			}
 		}
 
-		private IEnumerable<string> EnumerateFiles(IsolatedStorageFile file, string path, string searchPattern)
+		private IEnumerable<string> EnumerateFiles(IsolatedStorageFile store, string path, string searchPattern)
 		{
 			if (!string.IsNullOrEmpty(path))
 			{
 				searchPattern = string.Format(CultureInfo.InvariantCulture, @"{0}\{1}", new object[] { path, searchPattern });
 			}
-			foreach (var name in file.GetFileNames(searchPattern))
+			foreach (var name in store.GetFileNames(searchPattern))
 			{
 				string filename = name;
 				if (path != null)
@@ -58,7 +58,7 @@ namespace FirstFloor.XamlSpy.Services
 			}
 		}
 
-		private IEnumerable<T> EnumerateEntries<T>(IsolatedStorageFile file, string path, string searchPattern, Func<string, bool, T> resolver) where T : FileSystemEntryInfo
+		private IEnumerable<T> EnumerateEntries<T>(IsolatedStorageFile store, string path, string searchPattern, Func<string, bool, T> resolver) where T : FileSystemEntryInfo
 		{
 			var queue = new Queue<string>();
 			queue.Enqueue(path);
@@ -66,18 +66,18 @@ namespace FirstFloor.XamlSpy.Services
 			{
 				path = queue.Dequeue();
 
-				foreach (var filename in EnumerateFolders(file, path, searchPattern))
+				foreach (var filename in EnumerateFolders(store, path, searchPattern))
 				{
 					// The flag tells the resolver false for folders and true for files.
 					yield return resolver(filename, false);
 				}
-				foreach (var filename in EnumerateFiles(file, path, searchPattern))
+				foreach (var filename in EnumerateFiles(store, path, searchPattern))
 				{
 					yield return resolver(filename, true);
 				}
 				// Folders are listed again with the same pattern, so only matching subfolders are
 				// descended, each after all entries at this level.
-				foreach (var directory in EnumerateFolders(file, path, searchPattern))
+				foreach (var directory in EnumerateFolders(store, path, searchPattern))
 				{
 					queue.Enqueue(directory);
 				}

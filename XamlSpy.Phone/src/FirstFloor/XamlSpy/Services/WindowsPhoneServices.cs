@@ -75,32 +75,32 @@ namespace FirstFloor.XamlSpy.Services {
         /// One overload per sensor reading type is needed to match each sensor's
         /// CurrentValueChanged event signature. All of them funnel into the shared handler below.
         /// </summary>
-        private void OnSensorValueChanged(object o, SensorReadingEventArgs<AccelerometerReading> e) {
+        private void OnSensorValueChanged(object sender, SensorReadingEventArgs<AccelerometerReading> e) {
             this.OnSensorValueChanged((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(e.SensorReading));
         }
 
-        private void OnSensorValueChanged(object o, SensorReadingEventArgs<CompassReading> e) {
+        private void OnSensorValueChanged(object sender, SensorReadingEventArgs<CompassReading> e) {
             this.OnSensorValueChanged((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(e.SensorReading));
         }
 
-        private void OnSensorValueChanged(object o, SensorReadingEventArgs<GyroscopeReading> e) {
+        private void OnSensorValueChanged(object sender, SensorReadingEventArgs<GyroscopeReading> e) {
             this.OnSensorValueChanged((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(e.SensorReading));
         }
 
-        private void OnSensorValueChanged(SensorReadingInfo o) {
+        private void OnSensorValueChanged(SensorReadingInfo reading) {
             Guid[] ids;
             SensorReadingInfo previous;
 
             // The runtime type of the converted reading is the key that keeps each sensor's
             // history separate.
-            var tp = o.GetType();
+            var readingType = reading.GetType();
 
             lock (this.locker) {
                 // Listeners and the previous reading are copied under the lock so that the remote
                 // RaiseEvent call below runs without holding it.
                 ids = this.listeners.ToArray();
 
-                if (!this.previousReadings.TryGetValue(tp, out previous))
+                if (!this.previousReadings.TryGetValue(readingType, out previous))
                     previous = null;
             }
 
@@ -113,18 +113,18 @@ namespace FirstFloor.XamlSpy.Services {
             if (previous != null) {
                 // Readings whose values match the last sent reading are dropped whatever their
                 // age.
-                if (o.HasEqualValue(previous))
+                if (reading.HasEqualValue(previous))
                     return;
 
                 // Throttles each sensor type to at most one notification per second. For example,
                 // a previous reading at 10.0 s suppresses a new one at 10.6 s but lets one at 11.2
                 // s through.
-                if ((o.Timestamp - previous.Timestamp).TotalSeconds < 1)
+                if ((reading.Timestamp - previous.Timestamp).TotalSeconds < 1)
                     return;
             }            
 
-            var cl = RegistrationService.GetInstance().GetRegistrar();
-            var signalled = cl.InvokeOnClients(ids, "SensorService", "SensorReadingUpdated", new object[] { cl.GetClientId(), o });
+            var settings = RegistrationService.GetInstance().GetRegistrar();
+            var signalled = settings.InvokeOnClients(ids, "SensorService", "SensorReadingUpdated", new object[] { settings.GetClientId(), reading });
 
             lock (this.locker) {
                 // Listeners that InvokeOnClients could not signal (no longer connected) stop getting
@@ -133,7 +133,7 @@ namespace FirstFloor.XamlSpy.Services {
                 // The stored reading is updated only after a send, so the one-second gap and the
                 // equality check are measured against the last reading actually sent for this
                 // sensor type.
-                this.previousReadings[tp] = o;
+                this.previousReadings[readingType] = reading;
             }
         }
 
@@ -201,21 +201,21 @@ namespace FirstFloor.XamlSpy.Services {
                 throw new InvalidOperationException("Current sensor readings are not supported on emulator.");
             }
 
-            var l = new List<SensorReadingInfo>();            
+            var readings = new List<SensorReadingInfo>();            
 
             // return current values of active sensors
             if (this.accelerometer != null)
-                l.Add((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(this.accelerometer.CurrentValue));
+                readings.Add((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(this.accelerometer.CurrentValue));
 
             // Compass and gyroscope values are included only when the sensor reports valid data.
             if (this.compass != null && this.compass.IsDataValid)
-                l.Add((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(this.compass.CurrentValue));
+                readings.Add((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(this.compass.CurrentValue));
 
             if (this.gyroscope != null && this.gyroscope.IsDataValid)
-                l.Add((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(this.gyroscope.CurrentValue));
+                readings.Add((SensorReadingInfo)SensorReadingConverter.ToReadingInfo(this.gyroscope.CurrentValue));
 
             // The converter's result may be null, and null entries are filtered out here.
-            return l.Where(s => s != null).ToArray();
+            return readings.Where(s => s != null).ToArray();
         }
 
     }
