@@ -18,8 +18,8 @@ namespace FirstFloor.XamlSpy.UI.Controls
     public class RulerControl : ControlBase
     {
         private Canvas panel;
-        private Canvas panel1;
-        private Canvas panel2;
+        private Canvas tickPanel;
+        private Canvas markerPanel;
         public RulerControl()
             : base("RulerControl")
         {
@@ -39,7 +39,7 @@ namespace FirstFloor.XamlSpy.UI.Controls
         
         private static void RulerControl_RulerDirectionChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
-            ((RulerControl)o).RefreshLinePanel();
+            ((RulerControl)o).RefreshTickPanel();
         }
         private static void RulerControl_MarkersChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
@@ -62,7 +62,7 @@ namespace FirstFloor.XamlSpy.UI.Controls
         }
         private void Markers_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            this.RefreshRulerPanel();
+            this.RefreshMarkerPanel();
         }
         /// <summary>
         /// Ticks are redrawn before markers; both return early until the template has supplied the
@@ -70,8 +70,8 @@ namespace FirstFloor.XamlSpy.UI.Controls
         /// </summary>
         private void RulerControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            this.RefreshLinePanel();
-            this.RefreshRulerPanel();
+            this.RefreshTickPanel();
+            this.RefreshMarkerPanel();
         }
         
         public Dock Dock
@@ -110,10 +110,10 @@ namespace FirstFloor.XamlSpy.UI.Controls
             {
                 // The tick canvas is added before the marker canvas, so markers draw on top of
                 // ticks.
-                this.panel1 = new Canvas();
-                this.panel2 = new Canvas();
-                this.panel.Children.Add(this.panel1);
-                this.panel.Children.Add(this.panel2);
+                this.tickPanel = new Canvas();
+                this.markerPanel = new Canvas();
+                this.panel.Children.Add(this.tickPanel);
+                this.panel.Children.Add(this.markerPanel);
             }
         }
         /// <summary>
@@ -210,7 +210,7 @@ namespace FirstFloor.XamlSpy.UI.Controls
             }
             return panel;
         }
-        private void RefreshRulerPanel()
+        private void RefreshMarkerPanel()
         {
             // Checks Width and Height, not the actual size, so a ruler without an explicit size
             // never draws markers.
@@ -220,7 +220,7 @@ namespace FirstFloor.XamlSpy.UI.Controls
                 return;
             }
             // Every marker is rebuilt from scratch on any collection change.
-            this.panel2.Children.Clear();
+            this.markerPanel.Children.Clear();
             if (this.Markers != null)
             {
                 foreach (RulerMarker marker in this.Markers)
@@ -273,8 +273,8 @@ namespace FirstFloor.XamlSpy.UI.Controls
                 line.SetBinding(Line.X1Property, alignment);
                 line.SetBinding(Line.X2Property, alignment);
             }
-            this.panel2.Children.Add(line);
-            this.panel2.Children.Add(this.CreateMarker(marker));
+            this.markerPanel.Children.Add(line);
+            this.markerPanel.Children.Add(this.CreateMarker(marker));
             double lineWidth = 5;
             // A linked marker adds a 5 thick half-transparent bar along the edge from this
             // position to the linked marker's position, above the other lines by ZIndex.
@@ -314,22 +314,22 @@ namespace FirstFloor.XamlSpy.UI.Controls
                     linkedLine.SetBinding(Line.X1Property, new Binding() { Path = new PropertyPath("Position"), Converter = new SnapToGridConverter() });
                     linkedLine.SetBinding(Line.X2Property, new Binding() { Path = new PropertyPath("LinkedMarker.Position"), Converter = new SnapToGridConverter() });
                 }
-                this.panel2.Children.Add(linkedLine);
+                this.markerPanel.Children.Add(linkedLine);
             }
         }
-        private void RefreshLinePanel()
+        private void RefreshTickPanel()
         {
             // Ruler length is the explicit Width, or Height for a vertical ruler.
-            double panelSize = (double)this.Width;
+            double panelSize = this.Width;
             if (((this.Dock == Dock.Left) || (this.Dock == Dock.Right)))
             {
-                panelSize = (double)this.Height;
+                panelSize = this.Height;
             }
             if (((this.panel == null) || (panelSize == 0)))
             {
                 return;
             }
-            this.panel1.Children.Clear();
+            this.tickPanel.Children.Clear();
             // A tick every 2 units; multiples of 10 are long (7), others short (3), and multiples
             // of 50 above 0 also get a number label.
             for (int i = 0; (i < panelSize); i += 2)
@@ -342,7 +342,7 @@ namespace FirstFloor.XamlSpy.UI.Controls
                     if ((i > 0))
                     {
                         textblock = this.CreateMarker(new RulerMarker(null, false, true) { Position = i, Text = i.ToString(CultureInfo.InvariantCulture) });  // marker
-                        this.panel1.Children.Add(textblock);
+                        this.tickPanel.Children.Add(textblock);
                     }
                 }
                 else if (((i % 10) == 0))
@@ -383,7 +383,7 @@ namespace FirstFloor.XamlSpy.UI.Controls
                     line.Y1 = 0;
                     line.Y2 = lineLength;
                 }
-                this.panel1.Children.Add(line);
+                this.tickPanel.Children.Add(line);
             }
         }
     }

@@ -18,17 +18,17 @@ namespace FirstFloor.XamlSpy.UI.Converters
         /// </summary>
         public object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
-            Nullable<double> from = (value as Nullable<double>);
+            Nullable<double> position = (value as Nullable<double>);
             // A parameter that is not a double is ignored.
-            Nullable<double> to = (parameter as Nullable<double>);
-            if ((from != null))
+            Nullable<double> offset = (parameter as Nullable<double>);
+            if ((position != null))
             {
-                double rt = (((int)(from.Value)) + 0.5);
-                if ((to != null))
+                double snapped = (((int)(position.Value)) + 0.5);
+                if ((offset != null))
                 {
-                    rt += to.Value;
+                    snapped += offset.Value;
                 }
-                return rt;
+                return snapped;
             }
             return null;
         }
