@@ -158,13 +158,11 @@ internal static class StorageHelper
 
 	public static async Task<StorageFile> GetFileByPath(StorageFolder folder, string relativePath)
 	{
-		StorageFile result;
 		if (Path.IsPathRooted(relativePath))
 		{
 			throw new ArgumentException(ErrorMessages.PathNotRelative());
 		}
-		result = await StorageFile.GetFileFromPathAsync(Path.Combine(folder.Path, StorageHelper.NormalizeRelativePath(relativePath)));
-		return result;
+		return await StorageFile.GetFileFromPathAsync(Path.Combine(folder.Path, StorageHelper.NormalizeRelativePath(relativePath)));
 	}
 
 	/// <summary>

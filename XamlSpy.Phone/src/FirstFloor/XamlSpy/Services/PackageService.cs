@@ -123,12 +123,11 @@ namespace FirstFloor.XamlSpy.Services
                     if (!Match(subfolder.Name, filter, startsWith, endsWith))
                         continue;
 
-                    var collection = result;
                     // Entries are built relative to the starting folder, not the folder being
                     // scanned.
                     var entry = await StorageHelper.GetFolderEntry(folder, subfolder);
 
-                    collection.Add(entry);
+                    result.Add(entry);
                 }
 
                 var files = await current.GetFilesAsync();
@@ -138,10 +137,9 @@ namespace FirstFloor.XamlSpy.Services
                     if (!Match (file.Name, filter, startsWith, endsWith))
                         continue;
 
-                    var collection = result;
                     var entry = await StorageHelper.GetFileEntry(folder, file);
 
-                    collection.Add(entry);
+                    result.Add(entry);
                 }
             }
             while ((queue.Count > 0) && (result.Count < maxResults));
@@ -174,9 +172,7 @@ namespace FirstFloor.XamlSpy.Services
         public async Task<object> ReadFilePage(String path, int pageIndex, int pageSize)
         {
             var file = await StorageHelper.GetFileByPath(StorageHelper.GetAppFolder(3), path);
-            var page = await StorageHelper.ReadFilePage(file, pageIndex, pageSize);
-
-            return page;
+            return await StorageHelper.ReadFilePage(file, pageIndex, pageSize);
         }
     }
 }
