@@ -133,7 +133,7 @@ internal sealed class GuideOverlay : OverlayBase
 
     private void RenderCore()
     {
-        this.span = new Rect(0, 0, GetRoot().Width, GetRoot().Height);
+        this.span = new Rect(0, 0, GetRootSize().Width, GetRootSize().Height);
 
         string file = null;
         // Portrait is tested first, so a value with both flags picks the portrait file; an

@@ -123,7 +123,7 @@ internal sealed class ObjectSerializer
             .GetExportedTypes()
             .Where(t => t.IsDefined(typeof(DataContractAttribute), false))
             .SelectMany(t => new[] { t, t.MakeArrayType() })
-            .Concat(InitializeMgArrayTypes());
+            .Concat(GetSystemAndArrayTypes());
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ internal sealed class ObjectSerializer
     /// assembly that sits in a System namespace, it returns that type and its one-dimensional array
     /// type. A fixed list of arrays of primitive and common types follows.
     /// </summary>
-    private static IEnumerable<Type> InitializeMgArrayTypes()
+    private static IEnumerable<Type> GetSystemAndArrayTypes()
     {
         foreach (var type in typeof(ObjectSerializer).Assembly.GetExportedTypes().Where(type => null != type.Namespace && type.Namespace.StartsWith("System")))
         {

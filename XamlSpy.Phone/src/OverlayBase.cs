@@ -90,7 +90,7 @@ internal abstract class OverlayBase {
     /// <summary>
     /// The size of the page's root visual.
     /// </summary>
-    public System.Windows.Size GetRoot() {
+    public System.Windows.Size GetRootSize() {
         System.Windows.FrameworkElement root = context.GetRootVisual();
         return new System.Windows.Size(root.ActualWidth, root.ActualHeight);
     }

@@ -19,7 +19,7 @@ internal static class SearchTextHelper {
     /// The storage search pattern for a term: a term with wildcards is used as it is, any other
     /// matches names that contain it; an empty term matches everything.
     /// </summary>
-    public static string GetWildcardRegex(string term) {
+    public static string GetWildcardPattern(string term) {
         if (string.IsNullOrWhiteSpace(term)) {
             return "*";
         }

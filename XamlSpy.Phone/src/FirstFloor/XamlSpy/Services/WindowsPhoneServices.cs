@@ -349,7 +349,7 @@ namespace FirstFloor.XamlSpy.Services {
             using (var store = this.OpenStore(storeType)) {
                 // The pattern built from the search term is applied to folder and file names.
                 // Directories are always descended with "*".
-                var searchFor = SearchTextHelper.GetWildcardRegex(query.SearchTerm);
+                var searchFor = SearchTextHelper.GetWildcardPattern(query.SearchTerm);
                 Func<string, bool, FileSystemEntry> factory = (p, isFile) => (isFile ? this.GetFileEntry(store, p) : this.GetFolderEntry(store, p));
                 // Take stops the lazy recursive walk once MaxResults entries have been produced.
                 return this.GetEntries(store, string.Empty, searchFor, factory).Take(query.MaxResults).ToArray();
