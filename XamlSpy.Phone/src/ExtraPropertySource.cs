@@ -15,7 +15,7 @@ internal static class ExtraPropertySource {
 /// <summary>
 /// Properties with the same name are the same property.
 /// </summary>
-internal sealed class PropertyValueComparer : IEqualityComparer<PropertyDescriptorInfo> {
+internal sealed class PropertyNameComparer : IEqualityComparer<PropertyDescriptorInfo> {
     public bool Equals(PropertyDescriptorInfo x, PropertyDescriptorInfo y) {
         return string.Equals(x.GetName(), y.GetName(), StringComparison.Ordinal);
     }

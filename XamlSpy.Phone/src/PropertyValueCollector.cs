@@ -37,9 +37,9 @@ internal sealed class PropertyValueCollector : PropertyValueSerializer {
         if(includeExtra && obj is UIElement) {
             properties = properties.Concat(ExtraPropertySource.GetProperties());
         }
-        // Drops entries that PropertyValueComparer treats as equal, so a property found in both
+        // Drops entries that PropertyNameComparer treats as equal, so a property found in both
         // the type's list and the extra list is reported once.
-        properties = properties.Distinct(new PropertyValueComparer());
+        properties = properties.Distinct(new PropertyNameComparer());
         foreach(PropertyDescriptorInfo property in properties) {
             if(property.IsIgnored() || !property.CanRead(obj)) {
                 continue;
