@@ -143,12 +143,12 @@ namespace FirstFloor.XamlSpy.UI.Controls
         /// <summary>
         /// The delta is measured from the press point, not from the previous move.
         /// </summary>
-        private void OnDragging(Point e)
+        private void OnDragging(Point delta)
         {
             this.isDragging = true;
             if ((this.Dragging != null))
             {
-                this.Dragging(this, new DraggingEventArgs(e));
+                this.Dragging(this, new DraggingEventArgs(delta));
             }
         }
 
