@@ -27,7 +27,7 @@ internal sealed partial class ClientSettings {
     private System.Collections.Generic.List<ConnectedClient> clients = new System.Collections.Generic.List<ConnectedClient>();
     private object syncRoot = new object();
     private FirstFloor.XamlSpy.ClientInfo clientInfo;
-    private StorageEventForwarder storage;
+    private StorageEventForwarder storageForwarder;
 
     internal ClientSettings() {
         Initialize(FirstFloor.XamlSpy.ClientType.Application);
@@ -121,10 +121,10 @@ internal sealed partial class ClientSettings {
         System.Reflection.Assembly assembly = base.GetType().Assembly;
         host.Register(assembly);
         FirstFloor.XamlSpy.Services.StorageService storageService = host.GetService<FirstFloor.XamlSpy.Services.StorageService>();
-        // storage stays null when the host returns no StorageService, so any code using storage
+        // storageForwarder stays null when the host returns no StorageService, so any code using it
         // must allow for null.
         if (storageService != null) {
-            storage = new StorageEventForwarder(storageService);
+            storageForwarder = new StorageEventForwarder(storageService);
         }
         clientInfo = CreateClientInfo(clientType);
     }
