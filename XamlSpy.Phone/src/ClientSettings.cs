@@ -27,7 +27,7 @@ internal sealed partial class ClientSettings {
     private System.Collections.Generic.List<ConnectedClient> clients = new System.Collections.Generic.List<ConnectedClient>();
     private object syncRoot = new object();
     private FirstFloor.XamlSpy.ClientInfo clientInfo;
-    private StorageHelper2 storage;
+    private StorageEventForwarder storageForwarder;
 
     internal ClientSettings() {
         Initialize(FirstFloor.XamlSpy.ClientType.Application);
@@ -121,10 +121,10 @@ internal sealed partial class ClientSettings {
         System.Reflection.Assembly assembly = base.GetType().Assembly;
         host.Register(assembly);
         FirstFloor.XamlSpy.Services.StorageService storageService = host.GetService<FirstFloor.XamlSpy.Services.StorageService>();
-        // storage stays null when the host returns no StorageService, so any code using storage
+        // storageForwarder stays null when the host returns no StorageService, so any code using it
         // must allow for null.
         if (storageService != null) {
-            storage = new StorageHelper2(storageService);
+            storageForwarder = new StorageEventForwarder(storageService);
         }
         clientInfo = CreateClientInfo(clientType);
     }
@@ -218,7 +218,7 @@ internal sealed partial class ClientSettings {
        return serviceHost;
    }
 
-    public System.Threading.Tasks.Task<FirstFloor.XamlSpy.ClientRegistrationInfo> RegisterAsync(string address, int port, string name) {
+    public System.Threading.Tasks.Task<FirstFloor.XamlSpy.ClientRegistrationInfo> RegisterAsync(string address, int port, string password) {
         // Exceptions thrown while building the id or calling connection.ConnectAsync go into the
         // returned task rather than out of this method, and connection.Close() is then called.
         // Otherwise CompleteRegistration completes the task once the connect task ends, whatever
@@ -227,7 +227,7 @@ internal sealed partial class ClientSettings {
         try {
             string id = IdBuilder.Build(address, port);
             connection.ConnectAsync(id).ContinueWith(delegate(System.Threading.Tasks.Task task) {
-                this.CompleteRegistration(task, name, completion);
+                this.CompleteRegistration(task, password, completion);
             });
         }
         catch (System.Exception ex) {
