@@ -17,14 +17,6 @@ internal static class StringTable
     }
 }
 
-internal static class pb
-{
-    public static string a(int id)
-    {
-        return StringTable.Get(id);
-    }
-}
-
 internal static class StringDecoder
 {
     public static string a(int id)
