@@ -138,7 +138,7 @@ internal sealed class ClrProperty
     {
         if (instance == null)
         {
-            throw new ArgumentNullException(StringDecoder.a(-1650828442));
+            throw new ArgumentNullException(StringDecoder.Decode(-1650828442));
         }
 
         // The dependency property is tried first. If it fails or does not apply, the CLR property
@@ -176,7 +176,7 @@ internal sealed class ClrProperty
             return this.clrProperty.GetValue(instance);
         }
 
-        throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828453), this.propertyName));
+        throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828453), this.propertyName));
     }
 
     /// <summary>
@@ -186,13 +186,13 @@ internal sealed class ClrProperty
     {
         if (instance == null)
         {
-            throw new ArgumentNullException(StringDecoder.a(-1650828370));
+            throw new ArgumentNullException(StringDecoder.Decode(-1650828370));
         }
 
         // An attached property without a static setter cannot be written.
         if (this.isReadOnly)
         {
-            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828381), this.propertyName));
+            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828381), this.propertyName));
         }
 
         if (this.dependencyProperty != null)
@@ -200,7 +200,7 @@ internal sealed class ClrProperty
             var dependencyObject = instance as DependencyObject;
             if (dependencyObject == null)
             {
-                throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828413), this.propertyName));
+                throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828413), this.propertyName));
             }
             dependencyObject.SetValue(this.dependencyProperty, value);
         }
@@ -210,7 +210,7 @@ internal sealed class ClrProperty
         }
         else
         {
-            throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828757), this.propertyName));
+            throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828757), this.propertyName));
         }
     }
 
@@ -227,7 +227,7 @@ internal sealed class ClrProperty
         if (info.PropertyType == typeof(DependencyProperty))
         {
             var propertyName = info.Name;
-            if (propertyName.EndsWith(StringDecoder.a(-1650828431)))
+            if (propertyName.EndsWith(StringDecoder.Decode(-1650828431)))
             {
                 // Strips the suffix tested just above; the 8 must match that suffix's length.
                 propertyName = propertyName.Substring(0, propertyName.Length - 8);
@@ -247,7 +247,7 @@ internal sealed class ClrProperty
             property.ownerType = IPropertySource.FromType(info.DeclaringType);
             property.isReadOnly = !info.CanWrite;
             property.dependencyProperty = declaringTypeInfo.DeclaredProperties
-                .Where(p => p.PropertyType == typeof(DependencyProperty) && p.GetMethod != null && p.GetMethod.IsStatic && p.Name == string.Concat(info.Name, StringDecoder.a(-1650828431)))
+                .Where(p => p.PropertyType == typeof(DependencyProperty) && p.GetMethod != null && p.GetMethod.IsStatic && p.Name == string.Concat(info.Name, StringDecoder.Decode(-1650828431)))
                 .Select(p => (DependencyProperty)p.GetValue(null))
                 .FirstOrDefault();
             var content = declaringTypeInfo.GetCustomAttribute<ContentPropertyAttribute>(true);
@@ -272,7 +272,7 @@ internal sealed class ClrProperty
     internal static ClrProperty CreateFromField(FieldInfo field)
     {
         var propertyName = field.Name;
-        if (propertyName.EndsWith(StringDecoder.a(-1650828431), StringComparison.Ordinal))
+        if (propertyName.EndsWith(StringDecoder.Decode(-1650828431), StringComparison.Ordinal))
         {
             propertyName = propertyName.Substring(0, propertyName.Length - 8);
         }
@@ -287,8 +287,8 @@ internal sealed class ClrProperty
 
     private static ClrProperty CreateAttached(TypeInfo declaringType, string propertyName, Func<DependencyProperty> getDependencyProperty)
     {
-        var getter = declaringType.DeclaredMethods.Where(m => m.IsStatic && m.Name == string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828529), propertyName)).FirstOrDefault();
-        var setter = declaringType.DeclaredMethods.Where(m => m.IsStatic && m.Name == string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828542), propertyName)).FirstOrDefault();
+        var getter = declaringType.DeclaredMethods.Where(m => m.IsStatic && m.Name == string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828529), propertyName)).FirstOrDefault();
+        var setter = declaringType.DeclaredMethods.Where(m => m.IsStatic && m.Name == string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828542), propertyName)).FirstOrDefault();
 
         // The static getter's return type gives the value type. With only a setter, the type is
         // unknown and becomes object. With neither, this is not an attached property.
@@ -309,7 +309,7 @@ internal sealed class ClrProperty
         var property = new ClrProperty();
         // The name combines the declaring type and the stripped name, so attached properties from
         // different owners stay distinct.
-        property.propertyName = string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650833255), declaringType.Name, propertyName);
+        property.propertyName = string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650833255), declaringType.Name, propertyName);
         property.valueType = IPropertySource.FromType(propertyType);
         property.ownerType = IPropertySource.FromType(declaringType.AsType());
         property.isAttached = true;
@@ -337,11 +337,11 @@ internal sealed class ClrProperty
         {
             return true;
         }
-        if (declaringTypeName == StringDecoder.a(-1650828714))
+        if (declaringTypeName == StringDecoder.Decode(-1650828714))
         {
             return true;
         }
-        if (declaringTypeName == StringDecoder.a(-1650828618) && propertyName == StringDecoder.a(-1650828663))
+        if (declaringTypeName == StringDecoder.Decode(-1650828618) && propertyName == StringDecoder.Decode(-1650828663))
         {
             return true;
         }

@@ -45,6 +45,6 @@ internal sealed class Couple<T0, T1>
 	public override string ToString()
 	{
 		// Null members format as empty text instead of throwing.
-		return string.Format(StringTable.a(1248515309), this.left?.ToString(), this.right?.ToString());
+		return string.Format(StringTable.Get(1248515309), this.left?.ToString(), this.right?.ToString());
 	}
 }

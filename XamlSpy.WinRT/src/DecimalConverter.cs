@@ -44,6 +44,6 @@ internal sealed class DecimalConverter : NumberConverter<decimal> {
   /// <param name="format">The number format.</param>
   /// <returns>The formatted value.</returns>
   protected override string FormatWithFormat(decimal value, NumberFormatInfo format) {
-    return string.Format(format, StringDecoder.a(-1650833239), value);
+    return string.Format(format, StringDecoder.Decode(-1650833239), value);
   }
 }

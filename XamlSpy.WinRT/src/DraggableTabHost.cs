@@ -32,7 +32,7 @@ internal sealed class DraggableTabHost : HostedElementBase
 		// is false; all others get the full command list.
 		if (!ServiceContainer.GetInstance().IsRegistered() && base.GetScope() == PopupScope.GetScope())
 		{
-			base.GetScope().GetMessageHost().Show(StringTable.a(1248526189), true, new FirstFloor.XamlSpy.RelayCommand[] { commands.GetReconnectCommand() });
+			base.GetScope().GetMessageHost().Show(StringTable.Get(1248526189), true, new FirstFloor.XamlSpy.RelayCommand[] { commands.GetReconnectCommand() });
 			return;
 		}
 
@@ -120,7 +120,7 @@ internal sealed class DraggableTabHost : HostedElementBase
 	public void ResetStyle()
 	{
 		control.Background = HostedElementBase.DarkBrush;
-		control.SetIcon(StringTable.a(1248522703));
+		control.SetIcon(StringTable.Get(1248522703));
 		SetAutoHide(true);
 	}
 }

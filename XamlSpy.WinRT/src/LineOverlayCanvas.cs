@@ -29,16 +29,16 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         new SolidColorBrush(Windows.UI.Color.FromArgb(0x90, 0xa0, 0xa0, 0xa0));
 
     private static readonly LengthExpression DefaultMarginHorizontal =
-        LengthExpression.Parse(StringTable.a(1248513823));
+        LengthExpression.Parse(StringTable.Get(1248513823));
 
     private static readonly LengthExpression DefaultPaddingHorizontal =
-        LengthExpression.Parse(StringTable.a(1248522790));
+        LengthExpression.Parse(StringTable.Get(1248522790));
 
     private static readonly LengthExpression DefaultMarginVertical =
-        LengthExpression.Parse(StringTable.a(1248513823));
+        LengthExpression.Parse(StringTable.Get(1248513823));
 
     private static readonly LengthExpression DefaultPaddingVertical =
-        LengthExpression.Parse(StringTable.a(1248522790));
+        LengthExpression.Parse(StringTable.Get(1248522790));
 
     private bool isPreview;
 
@@ -91,13 +91,13 @@ internal sealed class LineOverlayCanvas : HostedElementBase
 
     private static string GetDefaultVisualsXml()
     {
-        return LineOverlayCanvas.GetResourceText(StringTable.a(1248522793));
+        return LineOverlayCanvas.GetResourceText(StringTable.Get(1248522793));
     }
 
     private static string GetResourceText(string resource)
     {
         var xamlVisualsResourceName = string.Format(CultureInfo.InvariantCulture,
-                                                    StringTable.a(1248522758), resource);
+                                                    StringTable.Get(1248522758), resource);
         using (var resourceStream = typeof(LineOverlayCanvas).GetTypeInfo()
                                                              .Assembly.GetManifestResourceStream(xamlVisualsResourceName))
         using (var resourceStreamReader = new StreamReader(resourceStream))
@@ -193,11 +193,11 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         {
             // The root element selects the format: the full visuals schema, or the simpler overlay
             // of individual guides.
-            if (xmlReader.IsStartElement(StringTable.a(1248522869)))
+            if (xmlReader.IsStartElement(StringTable.Get(1248522869)))
             {
                 this.DrawVisuals(xmlReader, specificTargetElement);
             }
-            else if (xmlReader.IsStartElement(StringTable.a(1248522872)))
+            else if (xmlReader.IsStartElement(StringTable.Get(1248522872)))
             {
                 this.DrawOverlay(xmlReader);
             }
@@ -206,7 +206,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
 
     private void DrawOverlay(XmlReader xmlReader)
     {
-        while (xmlReader.ReadToFollowing(StringTable.a(1248523237)))
+        while (xmlReader.ReadToFollowing(StringTable.Get(1248523237)))
         {
             // A fresh pen per guide, because the pen is applied to each new line and must not
             // share state between them.
@@ -215,11 +215,11 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                 new SolidColorBrush(Windows.UI.Color.FromArgb(0xff, 0x80, 0xd2, 0xcb)));
             guidePen.SetStrokeThickness(1d);
 
-            var orientation = xmlReader.GetAttribute(StringTable.a(1248522832));
-            var position = AttributeReader.vq(xmlReader, StringTable.a(1248522351));
+            var orientation = xmlReader.GetAttribute(StringTable.Get(1248522832));
+            var position = AttributeReader.vq(xmlReader, StringTable.Get(1248522351));
             if (position.HasValue)
             {
-                if (orientation == StringTable.a(1248523168))
+                if (orientation == StringTable.Get(1248523168))
                 {
                     this.DrawHorizontalLine(position: position.Value,
                                             vMinPoint: 0,
@@ -227,20 +227,20 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                                             borderState: guidePen,
                                             captionState: null);
                 }
-                else if (orientation == StringTable.a(1248523179))
+                else if (orientation == StringTable.Get(1248523179))
                 {
                     // For this orientation the value is wrapped in a length expression built from
                     // a format string and resolved against the width, so it is read in relative
                     // units instead of as plain pixels.
                     position = this.ToHorizontal(LengthExpression.Parse(
-                        string.Format(CultureInfo.InvariantCulture, StringTable.a(1248523199), position)));
+                        string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248523199), position)));
                     this.DrawHorizontalLine(position: position.Value,
                                             vMinPoint: 0,
                                             vMaxPoint: this.drawingBounds.Height,
                                             borderState: guidePen,
                                             captionState: null);
                 }
-                else if (orientation == StringTable.a(1248523150))
+                else if (orientation == StringTable.Get(1248523150))
                 {
                     this.DrawVerticalLine(position: position.Value,
                                           hMinPoint: 0,
@@ -248,10 +248,10 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                                           borderState: guidePen,
                                           captionState: null);
                 }
-                else if (orientation == StringTable.a(1248523152))
+                else if (orientation == StringTable.Get(1248523152))
                 {
                     position = this.ToVertical(LengthExpression.Parse(
-                        string.Format(CultureInfo.InvariantCulture, StringTable.a(1248523199), position)));
+                        string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248523199), position)));
                     this.DrawVerticalLine(position: position.Value,
                                           hMinPoint: 0,
                                           hMaxPoint: this.drawingBounds.Width,
@@ -266,34 +266,34 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     {
         // Root attributes supply defaults that every child element inherits unless it overrides
         // them; ReadPen and ReadCaption below follow the same rule per attribute.
-        var defaultStart = AttributeReader.vs(xmlReader, StringTable.a(1248523241)) ?? DefaultMarginHorizontal;
-        var defaultEnd = AttributeReader.vs(xmlReader, StringTable.a(1248523261)) ?? DefaultPaddingHorizontal;
-        var defaultLimit = AttributeReader.vs(xmlReader, StringTable.a(1248523207)) ?? DefaultPaddingVertical;
+        var defaultStart = AttributeReader.vs(xmlReader, StringTable.Get(1248523241)) ?? DefaultMarginHorizontal;
+        var defaultEnd = AttributeReader.vs(xmlReader, StringTable.Get(1248523261)) ?? DefaultPaddingHorizontal;
+        var defaultLimit = AttributeReader.vs(xmlReader, StringTable.Get(1248523207)) ?? DefaultPaddingVertical;
 
         var defaultLinePen = this.ReadPen(xmlReader, DefaultMarginState);
         var defaultBoxPen = this.ReadPen(xmlReader, DefaultPaddingState);
         var defaultLineCaption = this.ReadCaption(xmlReader, DefaultBorderState);
         var defaultBoxCaption = this.ReadCaption(xmlReader, DefaultBackgroundState);
-        var defaultFill = AttributeReader.vp(xmlReader, StringTable.a(1248523208)) ?? DefaultPaddingBrush;
+        var defaultFill = AttributeReader.vp(xmlReader, StringTable.Get(1248523208)) ?? DefaultPaddingBrush;
 
         while (xmlReader.Read())
         {
             if (xmlReader.NodeType != XmlNodeType.Element
-                || !LineOverlayCanvas.IsTargetElement(xmlReader.GetAttribute(StringTable.a(1248523219)), specificTargetElement))
+                || !LineOverlayCanvas.IsTargetElement(xmlReader.GetAttribute(StringTable.Get(1248523219)), specificTargetElement))
             {
                 continue;
             }
 
-            if (xmlReader.Name == StringTable.a(1248523047) || xmlReader.Name == StringTable.a(1248523051))
+            if (xmlReader.Name == StringTable.Get(1248523047) || xmlReader.Name == StringTable.Get(1248523051))
             {
-                var x = AttributeReader.vs(xmlReader, StringTable.a(1248523071));
-                var y = AttributeReader.vs(xmlReader, StringTable.a(1248523015));
-                var limit = AttributeReader.vs(xmlReader, StringTable.a(1248523207)) ?? defaultLimit;
-                var spacing = AttributeReader.vs(xmlReader, StringTable.a(1248523023));
-                var left = AttributeReader.vs(xmlReader, StringTable.a(1248523026)) ?? defaultStart;
-                var right = AttributeReader.vs(xmlReader, StringTable.a(1248523035)) ?? defaultEnd;
-                var top = AttributeReader.vs(xmlReader, StringTable.a(1248523116)) ?? defaultStart;
-                var bottom = AttributeReader.vs(xmlReader, StringTable.a(1248523125)) ?? defaultEnd;
+                var x = AttributeReader.vs(xmlReader, StringTable.Get(1248523071));
+                var y = AttributeReader.vs(xmlReader, StringTable.Get(1248523015));
+                var limit = AttributeReader.vs(xmlReader, StringTable.Get(1248523207)) ?? defaultLimit;
+                var spacing = AttributeReader.vs(xmlReader, StringTable.Get(1248523023));
+                var left = AttributeReader.vs(xmlReader, StringTable.Get(1248523026)) ?? defaultStart;
+                var right = AttributeReader.vs(xmlReader, StringTable.Get(1248523035)) ?? defaultEnd;
+                var top = AttributeReader.vs(xmlReader, StringTable.Get(1248523116)) ?? defaultStart;
+                var bottom = AttributeReader.vs(xmlReader, StringTable.Get(1248523125)) ?? defaultEnd;
 
                 var linePen = this.ReadPen(xmlReader, defaultLinePen);
                 var lineCaption = this.ReadCaption(xmlReader, defaultLineCaption);
@@ -302,7 +302,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                 // without it, a single line is drawn.
                 if (spacing.HasValue)
                 {
-                    if (xmlReader.Name == StringTable.a(1248523047) && y.HasValue)
+                    if (xmlReader.Name == StringTable.Get(1248523047) && y.HasValue)
                     {
                         this.DrawVerticalLines(y.Value, left, right, limit, spacing.Value, linePen, lineCaption);
                     }
@@ -311,7 +311,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                         this.DrawHorizontalLines(x.Value, top, bottom, limit, spacing.Value, linePen, lineCaption);
                     }
                 }
-                else if (xmlReader.Name == StringTable.a(1248523047) && y.HasValue)
+                else if (xmlReader.Name == StringTable.Get(1248523047) && y.HasValue)
                 {
                     this.DrawVerticalLine(this.ToVertical(y.Value),
                                           this.ToHorizontal(left),
@@ -326,20 +326,20 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                                             linePen, lineCaption);
                 }
             }
-            else if (xmlReader.Name == StringTable.a(1248523134))
+            else if (xmlReader.Name == StringTable.Get(1248523134))
             {
-                var width = AttributeReader.vs(xmlReader, StringTable.a(1248523086));
-                var height = AttributeReader.vs(xmlReader, StringTable.a(1248523090));
+                var width = AttributeReader.vs(xmlReader, StringTable.Get(1248523086));
+                var height = AttributeReader.vs(xmlReader, StringTable.Get(1248523090));
                 // Box origin, repeat limits and gaps each fall back to a document default when
                 // absent.
-                var left = AttributeReader.vs(xmlReader, StringTable.a(1248523071)) ?? DefaultMarginVertical;
-                var top = AttributeReader.vs(xmlReader, StringTable.a(1248523015)) ?? DefaultMarginVertical;
-                var right = AttributeReader.vs(xmlReader, StringTable.a(1248525479)) ?? defaultLimit;
-                var bottom = AttributeReader.vs(xmlReader, StringTable.a(1248525481)) ?? defaultLimit;
-                var horizontalGap = AttributeReader.vs(xmlReader, StringTable.a(1248525491));
-                var verticalGap = AttributeReader.vs(xmlReader, StringTable.a(1248525447));
+                var left = AttributeReader.vs(xmlReader, StringTable.Get(1248523071)) ?? DefaultMarginVertical;
+                var top = AttributeReader.vs(xmlReader, StringTable.Get(1248523015)) ?? DefaultMarginVertical;
+                var right = AttributeReader.vs(xmlReader, StringTable.Get(1248525479)) ?? defaultLimit;
+                var bottom = AttributeReader.vs(xmlReader, StringTable.Get(1248525481)) ?? defaultLimit;
+                var horizontalGap = AttributeReader.vs(xmlReader, StringTable.Get(1248525491));
+                var verticalGap = AttributeReader.vs(xmlReader, StringTable.Get(1248525447));
 
-                var fill = AttributeReader.vp(xmlReader, StringTable.a(1248523208)) ?? defaultFill;
+                var fill = AttributeReader.vp(xmlReader, StringTable.Get(1248523208)) ?? defaultFill;
                 var boxPen = this.ReadPen(xmlReader, defaultBoxPen);
                 var boxCaption = this.ReadCaption(xmlReader, defaultBoxCaption);
 
@@ -372,15 +372,15 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private PenSettings ReadPen(XmlReader xmlReader, PenSettings defaults)
     {
         var pen = new PenSettings();
-        pen.SetStroke(AttributeReader.vp(xmlReader, StringTable.a(1248525451)) ?? defaults.GetStroke());
-        pen.SetDashArray(AttributeReader.vr(xmlReader, StringTable.a(1248525464)) ?? defaults.GetDashArray());
-        pen.SetDashCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.a(1248525558)) ?? defaults.GetDashCap());
-        pen.SetDashOffset(AttributeReader.vq(xmlReader, StringTable.a(1248525506)) ?? defaults.GetDashOffset());
-        pen.SetEndCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.a(1248525529)) ?? defaults.GetEndCap());
-        pen.SetLineJoin(AttributeReader.a<PenLineJoin>(xmlReader, StringTable.a(1248525360)) ?? defaults.GetLineJoin());
-        pen.SetMiterLimit(AttributeReader.vq(xmlReader, StringTable.a(1248525325)) ?? defaults.GetMiterLimit());
-        pen.SetStartCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.a(1248525412)) ?? defaults.GetStartCap());
-        pen.SetStrokeThickness(AttributeReader.vq(xmlReader, StringTable.a(1248525437)) ?? defaults.GetStrokeThickness());
+        pen.SetStroke(AttributeReader.vp(xmlReader, StringTable.Get(1248525451)) ?? defaults.GetStroke());
+        pen.SetDashArray(AttributeReader.vr(xmlReader, StringTable.Get(1248525464)) ?? defaults.GetDashArray());
+        pen.SetDashCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.Get(1248525558)) ?? defaults.GetDashCap());
+        pen.SetDashOffset(AttributeReader.vq(xmlReader, StringTable.Get(1248525506)) ?? defaults.GetDashOffset());
+        pen.SetEndCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.Get(1248525529)) ?? defaults.GetEndCap());
+        pen.SetLineJoin(AttributeReader.a<PenLineJoin>(xmlReader, StringTable.Get(1248525360)) ?? defaults.GetLineJoin());
+        pen.SetMiterLimit(AttributeReader.vq(xmlReader, StringTable.Get(1248525325)) ?? defaults.GetMiterLimit());
+        pen.SetStartCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.Get(1248525412)) ?? defaults.GetStartCap());
+        pen.SetStrokeThickness(AttributeReader.vq(xmlReader, StringTable.Get(1248525437)) ?? defaults.GetStrokeThickness());
         return pen;
     }
 
@@ -389,8 +389,8 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         var caption = new ShapeAppearanceWithOffsets();
         // Caption offsets position the caption inside the box: the first is resolved against box
         // width, the second against box height in DrawBox.
-        caption.SetStartLength(AttributeReader.vs(xmlReader, StringTable.a(1248525387)) ?? defaults.IsVisible());
-        caption.SetEndLength(AttributeReader.vs(xmlReader, StringTable.a(1248525730)) ?? defaults.GetStrokeBrush());
+        caption.SetStartLength(AttributeReader.vs(xmlReader, StringTable.Get(1248525387)) ?? defaults.IsVisible());
+        caption.SetEndLength(AttributeReader.vs(xmlReader, StringTable.Get(1248525730)) ?? defaults.GetStrokeBrush());
         this.ReadAppearance(xmlReader, caption, defaults);
         return caption;
     }
@@ -398,18 +398,18 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private LengthAppearance ReadCaption(XmlReader xmlReader, LengthAppearance defaults)
     {
         var caption = new LengthAppearance();
-        caption.SetLength(AttributeReader.vs(xmlReader, StringTable.a(1248525753)) ?? defaults.IsVisible());
+        caption.SetLength(AttributeReader.vs(xmlReader, StringTable.Get(1248525753)) ?? defaults.IsVisible());
         this.ReadAppearance(xmlReader, caption, defaults);
         return caption;
     }
 
     private void ReadAppearance(XmlReader xmlReader, ShapeAppearance appearance, ShapeAppearance defaults)
     {
-        appearance.SetVisible(AttributeReader.a(xmlReader, StringTable.a(1248525719)) ?? defaults.IsVisible());
-        appearance.SetFillBrush(AttributeReader.vp(xmlReader, StringTable.a(1248525792)) ?? defaults.GetFillBrush());
-        appearance.SetStrokeBrush(AttributeReader.vp(xmlReader, StringTable.a(1248525816)) ?? defaults.GetStrokeBrush());
-        appearance.SetStrokeThickness(AttributeReader.vq(xmlReader, StringTable.a(1248525776)) ?? defaults.GetStrokeThickness());
-        appearance.SetDisplayName(xmlReader.GetAttribute(StringTable.a(1248525614)) ?? defaults.GetDisplayName());
+        appearance.SetVisible(AttributeReader.a(xmlReader, StringTable.Get(1248525719)) ?? defaults.IsVisible());
+        appearance.SetFillBrush(AttributeReader.vp(xmlReader, StringTable.Get(1248525792)) ?? defaults.GetFillBrush());
+        appearance.SetStrokeBrush(AttributeReader.vp(xmlReader, StringTable.Get(1248525816)) ?? defaults.GetStrokeBrush());
+        appearance.SetStrokeThickness(AttributeReader.vq(xmlReader, StringTable.Get(1248525776)) ?? defaults.GetStrokeThickness());
+        appearance.SetDisplayName(xmlReader.GetAttribute(StringTable.Get(1248525614)) ?? defaults.GetDisplayName());
     }
 
     /// <summary>
@@ -622,7 +622,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         var text = new TextBlock
         {
             Text = string.Format(CultureInfo.InvariantCulture, captionState.GetDisplayName(), args),
-            FontFamily = new FontFamily(StringTable.a(1248514970)),
+            FontFamily = new FontFamily(StringTable.Get(1248514970)),
             FontSize = captionState.GetStrokeThickness(),
             Foreground = captionState.GetStrokeBrush()
         };
@@ -658,7 +658,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                                      .ToArray();
         // The catch-all target matches only when no specific target is requested.
         if (string.IsNullOrEmpty(specificTarget)
-            && targets.Any(target => target.Equals(StringTable.a(1248522960), StringComparison.OrdinalIgnoreCase)))
+            && targets.Any(target => target.Equals(StringTable.Get(1248522960), StringComparison.OrdinalIgnoreCase)))
         {
             return true;
         }

@@ -42,6 +42,6 @@ internal sealed class Pair<T0, T1> {
     [DebuggerHidden]
     public override string ToString() {
         // A null item is passed as null to the format.
-        return string.Format(null, StringTable.a(1248515232), new object[] { this.item1?.ToString(), this.item2?.ToString() });
+        return string.Format(null, StringTable.Get(1248515232), new object[] { this.item1?.ToString(), this.item2?.ToString() });
     }
 }

@@ -45,6 +45,6 @@ internal sealed class Pair2<T0, T1>
 	public override string ToString()
 	{
 		// Null members format as empty text instead of throwing.
-		return string.Format(StringTable.a(1248515201), this.v0?.ToString(), this.v1?.ToString());
+		return string.Format(StringTable.Get(1248515201), this.v0?.ToString(), this.v1?.ToString());
 	}
 }

@@ -20,7 +20,7 @@ internal sealed class PropertyBinder
     {
         if (type == null)
         {
-            throw new ArgumentNullException(StringTable.a(1248517203));
+            throw new ArgumentNullException(StringTable.Get(1248517203));
         }
 
         this.targetType = IPropertySource.FromType(type);
@@ -40,7 +40,7 @@ internal sealed class PropertyBinder
     {
         if (entry == null)
         {
-            throw new ArgumentNullException(StringTable.a(1248517542));
+            throw new ArgumentNullException(StringTable.Get(1248517542));
         }
 
         _members.Add(entry);
@@ -55,11 +55,11 @@ internal sealed class PropertyBinder
             var elementName = targetType.AsType().Name;
             var elementNamespace = XmlNameResolver.GetXmlNamespace(targetType.AsType());
 
-            var prefix = StringTable.a(1248517545);
+            var prefix = StringTable.Get(1248517545);
             // Objects in the default namespace are written without a prefix; any other namespace
             // gets a prefix and the default namespace is declared as well, so unprefixed property
             // content still resolves.
-            if (elementNamespace == StringTable.a(1248517565))
+            if (elementNamespace == StringTable.Get(1248517565))
             {
                 prefix = null;
             }
@@ -69,8 +69,8 @@ internal sealed class PropertyBinder
             if (prefix != null)
             {
                 xmlWriter.WriteAttributeString(
-                    StringTable.a(1248517629),
-                    StringTable.a(1248517565));
+                    StringTable.Get(1248517629),
+                    StringTable.Get(1248517565));
             }
 
             foreach (var element in _members)
@@ -97,7 +97,7 @@ internal sealed class PropertyBinder
                                                   .FirstOrDefault(candidate => candidate.GetName() == element.GetName());
                     if (property == null)
                     {
-                        throw new ArgumentException(StringTable.a(1248517569), element.GetName());
+                        throw new ArgumentException(StringTable.Get(1248517569), element.GetName());
                     }
 
                     propertyNamespace = XmlNameResolver.GetXmlNamespace(property.GetOwnerType().AsType());
@@ -111,7 +111,7 @@ internal sealed class PropertyBinder
 
                 // Element syntax for an ordinary property is Type.Property; an attached name is
                 // already in that form and is used as is.
-                var propertyElementName = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248514304), elementName, element.GetName());
+                var propertyElementName = string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248514304), elementName, element.GetName());
                 if (isQualified)
                 {
                     propertyElementName = element.GetName();
@@ -133,7 +133,7 @@ internal sealed class PropertyBinder
     {
         if (xamlObject == null)
         {
-            throw new ArgumentNullException(StringTable.a(1248517428));
+            throw new ArgumentNullException(StringTable.Get(1248517428));
         }
 
         // An exact type match is required; a subclass instance is rejected.
@@ -142,7 +142,7 @@ internal sealed class PropertyBinder
             throw new ArgumentException(
                 string.Format(
                     CultureInfo.InvariantCulture,
-                    StringTable.a(1248517439),
+                    StringTable.Get(1248517439),
                     this.targetType.GetFullName()));
         }
 
@@ -162,7 +162,7 @@ internal sealed class PropertyBinder
             if (targetElement == null)
             {
                 throw new ArgumentException(
-                    string.Format(CultureInfo.InvariantCulture, StringTable.a(1248517407),
+                    string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248517407),
                         propertyName));
             }
 
@@ -193,7 +193,7 @@ internal sealed class PropertyBinder
             else
             {
                 throw new InvalidOperationException(
-                    string.Format(CultureInfo.InvariantCulture, StringTable.a(1248517500), propertyName));
+                    string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248517500), propertyName));
             }
         }
     }
@@ -207,7 +207,7 @@ internal sealed class PropertyBinder
     {
         if (xamlObject == null)
         {
-            throw new ArgumentNullException(StringTable.a(1248517799));
+            throw new ArgumentNullException(StringTable.Get(1248517799));
         }
 
         var binder = new PropertyBinder(xamlObject.GetType());

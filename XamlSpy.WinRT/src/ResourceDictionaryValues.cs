@@ -20,8 +20,8 @@ internal sealed partial class ResourceDictionaryValues : PropertyBase
         {
             yield return new PropertyValue
             {
-                PropertyName = StringTable.a(1248514329),
-                Value = PropertyBase.CreateObjectInfo(dictionary.MergedDictionaries.GetType(), id, StringTable.a(1248514329))
+                PropertyName = StringTable.Get(1248514329),
+                Value = PropertyBase.CreateObjectInfo(dictionary.MergedDictionaries.GetType(), id, StringTable.Get(1248514329))
             };
         }
 
@@ -53,7 +53,7 @@ internal sealed partial class ResourceDictionaryValues : PropertyBase
     public override object GetValue(object target, string name)
     {
         var dictionary = target as ResourceDictionary;
-        if (dictionary != null && name == StringTable.a(1248514329))
+        if (dictionary != null && name == StringTable.Get(1248514329))
         {
             return dictionary.MergedDictionaries;
         }

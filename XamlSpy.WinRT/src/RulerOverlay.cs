@@ -29,9 +29,9 @@ internal sealed class RulerOverlay:HostedElementBase{
 		// null.
 		if(!this.IsActive())return;
 		this.pointerXMarker.Position=position.X;
-		this.pointerXMarker.Text=position.X.ToString(StringTable.a(1248513823),CultureInfo.InvariantCulture);
+		this.pointerXMarker.Text=position.X.ToString(StringTable.Get(1248513823),CultureInfo.InvariantCulture);
 		this.pointerYMarker.Position=position.Y;
-		this.pointerYMarker.Text=position.Y.ToString(StringTable.a(1248513823),CultureInfo.InvariantCulture);
+		this.pointerYMarker.Text=position.Y.ToString(StringTable.Get(1248513823),CultureInfo.InvariantCulture);
 		// With no element, only the pointer markers move and the edge markers keep their last
 		// values.
 		if(element!=null){
@@ -51,9 +51,9 @@ internal sealed class RulerOverlay:HostedElementBase{
 			// Width and height labels sit at the midpoint of the span: edges at 20 and 120 place
 			// the label at 70 showing 100.
 			this.widthMarker.Position=(bounds.Left+bounds.Right)/2;
-			this.widthMarker.Text=string.Format(StringTable.a(1248526141), bounds.Right-bounds.Left);
+			this.widthMarker.Text=string.Format(StringTable.Get(1248526141), bounds.Right-bounds.Left);
 			this.heightMarker.Position=(bounds.Top+bounds.Bottom)/2;
-			this.heightMarker.Text=string.Format(StringTable.a(1248526141), bounds.Bottom-bounds.Top);
+			this.heightMarker.Text=string.Format(StringTable.Get(1248526141), bounds.Bottom-bounds.Top);
 		}
 	}
 
@@ -151,7 +151,7 @@ internal sealed class RulerOverlay:HostedElementBase{
 	RulerControl CreateRuler(Dock dock,Panel backgroundPanel,Panel rulerPanel){
 		Size size=base.GetScope().GetSize();
 		RulerControl ruler=new RulerControl();
-		ruler.FontFamily=new FontFamily(StringTable.a(1248514970));
+		ruler.FontFamily=new FontFamily(StringTable.Get(1248514970));
 		ruler.FontSize=9;
 		ruler.Dock=dock;
 		// Start at the full size and Max size, then the dock branch below narrows one dimension to

@@ -136,7 +136,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 		}
 
 		base.GetScope().GetNotificationTab().SetAutoHide(false);
-		base.GetScope().GetNotificationTab().SetIcon(StringTable.a(1248512965));
+		base.GetScope().GetNotificationTab().SetIcon(StringTable.Get(1248512965));
 		canvas.IsHitTestVisible = true;
 	}
 
@@ -280,19 +280,19 @@ internal sealed class SelectionOverlay : HostedElementBase
 				var name = TreeEnumerables.GetName(c);
 				if (!string.IsNullOrEmpty(name))
 				{
-					text = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248526081), text, name);
+					text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248526081), text, name);
 				}
 
 				SourceLocation location;
 				if (SourceLocation.TryParse(source, out location))
 				{
-					text = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248526097), text, location.GetFileName(), location.GetLineNumber());
+					text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248526097), text, location.GetFileName(), location.GetLineNumber());
 				}
 
 				var textBlock = new Windows.UI.Xaml.Controls.TextBlock
 				{
 					Foreground = new Windows.UI.Xaml.Media.SolidColorBrush(Windows.UI.Colors.White),
-					FontFamily = new Windows.UI.Xaml.Media.FontFamily(StringTable.a(1248514970)),
+					FontFamily = new Windows.UI.Xaml.Media.FontFamily(StringTable.Get(1248514970)),
 					FontSize = 11,
 					Margin = new Windows.UI.Xaml.Thickness(3),
 					Text = text
@@ -552,7 +552,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 		{
 			var animation = new Windows.UI.Xaml.Media.Animation.DoubleAnimation();
 			Windows.UI.Xaml.Media.Animation.Storyboard.SetTarget(animation, p);
-			Windows.UI.Xaml.Media.Animation.Storyboard.SetTargetProperty(animation, StringTable.a(1248525506));
+			Windows.UI.Xaml.Media.Animation.Storyboard.SetTargetProperty(animation, StringTable.Get(1248525506));
 			// Required because an animation that runs on the UI thread does nothing without it.
 			animation.EnableDependentAnimation = true;
 			// Animating the dash offset from one full dash period to zero, repeated forever, makes

@@ -10,20 +10,10 @@ internal static class StringTable
     {
         return "_" + id.ToString(CultureInfo.InvariantCulture);
     }
-
-    public static string a(int id)
-    {
-        return Get(id);
-    }
 }
 
 internal static class StringDecoder
 {
-    public static string a(int id)
-    {
-        return StringTable.Get(id);
-    }
-
     public static string Decode(int id)
     {
         return StringTable.Get(id);

@@ -34,7 +34,7 @@ internal sealed class ThicknessConverter : ValueConverterBase<Thickness, double>
         }
         // Three values, or more than four, have no mapping and are rejected.
         if (values.Length != 4) {
-            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringTable.a(1248516483), new object[] { value }));
+            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248516483), new object[] { value }));
         }
         return new Thickness { 
             Left = values[0], 

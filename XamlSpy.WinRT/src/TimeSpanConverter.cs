@@ -11,6 +11,6 @@ internal sealed class TimeSpanConverter : ValueConverter<TimeSpan>
 
 	public override string ConvertTo(TimeSpan t)
 	{
-		return t.ToString(StringTable.a(1248515589), CultureInfo.InvariantCulture);
+		return t.ToString(StringTable.Get(1248515589), CultureInfo.InvariantCulture);
 	}
 }

@@ -34,7 +34,7 @@ internal sealed class ValueList
 	public static ValueList CreateFor(Type type)
 	{
 		if (type == null)
-			throw new ArgumentNullException(StringDecoder.a(-1650833265));
+			throw new ArgumentNullException(StringDecoder.Decode(-1650833265));
 		var info = type.GetTypeInfo();
 		if (typeof(UIElement).GetTypeInfo().IsAssignableFrom(info))
 			return null;

@@ -14,7 +14,7 @@ internal static class XmlNameResolver
 			throw new ArgumentNullException("type");
 		// The default namespace is the same lookup that PropertyBinder compares against.
 		if (type.GetTypeInfo().Assembly == typeof(UIElement).GetTypeInfo().Assembly)
-			return StringTable.a(1248517565);
+			return StringTable.Get(1248517565);
 		return "using:" + type.Namespace;
 	}
 }

@@ -31,7 +31,7 @@ namespace FirstFloor.XamlSpy {
         }
 
         public override string ToString() {
-            return StringDecoder.a(-1650831950);
+            return StringDecoder.Decode(-1650831950);
         }
     }
 }

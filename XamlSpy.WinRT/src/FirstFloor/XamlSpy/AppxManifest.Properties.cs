@@ -52,17 +52,17 @@ namespace FirstFloor.XamlSpy {
         /// </summary>
         public string DisplayName {
             get {
-                return this.GetElementValue(StringDecoder.a(-1650831993), StringDecoder.a(-1650831882));
+                return this.GetElementValue(StringDecoder.Decode(-1650831993), StringDecoder.Decode(-1650831882));
             }
         }
 
         public string MinOSVersion {
             get {
-                string version = this.GetElementValue(StringDecoder.a(-1650831904), StringDecoder.a(-1650831924));
+                string version = this.GetElementValue(StringDecoder.Decode(-1650831904), StringDecoder.Decode(-1650831924));
                 // When the element form is absent, the attribute form is tried. The result is null
                 // if neither is present.
                 if (version == null) {
-                    version = this.GetAttributeValue(StringDecoder.a(-1650832327), StringDecoder.a(-1650832342), StringDecoder.a(-1650832371));
+                    version = this.GetAttributeValue(StringDecoder.Decode(-1650832327), StringDecoder.Decode(-1650832342), StringDecoder.Decode(-1650832371));
                 }
                 return version;
             }

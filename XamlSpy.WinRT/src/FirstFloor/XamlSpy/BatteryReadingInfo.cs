@@ -25,7 +25,7 @@ namespace FirstFloor.XamlSpy {
         }
 
         public override string ToString() {
-            return StringDecoder.a(-1650832271);
+            return StringDecoder.Decode(-1650832271);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace FirstFloor.XamlSpy {
         }
 
         public override string ToString() {
-            return StringDecoder.a(-1650832129);
+            return StringDecoder.Decode(-1650832129);
         }
     }
 }

@@ -16,14 +16,14 @@ namespace FirstFloor.XamlSpy
         static XamlSpyService spyService;
 
         public static readonly DependencyProperty SourceInfoProperty =
-            DependencyProperty.RegisterAttached(StringDecoder.a(-1650826851), typeof(string), typeof(XamlMetadata), null);
+            DependencyProperty.RegisterAttached(StringDecoder.Decode(-1650826851), typeof(string), typeof(XamlMetadata), null);
 
         /// <summary>
         /// When the property is set, a spy service is started that connects
         /// to the host given by the settings.
         /// </summary>
         public static readonly DependencyProperty SpyServiceSettingsProperty =
-            DependencyProperty.RegisterAttached(StringDecoder.a(-1650826868), typeof(string), typeof(XamlMetadata), new PropertyMetadata(null, new PropertyChangedCallback(SpyServiceSettingsProperty_PropertyChanged)));
+            DependencyProperty.RegisterAttached(StringDecoder.Decode(-1650826868), typeof(string), typeof(XamlMetadata), new PropertyMetadata(null, new PropertyChangedCallback(SpyServiceSettingsProperty_PropertyChanged)));
 
         public static string GetSourceInfo(DependencyObject o)
         {

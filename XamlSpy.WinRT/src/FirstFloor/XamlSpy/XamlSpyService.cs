@@ -22,7 +22,7 @@ namespace FirstFloor.XamlSpy
         /// </summary>
         private XamlSpyService()
         {
-            this.RemoteAddress = StringDecoder.a(-1650828183);
+            this.RemoteAddress = StringDecoder.Decode(-1650828183);
             this.RemotePort = 4530;
             this.timer = new DispatcherTimer();
             this.timer.Interval = TimeSpan.FromMilliseconds(250);
@@ -33,7 +33,7 @@ namespace FirstFloor.XamlSpy
         {
             if (application == null)
             {
-                throw new ArgumentNullException(StringDecoder.a(-1650826390));
+                throw new ArgumentNullException(StringDecoder.Decode(-1650826390));
             }
 
             // The handlers are never removed, so the Application keeps this service alive for its
@@ -139,12 +139,12 @@ namespace FirstFloor.XamlSpy
                 }
                 else
                 {
-                    PopupScope.GetScope().GetMessageHost().Show(StringDecoder.a(-1650826401), true, new RelayCommand[0]);
+                    PopupScope.GetScope().GetMessageHost().Show(StringDecoder.Decode(-1650826401), true, new RelayCommand[0]);
                 }
             }
             catch (Exception ex)
             {
-                PopupScope.GetScope().GetMessageHost().Show(String.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650826330), ex.Message), true, new RelayCommand[0]);
+                PopupScope.GetScope().GetMessageHost().Show(String.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650826330), ex.Message), true, new RelayCommand[0]);
             }
         }
     }
