@@ -17,7 +17,7 @@ internal static class FileEntryLoader
 {
     /// <summary>
     /// Store numbers as StorageService lists them (1 Documents, 2 Local), the package's installed
-    /// folder (3), and the local (0) and temporary (4) stores of StorageService.2.cs.
+    /// folder (3), and the local (0) and temporary (4) stores of StorageService.WriteFile.cs.
     /// </summary>
     public static StorageFolder GetRootFolder(int storeType)
     {
