@@ -13,7 +13,7 @@ static class ProviderSelector
 	/// <summary>
 	/// Gets the collection provider.
 	/// </summary>
-	public static readonly PropertyValueSource2 collectionProvider = new PropertyValueSource2();
+	public static readonly ItemPropertyProvider collectionProvider = new ItemPropertyProvider();
 
 	/// <summary>
 	/// Gets the resource provider.

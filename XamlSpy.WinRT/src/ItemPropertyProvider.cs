@@ -1,6 +1,6 @@
 /*
- * The provider of collections (ported from 004 ItemPropertyProvider): reports the items as
- * property values named by their index, "[0]", "[1]", ...
+ * The provider of collections: reports the items as property values named by their index, "[0]",
+ * "[1]", ...
  */
 using System;
 using System.Collections;
@@ -9,7 +9,7 @@ using System.Linq;
 using System.Reflection;
 using FirstFloor.XamlSpy;
 
-internal sealed class PropertyValueSource2 : PropertyBase
+internal sealed class ItemPropertyProvider : PropertyBase
 {
 	public override IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier id, object target, bool includeAttached)
 	{
