@@ -16,9 +16,9 @@ internal sealed class ClrProperty
 {
     private DependencyProperty dependencyProperty;
     private string propertyName;
-    private IPropertySource valueType;
+    private XamlTypeInfo valueType;
     private PropertyInfo clrProperty;
-    private IPropertySource ownerType;
+    private XamlTypeInfo ownerType;
     private bool isAttached;
     private bool isReadOnly;
     private bool isContent;
@@ -35,12 +35,12 @@ internal sealed class ClrProperty
         return this.propertyName;
     }
 
-    public IPropertySource GetPropertyType()
+    public XamlTypeInfo GetPropertyType()
     {
         return this.valueType;
     }
 
-    public IPropertySource GetOwnerType()
+    public XamlTypeInfo GetOwnerType()
     {
         return this.ownerType;
     }
@@ -242,9 +242,9 @@ internal sealed class ClrProperty
         {
             property = new ClrProperty();
             property.propertyName = info.Name;
-            property.valueType = IPropertySource.FromType(info.PropertyType);
+            property.valueType = XamlTypeInfo.FromType(info.PropertyType);
             property.clrProperty = info;
-            property.ownerType = IPropertySource.FromType(info.DeclaringType);
+            property.ownerType = XamlTypeInfo.FromType(info.DeclaringType);
             property.isReadOnly = !info.CanWrite;
             property.dependencyProperty = declaringTypeInfo.DeclaredProperties
                 .Where(p => p.PropertyType == typeof(DependencyProperty) && p.GetMethod != null && p.GetMethod.IsStatic && p.Name == string.Concat(info.Name, StringDecoder.Decode(-1650828431)))
@@ -310,8 +310,8 @@ internal sealed class ClrProperty
         // The name combines the declaring type and the stripped name, so attached properties from
         // different owners stay distinct.
         property.propertyName = string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650833255), declaringType.Name, propertyName);
-        property.valueType = IPropertySource.FromType(propertyType);
-        property.ownerType = IPropertySource.FromType(declaringType.AsType());
+        property.valueType = XamlTypeInfo.FromType(propertyType);
+        property.ownerType = XamlTypeInfo.FromType(declaringType.AsType());
         property.isAttached = true;
         property.isReadOnly = setter == null;
         property.dependencyProperty = getDependencyProperty();

@@ -35,7 +35,7 @@ internal sealed class DependencyObjectXmlWriter : DistinctExtensions
 	}
 	protected override bool WriteComplexProperty(DependencyObject element, ClrProperty property)
 	{
-		IPropertySource definition = TreeEnumerables.GetTypeInfo(element);
+		XamlTypeInfo definition = TreeEnumerables.GetTypeInfo(element);
 		base.WriteStartElement(string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248514304), new object[]
 		{
 			TypeHelper.GetTypeName(definition.AsType()),

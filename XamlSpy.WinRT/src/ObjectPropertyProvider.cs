@@ -48,7 +48,7 @@ sealed partial class ObjectPropertyProvider : PropertyBase
 	public override string GetDefaultPropertyName(object target)
 	{
 		// Determine the content property of the object
-		var content = IPropertySource.FromType(target.GetType()).GetAllProperties().FirstOrDefault(p => p.IsContent());
+		var content = XamlTypeInfo.FromType(target.GetType()).GetAllProperties().FirstOrDefault(p => p.IsContent());
 		// Objects without a content property yield null rather than an exception.
 		if (content != null)
 			return content.GetName();

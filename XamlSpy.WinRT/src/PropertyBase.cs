@@ -43,7 +43,7 @@ internal abstract class PropertyBase
 	/// Converts text to a value of the given type. The unset marker, and an empty text for a
 	/// Nullable type, give null; object-typed targets take the text unchanged.
 	/// </summary>
-	public static object ParseValue(IPropertySource type, string value)
+	public static object ParseValue(XamlTypeInfo type, string value)
 	{
 		bool isNullable = Nullable.GetUnderlyingType(type.AsType()) != null;
 		if (value == StringTable.Get(1248514551) || isNullable && string.IsNullOrEmpty(value))
@@ -99,7 +99,7 @@ internal abstract class PropertyBase
 		return new ObjectInfo
 		{
 			Id = ExtendIdentifier(id, name),
-			TypeId = IPropertySource.FromType(type).GetTypeId(),
+			TypeId = XamlTypeInfo.FromType(type).GetTypeId(),
 			TypeName = TypeHelper.GetTypeName(type)
 		};
 	}

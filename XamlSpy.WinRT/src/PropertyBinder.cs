@@ -12,7 +12,7 @@ using Windows.UI.Xaml;
 /// </summary>
 internal sealed class PropertyBinder
 {
-    private readonly IPropertySource targetType;
+    private readonly XamlTypeInfo targetType;
 
     private readonly List<PropertyEntry> _members = new List<PropertyEntry>();
 
@@ -23,7 +23,7 @@ internal sealed class PropertyBinder
             throw new ArgumentNullException(StringTable.Get(1248517203));
         }
 
-        this.targetType = IPropertySource.FromType(type);
+        this.targetType = XamlTypeInfo.FromType(type);
     }
 
     public void AddEntry(string propertyName, string propertyValue, bool usingAttribute)

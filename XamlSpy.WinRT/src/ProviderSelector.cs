@@ -47,7 +47,7 @@ static class ProviderSelector
 		if (value is Windows.UI.Xaml.ResourceDictionary)
 			return resourceProvider;
 		// A Style is checked first, so it always goes to the style provider even if it enumerates.
-		if (value is IEnumerable && IPropertySource.FromType(value.GetType()).GetCollectionType() != CollectionType.None)
+		if (value is IEnumerable && XamlTypeInfo.FromType(value.GetType()).GetCollectionType() != CollectionType.None)
 			return collectionProvider;
 		// Everything else, including non-collection enumerables, falls back to object properties.
 		return objectProvider;
@@ -55,12 +55,12 @@ static class ProviderSelector
 	#endregion
 
 	/// <summary>
-	/// Gets the collection type of the specified property source.
+	/// Gets the collection type of the specified type.
 	/// </summary>
-	/// <param name="source">The property source to analyze.</param>
+	/// <param name="source">The type to analyze.</param>
 	/// <returns>A <see cref="CollectionType"/> value.</returns>
 	/// <exception cref="ArgumentNullException"><paramref name="source"/> is <c>null</c>.</exception>
-	public static CollectionType GetCollectionType(IPropertySource source)
+	public static CollectionType GetCollectionType(XamlTypeInfo source)
 	{
 		// Any IList<TValue> is editable
 		if (source == null)

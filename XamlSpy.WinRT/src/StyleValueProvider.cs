@@ -66,7 +66,7 @@ sealed partial class StyleValueProvider : PropertyBase
 		else
 		{
 			// Setter lookup needs TargetType; a style without one cannot resolve its setters.
-			var source = IPropertySource.FromType(style.TargetType);
+			var source = XamlTypeInfo.FromType(style.TargetType);
 			string propertyName;
 			if (!PropertyBase.TryGetPropertyName(name, out propertyName))
 				throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "A binding path must be specified for '{0}'.", name));
@@ -102,7 +102,7 @@ sealed partial class StyleValueProvider : PropertyBase
 			yield return new PropertyValue { PropertyName = StringTable.Get(1248516323), Value = key };
 		if (style.TargetType == null)
 			yield break;
-		var properties = IPropertySource.FromType(style.TargetType).GetAllProperties().ToArray();
+		var properties = XamlTypeInfo.FromType(style.TargetType).GetAllProperties().ToArray();
 		foreach (var setter in style.Setters.OfType<Windows.UI.Xaml.Setter>())
 		{
 			// Setters whose property the target type does not know give no entry.

@@ -26,13 +26,13 @@ internal static class TreeEnumerables
 		}
 		return null;
 	}
-	internal static IPropertySource GetTypeInfo(this DependencyObject element)
+	internal static XamlTypeInfo GetTypeInfo(this DependencyObject element)
 	{
 		if (element == null)
 		{
 			throw new ArgumentNullException(StringTable.Get(1248516453));
 		}
-		return IPropertySource.FromType(element.GetType());
+		return XamlTypeInfo.FromType(element.GetType());
 	}
 	/// <summary>
 	/// Yields the parent chain upward, without the starting element itself.
@@ -254,7 +254,7 @@ internal static class TreeEnumerables
 	{
 		if (element != null)
 		{
-			IPropertySource definition = TreeEnumerables.GetTypeInfo(element);
+			XamlTypeInfo definition = TreeEnumerables.GetTypeInfo(element);
 			string description = definition.GetFullName();
 			StatisticsItem statisticsItem;
 			if (!statistics.TryGetValue(description, out statisticsItem))

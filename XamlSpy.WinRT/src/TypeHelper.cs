@@ -35,7 +35,7 @@ internal static class TypeHelper
 			throw new ArgumentNullException("type");
 		if (type.GetTypeInfo().Assembly == typeof(TypeHelper).GetTypeInfo().Assembly)
 			return new ClrProperty[0];
-		return IPropertySource.FromType(type).rf().Where(p => p.IsAttached());
+		return XamlTypeInfo.FromType(type).GetDeclaredProperties().Where(p => p.IsAttached());
 	}
 
 	/// <summary>
@@ -45,12 +45,12 @@ internal static class TypeHelper
 	{
 		if (type == null)
 			throw new ArgumentNullException("type");
-		var source = IPropertySource.FromType(type);
-		var properties = includeInherited ? source.GetAllProperties() : source.rf();
+		var source = XamlTypeInfo.FromType(type);
+		var properties = includeInherited ? source.GetAllProperties() : source.GetDeclaredProperties();
 		return properties.Where(p => !p.IsAttached());
 	}
 
-	public static bool IsAssignableFrom(Type type, IPropertySource source)
+	public static bool IsAssignableFrom(Type type, XamlTypeInfo source)
 	{
 		return type.GetTypeInfo().IsAssignableFrom(source.GetTypeInfo());
 	}

@@ -9,7 +9,7 @@ internal static class XamlSpyInfoExtensions
 	/// Builds the type summary sent to the inspector; standard values and collection member values
 	/// are filled in only when they exist.
 	/// </summary>
-	public static TypeDefinitionInfo ToTypeDefinitionInfo(this IPropertySource definition)
+	public static TypeDefinitionInfo ToTypeDefinitionInfo(this XamlTypeInfo definition)
 	{
 		if (definition == null)
 		{
@@ -30,7 +30,7 @@ internal static class XamlSpyInfoExtensions
 			info.StandardValues = definition.GetStandardValues().ToArray<string>();
 			info.StandardValuesExclusive = definition.IsStandardValuesExclusive();
 		}
-		IPropertySource elementType = definition.GetElementType();
+		XamlTypeInfo elementType = definition.GetElementType();
 		if (elementType != null)
 		{
 			ValueList valueCollection;
@@ -51,7 +51,7 @@ internal static class XamlSpyInfoExtensions
 		}
 		return info;
 	}
-	public static BaseTypeDefinitionInfo ToBaseTypeDefinitionInfo(this IPropertySource definition)
+	public static BaseTypeDefinitionInfo ToBaseTypeDefinitionInfo(this XamlTypeInfo definition)
 	{
 		if (definition == null)
 		{
@@ -60,7 +60,7 @@ internal static class XamlSpyInfoExtensions
 		return new BaseTypeDefinitionInfo
 		{
 			TypeId = definition.GetTypeId(),
-			BaseTypeIds = (from d in definition.GetBaseSources()
+			BaseTypeIds = (from d in definition.EnumerateBaseTypes()
 			select d.GetTypeId()).ToArray<int>()
 		};
 	}
@@ -70,8 +70,8 @@ internal static class XamlSpyInfoExtensions
 		{
 			throw new ArgumentNullException(StringTable.Get(1248516397));
 		}
-		IPropertySource declaringTypeInfo = property.GetOwnerType();
-		IPropertySource propertyTypeInfo = property.GetPropertyType();
+		XamlTypeInfo declaringTypeInfo = property.GetOwnerType();
+		XamlTypeInfo propertyTypeInfo = property.GetPropertyType();
 		return new PropertyDefinitionInfo
 		{
 			PropertyName = property.GetName(),
@@ -89,7 +89,7 @@ internal static class XamlSpyInfoExtensions
 		{
 			throw new ArgumentNullException(StringTable.Get(1248516400));
 		}
-		IPropertySource definition = IPropertySource.FromType(element.GetType());
+		XamlTypeInfo definition = XamlTypeInfo.FromType(element.GetType());
 		FrameworkElement frameworkElement = element as FrameworkElement;
 		bool hasNewDataContext = false;
 		if (frameworkElement != null)

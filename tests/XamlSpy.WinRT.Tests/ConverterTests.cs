@@ -126,24 +126,24 @@ public class ConverterTests
     [Fact]
     public void ParseValueFollowsThePropertyType()
     {
-        Assert.Null(PropertyBase.ParseValue(IPropertySource.FromType(typeof(int?)), ""));
-        Assert.Equal(42, PropertyBase.ParseValue(IPropertySource.FromType(typeof(int?)), "42"));
-        Assert.Null(PropertyBase.ParseValue(IPropertySource.FromType(typeof(int)), StringTable.Get(1248514551)));
-        Assert.Equal("x", PropertyBase.ParseValue(IPropertySource.FromType(typeof(object)), "x"));
-        Assert.Throws<ArgumentException>(() => PropertyBase.ParseValue(IPropertySource.FromType(typeof(Uri)), "http://a/"));
+        Assert.Null(PropertyBase.ParseValue(XamlTypeInfo.FromType(typeof(int?)), ""));
+        Assert.Equal(42, PropertyBase.ParseValue(XamlTypeInfo.FromType(typeof(int?)), "42"));
+        Assert.Null(PropertyBase.ParseValue(XamlTypeInfo.FromType(typeof(int)), StringTable.Get(1248514551)));
+        Assert.Equal("x", PropertyBase.ParseValue(XamlTypeInfo.FromType(typeof(object)), "x"));
+        Assert.Throws<ArgumentException>(() => PropertyBase.ParseValue(XamlTypeInfo.FromType(typeof(Uri)), "http://a/"));
     }
 
     [Fact]
     public void TypeIdsResolveAndDescribeTheType()
     {
-        var source = IPropertySource.FromType(typeof(List<Thickness>));
-        Assert.Same(source, IPropertySource.FromTypeId(source.GetTypeId()));
-        Assert.Throws<ArgumentException>(() => IPropertySource.FromTypeId(0));
+        var source = XamlTypeInfo.FromType(typeof(List<Thickness>));
+        Assert.Same(source, XamlTypeInfo.FromTypeId(source.GetTypeId()));
+        Assert.Throws<ArgumentException>(() => XamlTypeInfo.FromTypeId(0));
         var info = source.ToTypeDefinitionInfo();
         Assert.Equal("List<Thickness>", info.TypeName);
         Assert.Equal(CollectionType.EditableCollection, info.CollectionType);
         Assert.Equal(new[] { "Windows.UI.Xaml.Thickness" }, info.CollectionMemberValues);
-        Assert.Equal(new[] { "Visible", "Collapsed" }, IPropertySource.FromType(typeof(Visibility)).ToTypeDefinitionInfo().StandardValues);
+        Assert.Equal(new[] { "Visible", "Collapsed" }, XamlTypeInfo.FromType(typeof(Visibility)).ToTypeDefinitionInfo().StandardValues);
     }
 
     [Fact]

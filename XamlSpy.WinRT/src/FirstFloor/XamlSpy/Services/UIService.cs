@@ -168,9 +168,9 @@ namespace FirstFloor.XamlSpy.Services {
         /// <returns>Type definition.</returns>
         public BaseTypeDefinitionInfo GetBaseTypeDefinition(int typeId)
         {
-            // Type IDs are resolved through IPropertySource.FromTypeId; the same lookup backs
+            // Type IDs are resolved through XamlTypeInfo.FromTypeId; the same lookup backs
             // GetTypeDefinitions and GetPropertyDefinitions.
-            return XamlSpyInfoExtensions.ToBaseTypeDefinitionInfo(IPropertySource.FromTypeId(typeId));
+            return XamlSpyInfoExtensions.ToBaseTypeDefinitionInfo(XamlTypeInfo.FromTypeId(typeId));
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace FirstFloor.XamlSpy.Services {
         public TypeDefinitionInfo[] GetTypeDefinitions(params int[] typeIds)
         {
             // Output order matches typeIds one for one; calling with no IDs yields an empty array.
-            return typeIds.Select(s => XamlSpyInfoExtensions.ToTypeDefinitionInfo(IPropertySource.FromTypeId(s))).ToArray();
+            return typeIds.Select(s => XamlSpyInfoExtensions.ToTypeDefinitionInfo(XamlTypeInfo.FromTypeId(s))).ToArray();
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace FirstFloor.XamlSpy.Services {
         {
             // Flattens the properties of all given types into one array in typeIds order, dropping
             // members that are obsolete or for which IsBrowsableAttributeSet is true.
-            return typeIds.SelectMany(s => IPropertySource.FromTypeId(s).GetAllProperties(), (s, t) => new {
+            return typeIds.SelectMany(s => XamlTypeInfo.FromTypeId(s).GetAllProperties(), (s, t) => new {
                 TypeId = s, MemberInfo = t
             }).Where(s => !s.MemberInfo.IsObsolete() && !s.MemberInfo.IsBrowsableAttributeSet()).Select(s => XamlSpyInfoExtensions.ToPropertyDefinitionInfo(s.MemberInfo)).ToArray();
         }

@@ -1,8 +1,8 @@
 /*
- * Follows a chain of sources through rc(). GetBaseSources yields only the later sources and leaves
- * out this one. GetAllProperties yields rf() of this source first, then of each later source.
- * One source stands for one type: FromType hands out the same source for a type every time and
- * gives it a type id that FromTypeId resolves again (the client speaks in type ids).
+ * Follows the chain of base types through GetBaseTypeInfo(). EnumerateBaseTypes yields only the base
+ * types and leaves out this one. GetAllProperties yields GetDeclaredProperties() of this type first,
+ * then of each base type. One info stands for one type: FromType hands out the same info for a type
+ * every time and gives it a type id that FromTypeId resolves again (the client speaks in type ids).
  */
 using System;
 using System.Collections.Generic;
@@ -12,50 +12,50 @@ using System.Reflection;
 using FirstFloor.XamlSpy;
 using Windows.UI.Xaml;
 
-internal sealed partial class IPropertySource
+internal sealed partial class XamlTypeInfo
 {
-    private static readonly Dictionary<Type, IPropertySource> sourcesByType = new Dictionary<Type, IPropertySource>();
-    private static readonly List<IPropertySource> sourcesById = new List<IPropertySource>();
+    private static readonly Dictionary<Type, XamlTypeInfo> typeInfosByType = new Dictionary<Type, XamlTypeInfo>();
+    private static readonly List<XamlTypeInfo> typeInfosById = new List<XamlTypeInfo>();
 
     private readonly Type type;
     private readonly int typeId;
     private ClrProperty[] declaredProperties;
 
-    private IPropertySource(Type type, int typeId)
+    private XamlTypeInfo(Type type, int typeId)
     {
         this.type = type;
         this.typeId = typeId;
     }
 
-    public static IPropertySource FromType(Type type)
+    public static XamlTypeInfo FromType(Type type)
     {
         if (type == null)
         {
             throw new ArgumentNullException("type");
         }
-        lock (sourcesByType)
+        lock (typeInfosByType)
         {
-            IPropertySource source;
-            if (!sourcesByType.TryGetValue(type, out source))
+            XamlTypeInfo source;
+            if (!typeInfosByType.TryGetValue(type, out source))
             {
                 // Ids start at 1 and follow the order in which types are first seen.
-                source = new IPropertySource(type, sourcesById.Count + 1);
-                sourcesById.Add(source);
-                sourcesByType.Add(type, source);
+                source = new XamlTypeInfo(type, typeInfosById.Count + 1);
+                typeInfosById.Add(source);
+                typeInfosByType.Add(type, source);
             }
             return source;
         }
     }
 
-    public static IPropertySource FromTypeId(int typeId)
+    public static XamlTypeInfo FromTypeId(int typeId)
     {
-        lock (sourcesByType)
+        lock (typeInfosByType)
         {
-            if (typeId < 1 || typeId > sourcesById.Count)
+            if (typeId < 1 || typeId > typeInfosById.Count)
             {
                 throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Unknown type id {0}.", typeId), "typeId");
             }
-            return sourcesById[typeId - 1];
+            return typeInfosById[typeId - 1];
         }
     }
 
@@ -88,9 +88,9 @@ internal sealed partial class IPropertySource
     }
 
     /// <summary>
-    /// The source of the base type; null at the root of the hierarchy.
+    /// The info of the base type; null at the root of the hierarchy.
     /// </summary>
-    public IPropertySource rc()
+    public XamlTypeInfo GetBaseTypeInfo()
     {
         var baseType = this.GetTypeInfo().BaseType;
         return baseType == null ? null : FromType(baseType);
@@ -99,7 +99,7 @@ internal sealed partial class IPropertySource
     /// <summary>
     /// The properties this type declares, attached ones included and excluded ones left out.
     /// </summary>
-    public IEnumerable<ClrProperty> rf()
+    public IEnumerable<ClrProperty> GetDeclaredProperties()
     {
         if (this.declaredProperties == null)
         {
@@ -123,7 +123,7 @@ internal sealed partial class IPropertySource
     /// <summary>
     /// The item type of a collection type; null for any other type.
     /// </summary>
-    public IPropertySource GetElementType()
+    public XamlTypeInfo GetElementType()
     {
         if (this.GetCollectionType() == CollectionType.None)
         {
@@ -165,9 +165,9 @@ internal sealed partial class IPropertySource
         return this.GetTypeInfo().IsInterface || typeof(Delegate).GetTypeInfo().IsAssignableFrom(this.GetTypeInfo());
     }
 
-    public IEnumerable<IPropertySource> GetBaseSources()
+    public IEnumerable<XamlTypeInfo> EnumerateBaseTypes()
     {
-        for (var source = rc(); source != null; source = source.rc())
+        for (var source = GetBaseTypeInfo(); source != null; source = source.GetBaseTypeInfo())
         {
             yield return source;
         }
@@ -175,9 +175,9 @@ internal sealed partial class IPropertySource
 
     public IEnumerable<ClrProperty> GetAllProperties()
     {
-        for (var source = this; source != null; source = source.rc())
+        for (var source = this; source != null; source = source.GetBaseTypeInfo())
         {
-            foreach (var property in source.rf())
+            foreach (var property in source.GetDeclaredProperties())
             {
                 yield return property;
             }
