@@ -8,7 +8,7 @@ using Windows.UI.Xaml;
 /// Writer variant that keeps content inline, leaves out templates and styles, and names property
 /// elements from the owner type and the property name.
 /// </summary>
-internal sealed class DependencyObjectXmlWriter : DistinctExtensions
+internal sealed class DependencyObjectXmlWriter : DependencyObjectXmlWriterBase
 {
 	private DependencyObjectXmlWriter(XmlWriter writer, WriterOptions options) : base(writer, options)
 	{

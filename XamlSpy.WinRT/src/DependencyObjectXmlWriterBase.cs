@@ -14,7 +14,7 @@ using Windows.UI.Xaml.Media;
 /// Base for writers that render a dependency object tree as markup through one XmlWriter, which
 /// this instance owns and disposes.
 /// </summary>
-internal abstract class DistinctExtensions : IDisposable
+internal abstract class DependencyObjectXmlWriterBase : IDisposable
 {
 	private XmlWriter writer;
 	private bool isDisposed;
@@ -24,7 +24,7 @@ internal abstract class DistinctExtensions : IDisposable
 	/// <summary>
 	/// Both arguments are required; the limit flag starts cleared and depth starts at zero.
 	/// </summary>
-	protected DistinctExtensions(XmlWriter writer, WriterOptions options)
+	protected DependencyObjectXmlWriterBase(XmlWriter writer, WriterOptions options)
 	{
 		if (writer == null)
 		{
@@ -41,7 +41,7 @@ internal abstract class DistinctExtensions : IDisposable
 	protected abstract bool IsContentInline();
 	protected abstract bool ExcludesTemplates();
 	protected abstract bool ExcludesStyles();
-	~DistinctExtensions()
+	~DependencyObjectXmlWriterBase()
 	{
 		this.DisposeWriter(false);
 	}
@@ -97,11 +97,11 @@ internal abstract class DistinctExtensions : IDisposable
 	}
 	protected void WriteAttributeString(string attributeName, string value)
 	{
-		this.writer.WriteAttributeString(attributeName, DistinctExtensions.StripInvalidChars(value));
+		this.writer.WriteAttributeString(attributeName, DependencyObjectXmlWriterBase.StripInvalidChars(value));
 	}
 	protected void WriteAttributeWithNamespace(string prefix, string localName, string uri, string value)
 	{
-		this.writer.WriteAttributeString(prefix, localName, uri, DistinctExtensions.StripInvalidChars(value));
+		this.writer.WriteAttributeString(prefix, localName, uri, DependencyObjectXmlWriterBase.StripInvalidChars(value));
 	}
 	protected void WriteEndElement()
 	{
@@ -222,7 +222,7 @@ internal abstract class DistinctExtensions : IDisposable
 		// Attached and content properties are left out here; content is written separately by
 		// WriteObjectContent.
 		IEnumerable<ClrProperty> properties = from property in TreeEnumerables.GetProperties(element, true)
-		where !property.IsAttached() && !property.IsContent() && !DistinctExtensions.ShouldSkipProperty(property)
+		where !property.IsAttached() && !property.IsContent() && !DependencyObjectXmlWriterBase.ShouldSkipProperty(property)
 		orderby property.GetName()
 		select property;
 		// Properties taken from the visual parent's type are put ahead of the element's own, so on
@@ -237,8 +237,8 @@ internal abstract class DistinctExtensions : IDisposable
 				select property).Concat(properties);
 			}
 		}
-		List<DistinctExtensions.PendingMember> pendingMembers = new List<DistinctExtensions.PendingMember>();
-		properties = DistinctExtensions.DistinctByKey<ClrProperty, string>(properties, property => property.GetName());
+		List<DependencyObjectXmlWriterBase.PendingMember> pendingMembers = new List<DependencyObjectXmlWriterBase.PendingMember>();
+		properties = DependencyObjectXmlWriterBase.DistinctByKey<ClrProperty, string>(properties, property => property.GetName());
 		foreach (ClrProperty property2 in properties)
 		{
 			try
@@ -274,7 +274,7 @@ internal abstract class DistinctExtensions : IDisposable
 			{
 				if (collection.Count > 0)
 				{
-					DistinctExtensions.PendingMember member = new DistinctExtensions.PendingMember();
+					DependencyObjectXmlWriterBase.PendingMember member = new DependencyObjectXmlWriterBase.PendingMember();
 					member.SetProperty(property2);
 					member.SetCollection(collection);
 					member.SetValue(value);
@@ -288,7 +288,7 @@ internal abstract class DistinctExtensions : IDisposable
 					if (!this.GetOptions().GetIncludeAll())
 					{
 						Transform transform = value as Transform;
-						if (transform != null && DistinctExtensions.IsIdentityTransform(transform))
+						if (transform != null && DependencyObjectXmlWriterBase.IsIdentityTransform(transform))
 						{
 							continue;
 						}
@@ -303,7 +303,7 @@ internal abstract class DistinctExtensions : IDisposable
 							// elements instead of attributes.
 							if (!this.WriteAttributeValue(property2, value))
 							{
-								DistinctExtensions.PendingMember member = new DistinctExtensions.PendingMember();
+								DependencyObjectXmlWriterBase.PendingMember member = new DependencyObjectXmlWriterBase.PendingMember();
 								member.SetProperty(property2);
 								member.SetValue(value);
 								pendingMembers.Add(member);
@@ -313,7 +313,7 @@ internal abstract class DistinctExtensions : IDisposable
 				}
 			}
 		}
-		foreach (DistinctExtensions.PendingMember current in pendingMembers)
+		foreach (DependencyObjectXmlWriterBase.PendingMember current in pendingMembers)
 		{
 			if (this.WriteComplexProperty(element, current.GetProperty()))
 			{
@@ -422,7 +422,7 @@ internal abstract class DistinctExtensions : IDisposable
 				{
 					this.WriteStartElement(TypeHelper.GetTypeName(value.GetType()), StringTable.Get(1248517565));
 				}
-				this.writer.WriteString(DistinctExtensions.StripInvalidChars(value2));
+				this.writer.WriteString(DependencyObjectXmlWriterBase.StripInvalidChars(value2));
 				if (writeElementBrackets)
 				{
 					this.WriteEndElement();
@@ -442,7 +442,7 @@ internal abstract class DistinctExtensions : IDisposable
 		SolidColorBrush solidColorBrush = value as SolidColorBrush;
 		// A solid brush is written as a plain colour only when it carries nothing a colour string
 		// would lose: full opacity and no transforms other than an identity matrix.
-		if (solidColorBrush != null && solidColorBrush.Opacity == 1.0 && DistinctExtensions.IsIdentityTransform(((Brush)solidColorBrush).RelativeTransform) && DistinctExtensions.IsIdentityTransform(((Brush)solidColorBrush).Transform) && ValueSerializer.TryGetValueString(solidColorBrush.Color, out valueString))
+		if (solidColorBrush != null && solidColorBrush.Opacity == 1.0 && DependencyObjectXmlWriterBase.IsIdentityTransform(((Brush)solidColorBrush).RelativeTransform) && DependencyObjectXmlWriterBase.IsIdentityTransform(((Brush)solidColorBrush).Transform) && ValueSerializer.TryGetValueString(solidColorBrush.Color, out valueString))
 		{
 			this.WriteAttribute(property, valueString);
 			return true;
@@ -493,7 +493,7 @@ internal abstract class DistinctExtensions : IDisposable
 		for (int i = 0; i < text2.Length; i++)
 		{
 			char c = text2[i];
-			if (DistinctExtensions.IsValidXmlChar((int)c))
+			if (DependencyObjectXmlWriterBase.IsValidXmlChar((int)c))
 			{
 				stringBuilder.Append(c);
 			}
