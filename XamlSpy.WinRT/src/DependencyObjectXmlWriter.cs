@@ -47,7 +47,7 @@ internal sealed class DependencyObjectXmlWriter : DependencyObjectXmlWriterBase
 	{
 		this.WriteAttributeString(property.GetName(), value);
 	}
-	public static new string WriteObjectStart(DependencyObject element)
+	public static string Serialize(DependencyObject element)
 	{
 		return DependencyObjectXmlWriter.SerializeWithOptions(element, new WriterOptions());
 	}
