@@ -16,7 +16,7 @@ static class AttributeReader
 	/// <summary>
 	/// A length expression such as "100%-10".
 	/// </summary>
-	public static LengthExpression? vs(XmlReader reader, string name)
+	public static LengthExpression? GetLength(XmlReader reader, string name)
 	{
 		var text = reader.GetAttribute(name);
 		if (text == null)
@@ -27,7 +27,7 @@ static class AttributeReader
 	/// <summary>
 	/// A solid brush from "#AARRGGBB", "#RRGGBB" or a color name of <see cref="Colors"/>.
 	/// </summary>
-	public static Brush vp(XmlReader reader, string name)
+	public static Brush GetBrush(XmlReader reader, string name)
 	{
 		var text = reader.GetAttribute(name);
 		if (text == null)
@@ -41,7 +41,7 @@ static class AttributeReader
 		return new SolidColorBrush((Color)property.GetValue(null));
 	}
 
-	public static double? vq(XmlReader reader, string name)
+	public static double? GetDouble(XmlReader reader, string name)
 	{
 		var text = reader.GetAttribute(name);
 		if (text == null)
@@ -52,7 +52,7 @@ static class AttributeReader
 	/// <summary>
 	/// A dash pattern: numbers separated by commas or spaces.
 	/// </summary>
-	public static DoubleCollection vr(XmlReader reader, string name)
+	public static DoubleCollection GetDoubleCollection(XmlReader reader, string name)
 	{
 		var text = reader.GetAttribute(name);
 		if (text == null)
@@ -66,7 +66,7 @@ static class AttributeReader
 	/// <summary>
 	/// An enum value by name, ignoring case.
 	/// </summary>
-	public static T? a<T>(XmlReader reader, string name) where T : struct
+	public static T? GetEnum<T>(XmlReader reader, string name) where T : struct
 	{
 		var text = reader.GetAttribute(name);
 		if (text == null)
@@ -74,7 +74,7 @@ static class AttributeReader
 		return (T)Enum.Parse(typeof(T), text.Trim(), true);
 	}
 
-	public static bool? a(XmlReader reader, string name)
+	public static bool? GetBool(XmlReader reader, string name)
 	{
 		var text = reader.GetAttribute(name);
 		if (text == null)

@@ -216,7 +216,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             guidePen.SetStrokeThickness(1d);
 
             var orientation = xmlReader.GetAttribute(StringTable.Get(1248522832));
-            var position = AttributeReader.vq(xmlReader, StringTable.Get(1248522351));
+            var position = AttributeReader.GetDouble(xmlReader, StringTable.Get(1248522351));
             if (position.HasValue)
             {
                 if (orientation == StringTable.Get(1248523168))
@@ -266,15 +266,15 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     {
         // Root attributes supply defaults that every child element inherits unless it overrides
         // them; ReadPen and ReadCaption below follow the same rule per attribute.
-        var defaultStart = AttributeReader.vs(xmlReader, StringTable.Get(1248523241)) ?? DefaultMarginHorizontal;
-        var defaultEnd = AttributeReader.vs(xmlReader, StringTable.Get(1248523261)) ?? DefaultPaddingHorizontal;
-        var defaultLimit = AttributeReader.vs(xmlReader, StringTable.Get(1248523207)) ?? DefaultPaddingVertical;
+        var defaultStart = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523241)) ?? DefaultMarginHorizontal;
+        var defaultEnd = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523261)) ?? DefaultPaddingHorizontal;
+        var defaultLimit = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523207)) ?? DefaultPaddingVertical;
 
         var defaultLinePen = this.ReadPen(xmlReader, DefaultMarginState);
         var defaultBoxPen = this.ReadPen(xmlReader, DefaultPaddingState);
         var defaultLineCaption = this.ReadCaption(xmlReader, DefaultBorderState);
         var defaultBoxCaption = this.ReadCaption(xmlReader, DefaultBackgroundState);
-        var defaultFill = AttributeReader.vp(xmlReader, StringTable.Get(1248523208)) ?? DefaultPaddingBrush;
+        var defaultFill = AttributeReader.GetBrush(xmlReader, StringTable.Get(1248523208)) ?? DefaultPaddingBrush;
 
         while (xmlReader.Read())
         {
@@ -286,14 +286,14 @@ internal sealed class LineOverlayCanvas : HostedElementBase
 
             if (xmlReader.Name == StringTable.Get(1248523047) || xmlReader.Name == StringTable.Get(1248523051))
             {
-                var x = AttributeReader.vs(xmlReader, StringTable.Get(1248523071));
-                var y = AttributeReader.vs(xmlReader, StringTable.Get(1248523015));
-                var limit = AttributeReader.vs(xmlReader, StringTable.Get(1248523207)) ?? defaultLimit;
-                var spacing = AttributeReader.vs(xmlReader, StringTable.Get(1248523023));
-                var left = AttributeReader.vs(xmlReader, StringTable.Get(1248523026)) ?? defaultStart;
-                var right = AttributeReader.vs(xmlReader, StringTable.Get(1248523035)) ?? defaultEnd;
-                var top = AttributeReader.vs(xmlReader, StringTable.Get(1248523116)) ?? defaultStart;
-                var bottom = AttributeReader.vs(xmlReader, StringTable.Get(1248523125)) ?? defaultEnd;
+                var x = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523071));
+                var y = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523015));
+                var limit = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523207)) ?? defaultLimit;
+                var spacing = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523023));
+                var left = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523026)) ?? defaultStart;
+                var right = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523035)) ?? defaultEnd;
+                var top = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523116)) ?? defaultStart;
+                var bottom = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523125)) ?? defaultEnd;
 
                 var linePen = this.ReadPen(xmlReader, defaultLinePen);
                 var lineCaption = this.ReadCaption(xmlReader, defaultLineCaption);
@@ -328,18 +328,18 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             }
             else if (xmlReader.Name == StringTable.Get(1248523134))
             {
-                var width = AttributeReader.vs(xmlReader, StringTable.Get(1248523086));
-                var height = AttributeReader.vs(xmlReader, StringTable.Get(1248523090));
+                var width = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523086));
+                var height = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523090));
                 // Box origin, repeat limits and gaps each fall back to a document default when
                 // absent.
-                var left = AttributeReader.vs(xmlReader, StringTable.Get(1248523071)) ?? DefaultMarginVertical;
-                var top = AttributeReader.vs(xmlReader, StringTable.Get(1248523015)) ?? DefaultMarginVertical;
-                var right = AttributeReader.vs(xmlReader, StringTable.Get(1248525479)) ?? defaultLimit;
-                var bottom = AttributeReader.vs(xmlReader, StringTable.Get(1248525481)) ?? defaultLimit;
-                var horizontalGap = AttributeReader.vs(xmlReader, StringTable.Get(1248525491));
-                var verticalGap = AttributeReader.vs(xmlReader, StringTable.Get(1248525447));
+                var left = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523071)) ?? DefaultMarginVertical;
+                var top = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523015)) ?? DefaultMarginVertical;
+                var right = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525479)) ?? defaultLimit;
+                var bottom = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525481)) ?? defaultLimit;
+                var horizontalGap = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525491));
+                var verticalGap = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525447));
 
-                var fill = AttributeReader.vp(xmlReader, StringTable.Get(1248523208)) ?? defaultFill;
+                var fill = AttributeReader.GetBrush(xmlReader, StringTable.Get(1248523208)) ?? defaultFill;
                 var boxPen = this.ReadPen(xmlReader, defaultBoxPen);
                 var boxCaption = this.ReadCaption(xmlReader, defaultBoxCaption);
 
@@ -372,15 +372,15 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private PenSettings ReadPen(XmlReader xmlReader, PenSettings defaults)
     {
         var pen = new PenSettings();
-        pen.SetStroke(AttributeReader.vp(xmlReader, StringTable.Get(1248525451)) ?? defaults.GetStroke());
-        pen.SetDashArray(AttributeReader.vr(xmlReader, StringTable.Get(1248525464)) ?? defaults.GetDashArray());
-        pen.SetDashCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.Get(1248525558)) ?? defaults.GetDashCap());
-        pen.SetDashOffset(AttributeReader.vq(xmlReader, StringTable.Get(1248525506)) ?? defaults.GetDashOffset());
-        pen.SetEndCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.Get(1248525529)) ?? defaults.GetEndCap());
-        pen.SetLineJoin(AttributeReader.a<PenLineJoin>(xmlReader, StringTable.Get(1248525360)) ?? defaults.GetLineJoin());
-        pen.SetMiterLimit(AttributeReader.vq(xmlReader, StringTable.Get(1248525325)) ?? defaults.GetMiterLimit());
-        pen.SetStartCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.Get(1248525412)) ?? defaults.GetStartCap());
-        pen.SetStrokeThickness(AttributeReader.vq(xmlReader, StringTable.Get(1248525437)) ?? defaults.GetStrokeThickness());
+        pen.SetStroke(AttributeReader.GetBrush(xmlReader, StringTable.Get(1248525451)) ?? defaults.GetStroke());
+        pen.SetDashArray(AttributeReader.GetDoubleCollection(xmlReader, StringTable.Get(1248525464)) ?? defaults.GetDashArray());
+        pen.SetDashCap(AttributeReader.GetEnum<PenLineCap>(xmlReader, StringTable.Get(1248525558)) ?? defaults.GetDashCap());
+        pen.SetDashOffset(AttributeReader.GetDouble(xmlReader, StringTable.Get(1248525506)) ?? defaults.GetDashOffset());
+        pen.SetEndCap(AttributeReader.GetEnum<PenLineCap>(xmlReader, StringTable.Get(1248525529)) ?? defaults.GetEndCap());
+        pen.SetLineJoin(AttributeReader.GetEnum<PenLineJoin>(xmlReader, StringTable.Get(1248525360)) ?? defaults.GetLineJoin());
+        pen.SetMiterLimit(AttributeReader.GetDouble(xmlReader, StringTable.Get(1248525325)) ?? defaults.GetMiterLimit());
+        pen.SetStartCap(AttributeReader.GetEnum<PenLineCap>(xmlReader, StringTable.Get(1248525412)) ?? defaults.GetStartCap());
+        pen.SetStrokeThickness(AttributeReader.GetDouble(xmlReader, StringTable.Get(1248525437)) ?? defaults.GetStrokeThickness());
         return pen;
     }
 
@@ -389,8 +389,8 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         var caption = new ShapeAppearanceWithOffsets();
         // Caption offsets position the caption inside the box: the first is resolved against box
         // width, the second against box height in DrawBox.
-        caption.SetStartLength(AttributeReader.vs(xmlReader, StringTable.Get(1248525387)) ?? defaults.IsVisible());
-        caption.SetEndLength(AttributeReader.vs(xmlReader, StringTable.Get(1248525730)) ?? defaults.GetStrokeBrush());
+        caption.SetStartLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525387)) ?? defaults.IsVisible());
+        caption.SetEndLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525730)) ?? defaults.GetStrokeBrush());
         this.ReadAppearance(xmlReader, caption, defaults);
         return caption;
     }
@@ -398,17 +398,17 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private LengthAppearance ReadCaption(XmlReader xmlReader, LengthAppearance defaults)
     {
         var caption = new LengthAppearance();
-        caption.SetLength(AttributeReader.vs(xmlReader, StringTable.Get(1248525753)) ?? defaults.IsVisible());
+        caption.SetLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525753)) ?? defaults.IsVisible());
         this.ReadAppearance(xmlReader, caption, defaults);
         return caption;
     }
 
     private void ReadAppearance(XmlReader xmlReader, ShapeAppearance appearance, ShapeAppearance defaults)
     {
-        appearance.SetVisible(AttributeReader.a(xmlReader, StringTable.Get(1248525719)) ?? defaults.IsVisible());
-        appearance.SetFillBrush(AttributeReader.vp(xmlReader, StringTable.Get(1248525792)) ?? defaults.GetFillBrush());
-        appearance.SetStrokeBrush(AttributeReader.vp(xmlReader, StringTable.Get(1248525816)) ?? defaults.GetStrokeBrush());
-        appearance.SetStrokeThickness(AttributeReader.vq(xmlReader, StringTable.Get(1248525776)) ?? defaults.GetStrokeThickness());
+        appearance.SetVisible(AttributeReader.GetBool(xmlReader, StringTable.Get(1248525719)) ?? defaults.IsVisible());
+        appearance.SetFillBrush(AttributeReader.GetBrush(xmlReader, StringTable.Get(1248525792)) ?? defaults.GetFillBrush());
+        appearance.SetStrokeBrush(AttributeReader.GetBrush(xmlReader, StringTable.Get(1248525816)) ?? defaults.GetStrokeBrush());
+        appearance.SetStrokeThickness(AttributeReader.GetDouble(xmlReader, StringTable.Get(1248525776)) ?? defaults.GetStrokeThickness());
         appearance.SetDisplayName(xmlReader.GetAttribute(StringTable.Get(1248525614)) ?? defaults.GetDisplayName());
     }
 

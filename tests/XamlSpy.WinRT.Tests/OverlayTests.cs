@@ -34,14 +34,14 @@ public class OverlayTests
     {
         using (var reader = Element("<line x='100%-10' thickness='1.5' cap='round' visible='True' />"))
         {
-            Assert.Equal(190, AttributeReader.vs(reader, "x").Value.Evaluate(200));
-            Assert.Equal(1.5, AttributeReader.vq(reader, "thickness"));
-            Assert.Equal(PenLineCap.Round, AttributeReader.a<PenLineCap>(reader, "cap"));
-            Assert.True(AttributeReader.a(reader, "visible"));
-            Assert.Null(AttributeReader.vs(reader, "y"));
-            Assert.Null(AttributeReader.vq(reader, "y"));
-            Assert.Null(AttributeReader.a<PenLineCap>(reader, "y"));
-            Assert.Null(AttributeReader.a(reader, "y"));
+            Assert.Equal(190, AttributeReader.GetLength(reader, "x").Value.Evaluate(200));
+            Assert.Equal(1.5, AttributeReader.GetDouble(reader, "thickness"));
+            Assert.Equal(PenLineCap.Round, AttributeReader.GetEnum<PenLineCap>(reader, "cap"));
+            Assert.True(AttributeReader.GetBool(reader, "visible"));
+            Assert.Null(AttributeReader.GetLength(reader, "y"));
+            Assert.Null(AttributeReader.GetDouble(reader, "y"));
+            Assert.Null(AttributeReader.GetEnum<PenLineCap>(reader, "y"));
+            Assert.Null(AttributeReader.GetBool(reader, "y"));
         }
     }
 
@@ -50,9 +50,9 @@ public class OverlayTests
     {
         using (var reader = Element("<line thickness='thick' cap='pointed' visible='maybe' />"))
         {
-            Assert.Throws<FormatException>(() => AttributeReader.vq(reader, "thickness"));
-            Assert.Throws<ArgumentException>(() => AttributeReader.a<PenLineCap>(reader, "cap"));
-            Assert.Throws<FormatException>(() => AttributeReader.a(reader, "visible"));
+            Assert.Throws<FormatException>(() => AttributeReader.GetDouble(reader, "thickness"));
+            Assert.Throws<ArgumentException>(() => AttributeReader.GetEnum<PenLineCap>(reader, "cap"));
+            Assert.Throws<FormatException>(() => AttributeReader.GetBool(reader, "visible"));
         }
     }
 
