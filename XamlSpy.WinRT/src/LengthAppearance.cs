@@ -21,7 +21,7 @@ sealed class LengthAppearance : ShapeAppearance
 	/// <summary>
 	/// Gets the length.
 	/// </summary>
-	public new LengthExpression IsVisible()
+	public LengthExpression GetLength()
 	{
 		return this.length;
 	}

@@ -389,8 +389,8 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         var caption = new ShapeAppearanceWithOffsets();
         // Caption offsets position the caption inside the box: the first is resolved against box
         // width, the second against box height in DrawBox.
-        caption.SetStartLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525387)) ?? defaults.IsVisible());
-        caption.SetEndLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525730)) ?? defaults.GetStrokeBrush());
+        caption.SetStartLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525387)) ?? defaults.GetStartLength());
+        caption.SetEndLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525730)) ?? defaults.GetEndLength());
         this.ReadAppearance(xmlReader, caption, defaults);
         return caption;
     }
@@ -398,7 +398,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private LengthAppearance ReadCaption(XmlReader xmlReader, LengthAppearance defaults)
     {
         var caption = new LengthAppearance();
-        caption.SetLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525753)) ?? defaults.IsVisible());
+        caption.SetLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525753)) ?? defaults.GetLength());
         this.ReadAppearance(xmlReader, caption, defaults);
         return caption;
     }
@@ -490,7 +490,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         borderState.ApplyTo(rectangle);
         this.visualsHolder.Children.Add(rectangle);
 
-        if (captionState != null && ((ShapeAppearance)captionState).IsVisible())
+        if (captionState != null && captionState.IsVisible())
         {
             double captionWidth;
             var border = LineOverlayCanvas.CreateInfo(new object[]
@@ -508,14 +508,14 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             Canvas.SetLeft(border,
                 Math.Max(visibleBounds.Left,
                          Math.Min(visibleBounds.Right - captionWidth,
-                                  Math.Round(x + captionState.IsVisible().Evaluate(width) - (captionWidth / 2d)))));
+                                  Math.Round(x + captionState.GetStartLength().Evaluate(width) - (captionWidth / 2d)))));
 
             // Captions are treated as 12 pixels tall, so subtracting 6 centres one on its point
             // and the bottom clamp keeps it whole.
             Canvas.SetTop(border,
                           Math.Max(visibleBounds.Top,
                                    Math.Min(visibleBounds.Bottom - 12d,
-                                            Math.Round(y + captionState.GetStrokeBrush().Evaluate(height) - 6d))));
+                                            Math.Round(y + captionState.GetEndLength().Evaluate(height) - 6d))));
             this.visualsHolder.Children.Add(border);
         }
     }
@@ -553,13 +553,13 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         borderState.ApplyTo(line);
         this.visualsHolder.Children.Add(line);
 
-        if (captionState != null && ((ShapeAppearance)captionState).IsVisible())
+        if (captionState != null && captionState.IsVisible())
         {
             double captionWidth;
             Border caption = LineOverlayCanvas.CreateInfo(new object[] { position }, captionState, out captionWidth);
 
             // Captions are clamped to the canvas so ones near an edge stay fully readable.
-            Canvas.SetLeft(caption, Math.Min(this.drawingBounds.Width - captionWidth, Math.Max(0d, Math.Round(this.ToHorizontal(captionState.IsVisible()) - captionWidth / 2d))));
+            Canvas.SetLeft(caption, Math.Min(this.drawingBounds.Width - captionWidth, Math.Max(0d, Math.Round(this.ToHorizontal(captionState.GetLength()) - captionWidth / 2d))));
             Canvas.SetTop(caption, Math.Min(this.drawingBounds.Height - 12d, Math.Max(0d, Math.Round(position - 6d))));
 
             this.visualsHolder.Children.Add(caption);
@@ -585,13 +585,13 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         borderState.ApplyTo(line);
         this.visualsHolder.Children.Add(line);
 
-        if (captionState != null && ((ShapeAppearance)captionState).IsVisible())
+        if (captionState != null && captionState.IsVisible())
         {
             double captionWidth;
             Border caption = LineOverlayCanvas.CreateInfo(new object[] { position }, captionState, out captionWidth);
 
             Canvas.SetLeft(caption, Math.Min(this.drawingBounds.Width - captionWidth, Math.Max(0d, Math.Round(position - captionWidth / 2d))));
-            Canvas.SetTop(caption, Math.Min(this.drawingBounds.Height - 12d, Math.Max(0d, this.ToVertical(captionState.IsVisible()) - 6d)));
+            Canvas.SetTop(caption, Math.Min(this.drawingBounds.Height - 12d, Math.Max(0d, this.ToVertical(captionState.GetLength()) - 6d)));
 
             this.visualsHolder.Children.Add(caption);
         }

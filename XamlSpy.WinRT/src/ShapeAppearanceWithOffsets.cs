@@ -30,7 +30,7 @@ sealed class ShapeAppearanceWithOffsets : ShapeAppearance
 	/// <summary>
 	/// Gets the start length.
 	/// </summary>
-	public new LengthExpression IsVisible()
+	public LengthExpression GetStartLength()
 	{
 		return this.startLength;
 	}
@@ -46,7 +46,7 @@ sealed class ShapeAppearanceWithOffsets : ShapeAppearance
 	/// <summary>
 	/// Gets the end length.
 	/// </summary>
-	public new LengthExpression GetStrokeBrush()
+	public LengthExpression GetEndLength()
 	{
 		return this.endLength;
 	}
