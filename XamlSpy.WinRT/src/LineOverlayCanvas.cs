@@ -17,27 +17,27 @@ using Windows.UI.Xaml.Shapes;
 /// </summary>
 internal sealed class LineOverlayCanvas : HostedElementBase
 {
-    private static readonly PenSettings DefaultMarginState = new PenSettings();
+    private static readonly PenSettings DefaultLinePen = new PenSettings();
 
-    private static readonly PenSettings DefaultPaddingState;
+    private static readonly PenSettings DefaultBoxPen;
 
-    private static readonly LengthAppearance DefaultBorderState = new LengthAppearance();
+    private static readonly LengthAppearance DefaultLineCaption = new LengthAppearance();
 
-    private static readonly ShapeAppearanceWithOffsets DefaultBackgroundState = new ShapeAppearanceWithOffsets();
+    private static readonly ShapeAppearanceWithOffsets DefaultBoxCaption = new ShapeAppearanceWithOffsets();
 
-    private static readonly Brush DefaultPaddingBrush =
+    private static readonly Brush DefaultBoxFill =
         new SolidColorBrush(Windows.UI.Color.FromArgb(0x90, 0xa0, 0xa0, 0xa0));
 
-    private static readonly LengthExpression DefaultMarginHorizontal =
+    private static readonly LengthExpression DefaultStart =
         LengthExpression.Parse(StringTable.Get(1248513823));
 
-    private static readonly LengthExpression DefaultPaddingHorizontal =
+    private static readonly LengthExpression DefaultEnd =
         LengthExpression.Parse(StringTable.Get(1248522790));
 
-    private static readonly LengthExpression DefaultMarginVertical =
+    private static readonly LengthExpression DefaultBoxOrigin =
         LengthExpression.Parse(StringTable.Get(1248513823));
 
-    private static readonly LengthExpression DefaultPaddingVertical =
+    private static readonly LengthExpression DefaultLimit =
         LengthExpression.Parse(StringTable.Get(1248522790));
 
     private bool isPreview;
@@ -53,13 +53,13 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private bool needsRedraw = true;
 
     /// <summary>
-    /// The padding pen differs from the margin pen only by a zero stroke thickness, so boxes drawn
+    /// The box pen differs from the line pen only by a zero stroke thickness, so boxes drawn
     /// with it show fill but no outline unless the markup sets a thickness.
     /// </summary>
     static LineOverlayCanvas()
     {
-        DefaultPaddingState = new PenSettings();
-        DefaultPaddingState.SetStrokeThickness(0d);
+        DefaultBoxPen = new PenSettings();
+        DefaultBoxPen.SetStrokeThickness(0d);
     }
 
     internal LineOverlayCanvas(PopupScope scope, bool isPreview)
@@ -224,7 +224,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                     this.DrawHorizontalLine(position: position.Value,
                                             vMinPoint: 0,
                                             vMaxPoint: this.drawingBounds.Height,
-                                            borderState: guidePen,
+                                            pen: guidePen,
                                             captionState: null);
                 }
                 else if (orientation == StringTable.Get(1248523179))
@@ -237,7 +237,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                     this.DrawHorizontalLine(position: position.Value,
                                             vMinPoint: 0,
                                             vMaxPoint: this.drawingBounds.Height,
-                                            borderState: guidePen,
+                                            pen: guidePen,
                                             captionState: null);
                 }
                 else if (orientation == StringTable.Get(1248523150))
@@ -245,7 +245,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                     this.DrawVerticalLine(position: position.Value,
                                           hMinPoint: 0,
                                           hMaxPoint: this.drawingBounds.Width,
-                                          borderState: guidePen,
+                                          pen: guidePen,
                                           captionState: null);
                 }
                 else if (orientation == StringTable.Get(1248523152))
@@ -255,7 +255,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                     this.DrawVerticalLine(position: position.Value,
                                           hMinPoint: 0,
                                           hMaxPoint: this.drawingBounds.Width,
-                                          borderState: guidePen,
+                                          pen: guidePen,
                                           captionState: null);
                 }
             }
@@ -266,15 +266,15 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     {
         // Root attributes supply defaults that every child element inherits unless it overrides
         // them; ReadPen and ReadCaption below follow the same rule per attribute.
-        var defaultStart = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523241)) ?? DefaultMarginHorizontal;
-        var defaultEnd = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523261)) ?? DefaultPaddingHorizontal;
-        var defaultLimit = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523207)) ?? DefaultPaddingVertical;
+        var defaultStart = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523241)) ?? DefaultStart;
+        var defaultEnd = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523261)) ?? DefaultEnd;
+        var defaultLimit = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523207)) ?? DefaultLimit;
 
-        var defaultLinePen = this.ReadPen(xmlReader, DefaultMarginState);
-        var defaultBoxPen = this.ReadPen(xmlReader, DefaultPaddingState);
-        var defaultLineCaption = this.ReadCaption(xmlReader, DefaultBorderState);
-        var defaultBoxCaption = this.ReadCaption(xmlReader, DefaultBackgroundState);
-        var defaultFill = AttributeReader.GetBrush(xmlReader, StringTable.Get(1248523208)) ?? DefaultPaddingBrush;
+        var defaultLinePen = this.ReadPen(xmlReader, DefaultLinePen);
+        var defaultBoxPen = this.ReadPen(xmlReader, DefaultBoxPen);
+        var defaultLineCaption = this.ReadCaption(xmlReader, DefaultLineCaption);
+        var defaultBoxCaption = this.ReadCaption(xmlReader, DefaultBoxCaption);
+        var defaultFill = AttributeReader.GetBrush(xmlReader, StringTable.Get(1248523208)) ?? DefaultBoxFill;
 
         while (xmlReader.Read())
         {
@@ -332,8 +332,8 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                 var height = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523090));
                 // Box origin, repeat limits and gaps each fall back to a document default when
                 // absent.
-                var left = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523071)) ?? DefaultMarginVertical;
-                var top = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523015)) ?? DefaultMarginVertical;
+                var left = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523071)) ?? DefaultBoxOrigin;
+                var top = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523015)) ?? DefaultBoxOrigin;
                 var right = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525479)) ?? defaultLimit;
                 var bottom = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525481)) ?? defaultLimit;
                 var horizontalGap = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525491));
@@ -426,7 +426,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         return length.Evaluate(this.drawingBounds.Height);
     }
 
-    private void DrawBoxes(double width, double height, double x, double y, LengthExpression right, LengthExpression? horizontalGap, LengthExpression bottom, LengthExpression? verticalGap, PenSettings borderState, Brush fill, ShapeAppearanceWithOffsets captionState)
+    private void DrawBoxes(double width, double height, double x, double y, LengthExpression right, LengthExpression? horizontalGap, LengthExpression bottom, LengthExpression? verticalGap, PenSettings pen, Brush fill, ShapeAppearanceWithOffsets captionState)
     {
         if (horizontalGap.HasValue && verticalGap.HasValue)
         {
@@ -442,7 +442,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             // column up to the right and bottom limits.
             LineOverlayCanvas.Repeat(x, this.ToHorizontal(right), stepX,
                 left => LineOverlayCanvas.Repeat(y, limitY, stepY,
-                    top => this.DrawBox(width, height, left, top, borderState, fill, captionState)));
+                    top => this.DrawBox(width, height, left, top, pen, fill, captionState)));
             return;
         }
 
@@ -451,7 +451,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             var stepX = this.ToHorizontal(horizontalGap.Value);
             stepX = stepX >= 0d ? stepX + width : stepX - width;
             LineOverlayCanvas.Repeat(x, this.ToHorizontal(right), stepX,
-                left => this.DrawBox(width, height, left, y, borderState, fill, captionState));
+                left => this.DrawBox(width, height, left, y, pen, fill, captionState));
             return;
         }
 
@@ -460,11 +460,11 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             var stepY = this.ToVertical(verticalGap.Value);
             stepY = stepY >= 0d ? stepY + height : stepY - height;
             LineOverlayCanvas.Repeat(y, this.ToVertical(bottom), stepY,
-                top => this.DrawBox(width, height, x, top, borderState, fill, captionState));
+                top => this.DrawBox(width, height, x, top, pen, fill, captionState));
         }
     }
 
-    private void DrawBox(double width, double height, double x, double y, PenSettings borderState, Brush fill, ShapeAppearanceWithOffsets captionState)
+    private void DrawBox(double width, double height, double x, double y, PenSettings pen, Brush fill, ShapeAppearanceWithOffsets captionState)
     {
         var visibleBounds = new Rect(x, y, width, height);
         // Only the visible part of the box is used to decide whether it is drawn and where its
@@ -487,7 +487,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         Canvas.SetLeft(rectangle, x);
         Canvas.SetTop(rectangle, y);
 
-        borderState.ApplyTo(rectangle);
+        pen.ApplyTo(rectangle);
         this.visualsHolder.Children.Add(rectangle);
 
         if (captionState != null && captionState.IsVisible())
@@ -520,23 +520,23 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         }
     }
 
-    private void DrawVerticalLines(LengthExpression start, LengthExpression hMin, LengthExpression hMax, LengthExpression limit, LengthExpression spacing, PenSettings borderState, LengthAppearance captionState)
+    private void DrawVerticalLines(LengthExpression start, LengthExpression hMin, LengthExpression hMax, LengthExpression limit, LengthExpression spacing, PenSettings pen, LengthAppearance captionState)
     {
         LineOverlayCanvas.Repeat(this.ToVertical(start), this.ToVertical(limit), this.ToVertical(spacing),
-            position => this.DrawVerticalLine(position, this.ToHorizontal(hMin), this.ToHorizontal(hMax), borderState, captionState));
+            position => this.DrawVerticalLine(position, this.ToHorizontal(hMin), this.ToHorizontal(hMax), pen, captionState));
     }
 
-    private void DrawHorizontalLines(LengthExpression start, LengthExpression vMin, LengthExpression vMax, LengthExpression limit, LengthExpression spacing, PenSettings borderState, LengthAppearance captionState)
+    private void DrawHorizontalLines(LengthExpression start, LengthExpression vMin, LengthExpression vMax, LengthExpression limit, LengthExpression spacing, PenSettings pen, LengthAppearance captionState)
     {
         LineOverlayCanvas.Repeat(this.ToHorizontal(start), this.ToHorizontal(limit), this.ToHorizontal(spacing),
-            position => this.DrawHorizontalLine(position, this.ToVertical(vMin), this.ToVertical(vMax), borderState, captionState));
+            position => this.DrawHorizontalLine(position, this.ToVertical(vMin), this.ToVertical(vMax), pen, captionState));
     }
 
-    private void DrawVerticalLine(double position, double hMinPoint, double hMaxPoint, PenSettings borderState, LengthAppearance captionState)
+    private void DrawVerticalLine(double position, double hMinPoint, double hMaxPoint, PenSettings pen, LengthAppearance captionState)
     {
-        // The pen's dash phase shifts the drawn line but not its caption text, which still shows
+        // The pen's pixel correction shifts the drawn line but not its caption text, which still shows
         // the unshifted position; lines landing outside the canvas are dropped.
-        var y = position + borderState.GetDashPhase();
+        var y = position + pen.GetPixelCorrection();
         if (y < this.drawingBounds.Top || y > this.drawingBounds.Bottom)
         {
             return;
@@ -550,7 +550,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             X2 = hMaxPoint
         };
 
-        borderState.ApplyTo(line);
+        pen.ApplyTo(line);
         this.visualsHolder.Children.Add(line);
 
         if (captionState != null && captionState.IsVisible())
@@ -566,9 +566,9 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         }
     }
 
-    private void DrawHorizontalLine(double position, double vMinPoint, double vMaxPoint, PenSettings borderState, LengthAppearance captionState)
+    private void DrawHorizontalLine(double position, double vMinPoint, double vMaxPoint, PenSettings pen, LengthAppearance captionState)
     {
-        var x = position + borderState.GetDashPhase();
+        var x = position + pen.GetPixelCorrection();
         if (x < this.drawingBounds.Left || x > this.drawingBounds.Right)
         {
             return;
@@ -582,7 +582,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             Y2 = vMaxPoint
         };
 
-        borderState.ApplyTo(line);
+        pen.ApplyTo(line);
         this.visualsHolder.Children.Add(line);
 
         if (captionState != null && captionState.IsVisible())

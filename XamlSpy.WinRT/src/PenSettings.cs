@@ -225,7 +225,7 @@ sealed class PenSettings
 	/// <summary>
 	/// Gets the pixel correction to ensure a crisp stroke rendering (particularly with odd-numbered strokes).
 	/// </summary>
-	public double GetDashPhase()
+	public double GetPixelCorrection()
 	{
 		// Returns the correction derived in SetStrokeThickness, not a dash setting.
 		return this.pixelCorrection;
