@@ -371,7 +371,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 		// value of their first content property, if there is one.
 		if (element is FrameworkElement)
 		{
-			foreach (DependencyObject child in TreeEnumerables.EnumerateAncestors(element))
+			foreach (DependencyObject child in TreeEnumerables.EnumerateChildren(element))
 			{
 				if (!this.WriteObject(child))
 				{

@@ -37,7 +37,7 @@ internal static class TreeEnumerables
 	/// <summary>
 	/// Yields the parent chain upward, without the starting element itself.
 	/// </summary>
-	public static IEnumerable<DependencyObject> EnumerateDescendants(this DependencyObject element)
+	public static IEnumerable<DependencyObject> EnumerateAncestors(this DependencyObject element)
 	{
 		DependencyObject parent = DependencyTreeHelpers.GetParent(element);
 		while (parent != null)
@@ -47,10 +47,10 @@ internal static class TreeEnumerables
 		}
 	}
 	/// <summary>
-	/// Like EnumerateDescendants but starts with the element itself, so the last item is the root
+	/// Like EnumerateAncestors but starts with the element itself, so the last item is the root
 	/// of the tree.
 	/// </summary>
-	public static IEnumerable<DependencyObject> EnumerateVisualChildren(this DependencyObject element)
+	public static IEnumerable<DependencyObject> EnumerateAncestorsAndSelf(this DependencyObject element)
 	{
 		DependencyObject current = element;
 		while (current != null)
@@ -61,7 +61,7 @@ internal static class TreeEnumerables
 	}
 	public static DependencyObject GetRootAncestor(this DependencyObject element)
 	{
-		return Enumerable.LastOrDefault<DependencyObject>(TreeEnumerables.EnumerateVisualChildren(element));
+		return Enumerable.LastOrDefault<DependencyObject>(TreeEnumerables.EnumerateAncestorsAndSelf(element));
 	}
 	/// <summary>
 	/// Open if the root is a Popup whose IsOpen is true, or if the root is the root element of the
@@ -81,7 +81,7 @@ internal static class TreeEnumerables
 	/// <summary>
 	/// Yields the direct visual children in index order.
 	/// </summary>
-	public static IEnumerable<DependencyObject> EnumerateAncestors(this DependencyObject element)
+	public static IEnumerable<DependencyObject> EnumerateChildren(this DependencyObject element)
 	{
 		// A popup with a child yields only that child, since its content is not reached through
 		// the visual tree's child list.
@@ -105,7 +105,7 @@ internal static class TreeEnumerables
 		{
 			// Children are matched by reference; an element not found among its parent's children
 			// yields nothing.
-			return TreeEnumerables.EnumerateAncestors(parent).SkipWhile(child => (object)child != (object)element).Skip(1);
+			return TreeEnumerables.EnumerateChildren(parent).SkipWhile(child => (object)child != (object)element).Skip(1);
 		}
 		return new DependencyObject[0];
 	}
@@ -114,15 +114,15 @@ internal static class TreeEnumerables
 		DependencyObject parent = DependencyTreeHelpers.GetParent(element);
 		if (parent != null)
 		{
-			return TreeEnumerables.EnumerateAncestors(parent).TakeWhile(child => (object)child != (object)element);
+			return TreeEnumerables.EnumerateChildren(parent).TakeWhile(child => (object)child != (object)element);
 		}
 		return new DependencyObject[0];
 	}
-	public static IEnumerable<DependencyObject> EnumerateAncestorsFromRoot(this DependencyObject element)
+	public static IEnumerable<DependencyObject> EnumerateDescendants(this DependencyObject element)
 	{
 		// Walks each child's subtree depth-first in child order; the element itself is not
 		// yielded.
-		return TreeEnumerables.EnumerateStack(new Stack<DependencyObject>(TreeEnumerables.EnumerateAncestors(element).Reverse<DependencyObject>()));
+		return TreeEnumerables.EnumerateStack(new Stack<DependencyObject>(TreeEnumerables.EnumerateChildren(element).Reverse<DependencyObject>()));
 	}
 	public static IEnumerable<DependencyObject> EnumerateSubtree(this DependencyObject element)
 	{
@@ -144,7 +144,7 @@ internal static class TreeEnumerables
 		{
 			DependencyObject current = stack.Pop();
 			yield return current;
-			foreach (DependencyObject child in TreeEnumerables.EnumerateAncestors(current).Reverse<DependencyObject>())
+			foreach (DependencyObject child in TreeEnumerables.EnumerateChildren(current).Reverse<DependencyObject>())
 			{
 				stack.Push(child);
 			}
@@ -193,7 +193,7 @@ internal static class TreeEnumerables
 				string name = segment.Substring(0, num);
 				// Indices are 1-based, so "Grid[2]" is the second Grid child; a value of 0 or
 				// less, or past the end, gives null.
-				dependencyObject = Enumerable.ElementAtOrDefault<DependencyObject>(from c in TreeEnumerables.EnumerateAncestors(dependencyObject)
+				dependencyObject = Enumerable.ElementAtOrDefault<DependencyObject>(from c in TreeEnumerables.EnumerateChildren(dependencyObject)
 				where c.GetType().Name == name
 				select c, num3 - 1);
 			}
@@ -207,7 +207,7 @@ internal static class TreeEnumerables
 						segment
 					}));
 				}
-				dependencyObject = Enumerable.FirstOrDefault<DependencyObject>(TreeEnumerables.EnumerateAncestors(dependencyObject), c => c.GetType().Name == segment);
+				dependencyObject = Enumerable.FirstOrDefault<DependencyObject>(TreeEnumerables.EnumerateChildren(dependencyObject), c => c.GetType().Name == segment);
 			}
 			// A step that matches nothing ends the walk and returns null.
 			if (dependencyObject == null)

@@ -97,8 +97,8 @@ internal static class XamlSpyInfoExtensions
 			object dataContext = frameworkElement.DataContext;
 			object value = null;
 			// The data context counts as new when it differs from that of the first framework
-			// element returned by EnumerateDescendants; with none found it is compared with null.
-			FrameworkElement frameworkElement2 = Enumerable.FirstOrDefault<FrameworkElement>(element.EnumerateDescendants().OfType<FrameworkElement>());
+			// element returned by EnumerateAncestors; with none found it is compared with null.
+			FrameworkElement frameworkElement2 = Enumerable.FirstOrDefault<FrameworkElement>(element.EnumerateAncestors().OfType<FrameworkElement>());
 			if (frameworkElement2 != null)
 			{
 				value = frameworkElement2.DataContext;
@@ -115,7 +115,7 @@ internal static class XamlSpyInfoExtensions
 			Name = element.GetName(),
 			TypeId = definition.GetTypeId(),
 			TypeName = TypeHelper.GetTypeName(definition.AsType()),
-			DescendantCount = Enumerable.Count<DependencyObject>(Enumerable.Take<DependencyObject>(element.EnumerateAncestorsFromRoot(), 1001)),
+			DescendantCount = Enumerable.Count<DependencyObject>(Enumerable.Take<DependencyObject>(element.EnumerateDescendants(), 1001)),
 			SourceInfo = XamlMetadata.GetSourceInfo(element),
 			HasNewDataContext = hasNewDataContext
 		};

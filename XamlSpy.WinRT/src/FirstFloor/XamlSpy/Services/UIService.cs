@@ -134,9 +134,9 @@ namespace FirstFloor.XamlSpy.Services {
             if (selectedItem != null)
             {
                 // send the selected item
-                Guid[] ancestorIds = TreeEnumerables.EnumerateVisualChildren(selectedItem).Select(s => TreeEnumerables.GetDependencyId(s)).ToArray();
+                Guid[] ancestorIds = TreeEnumerables.EnumerateAncestorsAndSelf(selectedItem).Select(s => TreeEnumerables.GetDependencyId(s)).ToArray();
                 // Sends the monitor ID and the ID sequence that
-                // TreeEnumerables.EnumerateVisualChildren and GetDependencyId produce for the
+                // TreeEnumerables.EnumerateAncestorsAndSelf and GetDependencyId produce for the
                 // element to the Explorer client.
                 ClientContext channel = ServiceContainer.GetInstance().GetClientContext();
                 channel.InvokeClient(ClientType.Explorer, "1248513951", "1248514017", new object[] { channel.GetClientId(), ancestorIds });
@@ -299,7 +299,7 @@ namespace FirstFloor.XamlSpy.Services {
             // An unknown ID returns null rather than throwing.
             DependencyObject obj = DependencyTreeHelpers.GetObject(id);
             if (obj != null)
-            return DispatcherHelper.Invoke(() => TreeEnumerables.EnumerateVisualChildren(obj).Select(s => TreeEnumerables.GetDependencyId(s)).ToArray(), obj.Dispatcher);
+            return DispatcherHelper.Invoke(() => TreeEnumerables.EnumerateAncestorsAndSelf(obj).Select(s => TreeEnumerables.GetDependencyId(s)).ToArray(), obj.Dispatcher);
             return null;
         }
 
@@ -312,7 +312,7 @@ namespace FirstFloor.XamlSpy.Services {
         {
             DependencyObject obj = DependencyTreeHelpers.GetObject(id);
             if (obj != null)
-                return DispatcherHelper.Invoke(() => TreeEnumerables.EnumerateAncestors(obj).Select(s => XamlSpyInfoExtensions.ToObjectInfo(s)).ToArray(), obj.Dispatcher);
+                return DispatcherHelper.Invoke(() => TreeEnumerables.EnumerateChildren(obj).Select(s => XamlSpyInfoExtensions.ToObjectInfo(s)).ToArray(), obj.Dispatcher);
             return null;
         }
 
