@@ -232,7 +232,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 			DependencyObject parent = VisualTreeHelper.GetParent(element);
 			if (parent != null)
 			{
-				properties = (from property in TypeHelper.GetProperties(parent.GetType())
+				properties = (from property in TypeHelper.GetAttachedProperties(parent.GetType())
 				orderby property.GetName()
 				select property).Concat(properties);
 			}

@@ -17,29 +17,29 @@ using Windows.UI.Xaml.Media.Animation;
 sealed partial class ObjectPropertyProvider : PropertyBase
 {
 	/// <summary>
-	/// Built on first use by GetAllProperties and kept for the life of the provider; later changes
+	/// Built on first use by GetAllAttachedProperties and kept for the life of the provider; later changes
 	/// to the exported types are not picked up.
 	/// </summary>
-	ClrProperty[] allProperties;
+	ClrProperty[] allAttachedProperties;
 
 	/// <summary>
-	/// Gets all known properties of the exported types.
+	/// Gets all known attached properties of the exported types.
 	/// </summary>
-	/// <returns>An array of all known properties.</returns>
-	public ClrProperty[] GetAllProperties()
+	/// <returns>An array of all known attached properties.</returns>
+	public ClrProperty[] GetAllAttachedProperties()
 	{
 		// Lazy fill with no locking; two threads arriving together may each build the list, and
 		// the last assignment wins.
-		if (allProperties == null)
+		if (allAttachedProperties == null)
 		{
 			var list = new List<ClrProperty>();
 			// Properties of every exported type go into one flat list, so lookups by name return
 			// the first match in export order.
 			foreach (var type in GetExportedTypes())
-				list.AddRange(TypeHelper.GetProperties(type));
-			allProperties = list.ToArray();
+				list.AddRange(TypeHelper.GetAttachedProperties(type));
+			allAttachedProperties = list.ToArray();
 		}
-		return allProperties;
+		return allAttachedProperties;
 	}
 
 	/// <summary>
@@ -123,7 +123,7 @@ sealed partial class ObjectPropertyProvider : PropertyBase
 		// A name holding the marker string is treated as attached, so it is searched across all
 		// exported types rather than only the target's own type.
 		if (name.Contains(StringTable.Get(1248517662)))
-			properties = GetAllProperties();
+			properties = GetAllAttachedProperties();
 		else
 			properties = TypeHelper.GetProperties(target.GetType(), true);
 
@@ -207,7 +207,7 @@ sealed partial class ObjectPropertyProvider : PropertyBase
 	public ClrProperty[] GetWellKnownAttachedProperties()
 	{
 		var types = new[] { typeof(AutomationProperties), typeof(Canvas), typeof(Grid), typeof(ToolTipService), typeof(Typography) };
-		return types.SelectMany(TypeHelper.GetProperties).ToArray();
+		return types.SelectMany(TypeHelper.GetAttachedProperties).ToArray();
 	}
 
 	/// <summary>

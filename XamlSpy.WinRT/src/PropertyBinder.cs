@@ -93,7 +93,7 @@ internal sealed class PropertyBinder
                 var propertyNamespace = (string)null;
                 if (isQualified)
                 {
-                    var property = ProviderSelector.objectProvider.GetAllProperties()
+                    var property = ProviderSelector.objectProvider.GetAllAttachedProperties()
                                                   .FirstOrDefault(candidate => candidate.GetName() == element.GetName());
                     if (property == null)
                     {

@@ -162,40 +162,39 @@ internal static class TreeEnumerables
 		}
 		// Each segment is a type name or "Type[n]" with a 1-based n among the children of that
 		// type; empty segments from repeated slashes are ignored.
-		string[] array = path.Split(new char[]
+		string[] segments = path.Split(new char[]
 		{
 			'/'
 		}, StringSplitOptions.RemoveEmptyEntries);
 		DependencyObject dependencyObject = root;
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < segments.Length; i++)
 		{
-			string segment = array2[i];
-			int num = segment.IndexOf('[');
-			if (num != -1)
+			string segment = segments[i];
+			int open = segment.IndexOf('[');
+			if (open != -1)
 			{
-				int num2 = segment.IndexOf(']', num + 1);
-				if (num2 == -1)
+				int close = segment.IndexOf(']', open + 1);
+				if (close == -1)
 				{
 					throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248516425), new object[]
 					{
 						path
 					}));
 				}
-				int num3;
-				if (!int.TryParse(segment.Substring(num + 1, num2 - num - 1), out num3))
+				int index;
+				if (!int.TryParse(segment.Substring(open + 1, close - open - 1), out index))
 				{
 					throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248516425), new object[]
 					{
 						path
 					}));
 				}
-				string name = segment.Substring(0, num);
+				string name = segment.Substring(0, open);
 				// Indices are 1-based, so "Grid[2]" is the second Grid child; a value of 0 or
 				// less, or past the end, gives null.
 				dependencyObject = Enumerable.ElementAtOrDefault<DependencyObject>(from c in TreeEnumerables.EnumerateChildren(dependencyObject)
 				where c.GetType().Name == name
-				select c, num3 - 1);
+				select c, index - 1);
 			}
 			else
 			{
@@ -217,21 +216,21 @@ internal static class TreeEnumerables
 		}
 		return dependencyObject;
 	}
-	internal static IEnumerable<ClrProperty> GetProperties(this DependencyObject element, bool isSorted)
+	internal static IEnumerable<ClrProperty> GetProperties(this DependencyObject element, bool includeInherited)
 	{
 		if (element == null)
 		{
 			throw new ArgumentNullException(StringTable.Get(1248516862));
 		}
-		return TypeHelper.GetProperties(element.GetType(), isSorted);
+		return TypeHelper.GetProperties(element.GetType(), includeInherited);
 	}
-	internal static IEnumerable<ClrProperty> GetAllProperties(this DependencyObject element)
+	internal static IEnumerable<ClrProperty> GetAttachedProperties(this DependencyObject element)
 	{
 		if (element == null)
 		{
 			throw new ArgumentNullException(StringTable.Get(1248516801));
 		}
-		return TypeHelper.GetProperties(element.GetType());
+		return TypeHelper.GetAttachedProperties(element.GetType());
 	}
 	/// <summary>
 	/// Counts every element in the subtree, the start element included, grouped by the full type

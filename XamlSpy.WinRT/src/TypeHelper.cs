@@ -29,7 +29,7 @@ internal static class TypeHelper
 	/// <summary>
 	/// The attached properties the type itself declares. Types of this library report none.
 	/// </summary>
-	public static IEnumerable<ClrProperty> GetProperties(Type type)
+	public static IEnumerable<ClrProperty> GetAttachedProperties(Type type)
 	{
 		if (type == null)
 			throw new ArgumentNullException("type");
