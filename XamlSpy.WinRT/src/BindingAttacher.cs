@@ -1,8 +1,8 @@
 using Windows.UI.Xaml;
 
 /// <summary>
-/// The 003 rendition of 002's DynamicPropertyHost, as the selection overlay uses it: constructed
-/// only.
+/// A dependency object without members of its own, which the selection overlay creates and
+/// keeps.
 /// </summary>
 internal sealed class BindingAttacher : DependencyObject
 {

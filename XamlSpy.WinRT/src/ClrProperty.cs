@@ -1,6 +1,6 @@
 /*
- * One inspectable property (the built port of 002 ReflectedProperty): a CLR property, possibly
- * backed by a dependency property, or an attached property found through its static accessors.
+ * One inspectable property: a CLR property, possibly backed by a dependency property, or an
+ * attached property found through its static accessors.
  */
 using System;
 using System.ComponentModel;

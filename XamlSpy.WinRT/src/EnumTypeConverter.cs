@@ -1,6 +1,6 @@
 /*
- * Converts the values of one enum type by member name (port of 004 EnumTypeConverter); the
- * member names are its standard values.
+ * Converts the values of one enum type by member name; the member names are its standard
+ * values.
  */
 using System;
 using System.Collections.Generic;

@@ -139,9 +139,9 @@ sealed partial class ObjectPropertyProvider : PropertyBase
 	}
 
 	/// <summary>
-	/// Lists the readable properties with their values and where each value comes from (ported
-	/// from 004 PropertyValueCollector). Values equal to the default and not set locally are left
-	/// out; includeAttached adds the well known attached properties of a UI element.
+	/// Lists the readable properties with their values and where each value comes from. Values
+	/// equal to the default and not set locally are left out; includeAttached adds the well known
+	/// attached properties of a UI element.
 	/// </summary>
 	public override IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier id, object target, bool includeAttached)
 	{

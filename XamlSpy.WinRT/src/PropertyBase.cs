@@ -1,8 +1,8 @@
 /*
- * Base of the property providers (ported from 004 PropertyValueSerializer): lists an object's
- * members as PropertyValues and reads, sets, clears or removes one member by name. A member that
- * holds an object is reported as an ObjectInfo whose id extends the parent's property path with
- * "\" and the member name; UIService walks such paths back through GetValue.
+ * Base of the property providers: lists an object's members as PropertyValues and reads, sets,
+ * clears or removes one member by name. A member that holds an object is reported as an ObjectInfo
+ * whose id extends the parent's property path with "\" and the member name; UIService walks such
+ * paths back through GetValue.
  */
 using System;
 using System.Collections.Generic;

@@ -87,7 +87,7 @@ sealed partial class StyleValueProvider : PropertyBase
 
 	/// <summary>
 	/// Lists the base style, the target type's full name, the key in the application resources and
-	/// one entry per setter, each only when the style has it (ported from 004 StyleInspector).
+	/// one entry per setter, each only when the style has it.
 	/// Setter entries are named by the bracketed property name that GetValue reads back.
 	/// </summary>
 	public override IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier id, object target, bool includeAttached)

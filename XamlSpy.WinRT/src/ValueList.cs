@@ -1,6 +1,6 @@
 /*
- * The names of a dependency object type and of its creatable subclasses in the same assembly
- * (the built port of 002 DerivedTypeRegistry): the values a collection of that type may hold.
+ * The names of a dependency object type and of its creatable subclasses in the same assembly: the
+ * values a collection of that type may hold.
  */
 using System;
 using System.Collections.Generic;

@@ -3,8 +3,8 @@
  * method resolves a GUID to a DependencyObject through DependencyTreeHelpers, runs the work on
  * that object's dispatcher with DispatcherHelper.Invoke, and converts the results into
  * serializable info objects. Property reads and edits all go through InvokeOnElement, which first
- * walks an optional backslash-separated property path and then hands the target to a
- * PropertyAccessor. Selection state lives in the adorners of PopupScope instances.
+ * walks an optional backslash-separated property path and then hands the target to its property
+ * provider. Selection state lives in the adorners of PopupScope instances.
  * SetCurrentSelection, the timer tick and the RPC selection methods share selectionSettings,
  * pendingAdorner and selectionTimer, and every selection change reaches the client through
  * RaiseSelectionChanged.
@@ -233,7 +233,7 @@ namespace FirstFloor.XamlSpy.Services {
         /// <returns>Property values.</returns>
         public PropertyValue[] SetPropertyValue(ObjectIdentifier objectId, string propertyName, string value, bool includeAttached)
         {
-            // The value travels as a string and the PropertyAccessor handles it. The method then
+            // The value travels as a string and the property provider handles it. The method then
             // returns the full refreshed value list rather than just the changed property.
             return this.InvokeOnElement(objectId, delegate(object obj) {
                 PropertyBase cache = ProviderSelector.SelectProvider(obj);
