@@ -72,10 +72,10 @@ namespace FirstFloor.XamlSpy
 
         public void StartService()
         {
-            this.StartService2();
+            this.StartWhenWindowReady();
         }
 
-        private void StartService2()
+        private void StartWhenWindowReady()
         {
             // Early in startup there may be no window yet. Creation is deferred, and each tick
             // stops the timer and checks again, so only one retry is pending at a time.
@@ -92,7 +92,7 @@ namespace FirstFloor.XamlSpy
         private void OnTimerTicked(object sender, object e)
         {
             this.timer.Stop();
-            this.StartService2();
+            this.StartWhenWindowReady();
         }
 
         public void StopService()

@@ -6,7 +6,7 @@
  * walks an optional backslash-separated property path and then hands the target to its property
  * provider. Selection state lives in the adorners of PopupScope instances.
  * SetCurrentSelection, the timer tick and the RPC selection methods share selectionSettings,
- * pendingAdorner and selectionTimer, and every selection change reaches the client through
+ * pendingScope and selectionTimer, and every selection change reaches the client through
  * RaiseSelectionChanged.
  */
 using System;
@@ -32,7 +32,7 @@ namespace FirstFloor.XamlSpy.Services {
         /// Scope last passed to SetCurrentSelection; the timer tick reads and clears it, and falls
         /// back to PopupScope.GetScope() when it is null.
         /// </summary>
-        private PopupScope pendingAdorner;
+        private PopupScope pendingScope;
         /// <summary>
         /// Null until SetSelectionSettings runs; the defaults stand in until then.
         /// </summary>
@@ -80,7 +80,7 @@ namespace FirstFloor.XamlSpy.Services {
         {
             // Stored even when element is null or already selected, so a pending tick reports from
             // the most recent scope.
-            this.pendingAdorner = scope;
+            this.pendingScope = scope;
             // the developer may elect to see the associated templated control instead
             // of the template
             if (element != null && this.GetSelectionSettings().SelectTemplatedParent)
@@ -118,13 +118,13 @@ namespace FirstFloor.XamlSpy.Services {
         private void OnSelectionTimerTick(object sender, object e)
         {
             selectionTimer.Stop();
-            PopupScope source = this.pendingAdorner;
+            PopupScope source = this.pendingScope;
             if (source == null)
             {
                 source = PopupScope.GetScope();
             }
             // Cleared so the next burst does not reuse a stale scope.
-            this.pendingAdorner = null;
+            this.pendingScope = null;
             this.RaiseSelectionChanged(source.GetAdorner().GetSelected());
         }
 
@@ -236,9 +236,9 @@ namespace FirstFloor.XamlSpy.Services {
             // The value travels as a string and the property provider handles it. The method then
             // returns the full refreshed value list rather than just the changed property.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyBase cache = ProviderSelector.SelectProvider(obj);
-                cache.SetValue(obj, propertyName, value);
-                return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
+                PropertyBase provider = ProviderSelector.SelectProvider(obj);
+                provider.SetValue(obj, propertyName, value);
+                return provider.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
         }
 
@@ -254,9 +254,9 @@ namespace FirstFloor.XamlSpy.Services {
             // Same flow as SetPropertyValue: the value is cleared, then the whole refreshed list
             // is returned.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyBase cache = ProviderSelector.SelectProvider(obj);
-                cache.ClearValue(obj, propertyName);
-                return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
+                PropertyBase provider = ProviderSelector.SelectProvider(obj);
+                provider.ClearValue(obj, propertyName);
+                return provider.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
         }
 
@@ -272,9 +272,9 @@ namespace FirstFloor.XamlSpy.Services {
             // The member is removed through the object's provider, then the refreshed value list
             // is returned so the client can redraw its grid.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyBase cache = ProviderSelector.SelectProvider(obj);
-                cache.RemoveMember(obj, memberName);
-                return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
+                PropertyBase provider = ProviderSelector.SelectProvider(obj);
+                provider.RemoveMember(obj, memberName);
+                return provider.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
         }
 
