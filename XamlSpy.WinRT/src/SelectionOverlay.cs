@@ -8,7 +8,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// Held weakly so the overlay never keeps a removed element alive; SelectedElement returns null
 	/// once it has been collected.
 	/// </summary>
-	private WeakReference wr;
+	private WeakReference selectedElement;
 
 	private Windows.UI.Xaml.Shapes.Polygon rectangle;
 
@@ -17,15 +17,15 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// <summary>
 	/// True only while selection mode is active; pointer handlers ignore input otherwise.
 	/// </summary>
-	private bool trial;
+	private bool isSelecting;
 
 	private FirstFloor.XamlSpy.Services.UIService uiService;
 
-	private BindingAttacher args;
+	private BindingAttacher bindingAttacher;
 
 	public SelectionOverlay(PopupScope scope) : base(scope)
 	{
-		args = new BindingAttacher();
+		bindingAttacher = new BindingAttacher();
 
 		canvas = new Windows.UI.Xaml.Controls.Canvas();
 		// The canvas ignores hit tests until selection mode is switched on, so the app underneath
@@ -75,7 +75,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// </summary>
 	private void OnPointerPressed(Windows.Foundation.Point p)
 	{
-		if (trial)
+		if (isSelecting)
 		{
 			this.HighlightUI(p);
 			this.SetSelectionMode(false);
@@ -84,7 +84,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 	private void OnPointerMoved(Windows.Foundation.Point p)
 	{
-		if (trial)
+		if (isSelecting)
 		{
 			this.HighlightUI(p);
 		}
@@ -126,7 +126,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// </summary>
 	private void SetSelectionMode(bool active)
 	{
-		trial = active;
+		isSelecting = active;
 		if (!active)
 		{
 			canvas.IsHitTestVisible = false;
@@ -149,16 +149,16 @@ internal sealed class SelectionOverlay : HostedElementBase
 		}
 	}
 
-	internal void ReplaceLayoutWatch(Windows.UI.Xaml.FrameworkElement e, Windows.UI.Xaml.FrameworkElement t)
+	internal void ReplaceLayoutWatch(Windows.UI.Xaml.FrameworkElement oldRoot, Windows.UI.Xaml.FrameworkElement newRoot)
 	{
-		if (e != null)
+		if (oldRoot != null)
 		{
-			e.LayoutUpdated -= OnLayoutUpdated;
+			oldRoot.LayoutUpdated -= OnLayoutUpdated;
 		}
 
-		if (t != null)
+		if (newRoot != null)
 		{
-			t.LayoutUpdated += OnLayoutUpdated;
+			newRoot.LayoutUpdated += OnLayoutUpdated;
 		}
 	}
 
@@ -195,7 +195,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 			// Compares point by point in order, so the same rectangle with its corners in a
 			// different order still triggers a redraw.
-			if (!this.Collinear(p, this.rectangle.Points))
+			if (!this.HasSamePoints(p, this.rectangle.Points))
 			{
 				Refresh();
 			}
@@ -204,23 +204,23 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 	public Windows.UI.Xaml.FrameworkElement GetSelected()
 	{
-		return this.wr != null && this.wr.IsAlive ? (Windows.UI.Xaml.FrameworkElement)this.wr.Target : null;
+		return this.selectedElement != null && this.selectedElement.IsAlive ? (Windows.UI.Xaml.FrameworkElement)this.selectedElement.Target : null;
 	}
 
 	/// <summary>
 	/// Selecting an element here clears the selection in every other popup scope, so at most one
 	/// scope shows a selection.
 	/// </summary>
-	public void SetSelected(Windows.UI.Xaml.FrameworkElement v)
+	public void SetSelected(Windows.UI.Xaml.FrameworkElement element)
 	{
-		if (this.GetSelected() == v)
+		if (this.GetSelected() == element)
 		{
 			return;
 		}
 
-		if (v != null)
+		if (element != null)
 		{
-			this.wr = new WeakReference(v);
+			this.selectedElement = new WeakReference(element);
 			foreach (var scope in PopupScope.GetScopes())
 			{
 				if (scope != base.GetScope())
@@ -231,11 +231,11 @@ internal sealed class SelectionOverlay : HostedElementBase
 		}
 		else
 		{
-			this.wr = null;
+			this.selectedElement = null;
 		}
 
 		// Runs even when the selection is cleared, which empties the canvas.
-		UpdateLayout(v);
+		UpdateLayout(element);
 	}
 
 	public void Refresh()
@@ -262,22 +262,22 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// The canvas is always cleared first; nothing is drawn unless the overlay is shown and an
 	/// element is given.
 	/// </summary>
-	private void UpdateLayout(Windows.UI.Xaml.FrameworkElement c)
+	private void UpdateLayout(Windows.UI.Xaml.FrameworkElement element)
 	{
 		canvas.Children.Clear();
 
-		if (IsActive() && c != null)
+		if (IsActive() && element != null)
 		{
 			FirstFloor.XamlSpy.SelectionSettings settings = this.UIService.GetSelectionSettings();
 
 			Windows.Foundation.Rect r;
-			rectangle = CreatePolygon(c, settings, out r);
+			rectangle = CreatePolygon(element, settings, out r);
 
 			if (settings.ShowTooltip)
 			{
-				var source = FirstFloor.XamlSpy.XamlMetadata.GetSourceInfo(c);
-				var text = c.GetType().Name;
-				var name = TreeEnumerables.GetName(c);
+				var source = FirstFloor.XamlSpy.XamlMetadata.GetSourceInfo(element);
+				var text = element.GetType().Name;
+				var name = TreeEnumerables.GetName(element);
 				if (!string.IsNullOrEmpty(name))
 				{
 					text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248526081), text, name);
@@ -375,7 +375,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// <summary>
 	/// Exact equality of every point, not a geometric collinearity test.
 	/// </summary>
-	bool Collinear(Windows.UI.Xaml.Media.PointCollection a, Windows.UI.Xaml.Media.PointCollection b)
+	bool HasSamePoints(Windows.UI.Xaml.Media.PointCollection a, Windows.UI.Xaml.Media.PointCollection b)
 	{
 		if (a.Count != b.Count)
 		{
@@ -510,14 +510,14 @@ internal sealed class SelectionOverlay : HostedElementBase
 		return points;
 	}
 
-	private Windows.UI.Xaml.Shapes.Polygon CreatePolygon(Windows.UI.Xaml.FrameworkElement c, FirstFloor.XamlSpy.SelectionSettings settings, out Windows.Foundation.Rect a)
+	private Windows.UI.Xaml.Shapes.Polygon CreatePolygon(Windows.UI.Xaml.FrameworkElement element, FirstFloor.XamlSpy.SelectionSettings settings, out Windows.Foundation.Rect bounds)
 	{
 		var transformGroup = new Windows.UI.Xaml.Media.TransformGroup();
 
 		var brush = settings.GetSelectionBrush();
 
 		var p = new Windows.UI.Xaml.Shapes.Polygon();
-		p.Points = this.ComputeSelectionPoints(c, out a);
+		p.Points = this.ComputeSelectionPoints(element, out bounds);
 		p.Stroke = brush;
 		p.StrokeLineJoin = Windows.UI.Xaml.Media.PenLineJoin.Round;
 		p.IsHitTestVisible = false;
