@@ -34,7 +34,7 @@ sealed partial class PopupScope : IDisposable
     /// <summary>
     /// The window content, the root of the inspected tree.
     /// </summary>
-    UIElement e;
+    UIElement rootElement;
 
     PopupScope(Window window)
     {
@@ -82,7 +82,7 @@ sealed partial class PopupScope : IDisposable
     {
         var scope = GetScope();
         var root = TreeEnumerables.GetRootAncestor(element);
-        if ((object)root == scope.e || root is Popup)
+        if ((object)root == scope.rootElement || root is Popup)
             return scope;
         return null;
     }
@@ -99,7 +99,7 @@ sealed partial class PopupScope : IDisposable
 
     public FrameworkElement GetRootElement()
     {
-        return this.e as FrameworkElement;
+        return this.rootElement as FrameworkElement;
     }
 
     /// <summary>
@@ -157,16 +157,16 @@ sealed partial class PopupScope : IDisposable
         return this.commands;
     }
 
-    public IEnumerable<UIElement> GetRootAndPopups(bool flag)
+    public IEnumerable<UIElement> GetRootAndPopups(bool hitTestableOnly)
     {
         // With no root, neither the root nor any popups are yielded.
-        if (e == null)
+        if (rootElement == null)
             yield break;
 
-        yield return e;
+        yield return rootElement;
 
         // The root always comes first, then the popups from GetPopups in the order it returns them.
-        foreach (Popup popup in GetPopups(flag))
+        foreach (Popup popup in GetPopups(hitTestableOnly))
             yield return popup;
     }
 
@@ -204,12 +204,12 @@ sealed partial class PopupScope : IDisposable
     void UpdateRoot()
     {
         var root = this.window.Content;
-        if (root == this.e)
+        if (root == this.rootElement)
             return;
-        var old = this.e as FrameworkElement;
+        var old = this.rootElement as FrameworkElement;
         if (old != null)
             old.Loaded -= OnRootLoaded;
-        this.e = root;
+        this.rootElement = root;
         var element = root as FrameworkElement;
         if (element != null)
             element.Loaded += OnRootLoaded;
@@ -270,7 +270,7 @@ sealed partial class PopupScope : IDisposable
         this.window.Closed -= OnWindowClosed;
         this.window.CoreWindow.PointerMoved -= OnPointerMoved;
         this.window.CoreWindow.PointerPressed -= OnPointerPressed;
-        var root = this.e as FrameworkElement;
+        var root = this.rootElement as FrameworkElement;
         if (root != null)
             root.Loaded -= OnRootLoaded;
         this.adorner.ReplaceLayoutWatch(root, null);
