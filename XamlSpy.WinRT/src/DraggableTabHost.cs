@@ -6,7 +6,7 @@ internal sealed class DraggableTabHost : HostedElementBase
 
 	private Windows.UI.Xaml.Media.TranslateTransform transform;
 
-	private bool widthFound;
+	private bool moved;
 
 	internal DraggableTabHost(PopupScope scope) : base(scope)
 	{
@@ -28,8 +28,8 @@ internal sealed class DraggableTabHost : HostedElementBase
 	{
 		TabCommands commands = base.GetScope().GetCommands();
 
-		// Only the first scope shows the single licence-style command when the service condition
-		// is false; all others get the full command list.
+		// While the app is not registered, the app window's scope offers only the reconnect
+		// command; all others get the full command list.
 		if (!ServiceContainer.GetInstance().IsRegistered() && base.GetScope() == PopupScope.GetScope())
 		{
 			base.GetScope().GetMessageHost().Show(StringTable.Get(1248526189), true, new FirstFloor.XamlSpy.RelayCommand[] { commands.GetReconnectCommand() });
@@ -41,13 +41,13 @@ internal sealed class DraggableTabHost : HostedElementBase
 
 	private void OnTabDragged(object o, FirstFloor.XamlSpy.UI.Controls.DraggingEventArgs e)
 	{
-		// The range from maxX to minX is the one tab-width just left of the screen centre; a drop
-		// inside it snaps the tab back to the centre.
-		var maxX = GetSize().Width / 2 - control.ActualWidth;
-		var minX = maxX + control.ActualWidth;
+		// The range from snapFrom to snapTo is the one tab-width just left of the screen centre; a
+		// drop inside it snaps the tab back to the centre.
+		var snapFrom = GetSize().Width / 2 - control.ActualWidth;
+		var snapTo = snapFrom + control.ActualWidth;
 
 		transform.X += e.Delta.X;
-		widthFound = !(transform.X >= maxX && transform.X <= minX);
+		moved = !(transform.X >= snapFrom && transform.X <= snapTo);
 
 		Update();
 	}
@@ -72,7 +72,7 @@ internal sealed class DraggableTabHost : HostedElementBase
 
 	private void Update()
 	{
-		if (widthFound)
+		if (moved)
 		{
 			// A moved tab is kept fully on screen; otherwise it is centred and rounded to a whole
 			// pixel.
@@ -99,9 +99,9 @@ internal sealed class DraggableTabHost : HostedElementBase
 		control.Show();
 	}
 
-	public void SetIcon(string v)
+	public void SetIcon(string icon)
 	{
-		control.SetIcon(v);
+		control.SetIcon(icon);
 	}
 
 	/// <summary>
@@ -112,9 +112,9 @@ internal sealed class DraggableTabHost : HostedElementBase
 		Windows.UI.Xaml.Controls.ToolTipService.SetToolTip(control, header);
 	}
 
-	public void SetBackground(Windows.UI.Xaml.Media.Brush v)
+	public void SetBackground(Windows.UI.Xaml.Media.Brush brush)
 	{
-		control.Background = v;
+		control.Background = brush;
 	}
 
 	public void ResetStyle()
