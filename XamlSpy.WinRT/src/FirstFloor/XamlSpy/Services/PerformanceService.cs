@@ -86,15 +86,15 @@ namespace FirstFloor.XamlSpy.Services {
 		void InitializeFrameMonitor() {
 			frameCounter = 0;
 			fpsEnabled = true;
-			CompositionTarget.Rendering += output;
+			CompositionTarget.Rendering += OnRendering;
 		}
 
-		void output(object sender, object e) {
+		void OnRendering(object sender, object e) {
 			if (frameCounter++ == 0) lastTargetDate = DateTime.Now;
 			// After more than 10 seconds without a reading the handler detaches to stop per-frame
 			// work; the next reading then reattaches it.
 			if ((DateTime.Now - lastTargetDate).TotalSeconds > 10) {
-				CompositionTarget.Rendering -= output;
+				CompositionTarget.Rendering -= OnRendering;
 				fpsEnabled = false;
 			}
 		}

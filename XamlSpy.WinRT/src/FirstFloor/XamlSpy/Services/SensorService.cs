@@ -143,7 +143,7 @@ namespace FirstFloor.XamlSpy.Services {
 		}
 
         private void DoOnReadingChanged(SensorReadingInfo reading) {
-            var targetTypes = new Guid[]{};
+            var targetClients = new Guid[]{};
             var oldReading = default(SensorReadingInfo);
            
             // Readings are keyed by their runtime type, one slot per sensor kind. This assumes
@@ -153,7 +153,7 @@ namespace FirstFloor.XamlSpy.Services {
             // The listener list and the readings are copied under the lock so the remote send
             // below runs without holding it.
             lock(syncRoot) {
-                targetTypes = listeners.ToArray();
+                targetClients = listeners.ToArray();
                 if (!readings.TryGetValue(type, out oldReading)) {
                     oldReading = null;
                 }
@@ -161,7 +161,7 @@ namespace FirstFloor.XamlSpy.Services {
 
             // With no listeners nothing is stored, so the first reading after a client registers
             // is always forwarded.
-            if (!targetTypes.Any())
+            if (!targetClients.Any())
                 return;
 
             // Only the first reading of a type skips both filters. A reading is forwarded only
@@ -175,12 +175,12 @@ namespace FirstFloor.XamlSpy.Services {
                     return;
             }
 
-			var main = ServiceContainer.GetInstance().GetClientContext();
-            var remoteReceivers = main.SendTo(targetTypes, "SensorService", "SensorReadingUpdated", main.GetClientId(), reading);
+			var context = ServiceContainer.GetInstance().GetClientContext();
+            var remoteReceivers = context.SendTo(targetClients, "SensorService", "SensorReadingUpdated", context.GetClientId(), reading);
             // Clients of the snapshot that the send did not reach drop out; a client that
             // registers or unregisters while the send is in flight keeps its change.
             lock(syncRoot) {
-                this.listeners.RemoveAll(id => targetTypes.Contains(id) && !remoteReceivers.Contains(id));
+                this.listeners.RemoveAll(id => targetClients.Contains(id) && !remoteReceivers.Contains(id));
                 // The stored reading is the last one sent, not the last one seen, so the
                 // one-second window counts from the last forward.
                 readings[type] = reading;

@@ -18,12 +18,12 @@ namespace FirstFloor.XamlSpy.Services
     {
         private IEnumerable<VirtualFileSystemInfo> EnumerateFileSystems()
         {
-            yield return FromStateTypeToVirtualFileSystemInfo(0, "Local Storage", long.MaxValue, long.MaxValue);
-            yield return FromStateTypeToVirtualFileSystemInfo(4, "Temporary Storage", long.MaxValue, long.MaxValue);
+            yield return FromStoreTypeToVirtualFileSystemInfo(0, "Local Storage", long.MaxValue, long.MaxValue);
+            yield return FromStoreTypeToVirtualFileSystemInfo(4, "Temporary Storage", long.MaxValue, long.MaxValue);
             // RoamingStorageQuota is in kilobytes, so multiplying by 1024 gives bytes. The other
             // stores pass long.MaxValue for both limits.
-            yield return FromStateTypeToVirtualFileSystemInfo(1, "Roaming Storage", (long)Windows.Storage.ApplicationData.Current.RoamingStorageQuota * 1024, 0);
-            yield return FromStateTypeToVirtualFileSystemInfo(2, "Installed File Storage", long.MaxValue, long.MaxValue);
+            yield return FromStoreTypeToVirtualFileSystemInfo(1, "Roaming Storage", (long)Windows.Storage.ApplicationData.Current.RoamingStorageQuota * 1024, 0);
+            yield return FromStoreTypeToVirtualFileSystemInfo(2, "Installed File Storage", long.MaxValue, long.MaxValue);
         }
 
         public async Task<object> WriteFile(int storeType, string path, CreationCollisionOption option, byte[] data)

@@ -86,16 +86,14 @@ namespace FirstFloor.XamlSpy.Services
         {
             var root = FileEntryLoader.GetRootFolder(storeType);
             var folder = await FileEntryLoader.NavigateToFolder(root, path);
-            var container = await FileEntryLoader.GetFileSystemEntries(root, folder);
-            return container;
+            return await FileEntryLoader.GetFileSystemEntries(root, folder);
         }
 
         public async Task<object> GetAllFoldersAndFiles(int storeType, string path)
         {
             var root = FileEntryLoader.GetRootFolder(storeType);
             var folder = await FileEntryLoader.NavigateToFolder(root, path);
-            var container = await FileEntryLoader.GetExtendedFileSystemEntries(root, folder);
-            return container;
+            return await FileEntryLoader.GetExtendedFileSystemEntries(root, folder);
         }
 
         public async Task<object> Search(int storeType, SearchQuery query)
@@ -135,14 +133,13 @@ namespace FirstFloor.XamlSpy.Services
             var folder = FileEntryLoader.GetRootFolder(storeType);
             var parent = Path.GetDirectoryName(path);
             var name = Path.GetFileName(path);
-            var p = await FileEntryLoader.GetFolder(folder, parent);
-            if (!IsWithinRoot(folder.Path, p.Path))
+            var parentFolder = await FileEntryLoader.GetFolder(folder, parent);
+            if (!IsWithinRoot(folder.Path, parentFolder.Path))
             {
                 throw new UnauthorizedAccessException();
             }
-            var newfolder = await p.CreateFolderAsync(name, (CreationCollisionOption)option);
-            var result = await FileEntryLoader.GetFileSystemEntry(folder, newfolder);
-            return result;
+            var newfolder = await parentFolder.CreateFolderAsync(name, (CreationCollisionOption)option);
+            return await FileEntryLoader.GetFileSystemEntry(folder, newfolder);
         }
 
         public async Task<object> RenameFolderOrFile(int storeType, string path, string newFileName, PathCollisionOption option)
@@ -154,8 +151,7 @@ namespace FirstFloor.XamlSpy.Services
             if (subFolder != null)
             {
                 await subFolder.RenameAsync(newFileName, (NameCollisionOption)option);
-                var result = await FileEntryLoader.GetFileSystemEntry(folder,subFolder);
-                return result;
+                return await FileEntryLoader.GetFileSystemEntry(folder,subFolder);
             }
 
             var file = item as StorageFile;
@@ -164,8 +160,7 @@ namespace FirstFloor.XamlSpy.Services
                 await file.RenameAsync(newFileName, (NameCollisionOption)option);
                 RaiseFileSystemDeleted(storeType, path );
                 RaiseFileSystemCreated(storeType, FileHelper.CombinePath(folder.Path,file.Path));
-                var result = await FileEntryLoader.GetFileSystemEntry(folder,file);
-                return result;
+                return await FileEntryLoader.GetFileSystemEntry(folder,file);
             }
 
             throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Neither folder nor file found at '{0}'", path));
@@ -174,10 +169,10 @@ namespace FirstFloor.XamlSpy.Services
 
         public async Task<object> DeleteFoldersAndFiles(int storeType, string[] paths)
         {
-            var folderNavigator = FileEntryLoader.GetRootFolder(storeType);
+            var root = FileEntryLoader.GetRootFolder(storeType);
             foreach (var path in paths)
             {
-                var item = await FileEntryLoader.GetFolderOrFile(folderNavigator, path);
+                var item = await FileEntryLoader.GetFolderOrFile(root, path);
                 var folder = item as StorageFolder;
                 if (folder != null)
                 {
@@ -197,7 +192,7 @@ namespace FirstFloor.XamlSpy.Services
             return null;
         }
 
-        private VirtualFileSystemInfo FromStateTypeToVirtualFileSystemInfo(int storeType, string name, long size, long freeSpace)
+        private VirtualFileSystemInfo FromStoreTypeToVirtualFileSystemInfo(int storeType, string name, long size, long freeSpace)
         {
             var root = FileEntryLoader.GetRootFolder(storeType);
             return new VirtualFileSystemInfo()
@@ -216,8 +211,8 @@ namespace FirstFloor.XamlSpy.Services
 
         private IEnumerable<VirtualFileSystemInfo> GetAvailableStorageStores()
         {
-            yield return FromStateTypeToVirtualFileSystemInfo(1, "Documents", -1, -1);
-            yield return FromStateTypeToVirtualFileSystemInfo(2, "Local", -1, -1);
+            yield return FromStoreTypeToVirtualFileSystemInfo(1, "Documents", -1, -1);
+            yield return FromStoreTypeToVirtualFileSystemInfo(2, "Local", -1, -1);
         }
     }
 }
