@@ -62,7 +62,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 	{
 		if (!this.isDisposed)
 		{
-			((IDisposable)this.writer).Dispose();
+			this.writer.Dispose();
 			this.writer = null;
 			this.isDisposed = true;
 		}
@@ -168,8 +168,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 				this.SetLimitReached(true);
 				return false;
 			}
-			int count = this.GetDepth();
-			this.SetDepth(count + 1);
+			this.SetDepth(this.GetDepth() + 1);
 		}
 		// Must be read before the start tag is written: only the outermost element, written while
 		// the writer is still at Start, gets the namespace declarations.
@@ -239,13 +238,13 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 		}
 		List<DependencyObjectXmlWriterBase.PendingMember> pendingMembers = new List<DependencyObjectXmlWriterBase.PendingMember>();
 		properties = DependencyObjectXmlWriterBase.DistinctByKey<ClrProperty, string>(properties, property => property.GetName());
-		foreach (ClrProperty property2 in properties)
+		foreach (ClrProperty property in properties)
 		{
 			try
 			{
 				// A getter that throws only drops that property; the rest of the element is still
 				// written.
-				value = property2.GetValue(element);
+				value = property.GetValue(element);
 			}
 			catch (Exception)
 			{
@@ -275,7 +274,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 				if (collection.Count > 0)
 				{
 					DependencyObjectXmlWriterBase.PendingMember member = new DependencyObjectXmlWriterBase.PendingMember();
-					member.SetProperty(property2);
+					member.SetProperty(property);
 					member.SetCollection(collection);
 					member.SetValue(value);
 					pendingMembers.Add(member);
@@ -283,7 +282,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 			}
 			else if (resourceDictionary == null || ((ICollection<KeyValuePair<object, object>>)resourceDictionary).Count != 0)
 			{
-				if (!property2.IsReadOnly())
+				if (!property.IsReadOnly())
 				{
 					if (!this.GetOptions().GetIncludeAll())
 					{
@@ -297,14 +296,14 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 					{
 						// Unless IncludeAll is set, values equal to the property default are
 						// omitted to keep the output short.
-						if (this.GetOptions().GetIncludeAll() || !property2.HasDefaultValue() || !property2.GetDefaultValue().Equals(value))
+						if (this.GetOptions().GetIncludeAll() || !property.HasDefaultValue() || !property.GetDefaultValue().Equals(value))
 						{
 							// Values that cannot be turned into a string become pending child
 							// elements instead of attributes.
-							if (!this.WriteAttributeValue(property2, value))
+							if (!this.WriteAttributeValue(property, value))
 							{
 								DependencyObjectXmlWriterBase.PendingMember member = new DependencyObjectXmlWriterBase.PendingMember();
-								member.SetProperty(property2);
+								member.SetProperty(property);
 								member.SetValue(value);
 								pendingMembers.Add(member);
 							}
@@ -366,7 +365,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 	}
 	private bool WriteObjectContent(DependencyObject element)
 	{
-		bool flag = true;
+		bool result = true;
 		// For framework elements the content is their visual children; for other objects it is the
 		// value of their first content property, if there is one.
 		if (element is FrameworkElement)
@@ -375,7 +374,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 			{
 				if (!this.WriteObject(child))
 				{
-					flag = false;
+					result = false;
 					break;
 				}
 			}
@@ -386,10 +385,10 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 			if (contentProperty != null)
 			{
 				object value = contentProperty.GetValue(element);
-				flag = this.WriteItem(value, false);
+				result = this.WriteItem(value, false);
 			}
 		}
-		return flag;
+		return result;
 	}
 	private bool WriteCollectionItems(ICollection collection)
 	{
@@ -415,14 +414,14 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 			{
 				return this.WriteObject(dependencyObject);
 			}
-			string value2;
-			if (ValueSerializer.TryGetValueString(value, out value2))
+			string text;
+			if (ValueSerializer.TryGetValueString(value, out text))
 			{
 				if (writeElementBrackets)
 				{
 					this.WriteStartElement(TypeHelper.GetTypeName(value.GetType()), StringTable.Get(1248517565));
 				}
-				this.writer.WriteString(DependencyObjectXmlWriterBase.StripInvalidChars(value2));
+				this.writer.WriteString(DependencyObjectXmlWriterBase.StripInvalidChars(text));
 				if (writeElementBrackets)
 				{
 					this.WriteEndElement();
@@ -442,7 +441,7 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 		SolidColorBrush solidColorBrush = value as SolidColorBrush;
 		// A solid brush is written as a plain colour only when it carries nothing a colour string
 		// would lose: full opacity and no transforms other than an identity matrix.
-		if (solidColorBrush != null && solidColorBrush.Opacity == 1.0 && DependencyObjectXmlWriterBase.IsIdentityTransform(((Brush)solidColorBrush).RelativeTransform) && DependencyObjectXmlWriterBase.IsIdentityTransform(((Brush)solidColorBrush).Transform) && ValueSerializer.TryGetValueString(solidColorBrush.Color, out valueString))
+		if (solidColorBrush != null && solidColorBrush.Opacity == 1.0 && DependencyObjectXmlWriterBase.IsIdentityTransform(solidColorBrush.RelativeTransform) && DependencyObjectXmlWriterBase.IsIdentityTransform(solidColorBrush.Transform) && ValueSerializer.TryGetValueString(solidColorBrush.Color, out valueString))
 		{
 			this.WriteAttribute(property, valueString);
 			return true;
@@ -489,10 +488,9 @@ internal abstract class DependencyObjectXmlWriterBase : IDisposable
 	private static string StripInvalidChars(string text)
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		string text2 = text;
-		for (int i = 0; i < text2.Length; i++)
+		for (int i = 0; i < text.Length; i++)
 		{
-			char c = text2[i];
+			char c = text[i];
 			if (DependencyObjectXmlWriterBase.IsValidXmlChar((int)c))
 			{
 				stringBuilder.Append(c);

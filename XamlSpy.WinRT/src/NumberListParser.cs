@@ -7,7 +7,7 @@ internal sealed class NumberListParser : NumberConverter<double>
     {
     }
 
-    protected override double ParseInvariant(string value, int direction)
+    protected override double ParseInvariant(string value, int numberBase)
     {
         throw new NotSupportedException();
     }
@@ -23,6 +23,6 @@ internal sealed class NumberListParser : NumberConverter<double>
     {
         // Formats with the default general format of the given culture, so the decimal separator
         // depends on the format passed in.
-        return string.Format(format, "{0}", (double)value);
+        return string.Format(format, "{0}", value);
     }
 }

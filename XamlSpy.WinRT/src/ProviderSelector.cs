@@ -66,11 +66,11 @@ static class ProviderSelector
 		if (source == null)
 			throw new ArgumentNullException("info");
 		// Editable is checked before read-only because IList<T> also implies ICollection<T>.
-		if (source.GetTypeInfo().ImplementedInterfaces.Select(t => new { InterfaceType = t, TypeInfo = t.GetTypeInfo() }).Where(pair => ((pair.TypeInfo.IsGenericType) && ((Type) pair.TypeInfo.GetGenericTypeDefinition()) == typeof(IList<>))).Select(pair => pair.InterfaceType).Any())
+		if (source.GetTypeInfo().ImplementedInterfaces.Select(t => new { InterfaceType = t, TypeInfo = t.GetTypeInfo() }).Where(pair => ((pair.TypeInfo.IsGenericType) && pair.TypeInfo.GetGenericTypeDefinition() == typeof(IList<>))).Select(pair => pair.InterfaceType).Any())
 			return CollectionType.EditableCollection;
 
 		// Any ICollection<TValue> is read-only
-		if (source.GetTypeInfo().ImplementedInterfaces.Select(t => new { InterfaceType = t, TypeInfo = t.GetTypeInfo() }).Where(pair => ((pair.TypeInfo.IsGenericType) && ((Type) pair.TypeInfo.GetGenericTypeDefinition()) == typeof(ICollection<>))).Select(pair => pair.InterfaceType).Any())
+		if (source.GetTypeInfo().ImplementedInterfaces.Select(t => new { InterfaceType = t, TypeInfo = t.GetTypeInfo() }).Where(pair => ((pair.TypeInfo.IsGenericType) && pair.TypeInfo.GetGenericTypeDefinition() == typeof(ICollection<>))).Select(pair => pair.InterfaceType).Any())
 			return CollectionType.ReadOnlyCollection;
 
 		// Styles count as read-only collections even without a collection interface.

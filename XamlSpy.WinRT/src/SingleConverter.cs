@@ -17,9 +17,9 @@ sealed class SingleConverter : NumberConverter<float>
 	/// <summary>
 	/// Converts the specified value.
 	/// </summary>
-	protected override float ParseInvariant(string value, int index)
+	protected override float ParseInvariant(string value, int numberBase)
 	{
-		return Convert.ToSingle((string) value, (IFormatProvider) CultureInfo.InvariantCulture);
+		return Convert.ToSingle(value, CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>

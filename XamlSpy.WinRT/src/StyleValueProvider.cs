@@ -60,8 +60,7 @@ sealed partial class StyleValueProvider : PropertyBase
 		{
 			// Only application resources are searched, so styles kept in page or element resources
 			// give null.
-			string value = GetStyleName(Application.Current.Resources, style);
-			return value;
+			return GetStyleName(Application.Current.Resources, style);
 		}
 		else
 		{
