@@ -3,14 +3,14 @@ using System.Globalization;
 
 internal sealed class TimeSpanConverter : ValueConverter<TimeSpan>
 {
-	public override TimeSpan ConvertFrom(string a)
+	public override TimeSpan ConvertFrom(string value)
 	{
 		// Invariant culture keeps parsing and formatting symmetric whatever the device locale.
-		return TimeSpan.Parse(a, CultureInfo.InvariantCulture);
+		return TimeSpan.Parse(value, CultureInfo.InvariantCulture);
 	}
 
-	public override string ConvertTo(TimeSpan t)
+	public override string ConvertTo(TimeSpan value)
 	{
-		return t.ToString(StringTable.Get(1248515589), CultureInfo.InvariantCulture);
+		return value.ToString(StringTable.Get(1248515589), CultureInfo.InvariantCulture);
 	}
 }

@@ -95,15 +95,15 @@ internal static class XamlSpyInfoExtensions
 		if (frameworkElement != null)
 		{
 			object dataContext = frameworkElement.DataContext;
-			object value = null;
+			object parentDataContext = null;
 			// The data context counts as new when it differs from that of the first framework
 			// element returned by EnumerateAncestors; with none found it is compared with null.
-			FrameworkElement frameworkElement2 = Enumerable.FirstOrDefault<FrameworkElement>(element.EnumerateAncestors().OfType<FrameworkElement>());
-			if (frameworkElement2 != null)
+			FrameworkElement parentElement = Enumerable.FirstOrDefault<FrameworkElement>(element.EnumerateAncestors().OfType<FrameworkElement>());
+			if (parentElement != null)
 			{
-				value = frameworkElement2.DataContext;
+				parentDataContext = parentElement.DataContext;
 			}
-			hasNewDataContext = (value != dataContext);
+			hasNewDataContext = (parentDataContext != dataContext);
 		}
 		return new ObjectInfo
 		{

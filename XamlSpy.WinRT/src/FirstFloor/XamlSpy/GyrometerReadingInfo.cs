@@ -24,8 +24,8 @@ namespace FirstFloor.XamlSpy
         /// </summary>
         public override bool HasEqualValue(SensorReadingInfo reading)
         {
-            var reading2 = reading as GyrometerReadingInfo;
-            return reading2 != null && reading2.AngularVelocityX == this.AngularVelocityX && reading2.AngularVelocityY == this.AngularVelocityY && reading2.AngularVelocityZ == this.AngularVelocityZ;
+            var other = reading as GyrometerReadingInfo;
+            return other != null && other.AngularVelocityX == this.AngularVelocityX && other.AngularVelocityY == this.AngularVelocityY && other.AngularVelocityZ == this.AngularVelocityZ;
         }
 
         public override string ToString()

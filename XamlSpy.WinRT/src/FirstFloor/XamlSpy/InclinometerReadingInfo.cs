@@ -23,8 +23,8 @@ namespace FirstFloor.XamlSpy
         /// </summary>
         public override bool HasEqualValue(SensorReadingInfo reading)
         {
-            var reading2 = reading as InclinometerReadingInfo;
-            return reading2 != null && reading2.PitchDegrees == this.PitchDegrees && reading2.RollDegrees == this.RollDegrees && reading2.YawDegrees == this.YawDegrees;
+            var other = reading as InclinometerReadingInfo;
+            return other != null && other.PitchDegrees == this.PitchDegrees && other.RollDegrees == this.RollDegrees && other.YawDegrees == this.YawDegrees;
         }
 
         public override string ToString()

@@ -17,8 +17,8 @@ namespace FirstFloor.XamlSpy
         /// </summary>
         public override bool HasEqualValue(SensorReadingInfo reading)
         {
-            var reading2 = reading as LightSensorReadingInfo;
-            return reading2 != null && reading2.IlluminanceInLux == this.IlluminanceInLux;
+            var other = reading as LightSensorReadingInfo;
+            return other != null && other.IlluminanceInLux == this.IlluminanceInLux;
         }
 
         public override string ToString()

@@ -54,8 +54,8 @@ namespace FirstFloor.XamlSpy
         /// </summary>
         public override bool HasEqualValue(SensorReadingInfo reading)
         {
-            var reading2 = reading as OrientationSensorReadingInfo;
-            return reading2 != null && reading2.QuaternionW == this.QuaternionW && reading2.QuaternionX == this.QuaternionX && reading2.QuaternionY == this.QuaternionY && reading2.QuaternionZ == this.QuaternionZ && reading2.RotationM11 == this.RotationM11 && reading2.RotationM12 == this.RotationM12 && reading2.RotationM13 == this.RotationM13 && reading2.RotationM21 == this.RotationM21 && reading2.RotationM22 == this.RotationM22 && reading2.RotationM23 == this.RotationM23 && reading2.RotationM31 == this.RotationM31 && reading2.RotationM32 == this.RotationM32 && reading2.RotationM33 == this.RotationM33;
+            var other = reading as OrientationSensorReadingInfo;
+            return other != null && other.QuaternionW == this.QuaternionW && other.QuaternionX == this.QuaternionX && other.QuaternionY == this.QuaternionY && other.QuaternionZ == this.QuaternionZ && other.RotationM11 == this.RotationM11 && other.RotationM12 == this.RotationM12 && other.RotationM13 == this.RotationM13 && other.RotationM21 == this.RotationM21 && other.RotationM22 == this.RotationM22 && other.RotationM23 == this.RotationM23 && other.RotationM31 == this.RotationM31 && other.RotationM32 == this.RotationM32 && other.RotationM33 == this.RotationM33;
         }
 
         /// <summary>

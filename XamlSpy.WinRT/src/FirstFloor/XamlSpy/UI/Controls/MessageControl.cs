@@ -40,8 +40,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
             // A null text is shown as an empty string, and the block is collapsed.
             this.textBlock.Text = text ?? string.Empty;
 
-            Boolean v = !string.IsNullOrEmpty(text);
-            this.textBlock.Visibility = v ? Visibility.Visible : Visibility.Collapsed;
+            Boolean visible = !string.IsNullOrEmpty(text);
+            this.textBlock.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
         }
 
         void OnCommandsChanged(IEnumerable<RelayCommand> commands) {
@@ -49,8 +49,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 
             // Count() walks the whole sequence, so an empty list and a null both collapse the row:
             // a list of zero commands gives false and hides it, while one command shows it.
-            Boolean v = commands != null && commands.Count() > 0;
-            this.commandsItemsControl.Visibility = v ? Visibility.Visible : Visibility.Collapsed;
+            Boolean visible = commands != null && commands.Count() > 0;
+            this.commandsItemsControl.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
         }
 
         protected override void OnApplyTemplate() {
@@ -68,8 +68,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
             // has ended.
             this.hideStoryboard.Completed += this.OnHideCompleted;
 
-            Grid sc = (Grid)this.GetTemplateChild("ScreenGrid");
-            sc.PointerPressed += this.OnScreenPointerPressed;
+            Grid screenGrid = (Grid)this.GetTemplateChild("ScreenGrid");
+            screenGrid.PointerPressed += this.OnScreenPointerPressed;
 
             textBlock = (TextBlock)GetTemplateChild("Text");
             this.commandsItemsControl = (ItemsControl)GetTemplateChild("Commander");

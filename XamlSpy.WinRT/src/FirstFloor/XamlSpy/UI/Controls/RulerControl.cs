@@ -33,7 +33,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 		/// </summary>
 		public RulerControl() : base("RulerControl") {
 			this.Markers = new ObservableCollection<RulerMarker>();
-			this.SizeChanged += ComponentWithBindingSizeChanged;
+			this.SizeChanged += OnRulerSizeChanged;
 		}
 
 		public Dock Dock {
@@ -72,7 +72,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 			UpdatePanel();
 		}
 
-		private void ComponentWithBindingSizeChanged(object sender, SizeChangedEventArgs e) {
+		private void OnRulerSizeChanged(object sender, SizeChangedEventArgs e) {
 			UpdateRuler();
 			UpdatePanel();
 		}

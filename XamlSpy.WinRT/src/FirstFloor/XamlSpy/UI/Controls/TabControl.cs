@@ -14,7 +14,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 	/// </summary>
 	public class TabControl : ControlBase {
 		private EventHandler clickEvent;
-		private EventHandler<DraggingEventArgs> dragginEvent;
+		private EventHandler<DraggingEventArgs> draggingEvent;
 
 		private Grid root;
 		private Border iconBorder;
@@ -40,8 +40,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 		}
 
 		public event EventHandler<DraggingEventArgs> Dragging {
-			add { this.dragginEvent += value; }
-			remove { this.dragginEvent -= value; }
+			add { this.draggingEvent += value; }
+			remove { this.draggingEvent -= value; }
 		}
 
 		/// <summary>
@@ -138,8 +138,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 		private void RaiseDragging(Point size) {
 			wasDragging = true;
 
-			if (this.dragginEvent != null) {
-				this.dragginEvent(this, new DraggingEventArgs(size));
+			if (this.draggingEvent != null) {
+				this.draggingEvent(this, new DraggingEventArgs(size));
 			}
 		}
 

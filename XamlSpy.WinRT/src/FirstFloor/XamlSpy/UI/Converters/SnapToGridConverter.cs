@@ -12,18 +12,18 @@ namespace FirstFloor.XamlSpy.UI.Converters
     {
         public object Convert(object value, Type targetType, object parameter, string language)
         {
-            double? offset1 = value as double?;
+            double? position = value as double?;
             // The parameter counts only when it is a boxed double. A string parameter from XAML is
             // ignored.
-            double? offset2 = parameter as double?;
+            double? offset = parameter as double?;
 
-            if (offset1 != null)
+            if (position != null)
             {
-                double result = ((int)offset1 + 0.5);
+                double result = ((int)position + 0.5);
 
-                if (offset2 != null)
+                if (offset != null)
                 {
-                    result += (double)offset2;
+                    result += (double)offset;
                 }
 
                 return result;
