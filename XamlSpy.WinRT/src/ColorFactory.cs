@@ -18,7 +18,7 @@ internal static class ColorFactory
 	}
 	public static Windows.UI.Xaml.Media.SolidColorBrush CreateBrush(string color)
 	{
-		return (Windows.UI.Xaml.Media.SolidColorBrush)IconFactory.LoadXaml(StringTable.Get(1248515582), new object[]
+		return (Windows.UI.Xaml.Media.SolidColorBrush)XamlLoader.LoadXaml(StringTable.Get(1248515582), new object[]
 		{
 			color
 		});

@@ -126,7 +126,7 @@ internal sealed class PropertyBinder
         }
 
         // Raw values are not escaped, so entry values must already be well-formed XAML.
-        return IconFactory.LoadXaml(markupBuilder.ToString());
+        return XamlLoader.LoadXaml(markupBuilder.ToString());
     }
 
     public void ApplyTo(object xamlObject)

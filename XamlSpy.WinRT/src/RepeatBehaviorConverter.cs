@@ -12,7 +12,7 @@ sealed class RepeatBehaviorConverter : ValueConverter<RepeatBehavior>
 	public override Windows.UI.Xaml.Media.Animation.RepeatBehavior ConvertFrom(string value)
 	{
 		// Parses the value through a Storyboard instance
-		var storyboard = (Storyboard)IconFactory.LoadXaml("<Storyboard xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' RepeatBehavior='{0}'/>", new object[] { value });
+		var storyboard = (Storyboard)XamlLoader.LoadXaml("<Storyboard xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' RepeatBehavior='{0}'/>", new object[] { value });
 		// The text is placed unescaped inside an attribute, so a quote in the value breaks the
 		// markup load.
 		return storyboard.RepeatBehavior;

@@ -32,7 +32,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
             ControlTemplate template;
             if (!templateCache.TryGetValue(templateName, out template))
             {
-                template = IconFactory.LoadControlTemplate(templateName);
+                template = XamlLoader.LoadControlTemplate(templateName);
                 templateCache[templateName] = template;
             }
             this.Template = template;

@@ -182,7 +182,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 				iconData = string.Empty;
 			}
 
-			var path = (Path)IconFactory.LoadXaml(@"
+			var path = (Path)XamlLoader.LoadXaml(@"
 				<Path Stroke=""#ffffffff"" Canvas.Top=""1"" Canvas.Left=""1"" Stretch=""Uniform"" 
 				StrokeThickness=""1"" Height=""16"" Width=""16"" HorizontalAlignment=""Left"" VerticalAlignment=""Top"" StrokeLineJoin=""Round"" 
 				Data=""{0}"" />", new object[] { iconData });

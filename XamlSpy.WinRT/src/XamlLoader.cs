@@ -9,7 +9,7 @@ using Windows.UI.Xaml.Markup;
 /// Creates objects from XAML markup, and loads the control templates embedded in this assembly
 /// (Themes/{name}.xaml).
 /// </summary>
-static class IconFactory
+static class XamlLoader
 {
 	const string PresentationNamespace = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
 
@@ -32,7 +32,7 @@ static class IconFactory
 	public static ControlTemplate LoadControlTemplate(string name)
 	{
 		var resourceName = string.Format(CultureInfo.InvariantCulture, "FirstFloor.XamlSpy.Themes.{0}.xaml", name);
-		using (var stream = typeof(IconFactory).GetTypeInfo().Assembly.GetManifestResourceStream(resourceName))
+		using (var stream = typeof(XamlLoader).GetTypeInfo().Assembly.GetManifestResourceStream(resourceName))
 		{
 			if (stream == null)
 				throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "No control template '{0}'.", name));
