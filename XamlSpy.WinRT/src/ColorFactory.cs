@@ -10,11 +10,11 @@ internal static class ColorFactory
 	/// </summary>
 	public static Windows.UI.Color CreateColorFromArgb(int argbValue)
 	{
-		byte b = (byte)(argbValue >> 24);
-		byte b2 = (byte)(argbValue >> 16);
-		byte b3 = (byte)(argbValue >> 8);
-		byte b4 = (byte)argbValue;
-		return Windows.UI.Color.FromArgb(b, b2, b3, b4);
+		byte alpha = (byte)(argbValue >> 24);
+		byte red = (byte)(argbValue >> 16);
+		byte green = (byte)(argbValue >> 8);
+		byte blue = (byte)argbValue;
+		return Windows.UI.Color.FromArgb(alpha, red, green, blue);
 	}
 	public static Windows.UI.Xaml.Media.SolidColorBrush CreateBrush(string color)
 	{

@@ -30,15 +30,15 @@ struct LengthExpression
 		if (this.terms != null)
 		{
 			// Loop through all terms and increment/decrement the value accordingly
-			foreach (var sig in this.terms)
+			foreach (var term in this.terms)
 			{
-				double amount = sig.GetValue().GetAmount();
-				if (sig.GetValue().GetUnit() == LengthUnit.Percentage)
+				double amount = term.GetValue().GetAmount();
+				if (term.GetValue().GetUnit() == LengthUnit.Percentage)
 					amount = Math.Round((amount * size) / 100);
 				// A term whose operation is neither '+' nor '-' adds nothing.
-				if (sig.GetOperation() == '+')
+				if (term.GetOperation() == '+')
 					value += amount;
-				else if (sig.GetOperation() == '-')
+				else if (term.GetOperation() == '-')
 					value -= amount;
 			}
 		}
@@ -55,8 +55,8 @@ struct LengthExpression
 
 		var list = new List<LengthTerm>();
 		// The first term defaults to '+', so "100%-10" means +100% then -10.
-		var signal = new LengthTerm();
-		signal.SetOperation('+');
+		var term = new LengthTerm();
+		term.SetOperation('+');
 		var index = 0;
 		var last = 0;
 		do
@@ -71,20 +71,20 @@ struct LengthExpression
 				if (last > index)
 				{
 					// Add the parsed part of the string before the sign
-					signal.SetValue(LengthValue.Parse(value.Substring(index, last - index)));
-					list.Add(signal);
-					signal = new LengthTerm();
+					term.SetValue(LengthValue.Parse(value.Substring(index, last - index)));
+					list.Add(term);
+					term = new LengthTerm();
 				}
 
 				// Remember the last position, and the sign
 				index = last + 1;
-				signal.SetOperation(value[last]);
+				term.SetOperation(value[last]);
 			}
 		} while (last >= 0);
 
 		// Parse the (remaining) portion of the string
-		signal.SetValue(LengthValue.Parse(value.Substring(index)));
-		list.Add(signal);
+		term.SetValue(LengthValue.Parse(value.Substring(index)));
+		list.Add(term);
 
 		// And return a new expression from the parsed terms
 		return new LengthExpression(list.ToArray());
