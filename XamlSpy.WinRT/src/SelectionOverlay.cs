@@ -186,12 +186,12 @@ internal sealed class SelectionOverlay : HostedElementBase
 			return;
 		}
 
-		var t = this.GetSelected();
+		var selected = this.GetSelected();
 
-		if (t != null && TreeEnumerables.IsPopupOpen(t) && this.rectangle != null)
+		if (selected != null && TreeEnumerables.IsPopupOpen(selected) && this.rectangle != null)
 		{
 			Windows.Foundation.Rect r;
-			var p = this.ComputeSelectionPoints(t, out r);
+			var p = this.ComputeSelectionPoints(selected, out r);
 
 			// Compares point by point in order, so the same rectangle with its corners in a
 			// different order still triggers a redraw.
@@ -240,11 +240,11 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 	public void Refresh()
 	{
-		var t = GetSelected();
+		var selected = GetSelected();
 
-		if (t != null)
+		if (selected != null)
 		{
-			UpdateLayout(t);
+			UpdateLayout(selected);
 		}
 	}
 
@@ -414,35 +414,35 @@ internal sealed class SelectionOverlay : HostedElementBase
 			return p;
 		}
 
-		var x = double.MaxValue;
-		var x2 = double.MinValue;
-		var y = double.MaxValue;
-		var y2 = double.MinValue;
+		var minX = double.MaxValue;
+		var maxX = double.MinValue;
+		var minY = double.MaxValue;
+		var maxY = double.MinValue;
 
 		try
 		{
 			var root = base.GetScope().GetRootElement();
-			var s = e.TransformToVisual(root);
-			foreach (Windows.Foundation.Point z in GetElementPoints(e))
+			var transform = e.TransformToVisual(root);
+			foreach (Windows.Foundation.Point corner in GetElementPoints(e))
 			{
-				var q = s.TransformPoint(z);
+				var point = transform.TransformPoint(corner);
 				if (root.FlowDirection == Windows.UI.Xaml.FlowDirection.RightToLeft)
 				{
 					// Mirrors X for right-to-left roots so the outline lands on the visible
 					// position.
-					q = new Windows.Foundation.Point(root.ActualWidth - q.X, q.Y);
+					point = new Windows.Foundation.Point(root.ActualWidth - point.X, point.Y);
 				}
 
-				x = Math.Min(q.X, x);
-				x2 = Math.Max(q.X, x2);
-				y = Math.Min(q.Y, y);
-				y2 = Math.Max(q.Y, y2);
+				minX = Math.Min(point.X, minX);
+				maxX = Math.Max(point.X, maxX);
+				minY = Math.Min(point.Y, minY);
+				maxY = Math.Max(point.Y, maxY);
 
-				p.Add(q);
+				p.Add(point);
 			}
 
 			// Bounds are truncated to whole pixels, e.g. x 10.7 and width 20.9 give 10 and 20.
-			r = new Windows.Foundation.Rect((int)x, (int)y, (int)(x2 - x), (int)(y2 - y));
+			r = new Windows.Foundation.Rect((int)minX, (int)minY, (int)(maxX - minX), (int)(maxY - minY));
 		}
 		catch (Exception)
 		{
