@@ -17,8 +17,8 @@ using Windows.UI.Xaml.Media.Animation;
 sealed partial class ObjectPropertyProvider : PropertyBase
 {
 	/// <summary>
-	/// Built on first use by GetAllAttachedProperties and kept for the life of the provider; later changes
-	/// to the exported types are not picked up.
+	/// Built on first use by GetAllAttachedProperties and kept for the life of the provider; later
+	/// changes to the exported types are not picked up.
 	/// </summary>
 	ClrProperty[] allAttachedProperties;
 

@@ -5,8 +5,8 @@ using System.Linq;
 internal sealed class SelectionOverlay : HostedElementBase
 {
 	/// <summary>
-	/// Held weakly so the overlay never keeps a removed element alive; SelectedElement returns null
-	/// once it has been collected.
+	/// Held weakly so the overlay never keeps a removed element alive; GetSelected returns null once
+	/// it has been collected.
 	/// </summary>
 	private WeakReference selectedElement;
 
