@@ -8,7 +8,7 @@ using Windows.UI.Xaml;
 /// Writer variant that keeps content inline, leaves out templates and styles, and names property
 /// elements from the owner type and the property name.
 /// </summary>
-internal sealed class DependencyObjectXmlWriter : DistinctExtensions
+internal sealed class DependencyObjectXmlWriter : DependencyObjectXmlWriterBase
 {
 	private DependencyObjectXmlWriter(XmlWriter writer, WriterOptions options) : base(writer, options)
 	{
@@ -35,7 +35,7 @@ internal sealed class DependencyObjectXmlWriter : DistinctExtensions
 	}
 	protected override bool WriteComplexProperty(DependencyObject element, ClrProperty property)
 	{
-		IPropertySource definition = TreeEnumerables.GetTypeInfo(element);
+		XamlTypeInfo definition = TreeEnumerables.GetTypeInfo(element);
 		base.WriteStartElement(string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248514304), new object[]
 		{
 			TypeHelper.GetTypeName(definition.AsType()),
@@ -47,7 +47,7 @@ internal sealed class DependencyObjectXmlWriter : DistinctExtensions
 	{
 		this.WriteAttributeString(property.GetName(), value);
 	}
-	public static new string WriteObjectStart(DependencyObject element)
+	public static string Serialize(DependencyObject element)
 	{
 		return DependencyObjectXmlWriter.SerializeWithOptions(element, new WriterOptions());
 	}

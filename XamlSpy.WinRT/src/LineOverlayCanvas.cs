@@ -17,28 +17,28 @@ using Windows.UI.Xaml.Shapes;
 /// </summary>
 internal sealed class LineOverlayCanvas : HostedElementBase
 {
-    private static readonly PenSettings DefaultMarginState = new PenSettings();
+    private static readonly PenSettings DefaultLinePen = new PenSettings();
 
-    private static readonly PenSettings DefaultPaddingState;
+    private static readonly PenSettings DefaultBoxPen;
 
-    private static readonly LengthAppearance DefaultBorderState = new LengthAppearance();
+    private static readonly LengthAppearance DefaultLineCaption = new LengthAppearance();
 
-    private static readonly ShapeAppearanceWithOffsets DefaultBackgroundState = new ShapeAppearanceWithOffsets();
+    private static readonly ShapeAppearanceWithOffsets DefaultBoxCaption = new ShapeAppearanceWithOffsets();
 
-    private static readonly Brush DefaultPaddingBrush =
+    private static readonly Brush DefaultBoxFill =
         new SolidColorBrush(Windows.UI.Color.FromArgb(0x90, 0xa0, 0xa0, 0xa0));
 
-    private static readonly LengthExpression DefaultMarginHorizontal =
-        LengthExpression.Parse(StringTable.a(1248513823));
+    private static readonly LengthExpression DefaultStart =
+        LengthExpression.Parse(StringTable.Get(1248513823));
 
-    private static readonly LengthExpression DefaultPaddingHorizontal =
-        LengthExpression.Parse(StringTable.a(1248522790));
+    private static readonly LengthExpression DefaultEnd =
+        LengthExpression.Parse(StringTable.Get(1248522790));
 
-    private static readonly LengthExpression DefaultMarginVertical =
-        LengthExpression.Parse(StringTable.a(1248513823));
+    private static readonly LengthExpression DefaultBoxOrigin =
+        LengthExpression.Parse(StringTable.Get(1248513823));
 
-    private static readonly LengthExpression DefaultPaddingVertical =
-        LengthExpression.Parse(StringTable.a(1248522790));
+    private static readonly LengthExpression DefaultLimit =
+        LengthExpression.Parse(StringTable.Get(1248522790));
 
     private bool isPreview;
 
@@ -53,13 +53,13 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private bool needsRedraw = true;
 
     /// <summary>
-    /// The padding pen differs from the margin pen only by a zero stroke thickness, so boxes drawn
+    /// The box pen differs from the line pen only by a zero stroke thickness, so boxes drawn
     /// with it show fill but no outline unless the markup sets a thickness.
     /// </summary>
     static LineOverlayCanvas()
     {
-        DefaultPaddingState = new PenSettings();
-        DefaultPaddingState.SetStrokeThickness(0d);
+        DefaultBoxPen = new PenSettings();
+        DefaultBoxPen.SetStrokeThickness(0d);
     }
 
     internal LineOverlayCanvas(PopupScope scope, bool isPreview)
@@ -91,13 +91,13 @@ internal sealed class LineOverlayCanvas : HostedElementBase
 
     private static string GetDefaultVisualsXml()
     {
-        return LineOverlayCanvas.GetResourceText(StringTable.a(1248522793));
+        return LineOverlayCanvas.GetResourceText(StringTable.Get(1248522793));
     }
 
     private static string GetResourceText(string resource)
     {
         var xamlVisualsResourceName = string.Format(CultureInfo.InvariantCulture,
-                                                    StringTable.a(1248522758), resource);
+                                                    StringTable.Get(1248522758), resource);
         using (var resourceStream = typeof(LineOverlayCanvas).GetTypeInfo()
                                                              .Assembly.GetManifestResourceStream(xamlVisualsResourceName))
         using (var resourceStreamReader = new StreamReader(resourceStream))
@@ -193,11 +193,11 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         {
             // The root element selects the format: the full visuals schema, or the simpler overlay
             // of individual guides.
-            if (xmlReader.IsStartElement(StringTable.a(1248522869)))
+            if (xmlReader.IsStartElement(StringTable.Get(1248522869)))
             {
                 this.DrawVisuals(xmlReader, specificTargetElement);
             }
-            else if (xmlReader.IsStartElement(StringTable.a(1248522872)))
+            else if (xmlReader.IsStartElement(StringTable.Get(1248522872)))
             {
                 this.DrawOverlay(xmlReader);
             }
@@ -206,7 +206,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
 
     private void DrawOverlay(XmlReader xmlReader)
     {
-        while (xmlReader.ReadToFollowing(StringTable.a(1248523237)))
+        while (xmlReader.ReadToFollowing(StringTable.Get(1248523237)))
         {
             // A fresh pen per guide, because the pen is applied to each new line and must not
             // share state between them.
@@ -215,47 +215,47 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                 new SolidColorBrush(Windows.UI.Color.FromArgb(0xff, 0x80, 0xd2, 0xcb)));
             guidePen.SetStrokeThickness(1d);
 
-            var orientation = xmlReader.GetAttribute(StringTable.a(1248522832));
-            var position = AttributeReader.vq(xmlReader, StringTable.a(1248522351));
+            var orientation = xmlReader.GetAttribute(StringTable.Get(1248522832));
+            var position = AttributeReader.GetDouble(xmlReader, StringTable.Get(1248522351));
             if (position.HasValue)
             {
-                if (orientation == StringTable.a(1248523168))
+                if (orientation == StringTable.Get(1248523168))
                 {
                     this.DrawHorizontalLine(position: position.Value,
                                             vMinPoint: 0,
                                             vMaxPoint: this.drawingBounds.Height,
-                                            borderState: guidePen,
+                                            pen: guidePen,
                                             captionState: null);
                 }
-                else if (orientation == StringTable.a(1248523179))
+                else if (orientation == StringTable.Get(1248523179))
                 {
                     // For this orientation the value is wrapped in a length expression built from
                     // a format string and resolved against the width, so it is read in relative
                     // units instead of as plain pixels.
                     position = this.ToHorizontal(LengthExpression.Parse(
-                        string.Format(CultureInfo.InvariantCulture, StringTable.a(1248523199), position)));
+                        string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248523199), position)));
                     this.DrawHorizontalLine(position: position.Value,
                                             vMinPoint: 0,
                                             vMaxPoint: this.drawingBounds.Height,
-                                            borderState: guidePen,
+                                            pen: guidePen,
                                             captionState: null);
                 }
-                else if (orientation == StringTable.a(1248523150))
+                else if (orientation == StringTable.Get(1248523150))
                 {
                     this.DrawVerticalLine(position: position.Value,
                                           hMinPoint: 0,
                                           hMaxPoint: this.drawingBounds.Width,
-                                          borderState: guidePen,
+                                          pen: guidePen,
                                           captionState: null);
                 }
-                else if (orientation == StringTable.a(1248523152))
+                else if (orientation == StringTable.Get(1248523152))
                 {
                     position = this.ToVertical(LengthExpression.Parse(
-                        string.Format(CultureInfo.InvariantCulture, StringTable.a(1248523199), position)));
+                        string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248523199), position)));
                     this.DrawVerticalLine(position: position.Value,
                                           hMinPoint: 0,
                                           hMaxPoint: this.drawingBounds.Width,
-                                          borderState: guidePen,
+                                          pen: guidePen,
                                           captionState: null);
                 }
             }
@@ -266,34 +266,34 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     {
         // Root attributes supply defaults that every child element inherits unless it overrides
         // them; ReadPen and ReadCaption below follow the same rule per attribute.
-        var defaultStart = AttributeReader.vs(xmlReader, StringTable.a(1248523241)) ?? DefaultMarginHorizontal;
-        var defaultEnd = AttributeReader.vs(xmlReader, StringTable.a(1248523261)) ?? DefaultPaddingHorizontal;
-        var defaultLimit = AttributeReader.vs(xmlReader, StringTable.a(1248523207)) ?? DefaultPaddingVertical;
+        var defaultStart = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523241)) ?? DefaultStart;
+        var defaultEnd = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523261)) ?? DefaultEnd;
+        var defaultLimit = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523207)) ?? DefaultLimit;
 
-        var defaultLinePen = this.ReadPen(xmlReader, DefaultMarginState);
-        var defaultBoxPen = this.ReadPen(xmlReader, DefaultPaddingState);
-        var defaultLineCaption = this.ReadCaption(xmlReader, DefaultBorderState);
-        var defaultBoxCaption = this.ReadCaption(xmlReader, DefaultBackgroundState);
-        var defaultFill = AttributeReader.vp(xmlReader, StringTable.a(1248523208)) ?? DefaultPaddingBrush;
+        var defaultLinePen = this.ReadPen(xmlReader, DefaultLinePen);
+        var defaultBoxPen = this.ReadPen(xmlReader, DefaultBoxPen);
+        var defaultLineCaption = this.ReadCaption(xmlReader, DefaultLineCaption);
+        var defaultBoxCaption = this.ReadCaption(xmlReader, DefaultBoxCaption);
+        var defaultFill = AttributeReader.GetBrush(xmlReader, StringTable.Get(1248523208)) ?? DefaultBoxFill;
 
         while (xmlReader.Read())
         {
             if (xmlReader.NodeType != XmlNodeType.Element
-                || !LineOverlayCanvas.IsTargetElement(xmlReader.GetAttribute(StringTable.a(1248523219)), specificTargetElement))
+                || !LineOverlayCanvas.IsTargetElement(xmlReader.GetAttribute(StringTable.Get(1248523219)), specificTargetElement))
             {
                 continue;
             }
 
-            if (xmlReader.Name == StringTable.a(1248523047) || xmlReader.Name == StringTable.a(1248523051))
+            if (xmlReader.Name == StringTable.Get(1248523047) || xmlReader.Name == StringTable.Get(1248523051))
             {
-                var x = AttributeReader.vs(xmlReader, StringTable.a(1248523071));
-                var y = AttributeReader.vs(xmlReader, StringTable.a(1248523015));
-                var limit = AttributeReader.vs(xmlReader, StringTable.a(1248523207)) ?? defaultLimit;
-                var spacing = AttributeReader.vs(xmlReader, StringTable.a(1248523023));
-                var left = AttributeReader.vs(xmlReader, StringTable.a(1248523026)) ?? defaultStart;
-                var right = AttributeReader.vs(xmlReader, StringTable.a(1248523035)) ?? defaultEnd;
-                var top = AttributeReader.vs(xmlReader, StringTable.a(1248523116)) ?? defaultStart;
-                var bottom = AttributeReader.vs(xmlReader, StringTable.a(1248523125)) ?? defaultEnd;
+                var x = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523071));
+                var y = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523015));
+                var limit = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523207)) ?? defaultLimit;
+                var spacing = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523023));
+                var left = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523026)) ?? defaultStart;
+                var right = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523035)) ?? defaultEnd;
+                var top = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523116)) ?? defaultStart;
+                var bottom = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523125)) ?? defaultEnd;
 
                 var linePen = this.ReadPen(xmlReader, defaultLinePen);
                 var lineCaption = this.ReadCaption(xmlReader, defaultLineCaption);
@@ -302,7 +302,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                 // without it, a single line is drawn.
                 if (spacing.HasValue)
                 {
-                    if (xmlReader.Name == StringTable.a(1248523047) && y.HasValue)
+                    if (xmlReader.Name == StringTable.Get(1248523047) && y.HasValue)
                     {
                         this.DrawVerticalLines(y.Value, left, right, limit, spacing.Value, linePen, lineCaption);
                     }
@@ -311,7 +311,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                         this.DrawHorizontalLines(x.Value, top, bottom, limit, spacing.Value, linePen, lineCaption);
                     }
                 }
-                else if (xmlReader.Name == StringTable.a(1248523047) && y.HasValue)
+                else if (xmlReader.Name == StringTable.Get(1248523047) && y.HasValue)
                 {
                     this.DrawVerticalLine(this.ToVertical(y.Value),
                                           this.ToHorizontal(left),
@@ -326,20 +326,20 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                                             linePen, lineCaption);
                 }
             }
-            else if (xmlReader.Name == StringTable.a(1248523134))
+            else if (xmlReader.Name == StringTable.Get(1248523134))
             {
-                var width = AttributeReader.vs(xmlReader, StringTable.a(1248523086));
-                var height = AttributeReader.vs(xmlReader, StringTable.a(1248523090));
+                var width = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523086));
+                var height = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523090));
                 // Box origin, repeat limits and gaps each fall back to a document default when
                 // absent.
-                var left = AttributeReader.vs(xmlReader, StringTable.a(1248523071)) ?? DefaultMarginVertical;
-                var top = AttributeReader.vs(xmlReader, StringTable.a(1248523015)) ?? DefaultMarginVertical;
-                var right = AttributeReader.vs(xmlReader, StringTable.a(1248525479)) ?? defaultLimit;
-                var bottom = AttributeReader.vs(xmlReader, StringTable.a(1248525481)) ?? defaultLimit;
-                var horizontalGap = AttributeReader.vs(xmlReader, StringTable.a(1248525491));
-                var verticalGap = AttributeReader.vs(xmlReader, StringTable.a(1248525447));
+                var left = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523071)) ?? DefaultBoxOrigin;
+                var top = AttributeReader.GetLength(xmlReader, StringTable.Get(1248523015)) ?? DefaultBoxOrigin;
+                var right = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525479)) ?? defaultLimit;
+                var bottom = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525481)) ?? defaultLimit;
+                var horizontalGap = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525491));
+                var verticalGap = AttributeReader.GetLength(xmlReader, StringTable.Get(1248525447));
 
-                var fill = AttributeReader.vp(xmlReader, StringTable.a(1248523208)) ?? defaultFill;
+                var fill = AttributeReader.GetBrush(xmlReader, StringTable.Get(1248523208)) ?? defaultFill;
                 var boxPen = this.ReadPen(xmlReader, defaultBoxPen);
                 var boxCaption = this.ReadCaption(xmlReader, defaultBoxCaption);
 
@@ -372,15 +372,15 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private PenSettings ReadPen(XmlReader xmlReader, PenSettings defaults)
     {
         var pen = new PenSettings();
-        pen.SetStroke(AttributeReader.vp(xmlReader, StringTable.a(1248525451)) ?? defaults.GetStroke());
-        pen.SetDashArray(AttributeReader.vr(xmlReader, StringTable.a(1248525464)) ?? defaults.GetDashArray());
-        pen.SetDashCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.a(1248525558)) ?? defaults.GetDashCap());
-        pen.SetDashOffset(AttributeReader.vq(xmlReader, StringTable.a(1248525506)) ?? defaults.GetDashOffset());
-        pen.SetEndCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.a(1248525529)) ?? defaults.GetEndCap());
-        pen.SetLineJoin(AttributeReader.a<PenLineJoin>(xmlReader, StringTable.a(1248525360)) ?? defaults.GetLineJoin());
-        pen.SetMiterLimit(AttributeReader.vq(xmlReader, StringTable.a(1248525325)) ?? defaults.GetMiterLimit());
-        pen.SetStartCap(AttributeReader.a<PenLineCap>(xmlReader, StringTable.a(1248525412)) ?? defaults.GetStartCap());
-        pen.SetStrokeThickness(AttributeReader.vq(xmlReader, StringTable.a(1248525437)) ?? defaults.GetStrokeThickness());
+        pen.SetStroke(AttributeReader.GetBrush(xmlReader, StringTable.Get(1248525451)) ?? defaults.GetStroke());
+        pen.SetDashArray(AttributeReader.GetDoubleCollection(xmlReader, StringTable.Get(1248525464)) ?? defaults.GetDashArray());
+        pen.SetDashCap(AttributeReader.GetEnum<PenLineCap>(xmlReader, StringTable.Get(1248525558)) ?? defaults.GetDashCap());
+        pen.SetDashOffset(AttributeReader.GetDouble(xmlReader, StringTable.Get(1248525506)) ?? defaults.GetDashOffset());
+        pen.SetEndCap(AttributeReader.GetEnum<PenLineCap>(xmlReader, StringTable.Get(1248525529)) ?? defaults.GetEndCap());
+        pen.SetLineJoin(AttributeReader.GetEnum<PenLineJoin>(xmlReader, StringTable.Get(1248525360)) ?? defaults.GetLineJoin());
+        pen.SetMiterLimit(AttributeReader.GetDouble(xmlReader, StringTable.Get(1248525325)) ?? defaults.GetMiterLimit());
+        pen.SetStartCap(AttributeReader.GetEnum<PenLineCap>(xmlReader, StringTable.Get(1248525412)) ?? defaults.GetStartCap());
+        pen.SetStrokeThickness(AttributeReader.GetDouble(xmlReader, StringTable.Get(1248525437)) ?? defaults.GetStrokeThickness());
         return pen;
     }
 
@@ -389,8 +389,8 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         var caption = new ShapeAppearanceWithOffsets();
         // Caption offsets position the caption inside the box: the first is resolved against box
         // width, the second against box height in DrawBox.
-        caption.SetStartLength(AttributeReader.vs(xmlReader, StringTable.a(1248525387)) ?? defaults.IsVisible());
-        caption.SetEndLength(AttributeReader.vs(xmlReader, StringTable.a(1248525730)) ?? defaults.GetStrokeBrush());
+        caption.SetStartLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525387)) ?? defaults.GetStartLength());
+        caption.SetEndLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525730)) ?? defaults.GetEndLength());
         this.ReadAppearance(xmlReader, caption, defaults);
         return caption;
     }
@@ -398,18 +398,18 @@ internal sealed class LineOverlayCanvas : HostedElementBase
     private LengthAppearance ReadCaption(XmlReader xmlReader, LengthAppearance defaults)
     {
         var caption = new LengthAppearance();
-        caption.SetLength(AttributeReader.vs(xmlReader, StringTable.a(1248525753)) ?? defaults.IsVisible());
+        caption.SetLength(AttributeReader.GetLength(xmlReader, StringTable.Get(1248525753)) ?? defaults.GetLength());
         this.ReadAppearance(xmlReader, caption, defaults);
         return caption;
     }
 
     private void ReadAppearance(XmlReader xmlReader, ShapeAppearance appearance, ShapeAppearance defaults)
     {
-        appearance.SetVisible(AttributeReader.a(xmlReader, StringTable.a(1248525719)) ?? defaults.IsVisible());
-        appearance.SetFillBrush(AttributeReader.vp(xmlReader, StringTable.a(1248525792)) ?? defaults.GetFillBrush());
-        appearance.SetStrokeBrush(AttributeReader.vp(xmlReader, StringTable.a(1248525816)) ?? defaults.GetStrokeBrush());
-        appearance.SetStrokeThickness(AttributeReader.vq(xmlReader, StringTable.a(1248525776)) ?? defaults.GetStrokeThickness());
-        appearance.SetDisplayName(xmlReader.GetAttribute(StringTable.a(1248525614)) ?? defaults.GetDisplayName());
+        appearance.SetVisible(AttributeReader.GetBool(xmlReader, StringTable.Get(1248525719)) ?? defaults.IsVisible());
+        appearance.SetFillBrush(AttributeReader.GetBrush(xmlReader, StringTable.Get(1248525792)) ?? defaults.GetFillBrush());
+        appearance.SetStrokeBrush(AttributeReader.GetBrush(xmlReader, StringTable.Get(1248525816)) ?? defaults.GetStrokeBrush());
+        appearance.SetStrokeThickness(AttributeReader.GetDouble(xmlReader, StringTable.Get(1248525776)) ?? defaults.GetStrokeThickness());
+        appearance.SetDisplayName(xmlReader.GetAttribute(StringTable.Get(1248525614)) ?? defaults.GetDisplayName());
     }
 
     /// <summary>
@@ -426,7 +426,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         return length.Evaluate(this.drawingBounds.Height);
     }
 
-    private void DrawBoxes(double width, double height, double x, double y, LengthExpression right, LengthExpression? horizontalGap, LengthExpression bottom, LengthExpression? verticalGap, PenSettings borderState, Brush fill, ShapeAppearanceWithOffsets captionState)
+    private void DrawBoxes(double width, double height, double x, double y, LengthExpression right, LengthExpression? horizontalGap, LengthExpression bottom, LengthExpression? verticalGap, PenSettings pen, Brush fill, ShapeAppearanceWithOffsets captionState)
     {
         if (horizontalGap.HasValue && verticalGap.HasValue)
         {
@@ -442,7 +442,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             // column up to the right and bottom limits.
             LineOverlayCanvas.Repeat(x, this.ToHorizontal(right), stepX,
                 left => LineOverlayCanvas.Repeat(y, limitY, stepY,
-                    top => this.DrawBox(width, height, left, top, borderState, fill, captionState)));
+                    top => this.DrawBox(width, height, left, top, pen, fill, captionState)));
             return;
         }
 
@@ -451,7 +451,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             var stepX = this.ToHorizontal(horizontalGap.Value);
             stepX = stepX >= 0d ? stepX + width : stepX - width;
             LineOverlayCanvas.Repeat(x, this.ToHorizontal(right), stepX,
-                left => this.DrawBox(width, height, left, y, borderState, fill, captionState));
+                left => this.DrawBox(width, height, left, y, pen, fill, captionState));
             return;
         }
 
@@ -460,11 +460,11 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             var stepY = this.ToVertical(verticalGap.Value);
             stepY = stepY >= 0d ? stepY + height : stepY - height;
             LineOverlayCanvas.Repeat(y, this.ToVertical(bottom), stepY,
-                top => this.DrawBox(width, height, x, top, borderState, fill, captionState));
+                top => this.DrawBox(width, height, x, top, pen, fill, captionState));
         }
     }
 
-    private void DrawBox(double width, double height, double x, double y, PenSettings borderState, Brush fill, ShapeAppearanceWithOffsets captionState)
+    private void DrawBox(double width, double height, double x, double y, PenSettings pen, Brush fill, ShapeAppearanceWithOffsets captionState)
     {
         var visibleBounds = new Rect(x, y, width, height);
         // Only the visible part of the box is used to decide whether it is drawn and where its
@@ -487,10 +487,10 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         Canvas.SetLeft(rectangle, x);
         Canvas.SetTop(rectangle, y);
 
-        borderState.ApplyTo(rectangle);
+        pen.ApplyTo(rectangle);
         this.visualsHolder.Children.Add(rectangle);
 
-        if (captionState != null && ((ShapeAppearance)captionState).IsVisible())
+        if (captionState != null && captionState.IsVisible())
         {
             double captionWidth;
             var border = LineOverlayCanvas.CreateInfo(new object[]
@@ -508,35 +508,35 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             Canvas.SetLeft(border,
                 Math.Max(visibleBounds.Left,
                          Math.Min(visibleBounds.Right - captionWidth,
-                                  Math.Round(x + captionState.IsVisible().Evaluate(width) - (captionWidth / 2d)))));
+                                  Math.Round(x + captionState.GetStartLength().Evaluate(width) - (captionWidth / 2d)))));
 
             // Captions are treated as 12 pixels tall, so subtracting 6 centres one on its point
             // and the bottom clamp keeps it whole.
             Canvas.SetTop(border,
                           Math.Max(visibleBounds.Top,
                                    Math.Min(visibleBounds.Bottom - 12d,
-                                            Math.Round(y + captionState.GetStrokeBrush().Evaluate(height) - 6d))));
+                                            Math.Round(y + captionState.GetEndLength().Evaluate(height) - 6d))));
             this.visualsHolder.Children.Add(border);
         }
     }
 
-    private void DrawVerticalLines(LengthExpression start, LengthExpression hMin, LengthExpression hMax, LengthExpression limit, LengthExpression spacing, PenSettings borderState, LengthAppearance captionState)
+    private void DrawVerticalLines(LengthExpression start, LengthExpression hMin, LengthExpression hMax, LengthExpression limit, LengthExpression spacing, PenSettings pen, LengthAppearance captionState)
     {
         LineOverlayCanvas.Repeat(this.ToVertical(start), this.ToVertical(limit), this.ToVertical(spacing),
-            position => this.DrawVerticalLine(position, this.ToHorizontal(hMin), this.ToHorizontal(hMax), borderState, captionState));
+            position => this.DrawVerticalLine(position, this.ToHorizontal(hMin), this.ToHorizontal(hMax), pen, captionState));
     }
 
-    private void DrawHorizontalLines(LengthExpression start, LengthExpression vMin, LengthExpression vMax, LengthExpression limit, LengthExpression spacing, PenSettings borderState, LengthAppearance captionState)
+    private void DrawHorizontalLines(LengthExpression start, LengthExpression vMin, LengthExpression vMax, LengthExpression limit, LengthExpression spacing, PenSettings pen, LengthAppearance captionState)
     {
         LineOverlayCanvas.Repeat(this.ToHorizontal(start), this.ToHorizontal(limit), this.ToHorizontal(spacing),
-            position => this.DrawHorizontalLine(position, this.ToVertical(vMin), this.ToVertical(vMax), borderState, captionState));
+            position => this.DrawHorizontalLine(position, this.ToVertical(vMin), this.ToVertical(vMax), pen, captionState));
     }
 
-    private void DrawVerticalLine(double position, double hMinPoint, double hMaxPoint, PenSettings borderState, LengthAppearance captionState)
+    private void DrawVerticalLine(double position, double hMinPoint, double hMaxPoint, PenSettings pen, LengthAppearance captionState)
     {
-        // The pen's dash phase shifts the drawn line but not its caption text, which still shows
+        // The pen's pixel correction shifts the drawn line but not its caption text, which still shows
         // the unshifted position; lines landing outside the canvas are dropped.
-        var y = position + borderState.GetDashPhase();
+        var y = position + pen.GetPixelCorrection();
         if (y < this.drawingBounds.Top || y > this.drawingBounds.Bottom)
         {
             return;
@@ -550,25 +550,25 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             X2 = hMaxPoint
         };
 
-        borderState.ApplyTo(line);
+        pen.ApplyTo(line);
         this.visualsHolder.Children.Add(line);
 
-        if (captionState != null && ((ShapeAppearance)captionState).IsVisible())
+        if (captionState != null && captionState.IsVisible())
         {
             double captionWidth;
             Border caption = LineOverlayCanvas.CreateInfo(new object[] { position }, captionState, out captionWidth);
 
             // Captions are clamped to the canvas so ones near an edge stay fully readable.
-            Canvas.SetLeft(caption, Math.Min(this.drawingBounds.Width - captionWidth, Math.Max(0d, Math.Round(this.ToHorizontal(captionState.IsVisible()) - captionWidth / 2d))));
+            Canvas.SetLeft(caption, Math.Min(this.drawingBounds.Width - captionWidth, Math.Max(0d, Math.Round(this.ToHorizontal(captionState.GetLength()) - captionWidth / 2d))));
             Canvas.SetTop(caption, Math.Min(this.drawingBounds.Height - 12d, Math.Max(0d, Math.Round(position - 6d))));
 
             this.visualsHolder.Children.Add(caption);
         }
     }
 
-    private void DrawHorizontalLine(double position, double vMinPoint, double vMaxPoint, PenSettings borderState, LengthAppearance captionState)
+    private void DrawHorizontalLine(double position, double vMinPoint, double vMaxPoint, PenSettings pen, LengthAppearance captionState)
     {
-        var x = position + borderState.GetDashPhase();
+        var x = position + pen.GetPixelCorrection();
         if (x < this.drawingBounds.Left || x > this.drawingBounds.Right)
         {
             return;
@@ -582,16 +582,16 @@ internal sealed class LineOverlayCanvas : HostedElementBase
             Y2 = vMaxPoint
         };
 
-        borderState.ApplyTo(line);
+        pen.ApplyTo(line);
         this.visualsHolder.Children.Add(line);
 
-        if (captionState != null && ((ShapeAppearance)captionState).IsVisible())
+        if (captionState != null && captionState.IsVisible())
         {
             double captionWidth;
             Border caption = LineOverlayCanvas.CreateInfo(new object[] { position }, captionState, out captionWidth);
 
             Canvas.SetLeft(caption, Math.Min(this.drawingBounds.Width - captionWidth, Math.Max(0d, Math.Round(position - captionWidth / 2d))));
-            Canvas.SetTop(caption, Math.Min(this.drawingBounds.Height - 12d, Math.Max(0d, this.ToVertical(captionState.IsVisible()) - 6d)));
+            Canvas.SetTop(caption, Math.Min(this.drawingBounds.Height - 12d, Math.Max(0d, this.ToVertical(captionState.GetLength()) - 6d)));
 
             this.visualsHolder.Children.Add(caption);
         }
@@ -622,7 +622,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
         var text = new TextBlock
         {
             Text = string.Format(CultureInfo.InvariantCulture, captionState.GetDisplayName(), args),
-            FontFamily = new FontFamily(StringTable.a(1248514970)),
+            FontFamily = new FontFamily(StringTable.Get(1248514970)),
             FontSize = captionState.GetStrokeThickness(),
             Foreground = captionState.GetStrokeBrush()
         };
@@ -658,7 +658,7 @@ internal sealed class LineOverlayCanvas : HostedElementBase
                                      .ToArray();
         // The catch-all target matches only when no specific target is requested.
         if (string.IsNullOrEmpty(specificTarget)
-            && targets.Any(target => target.Equals(StringTable.a(1248522960), StringComparison.OrdinalIgnoreCase)))
+            && targets.Any(target => target.Equals(StringTable.Get(1248522960), StringComparison.OrdinalIgnoreCase)))
         {
             return true;
         }

@@ -1,8 +1,8 @@
 /*
- * Base of the property providers (ported from 004 PropertyValueSerializer): lists an object's
- * members as PropertyValues and reads, sets, clears or removes one member by name. A member that
- * holds an object is reported as an ObjectInfo whose id extends the parent's property path with
- * "\" and the member name; UIService walks such paths back through GetValue.
+ * Base of the property providers: lists an object's members as PropertyValues and reads, sets,
+ * clears or removes one member by name. A member that holds an object is reported as an ObjectInfo
+ * whose id extends the parent's property path with "\" and the member name; UIService walks such
+ * paths back through GetValue.
  */
 using System;
 using System.Collections.Generic;
@@ -43,7 +43,7 @@ internal abstract class PropertyBase
 	/// Converts text to a value of the given type. The unset marker, and an empty text for a
 	/// Nullable type, give null; object-typed targets take the text unchanged.
 	/// </summary>
-	public static object ParseValue(IPropertySource type, string value)
+	public static object ParseValue(XamlTypeInfo type, string value)
 	{
 		bool isNullable = Nullable.GetUnderlyingType(type.AsType()) != null;
 		if (value == StringTable.Get(1248514551) || isNullable && string.IsNullOrEmpty(value))
@@ -99,7 +99,7 @@ internal abstract class PropertyBase
 		return new ObjectInfo
 		{
 			Id = ExtendIdentifier(id, name),
-			TypeId = IPropertySource.FromType(type).GetTypeId(),
+			TypeId = XamlTypeInfo.FromType(type).GetTypeId(),
 			TypeName = TypeHelper.GetTypeName(type)
 		};
 	}

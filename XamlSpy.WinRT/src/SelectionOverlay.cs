@@ -5,10 +5,10 @@ using System.Linq;
 internal sealed class SelectionOverlay : HostedElementBase
 {
 	/// <summary>
-	/// Held weakly so the overlay never keeps a removed element alive; SelectedElement returns null
-	/// once it has been collected.
+	/// Held weakly so the overlay never keeps a removed element alive; GetSelected returns null once
+	/// it has been collected.
 	/// </summary>
-	private WeakReference wr;
+	private WeakReference selectedElement;
 
 	private Windows.UI.Xaml.Shapes.Polygon rectangle;
 
@@ -17,15 +17,15 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// <summary>
 	/// True only while selection mode is active; pointer handlers ignore input otherwise.
 	/// </summary>
-	private bool trial;
+	private bool isSelecting;
 
 	private FirstFloor.XamlSpy.Services.UIService uiService;
 
-	private BindingAttacher args;
+	private BindingAttacher bindingAttacher;
 
 	public SelectionOverlay(PopupScope scope) : base(scope)
 	{
-		args = new BindingAttacher();
+		bindingAttacher = new BindingAttacher();
 
 		canvas = new Windows.UI.Xaml.Controls.Canvas();
 		// The canvas ignores hit tests until selection mode is switched on, so the app underneath
@@ -75,7 +75,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// </summary>
 	private void OnPointerPressed(Windows.Foundation.Point p)
 	{
-		if (trial)
+		if (isSelecting)
 		{
 			this.HighlightUI(p);
 			this.SetSelectionMode(false);
@@ -84,7 +84,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 	private void OnPointerMoved(Windows.Foundation.Point p)
 	{
-		if (trial)
+		if (isSelecting)
 		{
 			this.HighlightUI(p);
 		}
@@ -126,7 +126,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// </summary>
 	private void SetSelectionMode(bool active)
 	{
-		trial = active;
+		isSelecting = active;
 		if (!active)
 		{
 			canvas.IsHitTestVisible = false;
@@ -136,7 +136,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 		}
 
 		base.GetScope().GetNotificationTab().SetAutoHide(false);
-		base.GetScope().GetNotificationTab().SetIcon(StringTable.a(1248512965));
+		base.GetScope().GetNotificationTab().SetIcon(StringTable.Get(1248512965));
 		canvas.IsHitTestVisible = true;
 	}
 
@@ -149,16 +149,16 @@ internal sealed class SelectionOverlay : HostedElementBase
 		}
 	}
 
-	internal void ReplaceLayoutWatch(Windows.UI.Xaml.FrameworkElement e, Windows.UI.Xaml.FrameworkElement t)
+	internal void ReplaceLayoutWatch(Windows.UI.Xaml.FrameworkElement oldRoot, Windows.UI.Xaml.FrameworkElement newRoot)
 	{
-		if (e != null)
+		if (oldRoot != null)
 		{
-			e.LayoutUpdated -= OnLayoutUpdated;
+			oldRoot.LayoutUpdated -= OnLayoutUpdated;
 		}
 
-		if (t != null)
+		if (newRoot != null)
 		{
-			t.LayoutUpdated += OnLayoutUpdated;
+			newRoot.LayoutUpdated += OnLayoutUpdated;
 		}
 	}
 
@@ -186,16 +186,16 @@ internal sealed class SelectionOverlay : HostedElementBase
 			return;
 		}
 
-		var t = this.GetSelected();
+		var selected = this.GetSelected();
 
-		if (t != null && TreeEnumerables.IsPopupOpen(t) && this.rectangle != null)
+		if (selected != null && TreeEnumerables.IsPopupOpen(selected) && this.rectangle != null)
 		{
 			Windows.Foundation.Rect r;
-			var p = this.ComputeSelectionPoints(t, out r);
+			var p = this.ComputeSelectionPoints(selected, out r);
 
 			// Compares point by point in order, so the same rectangle with its corners in a
 			// different order still triggers a redraw.
-			if (!this.Collinear(p, this.rectangle.Points))
+			if (!this.HasSamePoints(p, this.rectangle.Points))
 			{
 				Refresh();
 			}
@@ -204,23 +204,23 @@ internal sealed class SelectionOverlay : HostedElementBase
 
 	public Windows.UI.Xaml.FrameworkElement GetSelected()
 	{
-		return this.wr != null && this.wr.IsAlive ? (Windows.UI.Xaml.FrameworkElement)this.wr.Target : null;
+		return this.selectedElement != null && this.selectedElement.IsAlive ? (Windows.UI.Xaml.FrameworkElement)this.selectedElement.Target : null;
 	}
 
 	/// <summary>
 	/// Selecting an element here clears the selection in every other popup scope, so at most one
 	/// scope shows a selection.
 	/// </summary>
-	public void SetSelected(Windows.UI.Xaml.FrameworkElement v)
+	public void SetSelected(Windows.UI.Xaml.FrameworkElement element)
 	{
-		if (this.GetSelected() == v)
+		if (this.GetSelected() == element)
 		{
 			return;
 		}
 
-		if (v != null)
+		if (element != null)
 		{
-			this.wr = new WeakReference(v);
+			this.selectedElement = new WeakReference(element);
 			foreach (var scope in PopupScope.GetScopes())
 			{
 				if (scope != base.GetScope())
@@ -231,20 +231,20 @@ internal sealed class SelectionOverlay : HostedElementBase
 		}
 		else
 		{
-			this.wr = null;
+			this.selectedElement = null;
 		}
 
 		// Runs even when the selection is cleared, which empties the canvas.
-		UpdateLayout(v);
+		UpdateLayout(element);
 	}
 
 	public void Refresh()
 	{
-		var t = GetSelected();
+		var selected = GetSelected();
 
-		if (t != null)
+		if (selected != null)
 		{
-			UpdateLayout(t);
+			UpdateLayout(selected);
 		}
 	}
 
@@ -262,37 +262,37 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// The canvas is always cleared first; nothing is drawn unless the overlay is shown and an
 	/// element is given.
 	/// </summary>
-	private void UpdateLayout(Windows.UI.Xaml.FrameworkElement c)
+	private void UpdateLayout(Windows.UI.Xaml.FrameworkElement element)
 	{
 		canvas.Children.Clear();
 
-		if (IsActive() && c != null)
+		if (IsActive() && element != null)
 		{
 			FirstFloor.XamlSpy.SelectionSettings settings = this.UIService.GetSelectionSettings();
 
 			Windows.Foundation.Rect r;
-			rectangle = CreatePolygon(c, settings, out r);
+			rectangle = CreatePolygon(element, settings, out r);
 
 			if (settings.ShowTooltip)
 			{
-				var source = FirstFloor.XamlSpy.XamlMetadata.GetSourceInfo(c);
-				var text = c.GetType().Name;
-				var name = TreeEnumerables.GetName(c);
+				var source = FirstFloor.XamlSpy.XamlMetadata.GetSourceInfo(element);
+				var text = element.GetType().Name;
+				var name = TreeEnumerables.GetName(element);
 				if (!string.IsNullOrEmpty(name))
 				{
-					text = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248526081), text, name);
+					text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248526081), text, name);
 				}
 
 				SourceLocation location;
 				if (SourceLocation.TryParse(source, out location))
 				{
-					text = string.Format(CultureInfo.InvariantCulture, StringTable.a(1248526097), text, location.GetFileName(), location.GetLineNumber());
+					text = string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248526097), text, location.GetFileName(), location.GetLineNumber());
 				}
 
 				var textBlock = new Windows.UI.Xaml.Controls.TextBlock
 				{
 					Foreground = new Windows.UI.Xaml.Media.SolidColorBrush(Windows.UI.Colors.White),
-					FontFamily = new Windows.UI.Xaml.Media.FontFamily(StringTable.a(1248514970)),
+					FontFamily = new Windows.UI.Xaml.Media.FontFamily(StringTable.Get(1248514970)),
 					FontSize = 11,
 					Margin = new Windows.UI.Xaml.Thickness(3),
 					Text = text
@@ -375,7 +375,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 	/// <summary>
 	/// Exact equality of every point, not a geometric collinearity test.
 	/// </summary>
-	bool Collinear(Windows.UI.Xaml.Media.PointCollection a, Windows.UI.Xaml.Media.PointCollection b)
+	bool HasSamePoints(Windows.UI.Xaml.Media.PointCollection a, Windows.UI.Xaml.Media.PointCollection b)
 	{
 		if (a.Count != b.Count)
 		{
@@ -414,35 +414,35 @@ internal sealed class SelectionOverlay : HostedElementBase
 			return p;
 		}
 
-		var x = double.MaxValue;
-		var x2 = double.MinValue;
-		var y = double.MaxValue;
-		var y2 = double.MinValue;
+		var minX = double.MaxValue;
+		var maxX = double.MinValue;
+		var minY = double.MaxValue;
+		var maxY = double.MinValue;
 
 		try
 		{
 			var root = base.GetScope().GetRootElement();
-			var s = e.TransformToVisual(root);
-			foreach (Windows.Foundation.Point z in GetElementPoints(e))
+			var transform = e.TransformToVisual(root);
+			foreach (Windows.Foundation.Point corner in GetElementPoints(e))
 			{
-				var q = s.TransformPoint(z);
+				var point = transform.TransformPoint(corner);
 				if (root.FlowDirection == Windows.UI.Xaml.FlowDirection.RightToLeft)
 				{
 					// Mirrors X for right-to-left roots so the outline lands on the visible
 					// position.
-					q = new Windows.Foundation.Point(root.ActualWidth - q.X, q.Y);
+					point = new Windows.Foundation.Point(root.ActualWidth - point.X, point.Y);
 				}
 
-				x = Math.Min(q.X, x);
-				x2 = Math.Max(q.X, x2);
-				y = Math.Min(q.Y, y);
-				y2 = Math.Max(q.Y, y2);
+				minX = Math.Min(point.X, minX);
+				maxX = Math.Max(point.X, maxX);
+				minY = Math.Min(point.Y, minY);
+				maxY = Math.Max(point.Y, maxY);
 
-				p.Add(q);
+				p.Add(point);
 			}
 
 			// Bounds are truncated to whole pixels, e.g. x 10.7 and width 20.9 give 10 and 20.
-			r = new Windows.Foundation.Rect((int)x, (int)y, (int)(x2 - x), (int)(y2 - y));
+			r = new Windows.Foundation.Rect((int)minX, (int)minY, (int)(maxX - minX), (int)(maxY - minY));
 		}
 		catch (Exception)
 		{
@@ -510,14 +510,14 @@ internal sealed class SelectionOverlay : HostedElementBase
 		return points;
 	}
 
-	private Windows.UI.Xaml.Shapes.Polygon CreatePolygon(Windows.UI.Xaml.FrameworkElement c, FirstFloor.XamlSpy.SelectionSettings settings, out Windows.Foundation.Rect a)
+	private Windows.UI.Xaml.Shapes.Polygon CreatePolygon(Windows.UI.Xaml.FrameworkElement element, FirstFloor.XamlSpy.SelectionSettings settings, out Windows.Foundation.Rect bounds)
 	{
 		var transformGroup = new Windows.UI.Xaml.Media.TransformGroup();
 
 		var brush = settings.GetSelectionBrush();
 
 		var p = new Windows.UI.Xaml.Shapes.Polygon();
-		p.Points = this.ComputeSelectionPoints(c, out a);
+		p.Points = this.ComputeSelectionPoints(element, out bounds);
 		p.Stroke = brush;
 		p.StrokeLineJoin = Windows.UI.Xaml.Media.PenLineJoin.Round;
 		p.IsHitTestVisible = false;
@@ -552,7 +552,7 @@ internal sealed class SelectionOverlay : HostedElementBase
 		{
 			var animation = new Windows.UI.Xaml.Media.Animation.DoubleAnimation();
 			Windows.UI.Xaml.Media.Animation.Storyboard.SetTarget(animation, p);
-			Windows.UI.Xaml.Media.Animation.Storyboard.SetTargetProperty(animation, StringTable.a(1248525506));
+			Windows.UI.Xaml.Media.Animation.Storyboard.SetTargetProperty(animation, StringTable.Get(1248525506));
 			// Required because an animation that runs on the UI thread does nothing without it.
 			animation.EnableDependentAnimation = true;
 			// Animating the dash offset from one full dash period to zero, repeated forever, makes

@@ -60,13 +60,12 @@ sealed partial class StyleValueProvider : PropertyBase
 		{
 			// Only application resources are searched, so styles kept in page or element resources
 			// give null.
-			string value = GetStyleName(Application.Current.Resources, style);
-			return value;
+			return GetStyleName(Application.Current.Resources, style);
 		}
 		else
 		{
 			// Setter lookup needs TargetType; a style without one cannot resolve its setters.
-			var source = IPropertySource.FromType(style.TargetType);
+			var source = XamlTypeInfo.FromType(style.TargetType);
 			string propertyName;
 			if (!PropertyBase.TryGetPropertyName(name, out propertyName))
 				throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "A binding path must be specified for '{0}'.", name));
@@ -87,7 +86,7 @@ sealed partial class StyleValueProvider : PropertyBase
 
 	/// <summary>
 	/// Lists the base style, the target type's full name, the key in the application resources and
-	/// one entry per setter, each only when the style has it (ported from 004 StyleInspector).
+	/// one entry per setter, each only when the style has it.
 	/// Setter entries are named by the bracketed property name that GetValue reads back.
 	/// </summary>
 	public override IEnumerable<PropertyValue> GetPropertyValues(ObjectIdentifier id, object target, bool includeAttached)
@@ -102,7 +101,7 @@ sealed partial class StyleValueProvider : PropertyBase
 			yield return new PropertyValue { PropertyName = StringTable.Get(1248516323), Value = key };
 		if (style.TargetType == null)
 			yield break;
-		var properties = IPropertySource.FromType(style.TargetType).GetAllProperties().ToArray();
+		var properties = XamlTypeInfo.FromType(style.TargetType).GetAllProperties().ToArray();
 		foreach (var setter in style.Setters.OfType<Windows.UI.Xaml.Setter>())
 		{
 			// Setters whose property the target type does not know give no entry.

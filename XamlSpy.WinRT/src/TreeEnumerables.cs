@@ -26,18 +26,18 @@ internal static class TreeEnumerables
 		}
 		return null;
 	}
-	internal static IPropertySource GetTypeInfo(this DependencyObject element)
+	internal static XamlTypeInfo GetTypeInfo(this DependencyObject element)
 	{
 		if (element == null)
 		{
 			throw new ArgumentNullException(StringTable.Get(1248516453));
 		}
-		return IPropertySource.FromType(element.GetType());
+		return XamlTypeInfo.FromType(element.GetType());
 	}
 	/// <summary>
 	/// Yields the parent chain upward, without the starting element itself.
 	/// </summary>
-	public static IEnumerable<DependencyObject> EnumerateDescendants(this DependencyObject element)
+	public static IEnumerable<DependencyObject> EnumerateAncestors(this DependencyObject element)
 	{
 		DependencyObject parent = DependencyTreeHelpers.GetParent(element);
 		while (parent != null)
@@ -47,10 +47,10 @@ internal static class TreeEnumerables
 		}
 	}
 	/// <summary>
-	/// Like EnumerateDescendants but starts with the element itself, so the last item is the root
+	/// Like EnumerateAncestors but starts with the element itself, so the last item is the root
 	/// of the tree.
 	/// </summary>
-	public static IEnumerable<DependencyObject> EnumerateVisualChildren(this DependencyObject element)
+	public static IEnumerable<DependencyObject> EnumerateAncestorsAndSelf(this DependencyObject element)
 	{
 		DependencyObject current = element;
 		while (current != null)
@@ -61,7 +61,7 @@ internal static class TreeEnumerables
 	}
 	public static DependencyObject GetRootAncestor(this DependencyObject element)
 	{
-		return Enumerable.LastOrDefault<DependencyObject>(TreeEnumerables.EnumerateVisualChildren(element));
+		return Enumerable.LastOrDefault<DependencyObject>(TreeEnumerables.EnumerateAncestorsAndSelf(element));
 	}
 	/// <summary>
 	/// Open if the root is a Popup whose IsOpen is true, or if the root is the root element of the
@@ -81,7 +81,7 @@ internal static class TreeEnumerables
 	/// <summary>
 	/// Yields the direct visual children in index order.
 	/// </summary>
-	public static IEnumerable<DependencyObject> EnumerateAncestors(this DependencyObject element)
+	public static IEnumerable<DependencyObject> EnumerateChildren(this DependencyObject element)
 	{
 		// A popup with a child yields only that child, since its content is not reached through
 		// the visual tree's child list.
@@ -105,7 +105,7 @@ internal static class TreeEnumerables
 		{
 			// Children are matched by reference; an element not found among its parent's children
 			// yields nothing.
-			return TreeEnumerables.EnumerateAncestors(parent).SkipWhile(child => (object)child != (object)element).Skip(1);
+			return TreeEnumerables.EnumerateChildren(parent).SkipWhile(child => (object)child != (object)element).Skip(1);
 		}
 		return new DependencyObject[0];
 	}
@@ -114,15 +114,15 @@ internal static class TreeEnumerables
 		DependencyObject parent = DependencyTreeHelpers.GetParent(element);
 		if (parent != null)
 		{
-			return TreeEnumerables.EnumerateAncestors(parent).TakeWhile(child => (object)child != (object)element);
+			return TreeEnumerables.EnumerateChildren(parent).TakeWhile(child => (object)child != (object)element);
 		}
 		return new DependencyObject[0];
 	}
-	public static IEnumerable<DependencyObject> EnumerateAncestorsFromRoot(this DependencyObject element)
+	public static IEnumerable<DependencyObject> EnumerateDescendants(this DependencyObject element)
 	{
 		// Walks each child's subtree depth-first in child order; the element itself is not
 		// yielded.
-		return TreeEnumerables.EnumerateStack(new Stack<DependencyObject>(TreeEnumerables.EnumerateAncestors(element).Reverse<DependencyObject>()));
+		return TreeEnumerables.EnumerateStack(new Stack<DependencyObject>(TreeEnumerables.EnumerateChildren(element).Reverse<DependencyObject>()));
 	}
 	public static IEnumerable<DependencyObject> EnumerateSubtree(this DependencyObject element)
 	{
@@ -144,7 +144,7 @@ internal static class TreeEnumerables
 		{
 			DependencyObject current = stack.Pop();
 			yield return current;
-			foreach (DependencyObject child in TreeEnumerables.EnumerateAncestors(current).Reverse<DependencyObject>())
+			foreach (DependencyObject child in TreeEnumerables.EnumerateChildren(current).Reverse<DependencyObject>())
 			{
 				stack.Push(child);
 			}
@@ -162,40 +162,39 @@ internal static class TreeEnumerables
 		}
 		// Each segment is a type name or "Type[n]" with a 1-based n among the children of that
 		// type; empty segments from repeated slashes are ignored.
-		string[] array = path.Split(new char[]
+		string[] segments = path.Split(new char[]
 		{
 			'/'
 		}, StringSplitOptions.RemoveEmptyEntries);
 		DependencyObject dependencyObject = root;
-		string[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < segments.Length; i++)
 		{
-			string segment = array2[i];
-			int num = segment.IndexOf('[');
-			if (num != -1)
+			string segment = segments[i];
+			int open = segment.IndexOf('[');
+			if (open != -1)
 			{
-				int num2 = segment.IndexOf(']', num + 1);
-				if (num2 == -1)
+				int close = segment.IndexOf(']', open + 1);
+				if (close == -1)
 				{
 					throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248516425), new object[]
 					{
 						path
 					}));
 				}
-				int num3;
-				if (!int.TryParse(segment.Substring(num + 1, num2 - num - 1), out num3))
+				int index;
+				if (!int.TryParse(segment.Substring(open + 1, close - open - 1), out index))
 				{
 					throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringTable.Get(1248516425), new object[]
 					{
 						path
 					}));
 				}
-				string name = segment.Substring(0, num);
+				string name = segment.Substring(0, open);
 				// Indices are 1-based, so "Grid[2]" is the second Grid child; a value of 0 or
 				// less, or past the end, gives null.
-				dependencyObject = Enumerable.ElementAtOrDefault<DependencyObject>(from c in TreeEnumerables.EnumerateAncestors(dependencyObject)
+				dependencyObject = Enumerable.ElementAtOrDefault<DependencyObject>(from c in TreeEnumerables.EnumerateChildren(dependencyObject)
 				where c.GetType().Name == name
-				select c, num3 - 1);
+				select c, index - 1);
 			}
 			else
 			{
@@ -207,7 +206,7 @@ internal static class TreeEnumerables
 						segment
 					}));
 				}
-				dependencyObject = Enumerable.FirstOrDefault<DependencyObject>(TreeEnumerables.EnumerateAncestors(dependencyObject), c => c.GetType().Name == segment);
+				dependencyObject = Enumerable.FirstOrDefault<DependencyObject>(TreeEnumerables.EnumerateChildren(dependencyObject), c => c.GetType().Name == segment);
 			}
 			// A step that matches nothing ends the walk and returns null.
 			if (dependencyObject == null)
@@ -217,21 +216,21 @@ internal static class TreeEnumerables
 		}
 		return dependencyObject;
 	}
-	internal static IEnumerable<ClrProperty> GetProperties(this DependencyObject element, bool isSorted)
+	internal static IEnumerable<ClrProperty> GetProperties(this DependencyObject element, bool includeInherited)
 	{
 		if (element == null)
 		{
 			throw new ArgumentNullException(StringTable.Get(1248516862));
 		}
-		return TypeHelper.GetProperties(element.GetType(), isSorted);
+		return TypeHelper.GetProperties(element.GetType(), includeInherited);
 	}
-	internal static IEnumerable<ClrProperty> GetAllProperties(this DependencyObject element)
+	internal static IEnumerable<ClrProperty> GetAttachedProperties(this DependencyObject element)
 	{
 		if (element == null)
 		{
 			throw new ArgumentNullException(StringTable.Get(1248516801));
 		}
-		return TypeHelper.GetProperties(element.GetType());
+		return TypeHelper.GetAttachedProperties(element.GetType());
 	}
 	/// <summary>
 	/// Counts every element in the subtree, the start element included, grouped by the full type
@@ -254,7 +253,7 @@ internal static class TreeEnumerables
 	{
 		if (element != null)
 		{
-			IPropertySource definition = TreeEnumerables.GetTypeInfo(element);
+			XamlTypeInfo definition = TreeEnumerables.GetTypeInfo(element);
 			string description = definition.GetFullName();
 			StatisticsItem statisticsItem;
 			if (!statistics.TryGetValue(description, out statisticsItem))

@@ -29,13 +29,13 @@ internal static class TypeHelper
 	/// <summary>
 	/// The attached properties the type itself declares. Types of this library report none.
 	/// </summary>
-	public static IEnumerable<ClrProperty> GetProperties(Type type)
+	public static IEnumerable<ClrProperty> GetAttachedProperties(Type type)
 	{
 		if (type == null)
 			throw new ArgumentNullException("type");
 		if (type.GetTypeInfo().Assembly == typeof(TypeHelper).GetTypeInfo().Assembly)
 			return new ClrProperty[0];
-		return IPropertySource.FromType(type).rf().Where(p => p.IsAttached());
+		return XamlTypeInfo.FromType(type).GetDeclaredProperties().Where(p => p.IsAttached());
 	}
 
 	/// <summary>
@@ -45,12 +45,12 @@ internal static class TypeHelper
 	{
 		if (type == null)
 			throw new ArgumentNullException("type");
-		var source = IPropertySource.FromType(type);
-		var properties = includeInherited ? source.GetAllProperties() : source.rf();
+		var source = XamlTypeInfo.FromType(type);
+		var properties = includeInherited ? source.GetAllProperties() : source.GetDeclaredProperties();
 		return properties.Where(p => !p.IsAttached());
 	}
 
-	public static bool IsAssignableFrom(Type type, IPropertySource source)
+	public static bool IsAssignableFrom(Type type, XamlTypeInfo source)
 	{
 		return type.GetTypeInfo().IsAssignableFrom(source.GetTypeInfo());
 	}

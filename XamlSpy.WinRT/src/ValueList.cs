@@ -1,6 +1,6 @@
 /*
- * The names of a dependency object type and of its creatable subclasses in the same assembly
- * (the built port of 002 DerivedTypeRegistry): the values a collection of that type may hold.
+ * The names of a dependency object type and of its creatable subclasses in the same assembly: the
+ * values a collection of that type may hold.
  */
 using System;
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ internal sealed class ValueList
 	public static ValueList CreateFor(Type type)
 	{
 		if (type == null)
-			throw new ArgumentNullException(StringDecoder.a(-1650833265));
+			throw new ArgumentNullException(StringDecoder.Decode(-1650833265));
 		var info = type.GetTypeInfo();
 		if (typeof(UIElement).GetTypeInfo().IsAssignableFrom(info))
 			return null;

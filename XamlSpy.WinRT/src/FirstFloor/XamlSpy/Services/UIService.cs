@@ -3,10 +3,10 @@
  * method resolves a GUID to a DependencyObject through DependencyTreeHelpers, runs the work on
  * that object's dispatcher with DispatcherHelper.Invoke, and converts the results into
  * serializable info objects. Property reads and edits all go through InvokeOnElement, which first
- * walks an optional backslash-separated property path and then hands the target to a
- * PropertyAccessor. Selection state lives in the adorners of PopupScope instances.
+ * walks an optional backslash-separated property path and then hands the target to its property
+ * provider. Selection state lives in the adorners of PopupScope instances.
  * SetCurrentSelection, the timer tick and the RPC selection methods share selectionSettings,
- * pendingAdorner and selectionTimer, and every selection change reaches the client through
+ * pendingScope and selectionTimer, and every selection change reaches the client through
  * RaiseSelectionChanged.
  */
 using System;
@@ -32,7 +32,7 @@ namespace FirstFloor.XamlSpy.Services {
         /// Scope last passed to SetCurrentSelection; the timer tick reads and clears it, and falls
         /// back to PopupScope.GetScope() when it is null.
         /// </summary>
-        private PopupScope pendingAdorner;
+        private PopupScope pendingScope;
         /// <summary>
         /// Null until SetSelectionSettings runs; the defaults stand in until then.
         /// </summary>
@@ -80,7 +80,7 @@ namespace FirstFloor.XamlSpy.Services {
         {
             // Stored even when element is null or already selected, so a pending tick reports from
             // the most recent scope.
-            this.pendingAdorner = scope;
+            this.pendingScope = scope;
             // the developer may elect to see the associated templated control instead
             // of the template
             if (element != null && this.GetSelectionSettings().SelectTemplatedParent)
@@ -118,13 +118,13 @@ namespace FirstFloor.XamlSpy.Services {
         private void OnSelectionTimerTick(object sender, object e)
         {
             selectionTimer.Stop();
-            PopupScope source = this.pendingAdorner;
+            PopupScope source = this.pendingScope;
             if (source == null)
             {
                 source = PopupScope.GetScope();
             }
             // Cleared so the next burst does not reuse a stale scope.
-            this.pendingAdorner = null;
+            this.pendingScope = null;
             this.RaiseSelectionChanged(source.GetAdorner().GetSelected());
         }
 
@@ -134,9 +134,9 @@ namespace FirstFloor.XamlSpy.Services {
             if (selectedItem != null)
             {
                 // send the selected item
-                Guid[] ancestorIds = TreeEnumerables.EnumerateVisualChildren(selectedItem).Select(s => TreeEnumerables.GetDependencyId(s)).ToArray();
+                Guid[] ancestorIds = TreeEnumerables.EnumerateAncestorsAndSelf(selectedItem).Select(s => TreeEnumerables.GetDependencyId(s)).ToArray();
                 // Sends the monitor ID and the ID sequence that
-                // TreeEnumerables.EnumerateVisualChildren and GetDependencyId produce for the
+                // TreeEnumerables.EnumerateAncestorsAndSelf and GetDependencyId produce for the
                 // element to the Explorer client.
                 ClientContext channel = ServiceContainer.GetInstance().GetClientContext();
                 channel.InvokeClient(ClientType.Explorer, "1248513951", "1248514017", new object[] { channel.GetClientId(), ancestorIds });
@@ -168,9 +168,9 @@ namespace FirstFloor.XamlSpy.Services {
         /// <returns>Type definition.</returns>
         public BaseTypeDefinitionInfo GetBaseTypeDefinition(int typeId)
         {
-            // Type IDs are resolved through IPropertySource.FromTypeId; the same lookup backs
+            // Type IDs are resolved through XamlTypeInfo.FromTypeId; the same lookup backs
             // GetTypeDefinitions and GetPropertyDefinitions.
-            return XamlSpyInfoExtensions.ToBaseTypeDefinitionInfo(IPropertySource.FromTypeId(typeId));
+            return XamlSpyInfoExtensions.ToBaseTypeDefinitionInfo(XamlTypeInfo.FromTypeId(typeId));
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace FirstFloor.XamlSpy.Services {
         public TypeDefinitionInfo[] GetTypeDefinitions(params int[] typeIds)
         {
             // Output order matches typeIds one for one; calling with no IDs yields an empty array.
-            return typeIds.Select(s => XamlSpyInfoExtensions.ToTypeDefinitionInfo(IPropertySource.FromTypeId(s))).ToArray();
+            return typeIds.Select(s => XamlSpyInfoExtensions.ToTypeDefinitionInfo(XamlTypeInfo.FromTypeId(s))).ToArray();
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace FirstFloor.XamlSpy.Services {
         {
             // Flattens the properties of all given types into one array in typeIds order, dropping
             // members that are obsolete or for which IsBrowsableAttributeSet is true.
-            return typeIds.SelectMany(s => IPropertySource.FromTypeId(s).GetAllProperties(), (s, t) => new {
+            return typeIds.SelectMany(s => XamlTypeInfo.FromTypeId(s).GetAllProperties(), (s, t) => new {
                 TypeId = s, MemberInfo = t
             }).Where(s => !s.MemberInfo.IsObsolete() && !s.MemberInfo.IsBrowsableAttributeSet()).Select(s => XamlSpyInfoExtensions.ToPropertyDefinitionInfo(s.MemberInfo)).ToArray();
         }
@@ -233,12 +233,12 @@ namespace FirstFloor.XamlSpy.Services {
         /// <returns>Property values.</returns>
         public PropertyValue[] SetPropertyValue(ObjectIdentifier objectId, string propertyName, string value, bool includeAttached)
         {
-            // The value travels as a string and the PropertyAccessor handles it. The method then
+            // The value travels as a string and the property provider handles it. The method then
             // returns the full refreshed value list rather than just the changed property.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyBase cache = ProviderSelector.SelectProvider(obj);
-                cache.SetValue(obj, propertyName, value);
-                return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
+                PropertyBase provider = ProviderSelector.SelectProvider(obj);
+                provider.SetValue(obj, propertyName, value);
+                return provider.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
         }
 
@@ -254,9 +254,9 @@ namespace FirstFloor.XamlSpy.Services {
             // Same flow as SetPropertyValue: the value is cleared, then the whole refreshed list
             // is returned.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyBase cache = ProviderSelector.SelectProvider(obj);
-                cache.ClearValue(obj, propertyName);
-                return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
+                PropertyBase provider = ProviderSelector.SelectProvider(obj);
+                provider.ClearValue(obj, propertyName);
+                return provider.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
         }
 
@@ -272,9 +272,9 @@ namespace FirstFloor.XamlSpy.Services {
             // The member is removed through the object's provider, then the refreshed value list
             // is returned so the client can redraw its grid.
             return this.InvokeOnElement(objectId, delegate(object obj) {
-                PropertyBase cache = ProviderSelector.SelectProvider(obj);
-                cache.RemoveMember(obj, memberName);
-                return cache.GetPropertyValues(objectId, obj, includeAttached).ToArray();
+                PropertyBase provider = ProviderSelector.SelectProvider(obj);
+                provider.RemoveMember(obj, memberName);
+                return provider.GetPropertyValues(objectId, obj, includeAttached).ToArray();
             });
         }
 
@@ -299,7 +299,7 @@ namespace FirstFloor.XamlSpy.Services {
             // An unknown ID returns null rather than throwing.
             DependencyObject obj = DependencyTreeHelpers.GetObject(id);
             if (obj != null)
-            return DispatcherHelper.Invoke(() => TreeEnumerables.EnumerateVisualChildren(obj).Select(s => TreeEnumerables.GetDependencyId(s)).ToArray(), obj.Dispatcher);
+            return DispatcherHelper.Invoke(() => TreeEnumerables.EnumerateAncestorsAndSelf(obj).Select(s => TreeEnumerables.GetDependencyId(s)).ToArray(), obj.Dispatcher);
             return null;
         }
 
@@ -312,7 +312,7 @@ namespace FirstFloor.XamlSpy.Services {
         {
             DependencyObject obj = DependencyTreeHelpers.GetObject(id);
             if (obj != null)
-                return DispatcherHelper.Invoke(() => TreeEnumerables.EnumerateAncestors(obj).Select(s => XamlSpyInfoExtensions.ToObjectInfo(s)).ToArray(), obj.Dispatcher);
+                return DispatcherHelper.Invoke(() => TreeEnumerables.EnumerateChildren(obj).Select(s => XamlSpyInfoExtensions.ToObjectInfo(s)).ToArray(), obj.Dispatcher);
             return null;
         }
 

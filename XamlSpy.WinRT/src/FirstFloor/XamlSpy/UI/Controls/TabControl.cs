@@ -14,7 +14,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 	/// </summary>
 	public class TabControl : ControlBase {
 		private EventHandler clickEvent;
-		private EventHandler<DraggingEventArgs> dragginEvent;
+		private EventHandler<DraggingEventArgs> draggingEvent;
 
 		private Grid root;
 		private Border iconBorder;
@@ -40,8 +40,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 		}
 
 		public event EventHandler<DraggingEventArgs> Dragging {
-			add { this.dragginEvent += value; }
-			remove { this.dragginEvent -= value; }
+			add { this.draggingEvent += value; }
+			remove { this.draggingEvent -= value; }
 		}
 
 		/// <summary>
@@ -138,8 +138,8 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 		private void RaiseDragging(Point size) {
 			wasDragging = true;
 
-			if (this.dragginEvent != null) {
-				this.dragginEvent(this, new DraggingEventArgs(size));
+			if (this.draggingEvent != null) {
+				this.draggingEvent(this, new DraggingEventArgs(size));
 			}
 		}
 
@@ -182,7 +182,7 @@ namespace FirstFloor.XamlSpy.UI.Controls {
 				iconData = string.Empty;
 			}
 
-			var path = (Path)IconFactory.LoadXaml(@"
+			var path = (Path)XamlLoader.LoadXaml(@"
 				<Path Stroke=""#ffffffff"" Canvas.Top=""1"" Canvas.Left=""1"" Stretch=""Uniform"" 
 				StrokeThickness=""1"" Height=""16"" Width=""16"" HorizontalAlignment=""Left"" VerticalAlignment=""Top"" StrokeLineJoin=""Round"" 
 				Data=""{0}"" />", new object[] { iconData });

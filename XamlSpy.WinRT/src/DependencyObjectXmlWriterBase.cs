@@ -14,7 +14,7 @@ using Windows.UI.Xaml.Media;
 /// Base for writers that render a dependency object tree as markup through one XmlWriter, which
 /// this instance owns and disposes.
 /// </summary>
-internal abstract class DistinctExtensions : IDisposable
+internal abstract class DependencyObjectXmlWriterBase : IDisposable
 {
 	private XmlWriter writer;
 	private bool isDisposed;
@@ -24,7 +24,7 @@ internal abstract class DistinctExtensions : IDisposable
 	/// <summary>
 	/// Both arguments are required; the limit flag starts cleared and depth starts at zero.
 	/// </summary>
-	protected DistinctExtensions(XmlWriter writer, WriterOptions options)
+	protected DependencyObjectXmlWriterBase(XmlWriter writer, WriterOptions options)
 	{
 		if (writer == null)
 		{
@@ -41,7 +41,7 @@ internal abstract class DistinctExtensions : IDisposable
 	protected abstract bool IsContentInline();
 	protected abstract bool ExcludesTemplates();
 	protected abstract bool ExcludesStyles();
-	~DistinctExtensions()
+	~DependencyObjectXmlWriterBase()
 	{
 		this.DisposeWriter(false);
 	}
@@ -62,7 +62,7 @@ internal abstract class DistinctExtensions : IDisposable
 	{
 		if (!this.isDisposed)
 		{
-			((IDisposable)this.writer).Dispose();
+			this.writer.Dispose();
 			this.writer = null;
 			this.isDisposed = true;
 		}
@@ -97,11 +97,11 @@ internal abstract class DistinctExtensions : IDisposable
 	}
 	protected void WriteAttributeString(string attributeName, string value)
 	{
-		this.writer.WriteAttributeString(attributeName, DistinctExtensions.StripInvalidChars(value));
+		this.writer.WriteAttributeString(attributeName, DependencyObjectXmlWriterBase.StripInvalidChars(value));
 	}
 	protected void WriteAttributeWithNamespace(string prefix, string localName, string uri, string value)
 	{
-		this.writer.WriteAttributeString(prefix, localName, uri, DistinctExtensions.StripInvalidChars(value));
+		this.writer.WriteAttributeString(prefix, localName, uri, DependencyObjectXmlWriterBase.StripInvalidChars(value));
 	}
 	protected void WriteEndElement()
 	{
@@ -168,8 +168,7 @@ internal abstract class DistinctExtensions : IDisposable
 				this.SetLimitReached(true);
 				return false;
 			}
-			int count = this.GetDepth();
-			this.SetDepth(count + 1);
+			this.SetDepth(this.GetDepth() + 1);
 		}
 		// Must be read before the start tag is written: only the outermost element, written while
 		// the writer is still at Start, gets the namespace declarations.
@@ -222,7 +221,7 @@ internal abstract class DistinctExtensions : IDisposable
 		// Attached and content properties are left out here; content is written separately by
 		// WriteObjectContent.
 		IEnumerable<ClrProperty> properties = from property in TreeEnumerables.GetProperties(element, true)
-		where !property.IsAttached() && !property.IsContent() && !DistinctExtensions.ShouldSkipProperty(property)
+		where !property.IsAttached() && !property.IsContent() && !DependencyObjectXmlWriterBase.ShouldSkipProperty(property)
 		orderby property.GetName()
 		select property;
 		// Properties taken from the visual parent's type are put ahead of the element's own, so on
@@ -232,20 +231,20 @@ internal abstract class DistinctExtensions : IDisposable
 			DependencyObject parent = VisualTreeHelper.GetParent(element);
 			if (parent != null)
 			{
-				properties = (from property in TypeHelper.GetProperties(parent.GetType())
+				properties = (from property in TypeHelper.GetAttachedProperties(parent.GetType())
 				orderby property.GetName()
 				select property).Concat(properties);
 			}
 		}
-		List<DistinctExtensions.PendingMember> pendingMembers = new List<DistinctExtensions.PendingMember>();
-		properties = DistinctExtensions.DistinctByKey<ClrProperty, string>(properties, property => property.GetName());
-		foreach (ClrProperty property2 in properties)
+		List<DependencyObjectXmlWriterBase.PendingMember> pendingMembers = new List<DependencyObjectXmlWriterBase.PendingMember>();
+		properties = DependencyObjectXmlWriterBase.DistinctByKey<ClrProperty, string>(properties, property => property.GetName());
+		foreach (ClrProperty property in properties)
 		{
 			try
 			{
 				// A getter that throws only drops that property; the rest of the element is still
 				// written.
-				value = property2.GetValue(element);
+				value = property.GetValue(element);
 			}
 			catch (Exception)
 			{
@@ -274,8 +273,8 @@ internal abstract class DistinctExtensions : IDisposable
 			{
 				if (collection.Count > 0)
 				{
-					DistinctExtensions.PendingMember member = new DistinctExtensions.PendingMember();
-					member.SetProperty(property2);
+					DependencyObjectXmlWriterBase.PendingMember member = new DependencyObjectXmlWriterBase.PendingMember();
+					member.SetProperty(property);
 					member.SetCollection(collection);
 					member.SetValue(value);
 					pendingMembers.Add(member);
@@ -283,12 +282,12 @@ internal abstract class DistinctExtensions : IDisposable
 			}
 			else if (resourceDictionary == null || ((ICollection<KeyValuePair<object, object>>)resourceDictionary).Count != 0)
 			{
-				if (!property2.IsReadOnly())
+				if (!property.IsReadOnly())
 				{
 					if (!this.GetOptions().GetIncludeAll())
 					{
 						Transform transform = value as Transform;
-						if (transform != null && DistinctExtensions.IsIdentityTransform(transform))
+						if (transform != null && DependencyObjectXmlWriterBase.IsIdentityTransform(transform))
 						{
 							continue;
 						}
@@ -297,14 +296,14 @@ internal abstract class DistinctExtensions : IDisposable
 					{
 						// Unless IncludeAll is set, values equal to the property default are
 						// omitted to keep the output short.
-						if (this.GetOptions().GetIncludeAll() || !property2.HasDefaultValue() || !property2.GetDefaultValue().Equals(value))
+						if (this.GetOptions().GetIncludeAll() || !property.HasDefaultValue() || !property.GetDefaultValue().Equals(value))
 						{
 							// Values that cannot be turned into a string become pending child
 							// elements instead of attributes.
-							if (!this.WriteAttributeValue(property2, value))
+							if (!this.WriteAttributeValue(property, value))
 							{
-								DistinctExtensions.PendingMember member = new DistinctExtensions.PendingMember();
-								member.SetProperty(property2);
+								DependencyObjectXmlWriterBase.PendingMember member = new DependencyObjectXmlWriterBase.PendingMember();
+								member.SetProperty(property);
 								member.SetValue(value);
 								pendingMembers.Add(member);
 							}
@@ -313,7 +312,7 @@ internal abstract class DistinctExtensions : IDisposable
 				}
 			}
 		}
-		foreach (DistinctExtensions.PendingMember current in pendingMembers)
+		foreach (DependencyObjectXmlWriterBase.PendingMember current in pendingMembers)
 		{
 			if (this.WriteComplexProperty(element, current.GetProperty()))
 			{
@@ -366,16 +365,16 @@ internal abstract class DistinctExtensions : IDisposable
 	}
 	private bool WriteObjectContent(DependencyObject element)
 	{
-		bool flag = true;
+		bool result = true;
 		// For framework elements the content is their visual children; for other objects it is the
 		// value of their first content property, if there is one.
 		if (element is FrameworkElement)
 		{
-			foreach (DependencyObject child in TreeEnumerables.EnumerateAncestors(element))
+			foreach (DependencyObject child in TreeEnumerables.EnumerateChildren(element))
 			{
 				if (!this.WriteObject(child))
 				{
-					flag = false;
+					result = false;
 					break;
 				}
 			}
@@ -386,10 +385,10 @@ internal abstract class DistinctExtensions : IDisposable
 			if (contentProperty != null)
 			{
 				object value = contentProperty.GetValue(element);
-				flag = this.WriteItem(value, false);
+				result = this.WriteItem(value, false);
 			}
 		}
-		return flag;
+		return result;
 	}
 	private bool WriteCollectionItems(ICollection collection)
 	{
@@ -415,14 +414,14 @@ internal abstract class DistinctExtensions : IDisposable
 			{
 				return this.WriteObject(dependencyObject);
 			}
-			string value2;
-			if (ValueSerializer.TryGetValueString(value, out value2))
+			string text;
+			if (ValueSerializer.TryGetValueString(value, out text))
 			{
 				if (writeElementBrackets)
 				{
 					this.WriteStartElement(TypeHelper.GetTypeName(value.GetType()), StringTable.Get(1248517565));
 				}
-				this.writer.WriteString(DistinctExtensions.StripInvalidChars(value2));
+				this.writer.WriteString(DependencyObjectXmlWriterBase.StripInvalidChars(text));
 				if (writeElementBrackets)
 				{
 					this.WriteEndElement();
@@ -442,7 +441,7 @@ internal abstract class DistinctExtensions : IDisposable
 		SolidColorBrush solidColorBrush = value as SolidColorBrush;
 		// A solid brush is written as a plain colour only when it carries nothing a colour string
 		// would lose: full opacity and no transforms other than an identity matrix.
-		if (solidColorBrush != null && solidColorBrush.Opacity == 1.0 && DistinctExtensions.IsIdentityTransform(((Brush)solidColorBrush).RelativeTransform) && DistinctExtensions.IsIdentityTransform(((Brush)solidColorBrush).Transform) && ValueSerializer.TryGetValueString(solidColorBrush.Color, out valueString))
+		if (solidColorBrush != null && solidColorBrush.Opacity == 1.0 && DependencyObjectXmlWriterBase.IsIdentityTransform(solidColorBrush.RelativeTransform) && DependencyObjectXmlWriterBase.IsIdentityTransform(solidColorBrush.Transform) && ValueSerializer.TryGetValueString(solidColorBrush.Color, out valueString))
 		{
 			this.WriteAttribute(property, valueString);
 			return true;
@@ -489,11 +488,10 @@ internal abstract class DistinctExtensions : IDisposable
 	private static string StripInvalidChars(string text)
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		string text2 = text;
-		for (int i = 0; i < text2.Length; i++)
+		for (int i = 0; i < text.Length; i++)
 		{
-			char c = text2[i];
-			if (DistinctExtensions.IsValidXmlChar((int)c))
+			char c = text[i];
+			if (DependencyObjectXmlWriterBase.IsValidXmlChar((int)c))
 			{
 				stringBuilder.Append(c);
 			}
