@@ -62,7 +62,7 @@ internal sealed partial class DerivedTypeRegistry : ValueDescriptor
     {
         if (type == null)
         {
-            throw new ArgumentNullException(StringDecoder.a(-1650833265));
+            throw new ArgumentNullException(StringDecoder.Decode(-1650833265));
         }
 
         var info = type.GetTypeInfo();

@@ -23,13 +23,13 @@ internal sealed partial class DynamicPropertyHost : DependencyObject {
   private DependencyProperty CreateShallowDependencyProperty(ReflectedProperty property) {
     // The tag is built from the owner and property names. It identifies one property, so each
     // owner/property pair is registered only once per host.
-    string tag = string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650833255), property.GetOwnerType().rj(), property.GetPropertyName());
+    string tag = string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650833255), property.GetOwnerType().rj(), property.GetPropertyName());
     DependencyProperty result;
 
     if (!this.customDependencyProperties.TryGetValue(tag, out result)) {
       // Registration names must be unique per owner type. A fresh Guid keeps two hosts, or equal
       // property names, from clashing.
-      string name = string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650833255), Guid.NewGuid(), property.GetPropertyName());
+      string name = string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650833255), Guid.NewGuid(), property.GetPropertyName());
       result = DependencyProperty.Register(name, typeof(Object), typeof(DynamicPropertyHost), new PropertyMetadata(new PropertyChangedCallback(DynamicPropertyHost.OnPropertyChanged)));
       this.customDependencyProperties[tag] = result;
     }

@@ -44,7 +44,7 @@ internal sealed class PeHeader
     {
         if (stream == null)
         {
-            throw new ArgumentNullException(StringDecoder.a(-1650828568));
+            throw new ArgumentNullException(StringDecoder.Decode(-1650828568));
         }
 
         long length = stream.Length;

@@ -28,7 +28,7 @@ internal sealed class PropertyNameComparer : EqualityComparer<ReflectedProperty>
     {
         if (obj == null)
         {
-            throw new ArgumentNullException(StringDecoder.a(-1650828553));
+            throw new ArgumentNullException(StringDecoder.Decode(-1650828553));
         }
 
         return obj.GetPropertyName().GetHashCode();

@@ -178,7 +178,7 @@ internal sealed class ReflectedProperty {
     /// <returns>The property value.</returns>
     public object GetValue(object instance) {
         if (instance == null) {
-            throw new ArgumentNullException(StringDecoder.a(-1650828442));
+            throw new ArgumentNullException(StringDecoder.Decode(-1650828442));
         }
 
         // The dependency property is tried first. If it fails or does not apply, the CLR property
@@ -214,7 +214,7 @@ internal sealed class ReflectedProperty {
             return this.GetClrProperty().GetValue(instance);
         }
 
-        throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828453), this.GetPropertyName()));
+        throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828453), this.GetPropertyName()));
     }
 
     /// <summary>
@@ -224,13 +224,13 @@ internal sealed class ReflectedProperty {
     /// <param name="propertyObject">The value.</param>
     public void SetValue(object instance, object propertyObject) {
         if (instance == null) {
-            throw new ArgumentNullException(StringDecoder.a(-1650828370));
+            throw new ArgumentNullException(StringDecoder.Decode(-1650828370));
         }
 
         // Read-only is checked first. An attached property without a static setter cannot be
         // written even when the target is a DependencyObject.
         if (this.IsReadOnly()) {
-            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828381), this.GetPropertyName()));
+            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828381), this.GetPropertyName()));
         }
 
         if (this.GetDependencyProperty() != null) {
@@ -239,17 +239,17 @@ internal sealed class ReflectedProperty {
             if (dependencyObject != null) {
                 dependencyObject.SetValue(this.GetDependencyProperty(), propertyObject);
             } else {
-                throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828413), this.GetPropertyName()));
+                throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828413), this.GetPropertyName()));
             }
         } else if (this.GetClrProperty() != null) {
             this.GetClrProperty().SetValue(instance, propertyObject);
         } else {
-            throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828757), this.GetPropertyName()));
+            throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828757), this.GetPropertyName()));
         }
     }
 
     public override sealed string ToString() {
-        return string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828674), this.GetPropertyName(), this.GetValueType().rj());
+        return string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828674), this.GetPropertyName(), this.GetValueType().rj());
     }
 
     /// <summary>
@@ -265,14 +265,14 @@ internal sealed class ReflectedProperty {
         // property. Anything else is taken to be an ordinary CLR property.
         if (info.PropertyType == typeof(DependencyProperty)) {
             var propertyName = info.Name;
-            if (propertyName.EndsWith(StringDecoder.a(-1650828431))) {
+            if (propertyName.EndsWith(StringDecoder.Decode(-1650828431))) {
                 // This strips the suffix tested just above. The 8 must match that suffix's length.
                 propertyName = propertyName.Substring(0, propertyName.Length - 8);
             }
 
             // check for attached property
-            var getter = declaringTypeInfo.DeclaredMethods.Where(m => m.Name == string.Format(StringDecoder.a(-1650828529), propertyName) && m.IsStatic).FirstOrDefault();
-            var setter = declaringTypeInfo.DeclaredMethods.Where(m => m.Name == string.Format(StringDecoder.a(-1650828542), propertyName) && m.IsStatic).FirstOrDefault();
+            var getter = declaringTypeInfo.DeclaredMethods.Where(m => m.Name == string.Format(StringDecoder.Decode(-1650828529), propertyName) && m.IsStatic).FirstOrDefault();
+            var setter = declaringTypeInfo.DeclaredMethods.Where(m => m.Name == string.Format(StringDecoder.Decode(-1650828542), propertyName) && m.IsStatic).FirstOrDefault();
 
             Type propertyType;
 
@@ -289,7 +289,7 @@ internal sealed class ReflectedProperty {
             var returnValue = new ReflectedProperty();
             // The name combines the declaring type and the stripped name, so attached properties
             // from different owners stay distinct.
-            returnValue.SetPropertyName(string.Format(StringDecoder.a(-1650833255), declaringTypeInfo.Name, propertyName));
+            returnValue.SetPropertyName(string.Format(StringDecoder.Decode(-1650833255), declaringTypeInfo.Name, propertyName));
             returnValue.SetValueType(PropertyIndex.a(propertyType));
             returnValue.SetClrProperty(null);
             returnValue.SetOwnerType(PropertyIndex.a(info.DeclaringType));
@@ -310,7 +310,7 @@ internal sealed class ReflectedProperty {
 
             // dependency property
             property.SetDependencyProperty(declaringTypeInfo.DeclaredProperties
-                .Where(p => p.PropertyType == typeof(DependencyProperty) && p.GetMethod != null && p.GetMethod.IsStatic && p.Name == string.Concat(info.Name, StringDecoder.a(-1650828431)))
+                .Where(p => p.PropertyType == typeof(DependencyProperty) && p.GetMethod != null && p.GetMethod.IsStatic && p.Name == string.Concat(info.Name, StringDecoder.Decode(-1650828431)))
                 .Select(p => (DependencyProperty)p.GetValue(null))
                 .FirstOrDefault());
         }
@@ -338,14 +338,14 @@ internal sealed class ReflectedProperty {
         var declaringType = field.DeclaringType.GetTypeInfo();
         var propertyName = field.Name;
 
-        if (propertyName.EndsWith(StringDecoder.a(-1650828431), StringComparison.Ordinal)) {
+        if (propertyName.EndsWith(StringDecoder.Decode(-1650828431), StringComparison.Ordinal)) {
             // This strips the suffix tested just above. The 8 must match that suffix's length.
             propertyName = propertyName.Substring(0, propertyName.Length - 8);
         }
 
         // check for attached property
-        var getter = declaringType.DeclaredMethods.Where(m => m.IsStatic && m.Name == string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828529), propertyName)).FirstOrDefault();
-        var setter = declaringType.DeclaredMethods.Where(m => m.IsStatic && m.Name == string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650828542), propertyName)).FirstOrDefault();
+        var getter = declaringType.DeclaredMethods.Where(m => m.IsStatic && m.Name == string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828529), propertyName)).FirstOrDefault();
+        var setter = declaringType.DeclaredMethods.Where(m => m.IsStatic && m.Name == string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650828542), propertyName)).FirstOrDefault();
 
         Type propertyType;
 
@@ -360,7 +360,7 @@ internal sealed class ReflectedProperty {
         }
 
         ReflectedProperty returnValue = new ReflectedProperty();
-        returnValue.SetPropertyName(string.Format(CultureInfo.InvariantCulture, StringDecoder.a(-1650833255), declaringType.Name, propertyName));
+        returnValue.SetPropertyName(string.Format(CultureInfo.InvariantCulture, StringDecoder.Decode(-1650833255), declaringType.Name, propertyName));
         returnValue.SetValueType(PropertyIndex.a(propertyType));
         returnValue.SetClrProperty(null);
         returnValue.SetOwnerType(PropertyIndex.a(field.DeclaringType));
@@ -381,11 +381,11 @@ internal sealed class ReflectedProperty {
             return true;
         }
 
-        if (declaringTypeName == StringDecoder.a(-1650828714)) {
+        if (declaringTypeName == StringDecoder.Decode(-1650828714)) {
             return true;
         }
 
-        if (declaringTypeName == StringDecoder.a(-1650828618) && propertyName == StringDecoder.a(-1650828663)) {
+        if (declaringTypeName == StringDecoder.Decode(-1650828618) && propertyName == StringDecoder.Decode(-1650828663)) {
             return true;
         }
 
@@ -432,7 +432,7 @@ internal sealed class ReflectedProperty {
     /// </summary>
     public bool IsValidValue(object instance) {
         if (instance == null) {
-            throw new ArgumentNullException(StringDecoder.a(-1650828670));
+            throw new ArgumentNullException(StringDecoder.Decode(-1650828670));
         }
 
         return true;

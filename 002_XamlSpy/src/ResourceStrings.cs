@@ -11,86 +11,86 @@ using Windows.UI.Xaml;
 internal static class ResourceStrings {
 
     public static string GetText01() {
-        return StringDecoder.a(-1650827693);
+        return StringDecoder.Decode(-1650827693);
     }
 
     public static string GetText02() {
-        return StringDecoder.a(-1650827428);
+        return StringDecoder.Decode(-1650827428);
     }
 
     public static string GetText03() {
-        return StringDecoder.a(-1650827758);
+        return StringDecoder.Decode(-1650827758);
     }
 
     public static string GetText04() {
-        return StringDecoder.a(-1650827604);
+        return StringDecoder.Decode(-1650827604);
     }
 
     public static string GetText05() {
-        return StringDecoder.a(-1650827327);
+        return StringDecoder.Decode(-1650827327);
     }
 
     public static string GetText06() {
-        return StringDecoder.a(-1650827544);
+        return StringDecoder.Decode(-1650827544);
     }
 
     public static string GetText07() {
-        return StringDecoder.a(-1650829012);
+        return StringDecoder.Decode(-1650829012);
     }
 
     public static string GetText08() {
-        return StringDecoder.a(-1650828260);
+        return StringDecoder.Decode(-1650828260);
     }
 
     public static string GetText09() {
-        return StringDecoder.a(-1650829052);
+        return StringDecoder.Decode(-1650829052);
     }
 
     public static string GetText10() {
-        return StringDecoder.a(-1650828954);
+        return StringDecoder.Decode(-1650828954);
     }
 
     public static string GetText11() {
-        return StringDecoder.a(-1650828870);
+        return StringDecoder.Decode(-1650828870);
     }
 
     public static string GetText12() {
-        return StringDecoder.a(-1650828923);
+        return StringDecoder.Decode(-1650828923);
     }
 
     public static string GetText13() {
-        return StringDecoder.a(-1650828845);
+        return StringDecoder.Decode(-1650828845);
     }
 
     public static string GetText14() {
-        return StringDecoder.a(-1650829249);
+        return StringDecoder.Decode(-1650829249);
     }
 
     public static string GetText15() {
-        return StringDecoder.a(-1650829296);
+        return StringDecoder.Decode(-1650829296);
     }
 
     public static string GetText16() {
-        return StringDecoder.a(-1650829200);
+        return StringDecoder.Decode(-1650829200);
     }
 
     public static string GetText17() {
-        return StringDecoder.a(-1650829239);
+        return StringDecoder.Decode(-1650829239);
     }
 
     public static string GetText18() {
-        return StringDecoder.a(-1650829141);
+        return StringDecoder.Decode(-1650829141);
     }
 
     public static string GetText19() {
-        return StringDecoder.a(-1650829062);
+        return StringDecoder.Decode(-1650829062);
     }
 
     public static string GetText20() {
-        return StringDecoder.a(-1650829085);
+        return StringDecoder.Decode(-1650829085);
     }
 
     public static string GetText21() {
-        return StringDecoder.a(-1650828508);
+        return StringDecoder.Decode(-1650828508);
     }
 }

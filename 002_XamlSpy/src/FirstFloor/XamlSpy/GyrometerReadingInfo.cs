@@ -26,7 +26,7 @@ namespace FirstFloor.XamlSpy {
         }
 
         public override string ToString() {
-            return StringDecoder.a(-1650834545);
+            return StringDecoder.Decode(-1650834545);
         }
     }
 }

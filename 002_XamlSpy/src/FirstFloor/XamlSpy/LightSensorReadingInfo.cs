@@ -20,7 +20,7 @@ namespace FirstFloor.XamlSpy {
         }
 
         public override string ToString() {
-            return StringDecoder.a(-1650828237);
+            return StringDecoder.Decode(-1650828237);
         }
     }
 }

@@ -39,14 +39,14 @@ namespace FirstFloor.XamlSpy.Networking {
             string text = this.GetType().Name;
             string message = this.Message;
             if (message != null && message.Length > 0) {
-                text = text + StringDecoder.a(-1650828053) + message;
+                text = text + StringDecoder.Decode(-1650828053) + message;
             }
 
             Exception inner = this.InnerException;
             if (inner != null) {
                 // The inner exception is formatted in full and wrapped in separator text before
                 // the remote trace is appended.
-                text = text + StringDecoder.a(-1650828062) + inner.ToString() + Environment.NewLine + StringDecoder.a(-1650828079) + Environment.NewLine;
+                text = text + StringDecoder.Decode(-1650828062) + inner.ToString() + Environment.NewLine + StringDecoder.Decode(-1650828079) + Environment.NewLine;
             }
 
             string stackTrace = this.StackTrace;
