@@ -1,6 +1,6 @@
 /*
  * The obfuscator's string table of the extension. Its strings are hidden and stay so: every
- * lookup returns "_" + id (PLAN decision 1), and the files that must agree with a hidden name (the
+ * lookup returns "_" + id, and the files that must agree with a hidden name (the
  * ToolWindowStrings resource and keys, the NLog configuration file) use that same form.
  */
 using System.Globalization;

@@ -25,7 +25,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation
         #region Properties
 
         [Import]
-        private SpyServiceProvider Sp { get; set; }
+        private SpyServiceProvider ServiceProvider { get; set; }
 
         [Import]
         private Config Config { get; set; }
@@ -50,7 +50,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation
         /// <inheritdoc />
         protected override void OnExecute(object parameter)
         {
-            var writer = Sp.GetService<OutputPaneWriter>();
+            var writer = ServiceProvider.GetService<OutputPaneWriter>();
             writer.ShowPane();
 
             // The project can be null when no solution is open, and that case lands in the catch
@@ -75,7 +75,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Presentation
         /// </summary>
         private Project GetActiveProject()
         {
-            var dte = Sp.GetDTE();
+            var dte = ServiceProvider.GetDTE();
             if (dte != null && dte.Solution.IsOpen)
             {
                 var projects = dte.ActiveSolutionProjects as IEnumerable;

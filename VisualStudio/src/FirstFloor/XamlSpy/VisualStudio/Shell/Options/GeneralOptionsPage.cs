@@ -570,7 +570,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 			config.Service.Port = this.ServicePort;
 			config.Service.Password = this.ServicePassword;
 			// A null preferred public address is stored as null rather than dereferenced.
-			config.Service.PreferredNonLocalAddress = this.ServicePreferredPublicAddress == null ? (string)null : this.ServicePreferredPublicAddress.Address;
+			config.Service.PreferredNonLocalAddress = this.ServicePreferredPublicAddress == null ? null : this.ServicePreferredPublicAddress.Address;
 			config.Service.EnablePolicyServer = this.EnablePolicyServer == YesNo.Yes;
 			config.Service.AllowRemoteConnections = this.EnableRemoteDebugging == YesNo.Yes;
 
