@@ -2,7 +2,7 @@ using System.Globalization;
 
 /// <summary>
 /// The obfuscator's string lookup. The strings it hid are not part of this build, so every lookup
-/// gives "_" and the id (PLAN.md decision 1).
+/// gives "_" and the id.
 /// </summary>
 internal static class ResourceStringReader
 {
