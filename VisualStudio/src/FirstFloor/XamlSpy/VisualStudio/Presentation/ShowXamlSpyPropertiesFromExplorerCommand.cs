@@ -8,13 +8,13 @@ using Microsoft.VisualStudio.Shell.Interop;
 namespace FirstFloor.XamlSpy.VisualStudio.Presentation
 {
     [Export(typeof (ShellCommand))]
-    public class ShowXamlSpyProperties2Command : ShellCommand
+    public class ShowXamlSpyPropertiesFromExplorerCommand : ShellCommand
     {
         /// <summary>
         /// Unlike the other properties command, this one is not global, so it only applies in its
         /// own command context.
         /// </summary>
-        public ShowXamlSpyProperties2Command()
+        public ShowXamlSpyPropertiesFromExplorerCommand()
             : base(CommandIdentifiers.XamlSpyCommandSet, 297, null)
         {
             this.IsGlobalCommand = false;
