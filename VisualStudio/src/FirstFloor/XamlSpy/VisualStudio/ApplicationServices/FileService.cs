@@ -91,10 +91,10 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
         /// </summary>
         public void OpenFile(string localPath, bool openWith)
         {
-            DTE dTE = this.serviceProvider.GetDTE();
-            if (dTE != null)
+            DTE dte = this.serviceProvider.GetDTE();
+            if (dte != null)
             {
-                this.OpenDocument(dTE, localPath, openWith);
+                this.OpenDocument(dte, localPath, openWith);
             }
         }
 
@@ -103,11 +103,11 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
             // The local copy is fetched before DTE is checked. The record is added only after the
             // document has been opened.
             LocalPath localPath = await FileSystemExtensions.GetOrCreateLocalFilePathAsync(fs, entry, LocalFileOptions.None, null);
-            DTE dTE = this.ServiceProvider.GetDTE();
-            if (dTE != null)
+            DTE dte = this.ServiceProvider.GetDTE();
+            if (dte != null)
             {
-                this.OpenDocument(dTE, localPath.Path, openWith);
-                this.RegisterPendingUpdate(dTE, fs, entry, localPath);
+                this.OpenDocument(dte, localPath.Path, openWith);
+                this.RegisterPendingUpdate(dte, fs, entry, localPath);
             }
         }
 
@@ -123,21 +123,18 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
             pendingFile.LocalFilePath = local.Path;
             pendingFile.FileSystem = fs;
             pendingFile.RemotePath = entry.Path;
-            string key = pendingFile.LocalFilePath;
-            object obj = this.syncLock;
-            lock (obj)
+            lock (this.syncLock)
             {
                 // Assigning through the indexer replaces an earlier record for the same local path
                 // instead of throwing on a duplicate key.
-                this.pendingUpdates[key] = pendingFile;
+                this.pendingUpdates[pendingFile.LocalFilePath] = pendingFile;
             }
             this.AttachDocumentEvents(dte);
         }
 
         private void RemovePendingUpdate(Document document)
         {
-            object obj = this.syncLock;
-            lock (obj)
+            lock (this.syncLock)
             {
                 // Removing a path that was never registered does nothing.
                 this.pendingUpdates.Remove(document.FullName);
@@ -153,8 +150,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
         {
             string fullName = document.FullName;
             PendingFile pendingFile;
-            object obj = this.syncLock;
-            lock (obj)
+            lock (this.syncLock)
             {
                 if (!this.pendingUpdates.TryGetValue(fullName, out pendingFile))
                 {

@@ -35,13 +35,12 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
             var currentCulture = Thread.CurrentThread.CurrentCulture;
             // The resource set name is the assembly name plus a fixed suffix.
             var resourceManager = new ResourceManager(assembly.GetName().Name + StringDecoder.GetString(1355813372), assembly);
-            List<string> result;
             try
             {
                 // GetResourceSet creates the set if needed and falls back to parent cultures. Only
                 // entries whose value is a MemoryStream count as icons. The finally block releases
                 // the manager's resources even if enumeration throws.
-                result = new List<string>(from dictionaryEntry in resourceManager.GetResourceSet(currentCulture, true, true).OfType<System.Collections.DictionaryEntry>()
+                return new List<string>(from dictionaryEntry in resourceManager.GetResourceSet(currentCulture, true, true).OfType<System.Collections.DictionaryEntry>()
                 where dictionaryEntry.Value is MemoryStream
                 select (string)dictionaryEntry.Key);
             }
@@ -49,7 +48,6 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
             {
                 resourceManager.ReleaseAllResources();
             }
-            return result;
         }
 
         public ImageSource GetIcon(string name)
@@ -68,7 +66,6 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
             try
             {
                 var resourceStream = Application.GetResourceStream(TextFormatter.FormatRelativeUri(StringDecoder.GetString(1355813349), new object[] { name }));
-                ImageSource result;
                 using (resourceStream.Stream)
                 {
                     var bitmapImage = new BitmapImage();
@@ -80,9 +77,8 @@ namespace FirstFloor.XamlSpy.VisualStudio.ApplicationServices
                     bitmapImage.StreamSource = resourceStream.Stream;
                     bitmapImage.EndInit();
                     bitmapImage.Freeze();
-                    result = bitmapImage;
+                    return bitmapImage;
                 }
-                return result;
             }
             catch (Exception)
             {

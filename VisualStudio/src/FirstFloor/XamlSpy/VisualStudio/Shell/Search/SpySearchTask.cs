@@ -23,8 +23,8 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Search
         protected override void OnStartSearch()
         {
             ThreadHelper.Generic.BeginInvoke(delegate {
-                ExplorerViewModel exportedValue = ((XamlSpyPowerToolsPackage) this.toolWindow.Package).GetCompositionContainer().GetExportedValue<ExplorerViewModel>();
-                if (exportedValue != null)
+                ExplorerViewModel explorer = ((XamlSpyPowerToolsPackage) this.toolWindow.Package).GetCompositionContainer().GetExportedValue<ExplorerViewModel>();
+                if (explorer != null)
                 {
                     // Flags start empty and each checked toggle adds its bit. For example, Package
                     // and UI checked give Package | UI, and with nothing checked the value stays
@@ -48,9 +48,9 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Search
                     }
                     // The options and the term are both stored before StartSearch, so the search
                     // it starts already sees them.
-                    exportedValue.SearchOptions = options;
-                    exportedValue.SearchTerm = base.SearchQuery.SearchString;
-                    exportedValue.StartSearch();
+                    explorer.SearchOptions = options;
+                    explorer.SearchTerm = base.SearchQuery.SearchString;
+                    explorer.StartSearch();
                 }
             });
             base.OnStartSearch();
