@@ -94,18 +94,18 @@ namespace FirstFloor.XamlSpy.VisualStudio
                 if (searchOptionsEnum == null)
                 {
                     var list = new List<IVsWindowSearchOption>();
-                    list.Add((IVsWindowSearchOption)SearchOptionPackage);
-                    list.Add((IVsWindowSearchOption)SearchOptionStorage);
+                    list.Add(SearchOptionPackage);
+                    list.Add(SearchOptionStorage);
                     // The resources option sits between Behavior and UI so the options keep a
                     // fixed display order.
                     if (XamlResourceService.IsEnabled && !LicenseInfo.Current().IsExpiredNow())
                     {
-                        list.Add((IVsWindowSearchOption)SearchOptionResources);
+                        list.Add(SearchOptionResources);
                     }
-                    list.Add((IVsWindowSearchOption)SearchOptionUI);
+                    list.Add(SearchOptionUI);
                     searchOptionsEnum = new WindowSearchOptionEnumerator(list);
                 }
-                return (IVsEnumWindowSearchOptions)searchOptionsEnum;
+                return searchOptionsEnum;
             }
         }
 

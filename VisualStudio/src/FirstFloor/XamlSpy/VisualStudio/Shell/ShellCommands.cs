@@ -39,7 +39,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell
             };
             // 310 is decimal, which is 0x136, between RefreshProperties at 0x133 and
             // ResetPropertyValue at 0x137. Likewise 260 is 0x104 and 150 is 0x96.
-            this.ClearPropertyValue = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 310, ((HierarchicalViewModel) explorer).ClearSelectedPropertyValueCommand);
+            this.ClearPropertyValue = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 310, explorer.ClearSelectedPropertyValueCommand);
             // Copy, Cut, Delete, Paste, Rename and Help use the shell's standard command set
             // rather than the extension's group. Once a tool window registers them, the shell's
             // own items and keys for these actions reach the explorer.
@@ -52,12 +52,11 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell
             this.Delete = new ShellCommand(VSConstants.GUID_VSStandardCommandSet97, 0x11, explorer.FileSystem.DeleteCommand) {
                 HideWhenDisabled = true
             };
-            // The cast selects the commands declared on HierarchicalViewModel. The navigation
-            // items do not set HideWhenDisabled, so they stay visible but disabled when there is
-            // nowhere to go.
-            this.GoBack = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 260, ((HierarchicalViewModel) explorer).GoBackCommand);
-            this.GoForward = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x105, ((HierarchicalViewModel) explorer).GoForwardCommand);
-            this.GoHome = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x106, ((HierarchicalViewModel) explorer).GoHomeCommand);
+            // The navigation items do not set HideWhenDisabled, so they stay visible but disabled
+            // when there is nowhere to go.
+            this.GoBack = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 260, explorer.GoBackCommand);
+            this.GoForward = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x105, explorer.GoForwardCommand);
+            this.GoHome = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x106, explorer.GoHomeCommand);
             this.Help = new ShellCommand(VSConstants.GUID_VSStandardCommandSet97, 0x179, explorer.HelpCommand);
             this.OpenFile = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x108, explorer.FileSystem.OpenFileCommand) {
                 HideWhenDisabled = true
@@ -87,16 +86,16 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell
             this.Paste = new ShellCommand(VSConstants.GUID_VSStandardCommandSet97, 0x1a, explorer.FileSystem.PasteCommand) {
                 HideWhenDisabled = true
             };
-            this.RefreshNode = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x103, ((HierarchicalViewModel) explorer).RefreshNodeCommand);
-            this.RefreshProperties = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x133, ((HierarchicalViewModel) explorer).RefreshNodePropertiesCommand);
-            this.Rename = new ShellCommand(VSConstants.GUID_VSStandardCommandSet97, 150, ((HierarchicalViewModel) explorer).RenameCommand) {
+            this.RefreshNode = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x103, explorer.RefreshNodeCommand);
+            this.RefreshProperties = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x133, explorer.RefreshNodePropertiesCommand);
+            this.Rename = new ShellCommand(VSConstants.GUID_VSStandardCommandSet97, 150, explorer.RenameCommand) {
                 HideWhenDisabled = true
             };
-            this.ResetPropertyValue = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x137, ((HierarchicalViewModel) explorer).ResetSelectedPropertyValueCommand);
+            this.ResetPropertyValue = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x137, explorer.ResetSelectedPropertyValueCommand);
             this.Restore = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x112, explorer.FileSystem.RestoreCommand) {
                 HideWhenDisabled = true
             };
-            this.ScopeToThis = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x107, ((HierarchicalViewModel) explorer).ScopeToThisCommand);
+            this.ScopeToThis = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x107, explorer.ScopeToThisCommand);
             this.StartApp = new ShellCommand(CommandIdentifiers.guidXamlSpyPowerToolsCmdSet, 0x123, explorer.Apps.StartAppCommand) {
                 HideWhenDisabled = true
             };

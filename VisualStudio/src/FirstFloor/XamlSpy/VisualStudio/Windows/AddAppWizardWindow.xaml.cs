@@ -25,7 +25,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
             this.InitializeComponent();
             this.vm = vm;
             base.DataContext = vm;
-            ((WizardViewModel) vm).RequestClose += new EventHandler<RequestCloseEventArgs>(this.OnRequestClose);
+            vm.RequestClose += new EventHandler<RequestCloseEventArgs>(this.OnRequestClose);
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
-            ((WizardViewModel) this.vm).RequestClose -= new EventHandler<RequestCloseEventArgs>(this.OnRequestClose);
+            this.vm.RequestClose -= new EventHandler<RequestCloseEventArgs>(this.OnRequestClose);
         }
 
         private void OnButtonClick(object sender, RoutedEventArgs e)
@@ -45,9 +45,9 @@ namespace FirstFloor.XamlSpy.VisualStudio.Windows
 
         private void OnListItemClick(object sender, MouseButtonEventArgs e)
         {
-            if (((WizardViewModel) this.vm).Page != null)
+            if (this.vm.Page != null)
             {
-                DisplayableCommand applyCommand = ((WizardViewModel) this.vm).Page.ApplyCommand;
+                DisplayableCommand applyCommand = this.vm.Page.ApplyCommand;
                 if (applyCommand.Command.CanExecute(null))
                 {
                     applyCommand.Command.Execute(null);
