@@ -92,7 +92,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 		[DisplayName("Port")]
 		[Category("XAML Spy Service")]
 		[Description("Specifies the TCP port the service is listening on (requires a XAML Spy Service restart).")]
-		[DefaultValue(4530)]
+		[DefaultValue(ServiceSection.DefaultPort)]
 		public int ServicePort
 		{ 
 			get
@@ -160,7 +160,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 				// since become invalid does not throw.
 				if (this.decompiler_dotpeek != value)
 				{
-					this.decompiler_dotpeek = this.ValidateTexteditorPath(new DotPeek(), value);
+					this.decompiler_dotpeek = this.ValidateDecompilerPath(new DotPeek(), value);
 				}
 			}
 		}
@@ -183,7 +183,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 			{
 				if (this.decompiler_ilspy != value)
 				{
-					this.decompiler_ilspy = this.ValidateTexteditorPath(new ILSpy(), value);
+					this.decompiler_ilspy = this.ValidateDecompilerPath(new ILSpy(), value);
 				}
 			}
 		}
@@ -206,7 +206,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 			{
 				if (this.decompiler_justdecompile != value)
 				{
-					this.decompiler_justdecompile = this.ValidateTexteditorPath(new JustDecompile(), value);
+					this.decompiler_justdecompile = this.ValidateDecompilerPath(new JustDecompile(), value);
 				}
 			}
 		}
@@ -229,7 +229,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 			{
 				if (this.decompiler_reflector != value)
 				{
-					this.decompiler_reflector = this.ValidateTexteditorPath(new Reflector(), value);
+					this.decompiler_reflector = this.ValidateDecompilerPath(new Reflector(), value);
 				}
 			}
 		}
@@ -427,7 +427,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 			return config;
 		}
 
-		private string ValidateTexteditorPath(IDecompiler decompiler, string path)
+		private string ValidateDecompilerPath(IDecompiler decompiler, string path)
 		{
 			if (string.IsNullOrEmpty(path))
 			{
@@ -456,41 +456,41 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 
 		private void SetDefaultValuesFromConfig()
 		{
-			Config view = GetConfig();
-			decompiler_dotpeek = view.Decompiler.DotPeekPath;
-			decompiler_ilspy = view.Decompiler.ILSpyPath;
-			decompiler_justdecompile = view.Decompiler.JustDecompilePath;
-			decompiler_reflector = view.Decompiler.ReflectorPath;
+			Config config = GetConfig();
+			decompiler_dotpeek = config.Decompiler.DotPeekPath;
+			decompiler_ilspy = config.Decompiler.ILSpyPath;
+			decompiler_justdecompile = config.Decompiler.JustDecompilePath;
+			decompiler_reflector = config.Decompiler.ReflectorPath;
 
-			ServiceAddress = HostAddress.FromAddress(view.Service.Address);
+			ServiceAddress = HostAddress.FromAddress(config.Service.Address);
 			// An out-of-range stored port is skipped, since the setter would throw; the page then
 			// keeps its previous port value, or 0 on a first load.
-			if (NetworkingUtility.IsValidPort(view.Service.Port))
+			if (NetworkingUtility.IsValidPort(config.Service.Port))
 			{
-				ServicePort = view.Service.Port;
+				ServicePort = config.Service.Port;
 			}
-			ServicePassword = view.Service.Password;
-			ServicePreferredPublicAddress = HostAddress.FromAddress(view.Service.PreferredNonLocalAddress);
-			EnablePolicyServer = (view.Service.EnablePolicyServer ? YesNo.Yes : YesNo.No);
-			EnableRemoteDebugging = (view.Service.AllowRemoteConnections ? YesNo.Yes : YesNo.No);
+			ServicePassword = config.Service.Password;
+			ServicePreferredPublicAddress = HostAddress.FromAddress(config.Service.PreferredNonLocalAddress);
+			EnablePolicyServer = (config.Service.EnablePolicyServer ? YesNo.Yes : YesNo.No);
+			EnableRemoteDebugging = (config.Service.AllowRemoteConnections ? YesNo.Yes : YesNo.No);
 
-			AutoCollapseAll = (view.Explorer.AutoCollapseAll ? YesNo.Yes : YesNo.No);
-			AutoGotoSource = (view.Explorer.AutoGotoSource ? YesNo.Yes : YesNo.No);
-			AutoSelectTemplatedParent = (view.Explorer.AutoSelectTemplatedParent ? YesNo.Yes : YesNo.No);
-			ShowNoAppsMessage = (view.Explorer.ShowNoAppsMessage ? YesNo.Yes : YesNo.No);
+			AutoCollapseAll = (config.Explorer.AutoCollapseAll ? YesNo.Yes : YesNo.No);
+			AutoGotoSource = (config.Explorer.AutoGotoSource ? YesNo.Yes : YesNo.No);
+			AutoSelectTemplatedParent = (config.Explorer.AutoSelectTemplatedParent ? YesNo.Yes : YesNo.No);
+			ShowNoAppsMessage = (config.Explorer.ShowNoAppsMessage ? YesNo.Yes : YesNo.No);
 
-			CheckForUpdates = (view.General.CheckForUpdates ? YesNo.Yes : YesNo.No);
+			CheckForUpdates = (config.General.CheckForUpdates ? YesNo.Yes : YesNo.No);
 			// Assigned to the field, not the property, so loading does not run validation or set
 			// the build-settings changed flag.
-			buildConfiguration = view.General.BuildConfiguration;
-			GenerateXamlSourceCodeLineInfo = (view.General.GenerateXamlSourceCodeLineInfo ? YesNo.Yes : YesNo.No);
-			RenderCuesInPopup = (view.General.RenderCuesInPopup ? YesNo.Yes : YesNo.No);
+			buildConfiguration = config.General.BuildConfiguration;
+			GenerateXamlSourceCodeLineInfo = (config.General.GenerateXamlSourceCodeLineInfo ? YesNo.Yes : YesNo.No);
+			RenderCuesInPopup = (config.General.RenderCuesInPopup ? YesNo.Yes : YesNo.No);
 
-			HighlightAnimate = (view.Highlight.Animate ? YesNo.Yes : YesNo.No);
-			HighlightBorderThickness = view.Highlight.BorderThickness;
-			HighlightColor = view.Highlight.Color.ToDrawingColor();
-			HighlightFill = (view.Highlight.Fill ? YesNo.Yes : YesNo.No);
-			HighlightTooltip = (view.Highlight.Tooltip ? YesNo.Yes : YesNo.No);
+			HighlightAnimate = (config.Highlight.Animate ? YesNo.Yes : YesNo.No);
+			HighlightBorderThickness = config.Highlight.BorderThickness;
+			HighlightColor = config.Highlight.Color.ToDrawingColor();
+			HighlightFill = (config.Highlight.Fill ? YesNo.Yes : YesNo.No);
+			HighlightTooltip = (config.Highlight.Tooltip ? YesNo.Yes : YesNo.No);
 		}
 
 		/// <override/>
@@ -603,8 +603,8 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 			if (serviceSettingsChanged)
 			{
 				// restart service if settings changed
-				var vsServices = (IVsUIShell)GetService(typeof(SVsUIShell));
-				var result = ApplicationServices.DialogService.ShowMessage(vsServices, Resources.RestartServicePrompt, MessageBoxButton.OKCancel, MessageBoxImage.Asterisk);
+				var uiShell = (IVsUIShell)GetService(typeof(SVsUIShell));
+				var result = ApplicationServices.DialogService.ShowMessage(uiShell, Resources.RestartServicePrompt, MessageBoxButton.OKCancel, MessageBoxImage.Asterisk);
 				// Cancelling leaves the new settings saved; they take effect on the next service
 				// restart.
 				if (result != MessageBoxResult.OK)
@@ -622,7 +622,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell.Options
 					serviceManager.Start(ExceptionHelper.LogException);
 				}).ContinueWith(t =>
 				{
-					ApplicationServices.DialogService.ShowMessage(vsServices, ExceptionHelper.GetErrorMessage(t.Exception), MessageBoxButton.OK, MessageBoxImage.Hand);
+					ApplicationServices.DialogService.ShowMessage(uiShell, ExceptionHelper.GetErrorMessage(t.Exception), MessageBoxButton.OK, MessageBoxImage.Hand);
 				}, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 			}
 		}
