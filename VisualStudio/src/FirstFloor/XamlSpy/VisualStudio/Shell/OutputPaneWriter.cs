@@ -18,7 +18,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell
         private static readonly Guid PaneGuid = new Guid("9728523b-3bd8-4fe8-92f3-e13b78cb08e7");
         private SpyServiceProvider provider;
         private IVsOutputWindow window;
-        private IVsOutputWindowPane writer;
+        private IVsOutputWindowPane outputPane;
         public OutputPaneWriter(SpyServiceProvider serviceProvider)
         {
             if (serviceProvider == null)
@@ -76,7 +76,7 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell
         {
             get
             {
-                if (this.writer == null)
+                if (this.outputPane == null)
                 {
                     IVsOutputWindowPane pane;
                     // The static readonly GUID is copied into a local because a readonly field
@@ -91,9 +91,9 @@ namespace FirstFloor.XamlSpy.VisualStudio.Shell
                         this.OutputWindow.CreatePane(ref paneGuid, "XAML Spy Power Tools", 1, 1);
                         this.OutputWindow.GetPane(ref paneGuid, out pane);
                     }
-                    this.writer = pane;
+                    this.outputPane = pane;
                 }
-                return this.writer;
+                return this.outputPane;
             }
         }
     }
